@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Runs its effects on every hero spawned by the party, with this object as owner and activator.
+/// </summary>
+public class CastOnHeroSpawn : MonoBehaviour
+{
+    [SerializeField] List<EffectBase> effects = new List<EffectBase>();
+    private EntityController entityController;
+    private AttributeController attributeController;
+    
+    private void Awake()
+    {
+        entityController = gameObject.GetComponentPlugged<EntityController>();
+        attributeController = gameObject.GetComponentPlugged<AttributeController>();
+    }
+
+    void Start()
+    {
+        // The handler is only added here, so this object keeps listening as long as the event
+        // exists.
+        PartyController.Instance.OnHeroSpawn += Cast;
+    }
+
+    private void Cast(EntityController target)
+    {
+        // Attributes are reloaded on each spawn so effects use current values.
+        effects.ForEach((x) => x.LoadAttributes(attributeController));
+
+        effects.ForEach((x) => x.Activate(target, entityController, gameObject));
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Ranked is the last and highest value, 3.
+/// </summary>
+public enum DuelRanks
+{
+    Bronze,
+    Silver,
+    Gold,
+    Ranked
+}

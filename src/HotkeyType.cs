@@ -1,0 +1,41 @@
+public enum HotkeyType
+{
+    //Act Menu
+    Submit,
+    Cancel,
+    QuickSelectL1,
+    QuickSelectL2,
+    QuickSelectR1,
+    QuickSelectR2,
+    TabSwap,
+    TextScrollUp,
+    TextScrollDown,
+    LeftConatianerQuickAction1,
+    LeftConatianerQuickAction2,
+    Tooltip,
+
+    //Shop Menu
+    Sell,
+    SendToBag,
+    DirectionalAll,
+    DirectionalUp,
+    DirectionalDown,
+    DirectionalLeft,
+    DirectionalRight,
+    SendToKing,
+    SendToHeroFront,
+    SendToHeroBack,
+    SendToHeroLeft,
+    SendToHeroRight,
+    SendToShopKeeper,
+    TabQuick1,
+    TabQuick2,
+    TabQuick3,
+    TabQuick4,
+    TabQuick5,
+    TabQuick6,
+    TabQuick7,
+    TabQuick8,
+    TabQuick9,
+    ShopkeeperAuto
+}

@@ -1,0 +1,7 @@
+public interface IProjectileSpeed
+{
+    /// <summary>
+    /// Multiplicative modifier, where 1 means no change.
+    /// </summary>
+    void MultiplyProjectileSpeed(float modifier);
+}

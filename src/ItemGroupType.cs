@@ -1,0 +1,8 @@
+public enum ItemGroupType
+{
+    /// <summary>
+    /// Solo is 0 and is the default.
+    /// </summary>
+    Solo,
+    Party
+}

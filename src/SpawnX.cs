@@ -1,0 +1,9 @@
+public enum SpawnX
+{
+    /// <summary>
+    /// Mid is 1 on both axes.
+    /// </summary>
+    Left,
+    Mid,
+    Right
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing beyond TooltipCell.
+/// </summary>
+public class TooltipCellItem : TooltipCell
+{
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Ordered list of column setups.
+/// </summary>
+public class TooltipColumnOrder : MonoBehaviour
+{
+    [SerializeField] public List<TooltipColumnSetup> List = new List<TooltipColumnSetup>();
+}

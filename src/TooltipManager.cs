@@ -1,0 +1,1010 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Lean.Localization;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.InputSystem;
+using UnityEngine.Rendering;
+using UnityEngine.SceneManagement;
+using Debug = UnityEngine.Debug;
+
+public class TooltipManager : MonoBehaviour
+{
+	[SerializeField] public GameObject listBase;
+
+	[SerializeField] public TooltipColumnController listContainerPrefab;
+
+	[SerializeField] public GameObject tooltipPresetBase;
+
+	[SerializeField] public GameObject tooltipPresetHero;
+
+	[SerializeField] public GameObject tooltipPresetSkill;
+
+	[SerializeField] public GameObject tooltipPresetSkillLocked;
+
+	[SerializeField] public GameObject tooltipPresetBuff;
+
+	[SerializeField] public GameObject tooltipPresetItem;
+
+	[SerializeField] public GameObject tooltipPresetPet;
+
+	[SerializeField] public GameObject moveContainer;
+
+	[SerializeField] public Canvas canvas;
+
+	[SerializeField] private float showUpSpeed = 10f;
+
+	[SerializeField] public bool showAdvancedTooltips;
+
+	private bool isActive;
+
+	private Camera cam;
+
+	private CanvasGroup canvasGroup;
+
+	private int extraSizeOption = 159;
+
+	public static TooltipManager Instance;
+
+	private static Vector3 ControllerSelectPosition;
+
+	private float? anchorEdgeScreenX;
+
+	private bool anchorLeftEdge;
+
+	public bool DreekTooltipContext;
+
+	public bool ShrineContext;
+
+	public bool SinergyContext;
+
+	public static bool TooltipActive => Instance.isActive;
+
+	[Serializable]
+	public class TooltipTypeKey
+	{
+		public TooltipType Type;
+
+		public string TooltipKey = "";
+
+		public TooltipTypeKey(TooltipType type, string tooltipKey)
+		{
+			Type = type;
+			TooltipKey = tooltipKey;
+		}
+
+		public TooltipTypeKey(string tooltipKey)
+		{
+			TooltipKey = tooltipKey;
+		}
+	}
+
+	public static void SetControllerPosition(Vector3 pos)
+	{
+		// The z value is forced to -10 before the point is stored; FollowControllerPosition later
+		// passes it to WorldToScreenPoint.
+		pos.z = -10f;
+		ControllerSelectPosition = pos;
+	}
+
+	private void Awake()
+	{
+		// Only the first instance survives; duplicates loaded with later scenes destroy
+		// themselves.
+		if ((bool)Instance)
+		{
+			UnityEngine.Object.Destroy(base.gameObject);
+			return;
+		}
+		Instance = this;
+		// This is passed the component, not its GameObject. Unity then applies DontDestroyOnLoad
+		// to the whole root GameObject.
+		UnityEngine.Object.DontDestroyOnLoad(this);
+		canvasGroup = listBase.GetComponent<CanvasGroup>();
+	}
+
+	private void Start()
+	{
+		SceneManager.activeSceneChanged += ChangedActiveScene;
+	}
+
+	private void ChangedActiveScene(Scene a, Scene b)
+	{
+		End();
+	}
+
+	private void Update()
+	{
+		if (isActive)
+		{
+			// Above font scale 0.6, the tooltip is pinned to a corner instead of following the
+			// pointer, since large text would cover too much.
+			if (SliderFontSize.currentValue > 0.6f)
+			{
+				FollowCorner();
+			}
+			else if (InputManager.IsMouseActive)
+			{
+				FollowMouse();
+			}
+			else
+			{
+				FollowControllerPosition();
+			}
+			// The alpha eases toward 1 at an exponential rate based on unscaled time, so it still
+			// fades in while the game is paused. For example, with speed 10 at 60 fps, each frame
+			// covers about 17% of the remaining gap.
+			if (canvasGroup.alpha != 1f)
+			{
+				canvasGroup.alpha = Mathf.Lerp(canvasGroup.alpha, 1f, showUpSpeed * Time.unscaledDeltaTime);
+			}
+		}
+	}
+
+	private void FollowCorner()
+	{
+		cam = Camera.main;
+		canvas.worldCamera = cam;
+		RectTransform component = moveContainer.GetComponent<RectTransform>();
+		if ((bool)component)
+		{
+			component.pivot = new Vector2(0f, 1f);
+		}
+		Vector3 position;
+		if ((bool)ScaledCornerController.Instance)
+		{
+			position = ScaledCornerController.Instance.transform.position;
+			position.z = 0f;
+			moveContainer.transform.position = position;
+			return;
+		}
+		// Viewport (0,1) is the top-left corner, which matches the pivot (0,1) set above.
+		position = cam.ViewportToWorldPoint(Vector3.up);
+		position.z = 0f;
+		moveContainer.transform.position = position;
+	}
+
+	private void FollowMouse()
+	{
+		cam = Camera.main;
+		canvas.worldCamera = cam;
+		Vector2 readValue;
+		if (Touchscreen.current != null && Touchscreen.current.primaryTouch.press.isPressed)
+		{
+			readValue = Touchscreen.current.primaryTouch.position.ReadValue();
+		}
+		else
+		{
+			if (!(Mouse.current != null))
+			{
+				return;
+			}
+			readValue = Mouse.current.position.ReadValue();
+		}
+		Vector3 vector = cam.ScreenToWorldPoint(new Vector3(readValue.x, readValue.y, cam.nearClipPlane));
+		RectTransform component = moveContainer.GetComponent<RectTransform>();
+		// When an edge anchor is set, X stays fixed at that screen column and only Y follows the
+		// pointer. End() clears the anchor.
+		if (anchorEdgeScreenX.HasValue)
+		{
+			if ((bool)component)
+			{
+				// The vertical pivot equals the pointer's height fraction, so the box grows away
+				// from the nearer screen edge. For example, a pointer at y=270 on a 1080-pixel
+				// screen gives pivot 0.25.
+				component.pivot = new Vector2(anchorLeftEdge ? 0f : 1f, readValue.y / (float)cam.pixelHeight);
+			}
+			float x = cam.ScreenToWorldPoint(new Vector3(anchorEdgeScreenX.Value, readValue.y, cam.nearClipPlane)).x;
+			moveContainer.transform.position = new Vector3(x, vector.y, 0f);
+		}
+		else
+		{
+			if ((bool)component)
+			{
+				// On the right half of the world (x > 0), the box hangs to the left of the
+				// pointer; on the left half it hangs to the right. It is offset half a world unit
+				// from the pointer.
+				component.pivot = new Vector2((vector.x > 0f) ? 1f : 0f, readValue.y / (float)cam.pixelHeight);
+			}
+			moveContainer.transform.position = new Vector3(vector.x - ((vector.x > 0f) ? 0.5f : (-0.5f)), vector.y, 0f);
+		}
+	}
+
+	public void AnchorRightEdgeToScreenX(float screenX)
+	{
+		anchorEdgeScreenX = screenX;
+		anchorLeftEdge = false;
+	}
+
+	public void AnchorLeftEdgeToScreenX(float screenX)
+	{
+		anchorEdgeScreenX = screenX;
+		anchorLeftEdge = true;
+	}
+
+	private void FollowControllerPosition()
+	{
+		cam = Camera.main;
+		canvas.worldCamera = cam;
+		Vector3 controllerSelectPosition = ControllerSelectPosition;
+		Vector3 vector = cam.WorldToScreenPoint(controllerSelectPosition);
+		RectTransform rectTransform = moveContainer.transform as RectTransform;
+		if ((bool)rectTransform)
+		{
+			rectTransform.pivot = new Vector2((controllerSelectPosition.x > 0f) ? 1f : 0f, vector.y / (float)cam.scaledPixelHeight);
+		}
+		moveContainer.transform.position = new Vector3(controllerSelectPosition.x - ((controllerSelectPosition.x > 0f) ? 0.5f : (-0.5f)), controllerSelectPosition.y, 0f);
+	}
+
+	private void SetRectSize(TooltipCell tooltip)
+	{
+		// At font scale 0.3 or below, cells keep their prefab width; above that, extraSizeOption
+		// pixels are added to each one. For example, 0.5 adds 159.
+		if (!(SliderFontSize.currentValue <= 0.3f))
+		{
+			RectTransform component = tooltip.GetComponent<RectTransform>();
+			component.sizeDelta = new Vector2(component.sizeDelta.x + (float)extraSizeOption, component.sizeDelta.y);
+		}
+	}
+
+	public static void UIMustInScreen(RectTransform target, Canvas canvas)
+	{
+		RectTransform rectTransform = canvas.transform as RectTransform;
+		RectTransform component = target.parent.GetComponent<RectTransform>();
+		// A Screen Space Overlay canvas needs a null camera for RectTransformUtility conversions;
+		// other modes use the canvas camera.
+		Camera camera = ((canvas.renderMode != RenderMode.ScreenSpaceOverlay) ? canvas.worldCamera : null);
+		Vector2 vector = RectTransformUtility.WorldToScreenPoint(camera, target.position);
+		// The clamp limits are inset by the pivot share of the target size, so the whole rect
+		// stays inside. For example, width 200 with pivot x 1 lets x range from 200 to the canvas
+		// width.
+		float num = target.pivot.x * target.rect.size.x;
+		float num2 = rectTransform.rect.size.x - (1f - target.pivot.x) * target.rect.size.x;
+		float num3 = target.pivot.y * target.rect.size.y;
+		float num4 = rectTransform.rect.size.y - (1f - target.pivot.y) * target.rect.size.y;
+		vector.x = Mathf.Clamp(vector.x, num, num2);
+		vector.y = Mathf.Clamp(vector.y, num3, num4);
+		RectTransformUtility.ScreenPointToLocalPointInRectangle(component, vector, camera, out var localPoint);
+		target.localPosition = localPoint;
+	}
+
+	private void ClearTexts()
+	{
+		if (!listBase)
+		{
+			return;
+		}
+		// The result includes listBase's own transform, which is skipped so that only the
+		// generated cells are destroyed. Destroy is deferred until the end of the frame.
+		Transform[] componentsInChildren = listBase.GetComponentsInChildren<Transform>();
+		foreach (Transform transform in componentsInChildren)
+		{
+			if (transform.gameObject != listBase)
+			{
+				UnityEngine.Object.Destroy(transform.gameObject);
+			}
+		}
+	}
+
+	public void End()
+	{
+		// A scene change calls this method, so nothing from the old scene survives in the list.
+		isActive = false;
+		anchorEdgeScreenX = null;
+		if ((bool)canvasGroup)
+		{
+			canvasGroup.alpha = 0f;
+		}
+		ClearTexts();
+	}
+
+	/// <summary>
+	/// Every SetUp variant begins here: it marks the tooltip active and clears earlier cells before
+	/// new ones are added.
+	/// </summary>
+	public void BasicSetup()
+	{
+		isActive = true;
+		cam = Camera.main;
+		canvas.worldCamera = cam;
+		ClearTexts();
+	}
+
+	public void SetUp(string title, string synergy, string description, string small, float extraSize = 0f)
+	{
+		BasicSetup();
+		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
+		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+		SetRectSize(component);
+		if ((bool)component)
+		{
+			component.SetUpCell(title, synergy, description, small, SideToolTipManager.SideToolTipType.DONTSHOW);
+		}
+	}
+
+	public void SetUpShift(string key, string keyAdvanced, float extraSize = 0f)
+	{
+		var (title, synergy) = ShiftKeySetUp(key, keyAdvanced);
+		// Localization keys follow a pattern: the base key holds the title, and the suffixes 1, 2
+		// and 3 hold the next three fields. The advanced key uses the same suffixes.
+		var (description, small) = ShiftKeySetUp(key + "1", keyAdvanced + "1");
+		var (description2, small2) = ShiftKeySetUp(key + "2", keyAdvanced + "2");
+		var (description3, small3) = ShiftKeySetUp(key + "3", keyAdvanced + "3");
+		// With side tooltips, the side panel is reset and opened twice in sequence, so the deity
+		// panel is the one left showing.
+		if (!ClassicTooltips.Enabled)
+		{
+			SideToolTipManager.Instance.ResetText();
+			SideToolTipManager.Instance.OpenSideToolDreekScore();
+			SideToolTipManager.Instance.ResetText();
+			SideToolTipManager.Instance.OpenSideToolTipDeity();
+		}
+		SetUpBaseShift((title, synergy), (description, small), (description2, small2), (description3, small3), extraSize);
+	}
+
+	public void SetUpBaseShift((string, string) title, (string, string) synergy, (string, string) description, (string, string) small, float extraSize = 0f)
+	{
+		Debug.Log((object)("Shift SETUP" + title));
+		BasicSetup();
+		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
+		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+		SetRectSize(component);
+		if (ClassicTooltips.Enabled)
+		{
+			component.SetUpRefText(title, synergy, description, small);
+			return;
+		}
+		SideToolTipManager.Instance.CreateDeityDesc(title.Item2, synergy.Item2, description.Item2, small.Item2);
+		SideToolTipManager.Instance.UpdateTitle(SideToolTipManager.ReplaceColors(title.Item2));
+	}
+
+	public void SetUpWithAttributes(AttributeController attributeController, string title, string synergy, string description, string small, float extraSize = 0f)
+	{
+		Debug.Log((object)("Atributes SETUP" + title));
+		BasicSetup();
+		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
+		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+		SetRectSize(component);
+		print((object)("WICKEDDEBUG SetUpWithAttributes " + small));
+		component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(title, attributeController), TooltipTextFormatting.ParseAttributeValue(synergy, attributeController), TooltipTextFormatting.ParseAttributeValue(description, attributeController), TooltipTextFormatting.ParseAttributeValue(small, attributeController), SideToolTipManager.SideToolTipType.ATRIBUTES);
+	}
+
+	/// <summary>
+	/// This builds a throwaway GameObject that carries one TooltipColumnSetup per inner list. Only
+	/// the basic, skill, skillLocked and pet types become presets; others are dropped quietly.
+	/// </summary>
+	public static TooltipColumnOrder GenerateColumnSetUp(List<List<TooltipTypeKey>> tooltipsFoundation)
+	{
+		GameObject gameObject = new GameObject("TooltipFramework");
+		TooltipColumnOrder tooltipColumnOrder = gameObject.AddComponent<TooltipColumnOrder>();
+		foreach (List<TooltipTypeKey> item in tooltipsFoundation)
+		{
+			TooltipColumnSetup tooltipColumnSetup = gameObject.AddComponent<TooltipColumnSetup>();
+			foreach (TooltipTypeKey item2 in item)
+			{
+				TooltipPreset tooltipPreset = null;
+				switch (item2.Type)
+				{
+				case TooltipType.basic:
+				{
+					TooltipPresetBasic tooltipPresetBasic = gameObject.AddComponent<TooltipPresetBasic>();
+					tooltipPresetBasic.Preset = item2.Type;
+					tooltipPresetBasic.TooltipKey = item2.TooltipKey;
+					tooltipPreset = tooltipPresetBasic;
+					break;
+				}
+				case TooltipType.skill:
+				{
+					TooltipPresetSkill tooltipPresetSkill = gameObject.AddComponent<TooltipPresetSkill>();
+					tooltipPresetSkill.Preset = item2.Type;
+					tooltipPresetSkill.Title = item2.TooltipKey;
+					tooltipPreset = tooltipPresetSkill;
+					break;
+				}
+				case TooltipType.skillLocked:
+				{
+					TooltipPresetSkill tooltipPresetSkill2 = gameObject.AddComponent<TooltipPresetSkill>();
+					tooltipPresetSkill2.Preset = item2.Type;
+					tooltipPresetSkill2.Title = item2.TooltipKey;
+					tooltipPreset = tooltipPresetSkill2;
+					break;
+				}
+				case TooltipType.pet:
+				{
+					TooltipPresetPet tooltipPresetPet = gameObject.AddComponent<TooltipPresetPet>();
+					tooltipPresetPet.Preset = item2.Type;
+					tooltipPresetPet.PetName = item2.TooltipKey;
+					tooltipPreset = tooltipPresetPet;
+					break;
+				}
+				}
+				if (tooltipPreset != null)
+				{
+					tooltipColumnSetup.Presets.Add(tooltipPreset);
+				}
+			}
+			tooltipColumnOrder.List.Add(tooltipColumnSetup);
+		}
+		return tooltipColumnOrder;
+	}
+
+	public void SetUpWithPreset(TooltipColumnOrder _columns, AttributeController attributeController)
+	{
+		BasicSetup();
+		foreach (TooltipColumnSetup item in _columns.List)
+		{
+			// Columns can carry their own AttributeController; a preset's GetAttOverride wins over
+			// both. The same precedence is used in SetHeroWithPreset.
+			AttributeController attributeController2 = item.GetComponent<AttributeController>() ?? attributeController;
+			TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
+			int num = 0;
+			foreach (TooltipPreset preset in item.Presets)
+			{
+				print((object)$"{preset.gameObject.name}: {preset.Preset} - {preset.Hidden}");
+				if (preset.Hidden)
+				{
+					num++;
+					continue;
+				}
+				AttributeController attributeController3 = preset.GetAttOverride() ?? attributeController2;
+				TooltipType tooltipType = preset.Preset;
+				// A skillLocked preset shows as an unlocked skill once the controller's level is
+				// exactly 2. The lock label on the locked path reads "lvl3", so level 2 appears to
+				// be the third level counted from zero.
+				if ((bool)attributeController3 && attributeController3.GetLevel() == 2 && tooltipType == TooltipType.skillLocked)
+				{
+					tooltipType = TooltipType.skill;
+				}
+				TooltipCell component = UnityEngine.Object.Instantiate(GetPresetBasedOnType(tooltipType), tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+				SetRectSize(component);
+				component.Preset = preset;
+				if ((bool)component)
+				{
+					tooltipColumnController.AddCell(component);
+					switch (tooltipType)
+					{
+					case TooltipType.basic:
+					{
+						// The preset is re-read by index num, not taken from the loop variable.
+						// num must advance on every path, hidden presets included, so that it
+						// stays equal to the loop position.
+						TooltipPresetBasic tooltipPresetBasic2 = item.Presets[num] as TooltipPresetBasic;
+						// Dreek context does not return, so the cell is set up again right after
+						// by the synergy or default call below. The later SetUpCell call decides
+						// the final text.
+						if (DreekTooltipContext)
+						{
+							component.SetUpCellDreekDesc(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText($"{tooltipPresetBasic2.TooltipKey}"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "1"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "2"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "3"), attributeController3), SideToolTipManager.SideToolTipType.DREEKSKILL);
+						}
+						// Synergy context renders only the first basic cell and returns at once.
+						// Later presets and columns are skipped, and the flag is cleared so that
+						// the next call uses the default path.
+						if (SinergyContext)
+						{
+							component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText($"{tooltipPresetBasic2.TooltipKey}"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "1"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "2"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "3"), attributeController3), SideToolTipManager.SideToolTipType.SYNERGIES);
+							SinergyContext = false;
+							return;
+						}
+						component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText($"{tooltipPresetBasic2.TooltipKey}"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "1"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "2"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "3"), attributeController3), ShrineContext ? SideToolTipManager.SideToolTipType.SHRINES : SideToolTipManager.SideToolTipType.DEFAULTTYPE);
+						// ShrineContext only lasts for one basic cell: it is cleared after the
+						// first basic cell is built, so later basic cells in the same tooltip use
+						// DEFAULTTYPE.
+						ShrineContext = false;
+						break;
+					}
+					case TooltipType.skill:
+					{
+						TooltipPresetSkill tooltipPresetSkill = item.Presets[num] as TooltipPresetSkill;
+						print((object)$"{tooltipPresetSkill.Title}: {tooltipPresetSkill.Hidden}");
+						if (DreekTooltipContext)
+						{
+							component.SetUpCellDreekSkill(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + tooltipPresetSkill.Title), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + tooltipPresetSkill.Title), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + tooltipPresetSkill.Title), attributeController3), "", SideToolTipManager.SideToolTipType.SKILL);
+						}
+						else
+						{
+							component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + tooltipPresetSkill.Title), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + tooltipPresetSkill.Title), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + tooltipPresetSkill.Title), attributeController3), "", SideToolTipManager.SideToolTipType.SKILL);
+						}
+						break;
+					}
+					case TooltipType.skillLocked:
+					{
+						Debug.Log((object)"2");
+						TooltipPresetSkill tooltipPresetSkill3 = item.Presets[num] as TooltipPresetSkill;
+						component.SetUpCell("<sprite=10> " + LeanLocalization.GetTranslationText("lvl3") + " - " + LeanLocalization.GetTranslationText("skillTitle_" + tooltipPresetSkill3.Title), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + tooltipPresetSkill3.Title), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + tooltipPresetSkill3.Title), attributeController3), "", SideToolTipManager.SideToolTipType.SKILL);
+						break;
+					}
+					case TooltipType.pet:
+					{
+						Debug.Log((object)"3");
+						TooltipPresetPet tooltipPresetPet = item.Presets[num] as TooltipPresetPet;
+						// The pet is greyed when UnlocksAtLevel - 1 exceeds the current level. For
+						// example, UnlocksAtLevel 3 and level 1 gives 2 > 1, so it is locked; at
+						// level 2 it unlocks.
+						if ((bool)attributeController3 && tooltipPresetPet.UnlocksAtLevel - 1 > attributeController3.GetLevel())
+						{
+							component.GetComponent<ChangeColorLocked>()?.SetLocked();
+						}
+						component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + tooltipPresetPet.PetName), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + tooltipPresetPet.PetName), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + tooltipPresetPet.PetName), attributeController3), "", SideToolTipManager.SideToolTipType.SKILL);
+						if ((bool)attributeController3)
+						{
+							(component as TooltipCellHero).SetupStatusValues(attributeController3);
+						}
+						(component as TooltipCellHero).SetupStatusInTooltip();
+						break;
+					}
+					}
+				}
+				num++;
+			}
+		}
+	}
+
+	public void SetUpUsingKey(string key)
+	{
+		// Spaces are removed and the key is lowercased before lookup; SetUpUsingKeyRaw keeps the
+		// key as given.
+		key = key.Replace(" ", "").ToLower();
+		// Translations store line breaks as a literal backslash-n, and these are turned into real
+		// newlines here.
+		string translationText = LeanLocalization.GetTranslationText($"{key}").Replace("\\n", "\n");
+		string translationText2 = LeanLocalization.GetTranslationText(key + "1").Replace("\\n", "\n");
+		string translationText3 = LeanLocalization.GetTranslationText(key + "2").Replace("\\n", "\n");
+		string translationText4 = LeanLocalization.GetTranslationText(key + "3").Replace("\\n", "\n");
+		SetUp(translationText, translationText2, translationText3, translationText4);
+	}
+
+	public void SetUpUsingKeyRaw(string key, float extraSize = 0f)
+	{
+		string translationText = LeanLocalization.GetTranslationText($"{key}").Replace("\\n", "\n");
+		string translationText2 = LeanLocalization.GetTranslationText(key + "1").Replace("\\n", "\n");
+		string translationText3 = LeanLocalization.GetTranslationText(key + "2").Replace("\\n", "\n");
+		string translationText4 = LeanLocalization.GetTranslationText(key + "3").Replace("\\n", "\n");
+		SetUp(translationText, translationText2, translationText3, translationText4, extraSize);
+	}
+
+	private (string, string) ShiftKeySetUp(string key, string keyAdvanced)
+	{
+		// The advanced text falls back to the base text when its key translates to an empty
+		// string, so the "shift" view never shows blank text.
+		var result = (LeanLocalization.GetTranslationText($"{key}").Replace("\\n", "\n"), LeanLocalization.GetTranslationText($"{keyAdvanced}").Replace("\\n", "\n"));
+		if (result.Item2 == "")
+		{
+			result.Item2 = result.Item1;
+		}
+		return result;
+	}
+
+	public void SetUpRerollCost(string key, int cost)
+	{
+		key = key.Replace(" ", "").ToLower();
+		string translationText = LeanLocalization.GetTranslationText($"{key}").Replace("\\n", "\n");
+		// Every "1" character in the translated line is replaced by the cost, not just a
+		// placeholder. A cost of 5 turns "Reroll: 1" into "Reroll: 5", but any other "1" in the
+		// text changes too.
+		string translationText2 = LeanLocalization.GetTranslationText(key + "1").Replace("\\n", "\n").Replace("1", cost.ToString());
+		string translationText3 = LeanLocalization.GetTranslationText(key + "2").Replace("\\n", "\n");
+		string translationText4 = LeanLocalization.GetTranslationText(key + "3").Replace("\\n", "\n");
+		SetUp(translationText, translationText2, translationText3, translationText4);
+	}
+
+	public void SetHeroRework(HeroDataRework heroData, AttributeController _att = null, bool isShop = false)
+	{
+		// Without classic tooltips, a side tooltip manager is required; if it is missing, nothing
+		// is shown.
+		if (heroData == null || (!ClassicTooltips.Enabled && SideToolTipManager.Instance == null))
+		{
+			return;
+		}
+		ClassicTooltips.Side?.ResetText();
+		// A hero that carries its own column order uses the preset path; the others get a single
+		// hero cell.
+		TooltipColumnOrder component = heroData?.gameObject.GetComponent<TooltipColumnOrder>();
+		if ((bool)component)
+		{
+			SetHeroWithPreset(heroData, component, _att);
+			return;
+		}
+		BasicSetup();
+		var array = TooltipTextFormatting.SetHeroRework(heroData, isShop);
+		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
+		TooltipCell component2 = UnityEngine.Object.Instantiate(tooltipPresetHero, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+		if ((bool)component2)
+		{
+			(string, string) item = array[0];
+			(string, string) item2 = array[1];
+			(string, string) item3 = array[2];
+			(string, string) item4 = array[3];
+			component2.SetUpRefText(item, item2, item3, item4);
+		}
+	}
+
+	private HeroDataRework refreshHeroData;
+
+	private TooltipColumnOrder refreshColumns;
+
+	private AttributeController refreshAttributes;
+
+	public void RefreshHero()
+	{
+		SetHeroWithPreset(refreshHeroData, refreshColumns, refreshAttributes);
+	}
+
+	public void SetHeroWithPreset(HeroDataRework heroData, TooltipColumnOrder _columns, AttributeController _att = null)
+	{
+		// These values are cached so that RefreshHero can rebuild the same tooltip later with the
+		// same data.
+		refreshHeroData = heroData;
+		refreshColumns = _columns;
+		refreshAttributes = _att;
+		ClassicTooltips.Side?.ResetText();
+		BasicSetup();
+		AttributeController attributeController = _att ?? heroData?.GetComponent<AttributeController>();
+		AttributeController attributeController2 = attributeController;
+		// With no heroData, a four-entry array of null pairs is used. The hero case would then
+		// build keys from null.
+		var array = (heroData ? TooltipTextFormatting.SetHeroRework(heroData) : new(string, string)[4]);
+		string text = ((!DuelProgressManager.IsGameModeDuel) ? "" : "_duel");
+		// num counts columns and starts at -1, so the first column is 0 after the increment at the
+		// top of the loop.
+		int num = -1;
+		if (_columns == null || _columns.List == null)
+		{
+			Debug.Log((object)"EMPTY LIST");
+			return;
+		}
+		foreach (TooltipColumnSetup item in _columns.List)
+		{
+			num++;
+			AttributeController attributeController3 = item.GetComponent<AttributeController>() ?? attributeController2;
+			TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
+			bool flag = false;
+			int num2 = 0;
+			foreach (TooltipPreset preset in item.Presets)
+			{
+				if (preset.Hidden)
+				{
+					num2++;
+					continue;
+				}
+				AttributeController attributeController4 = preset.GetAttOverride() ?? attributeController3;
+				DuelExtraAttributes duelExtraAttributes = null;
+				if (DuelProgressManager.IsGameModeDuel)
+				{
+					// In duel mode, extra attributes are added only to a controller that is not
+					// yet initialized. They are removed again after the cell is built (see
+					// ManualRemove below), so the change lasts only while this cell's values are
+					// read.
+					if (!attributeController4.Initialized)
+					{
+						duelExtraAttributes = attributeController4.GetComponent<DuelExtraAttributes>();
+					}
+				}
+				if ((bool)duelExtraAttributes)
+				{
+					duelExtraAttributes.ManualAdd(attributeController4);
+				}
+				TooltipType tooltipType = preset.Preset;
+				// Here the controller is not null-checked, unlike in SetUpWithPreset. A missing
+				// controller on any path throws at this point.
+				if (attributeController4.GetLevel() == 2 && tooltipType == TooltipType.skillLocked)
+				{
+					tooltipType = TooltipType.skill;
+				}
+				TooltipCell component = UnityEngine.Object.Instantiate(GetPresetBasedOnType(tooltipType), tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+				SetRectSize(component);
+				component.Preset = preset;
+				if ((bool)component)
+				{
+					tooltipColumnController.AddCell(component);
+					switch (tooltipType)
+					{
+					case TooltipType.hero:
+					{
+						_ = item.Presets[num2];
+						// The hero description is read before array[0] is overwritten below,
+						// because array[0].Item1 still holds the raw key here. The flavor lookup
+						// depends on the same order.
+						string text2 = ColorManager.Instance.ReplaceColorTags(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("heroDescNew_" + array[0].Item1, text), attributeController4));
+						array[3].Item1 = LeanLocalization.GetTranslationText("heroFlavor_" + array[0].Item1, text);
+						array[0].Item2 = LeanLocalization.GetTranslationText("heroName_" + array[0].Item2, text);
+						// Item1 is translated last; after this, array[0] holds display names and
+						// no longer keys.
+						array[0].Item1 = LeanLocalization.GetTranslationText("heroName_" + array[0].Item1, text);
+						ClassicTooltips.Side?.UpdateTitle(array[0].Item1);
+						component.SetUpHeroText(ClassicTooltips.Enabled ? array[0] : (string.Empty, string.Empty), array[1], (text2, text2), (LeanLocalization.GetTranslationText("holdShiftForMoreInfo"), array[3].Item1));
+						if ((bool)attributeController4)
+						{
+							(component as TooltipCellHero).SetupStatusValues(attributeController4);
+						}
+						(component as TooltipCellHero).SetupStatusInTooltip();
+						break;
+					}
+					case TooltipType.skill:
+					case TooltipType.skillLocked:
+					{
+						TooltipPresetSkill tooltipPresetSkill = item.Presets[num2] as TooltipPresetSkill;
+						string text4 = ((tooltipType != TooltipType.skillLocked) ? "" : ("<sprite=10> " + LeanLocalization.GetTranslationText("lvl3") + " - "));
+						string translationText = LeanLocalization.GetTranslationText("skillTitle_" + tooltipPresetSkill.Title, text);
+						// The side type depends on the column index: skills in the first column
+						// count as SKILL, and those in later columns as ITEM.
+						component.SetUpCell(text4 + TooltipTextFormatting.ParseAttributeValue(translationText, attributeController4), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + tooltipPresetSkill.Title, text, ""), attributeController4), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + tooltipPresetSkill.Title, text), attributeController4), "", (num == 0) ? SideToolTipManager.SideToolTipType.SKILL : SideToolTipManager.SideToolTipType.ITEM);
+						break;
+					}
+					case TooltipType.pet:
+					{
+						TooltipPresetPet tooltipPresetPet = item.Presets[num2] as TooltipPresetPet;
+						// flag is set just above its only read, so pet cells always take the
+						// SetupStatusInTooltipPets branch.
+						flag = true;
+						if (tooltipPresetPet.UnlocksAtLevel - 1 > attributeController4.GetLevel())
+						{
+							component.GetComponent<ChangeColorLocked>()?.SetLocked();
+						}
+						string petName = tooltipPresetPet.PetName;
+						component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + petName, text), attributeController4), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + petName, text, ""), attributeController4), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + petName, text), attributeController4), "", SideToolTipManager.SideToolTipType.PETS);
+						if ((bool)attributeController4)
+						{
+							(component as TooltipCellHero).SetupStatusValues(attributeController4);
+						}
+						if (!flag)
+						{
+							(component as TooltipCellHero).SetupStatusInTooltip();
+						}
+						else
+						{
+							(component as TooltipCellHero).SetupStatusInTooltipPets();
+						}
+						break;
+					}
+					}
+				}
+				// This pairs with the ManualAdd above. It must run for every built cell, or duel
+				// bonuses would build up on the controller.
+				if ((bool)duelExtraAttributes)
+				{
+					duelExtraAttributes.ManualRemove(attributeController4);
+				}
+				num2++;
+			}
+		}
+	}
+
+	public void SetUpTooltipItem(ItemData _item, string _t1, string _t2, string _t3, string _t4, AttributeController attManager = null)
+	{
+		if (_item == null || (!ClassicTooltips.Enabled && !SideToolTipManager.Instance))
+		{
+			return;
+		}
+		ClassicTooltips.Side?.ResetText();
+		ClassicTooltips.Side?.UpdateTitle(SideToolTipManager.ReplaceColors(_t1));
+		BasicSetup();
+		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
+		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetItem, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+		// The duel override swaps the item only after the cell is instantiated. Everything from
+		// here on reads the overriding item.
+		if (DuelProgressManager.IsGameModeDuel && _item.HasDuelOverride)
+		{
+			_item = _item.DuelOverride;
+		}
+		SetRectSize(component);
+		if (ClassicTooltips.Enabled)
+		{
+			component.SetUpCell(_t1, _t2, _t3, _t4, SideToolTipManager.SideToolTipType.DEFAULTTYPE);
+		}
+		else
+		{
+			component.SetUpCell("", _t2, "", "", SideToolTipManager.SideToolTipType.DEFAULTTYPE);
+		}
+		(component as TooltipCellHero).SetupStatusValues(_item);
+		(component as TooltipCellHero).SetupStatusInTooltip();
+		// This check comes after _item was already dereferenced above, so it only guards the skill
+		// and tag cells that follow.
+		if (!_item)
+		{
+			return;
+		}
+		// In duel mode the suffix is "_duel"; otherwise variant 2 gives "_2", and variant 0 gives
+		// no suffix.
+		string arg = (DuelProgressManager.IsGameModeDuel ? "_duel" : ((_item.Variant > 0) ? ("_" + _item.Variant) : string.Empty));
+		List<TooltipCell> list = new List<TooltipCell>();
+		if ((bool)_item.Skill && _item.Skill.TryGetComponent<TooltipColumnSetup>(out var component2))
+		{
+			foreach (TooltipPresetSkill preset in component2.Presets)
+			{
+				TooltipCell component3 = UnityEngine.Object.Instantiate(tooltipPresetSkill, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+				component3.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + preset.Title), attManager), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + preset.Title, arg, ""), attManager), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + preset.Title, arg), attManager), "", SideToolTipManager.SideToolTipType.ITEMSKILL);
+				list.Add(component3);
+			}
+		}
+		if (_item.IsBasic)
+		{
+			_t2 = LeanLocalization.GetTranslationText("BasicItemTag");
+			// Distinct ensures each attribute key gets a single explanation cell, even when
+			// several effects share it.
+			foreach (string item in _item.itemEffects.Select((ItemAux x) => x.Attribute.Key).Distinct())
+			{
+				string key = "AttributeBasicTooltip_" + item;
+				TooltipCell component4 = UnityEngine.Object.Instantiate(tooltipPresetSkill, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+				var (text, text2) = ShiftKeySetUp("skillDesc_" + key, "skillDesc_" + key + "_Ext");
+				text += LeanLocalization.GetTranslationText("holdShiftForMoreInfoSkill");
+				component4.SetUpRefTextBasicItem(TooltipTextFormatting.ParseAttributeValue(ShiftKeySetUp("skillTitle_" + key, "skillTitle_" + key + "_Ext"), attManager), TooltipTextFormatting.ParseAttributeValue(ShiftKeySetUp("skillCd_" + key, "skillCd_" + key + "_Ext"), attManager), TooltipTextFormatting.ParseAttributeValue((text, text2), attManager), ("", ""));
+				list.Add(component4);
+			}
+		}
+		else if (_item.IsConsumable)
+		{
+			_t2 = LeanLocalization.GetTranslationText("ConsumableItemTag");
+			TooltipCell component5 = UnityEngine.Object.Instantiate(tooltipPresetSkill, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+			component5.SetUpCell(LeanLocalization.GetTranslationText("ConsumableItemTutorialName"), "", LeanLocalization.GetTranslationText("ConsumableItemTutorial"), "", SideToolTipManager.SideToolTipType.DEFAULTTYPE);
+			list.Add(component5);
+		}
+		// Extra width is applied at the end to the skill and tag cells; the main item cell was
+		// sized earlier.
+		foreach (TooltipCell item2 in list)
+		{
+			SetRectSize(item2);
+		}
+		ClassicTooltips.Side?.CreateSeparationBar();
+		ClassicTooltips.Side?.CreateFlavorText(_t4);
+	}
+
+	public void ShowClassicItem(ItemData item, AttributeController attManager = null, bool locked = false)
+	{
+		if (locked)
+		{
+			SetUp((string)new ColoredText("- " + LeanLocalization.GetTranslationText("LOCKED SLOT") + " -", ColorManager.Instance.GetKeyColor("gold")), "", "", LeanLocalization.GetTranslationText("SellHeroesToUnlockSlot"));
+		}
+		else if (!(item == null))
+		{
+			string text = ((item.Refine > 0) ? (" +" + item.Refine) : "");
+			SetUpTooltipItem(item, "<color=" + ColorManager.Instance.GetKeyHex(item.Rarity) + ">" + LeanLocalization.GetTranslationText("itemTitle_" + item.Name) + text + "</color>", "", item.DescriptionText, LeanLocalization.GetTranslationText("itemDesc_" + item.Name), attManager);
+		}
+	}
+
+	public void ShowClassicPreset(List<TooltipTypeKey> column, AttributeController attributeController)
+	{
+		// The previous generated framework is destroyed first, so repeated calls do not pile up
+		// objects.
+		if ((bool)classicFramework)
+		{
+			UnityEngine.Object.Destroy(classicFramework);
+		}
+		List<List<TooltipTypeKey>> list = new List<List<TooltipTypeKey>>();
+		list.Add(column);
+		TooltipColumnOrder tooltipColumnOrder = GenerateColumnSetUp(list);
+		classicFramework = tooltipColumnOrder.gameObject;
+		SetUpWithPreset(tooltipColumnOrder, attributeController);
+	}
+
+	public void ShowClassicDreekBless(string textKey, bool isBless, AttributeController attributeController)
+	{
+		List<TooltipTypeKey> list = new List<TooltipTypeKey>();
+		list.Add(new TooltipTypeKey(TooltipType.basic, textKey));
+		list.Add(new TooltipTypeKey(TooltipType.skill, isBless ? (textKey + "Skill") : (textKey + "SkillNegative")));
+		ShowClassicPreset(list, attributeController);
+	}
+
+	public void ShowClassicMythicGod(string textKey, List<string> skillsKeys, AttributeController attributeController)
+	{
+		List<TooltipTypeKey> column = new List<TooltipTypeKey>
+		{
+			new TooltipTypeKey(TooltipType.basic, textKey)
+		};
+		skillsKeys.ForEach(delegate(string key)
+		{
+			column.Add(new TooltipTypeKey(TooltipType.skill, key));
+		});
+		ShowClassicPreset(column, attributeController);
+	}
+
+	private GameObject GetPresetBasedOnType(TooltipType _preset)
+	{
+		return _preset switch
+		{
+			TooltipType.hero => tooltipPresetHero, 
+			TooltipType.skill => tooltipPresetSkill, 
+			TooltipType.skillLocked => tooltipPresetSkillLocked, 
+			TooltipType.item => tooltipPresetItem, 
+			TooltipType.buff => tooltipPresetBuff, 
+			TooltipType.pet => tooltipPresetPet, 
+			_ => tooltipPresetBase, 
+		};
+	}
+
+	public string SetUpSynergy(SynergyData synergy, int amount)
+	{
+		BasicSetup();
+		var array = TooltipTextFormatting.SetUpSynergy(synergy, amount);
+		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
+		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetHero, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+		ClassicTooltips.Side?.UpdateTitle(SideToolTipManager.ReplaceColors(array[0].Item2));
+		if ((bool)component)
+		{
+			(string, string) item = array[0];
+			(string, string) item2 = array[1];
+			(string, string) item3 = array[2];
+			(string, string) item4 = array[3];
+			component.SetUpRefTextSinergy(item, item2, item3, item4);
+		}
+		// This returns the synergy title text that was also used for the side panel title.
+		return array[0].Item2;
+	}
+
+	public void SetUpToken(TokenDisplay token)
+	{
+		SetUp($"{token.Count}x{new ColoredText(token.Synergy.GetTranslatedName(), token.Synergy.Color)}", "", "", LeanLocalization.GetTranslationText("dragTokenToHeroToLevel"));
+	}
+
+	public void SetUpTokenRework(SynergyData data, int count)
+	{
+		SetUp($"{count}x{new ColoredText(data.GetTranslatedName(), data.Color)}", "", "", LeanLocalization.GetTranslationText("dragTokenToHeroToLevel"));
+	}
+
+	public void ShowClassicSynergyToken(SynergyData synergy, int amount, int tokens)
+	{
+		SetUpSynergy(synergy, amount);
+		// A token cell is added only for positive token counts.
+		if (tokens <= 0)
+		{
+			return;
+		}
+		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
+		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+		SetRectSize(component);
+		if ((bool)component)
+		{
+			component.SetUpCell($"{tokens}x{new ColoredText(synergy.GetTranslatedName(), synergy.Color)}", "", "", LeanLocalization.GetTranslationText("dragTokenToHeroToLevel"), SideToolTipManager.SideToolTipType.DONTSHOW);
+		}
+	}
+
+	public string GetStatIcon(string _stat)
+	{
+		return _stat switch
+		{
+			"ad" => "<sprite=0>", 
+			"ap" => "<sprite=25>", 
+			"cdr" => "<sprite=1>", 
+			"fixedcdr" => "<sprite=2>", 
+			"hp" => "<sprite=4>", 
+			"armor" => "<sprite=5>", 
+			"mSpeed" => "<sprite=12>", 
+			"short" => "<sprite=6>", 
+			"medium" => "<sprite=7>", 
+			"long" => "<sprite=8>", 
+			"melee" => "<sprite=13>", 
+			"cold" => "<sprite=14>", 
+			"coldActive" => "<sprite=15>", 
+			"mSlow" => "<sprite=16>", 
+			"block" => "<sprite=17>", 
+			"bleed" => "<sprite=18>", 
+			"pocketCleric" => "<sprite=19>", 
+			"barkskin" => "<sprite=20>", 
+			"root" => "<sprite=21>", 
+			"haste" => "<sprite=1>", 
+			"hasteSlow" => "<sprite=23>", 
+			"stun" => "<sprite=11>", 
+			"burn" => "<sprite=9>", 
+			"gold" => "<sprite=24>", 
+			_ => "", 
+		};
+	}
+
+	public string GetStatName(string _stat)
+	{
+		return _stat switch
+		{
+			"dmg" => LeanLocalization.GetTranslationText("StatName_damage"), 
+			"cdr" => LeanLocalization.GetTranslationText("StatName_haste"), 
+			"heal" => LeanLocalization.GetTranslationText("StatName_heal"), 
+			"hp" => LeanLocalization.GetTranslationText("StatName_health"), 
+			"armor" => LeanLocalization.GetTranslationText("StatName_armor"), 
+			"mSpeed" => LeanLocalization.GetTranslationText("StatName_speed"), 
+			"ad" => LeanLocalization.GetTranslationText("StatName_str"), 
+			"ap" => LeanLocalization.GetTranslationText("StatName_int"), 
+			_ => "", 
+		};
+	}
+
+	private GameObject classicFramework;
+}
