@@ -8,8 +8,7 @@ using BRAVETOR.Utilities;
 using UnityEngine.Events;
 using Game;
 using Newtonsoft.Json.Linq;
-using static Game.ConnectionManager;
-using Sirenix.Serialization;
+using static ConnectionManager;
 using Lean.Localization;
 using JetBrains.Annotations;
   

@@ -402,12 +402,12 @@ public class BagData : MonoBehaviour, ItemOwner, IWickedSaveable
         MerchantRevealed = false;
         BagItems = new List<ItemData> { null, null, null, null, null, null, null,  null, null, null};
 
-        if (saveData.TryGetValue(s: "SelectedShopkeeper", value: out var target))
+        if (saveData.TryGetValue("SelectedShopkeeper", value: out var target))
         {
             SelectedShopkeeper = (int)target;
         }
 
-        if (saveData.TryGetValue(s: "CookItem", value: out target))
+        if (saveData.TryGetValue("CookItem", value: out target))
         {
             // Assumes the token is an object; the empty-object form written on save passes this
             // cast.
@@ -429,7 +429,7 @@ public class BagData : MonoBehaviour, ItemOwner, IWickedSaveable
                 }
             }
         }
-        if (saveData.TryGetValue(s: "SmithItemEntry", value: out target))
+        if (saveData.TryGetValue("SmithItemEntry", value: out target))
         {
             JObject itemSavable = (JObject)target;
             if (itemSavable.Type!= JTokenType.Null && itemSavable["ID"] != null)
@@ -447,7 +447,7 @@ public class BagData : MonoBehaviour, ItemOwner, IWickedSaveable
                 }
             }
         }
-        if (saveData.TryGetValue(s: "SmithItemExit", value: out target))
+        if (saveData.TryGetValue("SmithItemExit", value: out target))
         {
             JObject itemSavable = (JObject)target;
             if (itemSavable.Type!= JTokenType.Null && itemSavable["ID"] != null)
@@ -465,11 +465,11 @@ public class BagData : MonoBehaviour, ItemOwner, IWickedSaveable
                 }
             }
         }
-        if (saveData.TryGetValue(s: "SmithProgress", value: out target))
+        if (saveData.TryGetValue("SmithProgress", value: out target))
         {
             SmithProgress = (int)target;
         }
-        if (saveData.TryGetValue(s: "MerchantItem", value: out target))
+        if (saveData.TryGetValue("MerchantItem", value: out target))
         {
             JObject itemSavable = (JObject)target;
             if (itemSavable.Type!= JTokenType.Null && itemSavable["ID"] != null)
@@ -487,11 +487,11 @@ public class BagData : MonoBehaviour, ItemOwner, IWickedSaveable
                 }
             }
         }
-        if (saveData.TryGetValue(s: "MerchantRevealed", value: out target))
+        if (saveData.TryGetValue("MerchantRevealed", value: out target))
         {
             MerchantRevealed = (bool)target;
         }
-        if (saveData.TryGetValue(s: "XmasItems", value: out target))
+        if (saveData.TryGetValue("XmasItems", value: out target))
         {
             XmasItems.Clear();
             // IDs that no longer resolve load as empty slots instead of failing the load.
@@ -526,19 +526,19 @@ public class BagData : MonoBehaviour, ItemOwner, IWickedSaveable
             }
         }
 
-        if (saveData.TryGetValue(s: "xmasPermanence", value: out target))
+        if (saveData.TryGetValue("xmasPermanence", value: out target))
         {
             XmasPermanence.ActualPoints = (int)target;
         }
 
-        if (saveData.TryGetValue(s: "xmasPermanenceHasSlept", value: out target))
+        if (saveData.TryGetValue("xmasPermanenceHasSlept", value: out target))
         {
             XmasPermanence.HasSlept = (bool)target;
         }
 
         // Without saved bag items the ten empty slots set above stay in place; all earlier keys
         // have already been read by then.
-        if (!saveData.TryGetValue(s: "BagItems", value: out target))
+        if (!saveData.TryGetValue("BagItems", value: out target))
             return;
         
         // Slot count now comes from the save, so a save written with ten slots gives back ten.

@@ -54,7 +54,7 @@ public class BoomerangTargeter : ProjectileTargeter
 
         if (
             !entityController 
-            || entityController.Type != EntityType.ENEMY
+            || entityController.Type != EntityType.Unit
             || alreadyTargeted.Contains(entityController)
             || (isReversing ? false : entityController.Team == projectile.Entity.Team)
         )

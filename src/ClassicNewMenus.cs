@@ -4,7 +4,6 @@ using Data;
 using Lean.Localization;
 using TMPro;
 using UI;
-using UI.UIElements;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UIElements;

@@ -1,5 +1,4 @@
 using Audio;
-using BRAVETOR.Helpers;
 using UnityEngine;
 
 /// <summary>

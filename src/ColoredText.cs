@@ -1,5 +1,4 @@
 using JetBrains.Annotations;
-using Sirenix.Utilities;
 using UnityEngine;
 using UnityEngine.Rendering;
 using Color = UnityEngine.Color;

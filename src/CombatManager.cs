@@ -2,26 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Chronos;
-using Gamekit2D;
 using BRAVETOR.Levels;
-using Level;
-using Shop;
 using Synergies;
 using UnityEngine;
-
-public enum SpawnX
-{
-    Left,
-    Mid,
-    Right
-};
-
-public enum SpawnY
-{
-    Top,
-    Mid,
-    Bot
-};
 
 /// <summary>
 /// Persistent singleton that turns zone stage data and wave text files into spawn info, and picks

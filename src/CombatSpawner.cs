@@ -552,8 +552,8 @@ public class CombatSpawner : MonoBehaviour
         var endScreen = Instantiate(endLevelScreenDuel, new Vector3(0, 0, 0), Quaternion.identity);
         endScreen.Setup();
 
-        // Any loss type other than None ends the duel run and records it in history and rank.
-        if (dduelProgressSummary != DuelProgressManager.LossTypes.None)
+        // Any loss type other than Alive ends the duel run and records it in history and rank.
+        if (dduelProgressSummary != DuelProgressManager.LossTypes.Alive)
         {
             DuelHistoryManager.Instance.AddRun(false);
             DuelDatabase.CompleteRun(false);

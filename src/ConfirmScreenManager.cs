@@ -1,12 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
-using BRAVETOR.PlatformerToolkit;
 using Lean.Localization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Windows;
-using static Dungeon;
 using System;
 
 public class ConfirmScreenManager : MonoBehaviour

@@ -1,8 +1,6 @@
-using BRAVETOR.PlatformerToolkit;
 using Lean.Localization;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Profiling;
 
 public class CustomTooltip : MonoBehaviour, IPointerEnterHandler, IPointerDownHandler, IPointerExitHandler, ITooltipHaver
 {

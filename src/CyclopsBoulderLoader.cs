@@ -102,7 +102,7 @@ public class CyclopsBoulderLoader : MonoBehaviour
         boulderSprite.gameObject.SetActive(true);
 
         // Hide the weapon sprite because it overlaps with the boulder weirdly
-        graphicsContainer.SetWeaponSprite();
+        graphicsContainer.SetWeaponSprite(null);
         // While the cyclops holds a boulder the manual switch is on. ThrowBoulder turns it off.
         manualSwitch.SetState(true);
 

@@ -1,4 +1,3 @@
-using MoreMountains.Tools;
 using System.Collections.Generic;
 using UnityEngine;
 /// <summary>

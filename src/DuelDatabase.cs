@@ -6,8 +6,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Sirenix.Serialization;
-using Sirenix.Utilities;
 using UnityEngine;
 using UnityEngine.Networking;
 using Debug = UnityEngine.Debug;

@@ -1,5 +1,3 @@
-using Helpers;
-using I2.Loc;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -178,7 +178,7 @@ public class DuelServerComs : MonoBehaviour, IWickedSaveable {
     }
 
     IEnumerator FetchPublicData() {
-        const string uri = uriBase + "ServerData";
+        string uri = uriBase + "ServerData";
 
         var jobj = new JObject() { { "info", 0 } };
         JsonSerializerSettings settings = new() {
@@ -219,7 +219,7 @@ public class DuelServerComs : MonoBehaviour, IWickedSaveable {
     IEnumerator FetchRankedData() {
         // The same endpoint serves both requests. "info" 1 asks for ranked and leaderboard data,
         // and 0 asks for public data.
-        const string uri = uriBase + "ServerData"; //REUSED ENDPOINT
+        string uri = uriBase + "ServerData"; //REUSED ENDPOINT
 
         var jobj = new JObject() { { "info", 1 } };
         JsonSerializerSettings settings = new() {
@@ -269,7 +269,7 @@ public class DuelServerComs : MonoBehaviour, IWickedSaveable {
 
 
     //SERVER COMMS
-    const string uriBase = "https://duel-api.example/KingDuel/Duel/";
+    static readonly string uriBase = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DUEL_SERVER_URL")) ? "https://duel-api.example/KingDuel/Duel/" : Environment.GetEnvironmentVariable("DUEL_SERVER_URL");
     const string uriLogin = "Login";
     const string uriServerData = "ServerData";
     const string uriAdvance = "RunAdvance";
@@ -279,7 +279,7 @@ public class DuelServerComs : MonoBehaviour, IWickedSaveable {
     const string uriReport = "Report";
 
     public IEnumerator Login() {
-        const string uri = uriBase + uriLogin;
+        string uri = uriBase + uriLogin;
         // Debug mode skips the terms, the ticket and the network, and reports Connected straight
         // away.
         if (DEBUG_MODE)
@@ -440,7 +440,7 @@ public class DuelServerComs : MonoBehaviour, IWickedSaveable {
     /// </summary>
     public static void SendRankedData() => Instance.StartCoroutine(Instance.RankedServerSend());
     IEnumerator RankedServerSend() {
-        const string uri = uriBase + uriEndRanked;
+        string uri = uriBase + uriEndRanked;
         
         List<RunCard> data = DuelDatabase.GetPlayerRuns();
         if (data.IsEmpty())
@@ -529,7 +529,7 @@ public class DuelServerComs : MonoBehaviour, IWickedSaveable {
         if (needsTokenRefresh)
             yield return Login();
         
-        const string uri = uriBase + uriEnterRanked;
+        string uri = uriBase + uriEnterRanked;
         
         JsonSerializerSettings jsonSerializerSettings = new() {
             Culture = CultureInfo.InvariantCulture,
@@ -628,7 +628,7 @@ public class DuelServerComs : MonoBehaviour, IWickedSaveable {
     }
 
     IEnumerator ReportEnemyNameCall(PlayerCard enemyCard) {
-        const string uri = uriBase + uriReport;
+        string uri = uriBase + uriReport;
         var jobj = new JObject() {
             { "playerID", ConnectionManager.ServerConnection.GetPlayerID() },
             { "reportedID", enemyCard.PlayerID },

@@ -118,17 +118,17 @@ public class DuelSpawnerHub : MonoBehaviour
                 break;
             case 4:
                 NanaSpawnData = new() { 5, 3, 0, 0 };
-                NanaAttributeController.AddAttributeValue("hp", new(0, 100));
-                NanaAttributeController.AddAttributeValue("ad", new(3, 0));
-                NanaAttributeController.AddAttributeValue("ap", new(3, 0));
-                NanaAttributeController.AddAttributeValue("armor", new(1, 0));
+                NanaAttributeController.AddAttributeValue("hp", new AttributeValue(0, 100));
+                NanaAttributeController.AddAttributeValue("ad", new AttributeValue(3, 0));
+                NanaAttributeController.AddAttributeValue("ap", new AttributeValue(3, 0));
+                NanaAttributeController.AddAttributeValue("armor", new AttributeValue(1, 0));
                 break;
             case 7:
                 NanaSpawnData = new() { 7, 5, 0, 1 };
-                NanaAttributeController.AddAttributeValue("hp", new(0, 200));
-                NanaAttributeController.AddAttributeValue("ad", new(6, 0));
-                NanaAttributeController.AddAttributeValue("ap", new(6, 0));
-                NanaAttributeController.AddAttributeValue("armor", new(2, 0));
+                NanaAttributeController.AddAttributeValue("hp", new AttributeValue(0, 200));
+                NanaAttributeController.AddAttributeValue("ad", new AttributeValue(6, 0));
+                NanaAttributeController.AddAttributeValue("ap", new AttributeValue(6, 0));
+                NanaAttributeController.AddAttributeValue("armor", new AttributeValue(2, 0));
                 break;
         }
     }

@@ -6,7 +6,6 @@ using TMPro;
 using System.Collections.Generic;
 using System.Linq;
 using Audio;
-using SaveSystem;
 
 /// <summary>
 /// Results screen shown when a battle ends. Setup chooses the duel or campaign layout, SetTitleAs*

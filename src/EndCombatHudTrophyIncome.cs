@@ -1,4 +1,3 @@
-using FMSetup.FMLocalization;
 using Lean.Localization;
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Sirenix.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 

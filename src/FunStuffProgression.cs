@@ -4,13 +4,6 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public enum FunStuffCounterTypes { 
-    HeroesLost, 
-    HeroesLostUsingCheat ,
-    HeroesStolen,
-    MostDamageDealtToHero
-}
-
 /// <summary>
 /// Stores global fun counters and the Just King victory flag, and per-slot game-mode data.
 /// </summary>

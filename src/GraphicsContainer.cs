@@ -8,7 +8,6 @@ using UnityEngine.Serialization;
 using BRAVETOR.Tweens;
 using System;
 using Utility;
-using Utility.Debugging;
 
 /// <summary>
 /// Drives a unit's look: skin, main colour, rank star and weapon sprites, facing, hit and heal

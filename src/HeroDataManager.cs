@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
-using Sirenix.Utilities;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

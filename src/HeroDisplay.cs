@@ -1,7 +1,6 @@
 using Heroes;
 using TMPro;
 using UI;
-using UI.HubMenus;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

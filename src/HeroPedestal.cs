@@ -1,5 +1,4 @@
 using UI;
-using UI.HubMenus;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Lean.Localization;
-using Sirenix.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;

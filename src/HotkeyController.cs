@@ -1,5 +1,4 @@
 using System.Linq;
-using Sirenix.Utilities;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;

@@ -7,6 +7,7 @@ public interface IProjectileEntity
     /// </summary>
     EntityController Entity { get; set; }
     Rigidbody2D RigidBody { get; set; }
+    Transform transform { get; }
 
     void TriggerEffects(EntityController target);
     void HitSomething(Collider2D other);

@@ -27,7 +27,7 @@ public class IgnoreBuffTargeter : ProjectileTargeter
 
         var targetEnemy = collision.GetComponent<EntityController>();
 
-        if (!targetEnemy || targetEnemy == owner || targetEnemy.Type != EntityController.EntityType.HERO)
+        if (!targetEnemy || targetEnemy == owner || targetEnemy.Type != BehaviorType.Hero)
         {
             return false;
         }

@@ -1,4 +1,3 @@
-using RoboRyanTron.SearchableEnum;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using RoboRyanTron.SearchableEnum;
 using UnityEngine;
 
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Sirenix.Utilities;
 
 using TMPro;
 using Lean.Localization;

@@ -1,4 +1,3 @@
-using BRAVETOR.Tooltip;
 using TMPro;
 using UI;
 using UnityEngine;

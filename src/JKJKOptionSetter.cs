@@ -1,4 +1,3 @@
-using Tooltips;
 using UnityEngine;
 
 /// <summary>

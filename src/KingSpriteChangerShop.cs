@@ -11,12 +11,12 @@ public class KingSpriteChangerShop : MonoBehaviour
     private Sprite jkjkSkin;
 
     HeroDataRework heroData;
-    Tooltips.TooltipAttributeOperator tooltipAttributeOperator;
+    TooltipAttributeOperator tooltipAttributeOperator;
 
     private void Awake()
     {
         heroData = gameObject.GetComponentPlugged<HeroDataRework>();
-        tooltipAttributeOperator = gameObject.GetComponentPlugged<Tooltips.TooltipAttributeOperator>();
+        tooltipAttributeOperator = gameObject.GetComponentPlugged<TooltipAttributeOperator>();
     }
 
     // Start is called before the first frame update

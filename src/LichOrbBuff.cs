@@ -104,8 +104,8 @@ public class LichOrbBuff : BuffBase
         // A fresh orb starts at BaseDamage plus AP scaled by DamageScale percent plus DMG: AP 40
         // at scale 100 adds 40.
         accumulatedDamage = BaseDamage;
-        accumulatedDamage += attributeController.GetAttribute(AttributeController.AP).Value * DamageScale / 100;
-        accumulatedDamage += attributeController.GetAttribute(AttributeController.DMG);
+        accumulatedDamage += attributeController.GetAttribute(AttributeConstants.MagicDamage).Value * DamageScale / 100;
+        accumulatedDamage += attributeController.GetAttribute(AttributeConstants.Damage);
         icon.SetCounter(Mathf.FloorToInt(accumulatedDamage));
         currentStacks = 0;
         OrbVisual.transform.DOKill();

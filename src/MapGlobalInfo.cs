@@ -238,7 +238,8 @@ public static class MapGlobalInfo
         Tier1,
         Tier2,
         Tier3,
-        Tier4
+        Tier4,
+        Tier5
     }
 
 }

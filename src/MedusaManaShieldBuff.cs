@@ -54,7 +54,7 @@ public class MedusaManaShieldBuff : BuffBase
     /// </summary>
     private void UpdateShieldHealth(string attKey)
     {
-        if (attKey == AttributeController.HP || attKey == AttributeController.CDR)
+        if (attKey == AttributeConstants.MaxHealth || attKey == AttributeConstants.Cooldown)
         {
             UpdateShieldHealth();
         }
@@ -65,10 +65,10 @@ public class MedusaManaShieldBuff : BuffBase
         // The fill fraction is kept through a resize: half full before stays half full after.
         float percent = currentValue / maxValue;
         maxValue = baseValue;
-        maxValue += attributeController.GetAttribute(AttributeController.HP).Value * healthScale / 100;
+        maxValue += attributeController.GetAttribute(AttributeConstants.MaxHealth).Value * healthScale / 100;
         // CDR's Mult times hasteScale is taken as basis points: Mult 10 at scale 200 gives a
         // factor of 1.2.
-        maxValue *= (1 + attributeController.GetAttribute(AttributeController.CDR).Mult * hasteScale / 10000);
+        maxValue *= (1 + attributeController.GetAttribute(AttributeConstants.Cooldown).Mult * hasteScale / 10000);
         // A floor of 1 keeps maxValue from reaching zero, which would break the fill divisions.
         maxValue = Mathf.Max(1, maxValue);
 

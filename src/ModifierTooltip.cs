@@ -24,7 +24,7 @@ public class ModifierTooltip : MonoBehaviour, IPointerDownHandler
 
         if (!string.IsNullOrEmpty(titleKey))
             SideToolTipManager.Instance.UpdateTitle(Lean.Localization.LeanLocalization.GetTranslationText(titleKey));
-        SideToolTipManager.Instance.UpdateSinergiesDisplay();
+        SideToolTipManager.Instance.UpdateSinergiesDisplay(null);
         SideToolTipManager.Instance.levelBarDisplay.gameObject.SetActive(false);
         SideToolTipManager.Instance.DisableTabButtons();
         SideToolTipManager.Instance.Panel.gameObject.SetActive(true);

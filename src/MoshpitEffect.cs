@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using UnityEngine;
     /// <summary>
     /// The charm buff. It moves the host to a team of its own, changes the damage the host takes,

@@ -6,7 +6,6 @@ using DG.Tweening;
 using Data;
 using Lean.Localization;
 using Synergies;
-using UI.ItemFusionCode;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;

@@ -1,5 +1,4 @@
 using System.Collections;
-using BRAVETOR.Attributes;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using BRAVETOR.Utilities;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Automation;
 using UnityEngine;
 using Utility;
 
@@ -46,7 +45,7 @@ public class PenetrationTargeter : ProjectileTargeter
         var target = collision.GetComponent<EntityController>();
 
         // Is not a valid entity!
-        if (!target || target == owner || target.Type != global::TargetType.Enemy || alreadyTargeted.Contains(target))
+        if (!target || target == owner || target.Type != EntityType.Unit || alreadyTargeted.Contains(target))
             return false;
 
         // A target is recorded before the team check, so a target of the wrong team is also never

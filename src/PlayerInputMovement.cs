@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using BRAVETOR.Utilities;
 using UnityEngine.InputSystem;
-using BRAVETOR.Attributes;
 using Utility;
 
 /// <summary>

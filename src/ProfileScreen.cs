@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using TMPro;
-using BRAVETOR.Rooms;
 using UnityEngine.InputSystem;
 
 public class ProfileScreen : MonoBehaviour

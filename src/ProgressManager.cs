@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using BRAVETOR.PartyManagement;
-using TimeInputSystem;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MoreMountains.Tools;
 using Audio;
-using BRAVETOR.Time;
 
 public class ProjectileSkill : BaseSkill, IInjectorReceiver, IEffect
 {

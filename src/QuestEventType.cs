@@ -5,5 +5,6 @@ public enum QuestEventType
     /// </summary>
     Daily,
     Weekly,
-    Event
+    Event,
+    Repeatable
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Powerups;
 using BRAVETOR.PartyManagement.Synergies.Instances;
 using Audio;
 

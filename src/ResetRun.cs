@@ -1,7 +1,4 @@
-using BRAVETOR.Healing;
 using BRAVETOR.PartyManagement;
-using BRAVETOR.Rooms;
-using Powerups;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using BRAVETOR.Levels;

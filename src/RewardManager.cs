@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Audio;
-using DuelClasses;
 using Lean.Localization;
 using TMPro;
 using UnityEngine;

@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Lean.Localization;
-using Game.Tutorial;
 
 public class SaveScreen : MonoBehaviour
 {

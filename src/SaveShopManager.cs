@@ -1,4 +1,3 @@
-using Game.Tutorial;
 using System.Collections.Generic;
 using UnityEngine;
 

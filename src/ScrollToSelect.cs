@@ -3,7 +3,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using System.Collections;
 using UnityEngine.InputSystem;
-using UnityEngine.InputSystem.UI;
 using System.Collections.Generic;
 
 /// <summary>

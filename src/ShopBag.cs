@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Game.Notifications;
-using Game.TimeBomb;
 using Lean.Localization;
 using UnityEngine;
 using UnityEngine.InputSystem;

@@ -55,7 +55,7 @@ public class ShopData : MonoBehaviour, IWickedSaveable
 
     #region Tokens
 
-    public List<(SynergyData synergy, int qty)> GetTokens()
+    public List<(SynergyData tierGO, int count)> GetTokens()
     {
         // Returns a copy, so callers can't change the stored tokens without going through Add or
         // Remove.
@@ -64,7 +64,7 @@ public class ShopData : MonoBehaviour, IWickedSaveable
 
     private void PrintTokens()
     {
-        GetTokens().ForEach((pair) => print(string.Format("{0}: {1}", pair.synergy, pair.qty)));
+        GetTokens().ForEach((pair) => print(string.Format("{0}: {1}", pair.tierGO, pair.count)));
     }
 
     public void AddTokens((SynergyData synergy, int qty) tokenToAdd)

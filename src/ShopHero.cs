@@ -1,14 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Com.LuisPedroFonseca.ProCamera2D.TopDownShooter;
 using Data;
-using Guidelines;
-using I2.Loc;
-using Maui.Core;
-using Maui.Core.PartyMenu;
-using Maui.MainMenu_Rework;
-using MoreMountains.Tools;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;

@@ -1,8 +1,5 @@
 using System.Collections;
-using Com.LuisPedroFonseca.ProCamera2D.TopDownShooter;
 using Data;
-using MoreMountains.Tools;
-using Tools;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;

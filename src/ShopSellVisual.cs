@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Lean.Localization;
-using MoreMountains.Tools;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -74,7 +74,7 @@ public class ShopSellerController : MonoBehaviour
 		}
 		else
 		{
-			ShopData.Instance.SetLocked(status: false);
+			ShopData.Instance.SetLocked(false);
 		}
 		// A fresh, refreshable shop resets the reroll cost to 1; a saved shop keeps its paid-up
 		// cost.
@@ -148,7 +148,7 @@ public class ShopSellerController : MonoBehaviour
             return;
         }
 
-		ShopData.Instance.ClearData(clearGold: true);
+		ShopData.Instance.ClearData(true);
 		shopHeroes.Reroll();
 		shopItems.Reroll();
 		// Without sound, Unlock only resets the lock state; the bounce and unlock sound are
@@ -156,7 +156,7 @@ public class ShopSellerController : MonoBehaviour
 		Unlock(sound: false);
 		if ((bool)rollButton)
 		{
-			rollButton.GetComponent<BounceOnTrigger>().AnimateBounce(resetTurnOff: false);
+			rollButton.GetComponent<BounceOnTrigger>().AnimateBounce(false);
 		}
 		AudioMenuOpener.Play(SoundType.BUTTON_02);
 		ShopHero.OnSameEnergyRefres?.Invoke();
@@ -168,13 +168,13 @@ public class ShopSellerController : MonoBehaviour
 	/// </summary>
 	public void GoldenRerollDirect()
 	{
-		ShopData.Instance.ClearData(clearGold: true);
+		ShopData.Instance.ClearData(true);
 		shopHeroes.GoldenReroll();
 		shopItems.GoldenReroll();
 		Unlock(sound: false);
 		if ((bool)rollButton)
 		{
-			rollButton.GetComponent<BounceOnTrigger>().AnimateBounce(resetTurnOff: false);
+			rollButton.GetComponent<BounceOnTrigger>().AnimateBounce(false);
 		}
 		ShopHero.OnSameEnergyRefres?.Invoke();
 		WickedSaveManager.Instance.SaveAll();
@@ -196,8 +196,8 @@ public class ShopSellerController : MonoBehaviour
         }
 
 		lockController?.SetLocked();
-		unlockButton?.GetComponent<BounceOnTrigger>().AnimateBounce(resetTurnOff: false);
-		ShopData.Instance.SetLocked(status: true);
+		unlockButton?.GetComponent<BounceOnTrigger>().AnimateBounce(false);
+		ShopData.Instance.SetLocked(true);
 		AudioMenuOpener.Play(SoundType.BUTTON_04);
 		WickedSaveManager.Instance.SaveAll();
 	}
@@ -212,9 +212,9 @@ public class ShopSellerController : MonoBehaviour
 		lockController.SetUnlocked();
 		if (sound)
 		{
-			unlockButton?.GetComponent<BounceOnTrigger>().AnimateBounce(resetTurnOff: false);
+			unlockButton?.GetComponent<BounceOnTrigger>().AnimateBounce(false);
 		}
-		ShopData.Instance.SetLocked(status: false);
+		ShopData.Instance.SetLocked(false);
 		if (sound)
 		{
 			AudioMenuOpener.Play(SoundType.BUTTON_05);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FM.FloatingText;
-using MoreMountains.Tools;
 using Synergies;
 using TMPro;
 using UnityEngine;
@@ -90,7 +89,7 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 		}
 		// Once zone 1 is unlocked, or in duel, the starting shop lists the whole hero pool instead
 		// of 3 random picks.
-		if (DuelProgressManager.IsGameModeDuel || ZonesManager.Instance.ZonesData[1].Status != ZonesManager.TypeStatusZone.Locked)
+		if (DuelProgressManager.IsGameModeDuel || ZonesManager.Instance.ZonesData[1].Status != ZoneStates.Locked)
 		{
 			showAllHeroes = true;
 		}
@@ -279,7 +278,7 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 	public void RandomSinergy()
 	{
 		HeroDataManager.RandomizeHeroPool(true, true);
-		if (DuelProgressManager.IsGameModeDuel || ZonesManager.Instance.ZonesData[1].Status != ZonesManager.TypeStatusZone.Locked)
+		if (DuelProgressManager.IsGameModeDuel || ZonesManager.Instance.ZonesData[1].Status != ZoneStates.Locked)
 		{
 			showAllHeroes = true;
 		}
@@ -334,7 +333,7 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 			cells.Clear();
 			// Rebuilding the full list clears ShopData, gold included, before the cells are
 			// recreated.
-			ShopData.Instance.ClearData(clearGold: true);
+			ShopData.Instance.ClearData(true);
 			for (int i = 0; i < heroPool.Count; i++)
 			{
 				HeroDataRework val = UnityEngine.Object.Instantiate(heroPool[i], ShopData.Instance.transform);

@@ -1,11 +1,9 @@
 using DG.Tweening;
 using Lean.Localization;
-using MoreMountains.Tools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
-using UnityEngine.InputSystem.UI;
 using UnityEngine.UI;
 
 /// <summary>

@@ -5,7 +5,6 @@ using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Audio;
-using UI.Menu;
 using Data;
 
 public class ShopkeeperController : MonoBehaviour

@@ -596,7 +596,7 @@ public class SideToolTipManager : MonoBehaviour, IHotkeyObject
     {
 		if (ClassicTooltips.Enabled)
 		{
-			Classic()?.SetHeroRework(heroData, showPets: true);
+			Classic()?.SetHeroRework(heroData, isShop: true);
 			return;
 		}
         BuildHeroContent(heroData);

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using UnityEngine;
-using WelsaZo.Data;
 
 /// <summary>
 /// Singleton holding skin, icon and border catalogs plus the player's owned and equipped state;

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Data;
 using Lean.Localization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using WelsaZo.Data;
 using Random = UnityEngine.Random;
 
 /// <summary>

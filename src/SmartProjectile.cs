@@ -5,14 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Gives movers access to the projectile's body.
-/// </summary>
-public interface IProjectileEntity
-{
-    public Rigidbody2D RigidBody { get; set; }
-}
-
-/// <summary>
 /// A projectile driven by a pluggable mover and targeter; it is destroyed on its first hit that
 /// counts.
 /// </summary>

@@ -1,15 +1,11 @@
 using System;
 using Lean.Localization;
-using TunicUtils;
 using UnityEngine;
-using UnityEngine.Animations;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.InputSystem;
-using UnityUtils;
 using Object = UnityEngine.Object;
 using Data;
-using Sirenix.Serialization;
 using Quaternion = UnityEngine.Quaternion;
 using SynergyTuple = System.ValueTuple<SynergyData, int>;
 

@@ -54,7 +54,7 @@ public class StackIncreaserEffect : EffectBase {
 
         var buffController = owner.GetComponent<BuffController>();
         if (buffController.TryGetBuff(buffId, out var currentBuff)) {
-            Stack((GenericCounterBuff)currentBuff);
+            Stack((GenericCounterBuff)currentBuff, target, owner);
             return;
         }
 
@@ -66,13 +66,13 @@ public class StackIncreaserEffect : EffectBase {
             maxCounter = maxCounter
         }, owner);
 
-        stacksFirst.ForEach(x => x.Activate());
+        stacksFirst.ForEach(x => x.Activate(target, owner));
     }
 
     public override void LoadAttributes(AttributeController attributeController) {
     }
 
-    private void Stack(GenericCounterBuff counterBuff) {
+    private void Stack(GenericCounterBuff counterBuff, EntityController target, EntityController owner) {
         // At or above the cap no stacks are added and no effects run.
         if (counterBuff.counter >= targetCount) {
             return;
@@ -83,11 +83,11 @@ public class StackIncreaserEffect : EffectBase {
         // Example: activationCounter 3, counter 1, adding 1 gives 2, so only stacksGain runs;
         // adding 2 instead reaches 3 and runs stacksMax.
         if (counterBuff.counter < activationCounter) {
-            stacksGain.ForEach(x => x.Activate());
+            stacksGain.ForEach(x => x.Activate(target, owner));
             return;
         }
 
-        stacksMax.ForEach(x => x.Activate());
+        stacksMax.ForEach(x => x.Activate(target, owner));
 
         if (activeSprite) {
             counterBuff.ChangeSprite(activeSprite);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ObroRel.Skin;
 
 /// <summary>
 /// Swaps body sprite, weapon sprite and main colour to match the current sun phase of the shared

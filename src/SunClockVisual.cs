@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ObroRel.Skin;
 
 public class SunClockVisual : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using Synergies;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
-using UnityEngine.InputSystem.UI;
 using UnityEngine.UIElements;
 
 // Classic synergy strip: one column of rows. Each row carries a synergy icon, a 4-segment

@@ -1,14 +1,10 @@
-using TunicUtils;
 
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Lean.Localization;
-using TunicUtils.Parsers;
 using UnityEngine.InputSystem;
 using TMPro;
-using CommonAPI;
-using static IconPanel;
 using static UnityEngine.UI.GridLayoutGroup;
 using Data;
 public class SynergyTooltip : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler

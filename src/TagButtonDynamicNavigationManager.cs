@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sirenix.OdinInspector;
-using Sirenix.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -495,7 +494,7 @@ public class TagButtonEntry
     {
     }
 
-    public TagButtonEntry(string tagKey, TagButtonDynamicNavigation nav)
+    public TagButtonEntry(string tagKey, TagButtonDynamicNavigation nav = null)
     {
         TagKey = tagKey;
         NavigatorRef = nav;

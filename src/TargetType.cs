@@ -5,5 +5,7 @@ public enum TargetType
     /// </summary>
     Enemy,
     Ally,
-    All
+    All,
+    Any,
+    Closest
 }

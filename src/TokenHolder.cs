@@ -1,4 +1,3 @@
-using TunicUtils;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

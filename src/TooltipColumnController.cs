@@ -1,4 +1,3 @@
-using Shapes2D;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.InputSystem;

@@ -311,7 +311,7 @@ public class TooltipManager : MonoBehaviour
 		ClearTexts();
 	}
 
-	public void SetUp(string title, string synergy, string description, string small, float extraSize = 0f)
+	public void SetUp(string title, string synergy, string description = "", string small = "", float extraSize = 0f)
 	{
 		BasicSetup();
 		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
@@ -486,7 +486,7 @@ public class TooltipManager : MonoBehaviour
 							SinergyContext = false;
 							return;
 						}
-						component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText($"{tooltipPresetBasic2.TooltipKey}"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "1"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "2"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "3"), attributeController3), ShrineContext ? SideToolTipManager.SideToolTipType.SHRINES : SideToolTipManager.SideToolTipType.DEFAULTTYPE);
+						component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText($"{tooltipPresetBasic2.TooltipKey}"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "1"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "2"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "3"), attributeController3), ShrineContext ? SideToolTipManager.SideToolTipType.SHRINE : SideToolTipManager.SideToolTipType.DEFAULTTYPE);
 						// ShrineContext only lasts for one basic cell: it is cleared after the
 						// first basic cell is built, so later basic cells in the same tooltip use
 						// DEFAULTTYPE.
@@ -728,7 +728,7 @@ public class TooltipManager : MonoBehaviour
 						string translationText = LeanLocalization.GetTranslationText("skillTitle_" + tooltipPresetSkill.Title, text);
 						// The side type depends on the column index: skills in the first column
 						// count as SKILL, and those in later columns as ITEM.
-						component.SetUpCell(text4 + TooltipTextFormatting.ParseAttributeValue(translationText, attributeController4), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + tooltipPresetSkill.Title, text, ""), attributeController4), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + tooltipPresetSkill.Title, text), attributeController4), "", (num == 0) ? SideToolTipManager.SideToolTipType.SKILL : SideToolTipManager.SideToolTipType.ITEM);
+						component.SetUpCell(text4 + TooltipTextFormatting.ParseAttributeValue(translationText, attributeController4), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + tooltipPresetSkill.Title, text, ""), attributeController4), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + tooltipPresetSkill.Title, text), attributeController4), "", (num == 0) ? SideToolTipManager.SideToolTipType.SKILL : SideToolTipManager.SideToolTipType.ITEMSKILL);
 						break;
 					}
 					case TooltipType.pet:

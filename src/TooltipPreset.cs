@@ -1,12 +1,9 @@
 using System.ComponentModel;
 
-using Cinemachine;
-using TunicUtils;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Lean.Localization;
-using TunicUtils.Parsers;
 using UnityEngine.Rendering;
 using static ClassicTooltips;
 

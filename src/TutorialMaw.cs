@@ -9,12 +9,12 @@ public class TutorialMaw : MonoBehaviour
     bool hideIt;
 
     /// <summary>
-    /// Hidden in the tutorial tier, and also once any hero other than "king" is above level 1, so
+    /// Hidden in the tutorial, and also once any hero other than "king" is above level 1, so
     /// it only appears for a fresh party.
     /// </summary>
     void Start()
     {
-        if (MapGlobalInfo.GetCurrentTier() == ZoneTier.Tutorial)
+        if (WickedSaveManager.CurrentGameMode == GameModeKeys.Tutorial)
         {
             gameObject.SetActive(false);
         }

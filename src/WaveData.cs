@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using FSG.MeshAnimator;
 using Sirenix.OdinInspector;
-using UnityEditor;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 

@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Sirenix.OdinInspector;
 
-using Unity.VisualScripting;
 
 using UnityEngine;
 using UnityEngine.UI;
@@ -141,7 +140,7 @@ public static class WickedExtensions
     /// <summary>
     /// Returns the default when the string is null, malformed or outside the int range.
     /// </summary>
-    public static int ParseDeafult(string toParse, int deafultResult = 0)
+    public static int ParseDeafult(this string toParse, int deafultResult = 0)
     {
         if(Int32.TryParse(toParse, out var result))
             return result;
@@ -149,7 +148,7 @@ public static class WickedExtensions
             return deafultResult;
     }
 
-    public static long ParseDeafultLong(string toParse, long deafultResult = 0)
+    public static long ParseDeafultLong(this string toParse, long deafultResult = 0)
     {
         if (Int64.TryParse(toParse, out var result))
             return result;

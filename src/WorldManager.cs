@@ -26,10 +26,10 @@ public class WorldManager : MonoBehaviour
         yield return null;
 
         // Walks from the last zone backwards and gives initial focus to the first zone that is not
-        // Idle. If every zone is Idle, none gets focus.
+        // Locked. If every zone is Locked, none gets focus.
         for (var n = 1; n <= zones.Count; n++)
         {
-            if (zones[^n].ZoneState == ZoneState.Idle) continue;
+            if (zones[^n].ZoneState == ZoneStates.Locked) continue;
             zones[^n].gameObject.AddComponent<FirstSelect>();
             yield break;
         }

@@ -1,16 +1,5 @@
-using Wickedlib.AudioSystem;
 using System.Collections.Generic;
 using UnityEngine;
-
-public enum ZoneId
-{
-    Forest,
-    Frost,
-    Deep,
-    Koiland,
-    Dreek,
-    Halloween
-}
 
 /// <summary>
 /// Asset describing a zone's content, stages, tooltip text and which zones beating it unlocks.

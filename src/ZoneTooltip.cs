@@ -1,4 +1,3 @@
-using FreedLib;
 using Lean.Localization;
 using TMPro;
 using UnityEngine;

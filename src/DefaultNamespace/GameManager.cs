@@ -1,5 +1,4 @@
 using Attributes;
-using Unity;
 using UnityEngine;
 using Utility;
 

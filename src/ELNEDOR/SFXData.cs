@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace ELNEDOR
+namespace Data
 {
     [CreateAssetMenu(fileName = "New SFX Data", menuName = "SFX Data")]
     public class SFXData : ScriptableObject

@@ -1,4 +1,4 @@
-namespace ELNEDOR
+namespace Data
 {
     /// <summary>
     /// All sound types that the sounds in the game fill
@@ -71,6 +71,73 @@ namespace ELNEDOR
         /// <summary>
         /// Sounds for transitions... umm... i guess...
         /// </summary>
-        Transition//12
+        Transition,//12
+
+        // Menu and shop sounds, played through AudioMenuOpener.Play
+        BUTTON_02,
+        BUTTON_04,
+        BUTTON_05,
+        BUY_1,
+        ButtonHover,
+        ButtonPress,
+        Button_Click,
+        CLICK_LOCK,
+        CLICK_SELECT,
+        CLICK_SWAP,
+        Closed,
+        Denied,
+        Deny,
+        Devour,
+        DragItemToInventoryFromParty,
+        ERROR_03,
+        Error,
+        GRAB,
+        Grab,
+        HOVER,
+        HamburgerOpen,
+        HeroSlotGiven,
+        HexEnter,
+        Hover,
+        HoverOption,
+        HoverSound,
+        Lock,
+        MENU,
+        MENU_BACK,
+        MENU_HOVER,
+        MENU_SELECT,
+        MOUSE_HOVER,
+        MOVEMENT_SELECTOR,
+        NAVIGATE_MENU,
+        NOTPROCEED,
+        NegativeClick,
+        Open,
+        PAIN,
+        SELECT,
+        SFX_MenuError,
+        SWAP_ALTERNATIVE,
+        Select,
+        Selected,
+        SfxHover,
+        ShopTransactionSuccess,
+        TOOLTIP_OPEN,
+        TooltipShow,
+        Toss,
+        UI_ClickBlocked,
+        UI_HEAVY_BUTTON,
+        UI_Hover,
+        UI_HoverObject,
+        UI_NAV,
+        UI_Tick,
+        UiConfirm,
+        Unlock,
+        WOODEN_DISABLED,
+        WOODEN_PRESS,
+        Wax,
+        WrongAction,
+        buttonUI,
+        equip_etched,
+        error,
+        sellCreature,
+        toggle_etched
     }
 }

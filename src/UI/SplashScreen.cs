@@ -1,5 +1,4 @@
 using Heroes;
-using Localization;
 using MoreMountains.Feedbacks;
 using Party;
 using TMPro;

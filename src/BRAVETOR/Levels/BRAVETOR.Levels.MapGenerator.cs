@@ -233,7 +233,7 @@ namespace BRAVETOR.Levels
             {
                 Pos = new Vector2(0, incrementYAxis),
                 CanEnter = false,
-                Type = act == 1 ? NodeTypes.Merchant : NodeTypes.Boss
+                Type = act == 1 ? NodeTypes.Shop : NodeTypes.Boss
             };
             layers.Add(new List<MapNodeData> {startNode});
             List<MapNodeData> previousLayer = layers[0];

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Audio;
 using DG.Tweening;
-using BRAVETOR.HeroManagement;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace BRAVETOR.Utilities
+namespace Utility
 {
     public class DestroyAfterSeconds : MonoBehaviour
     {

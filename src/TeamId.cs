@@ -1,0 +1,9 @@
+/// <summary>
+/// Values of EntityController.Team; -1 is no team.
+/// </summary>
+public enum TeamId
+{
+    Neutral = -1,
+    Party = 1,
+    Enemy = 2
+}

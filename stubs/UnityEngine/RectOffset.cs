@@ -1,0 +1,20 @@
+// Stand-in for Unity's UnityEngine.RectOffset (layout padding): four edges and their sums.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public class RectOffset
+    {
+        [SerializeField] private int m_Left;
+        [SerializeField] private int m_Right;
+        [SerializeField] private int m_Top;
+        [SerializeField] private int m_Bottom;
+
+        public int left { get => m_Left; set => m_Left = value; }
+        public int right { get => m_Right; set => m_Right = value; }
+        public int top { get => m_Top; set => m_Top = value; }
+        public int bottom { get => m_Bottom; set => m_Bottom = value; }
+        public int horizontal => m_Left + m_Right;
+    }
+}

@@ -1,0 +1,134 @@
+// Stand-in for Unity's UnityEngine.SceneManagement.SceneManager: the build's scene list; a load (done at the start of the
+// next frame, like Unity) destroys the roots not kept by DontDestroyOnLoad, makes the new scene active, raises the events.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        internal sealed class SceneInfo
+        {
+            public string name, path;
+            public int buildIndex;
+            public bool loaded = true;
+        }
+
+        private static readonly Dictionary<int, SceneInfo> scenes = new Dictionary<int, SceneInfo>();
+        private static readonly List<(int index, LoadSceneMode mode)> pending = new List<(int, LoadSceneMode)>();
+        internal static readonly List<string> build = new List<string>();
+        private static int nextHandle, activeHandle, firstHandle, ddolHandle;
+
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        public static event Action<Scene, Scene> activeSceneChanged;
+
+        public static int sceneCountInBuildSettings => build.Count;
+        public static Scene GetActiveScene() => new Scene(ActiveHandle);
+
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            if (sceneBuildIndex < 0 || sceneBuildIndex >= build.Count)
+            {
+                Debug.LogError($"Scene with build index {sceneBuildIndex} couldn't be loaded because it is not in the build settings.");
+                return;
+            }
+            pending.Add((sceneBuildIndex, mode));
+        }
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            int index = build.FindIndex(entry => entry == sceneName || Describe(entry, 0).name == sceneName);
+            if (index < 0)
+            {
+                Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been added to the build settings.");
+                return;
+            }
+            LoadScene(index, mode);
+        }
+
+        internal static SceneInfo Info(int handle) => scenes.TryGetValue(handle, out SceneInfo info) ? info : null;
+
+        internal static int ActiveHandle
+        {
+            get
+            {
+                if (activeHandle == 0) activeHandle = firstHandle = Add(Describe(build.Count > 0 ? build[0] : null, 0));
+                return activeHandle;
+            }
+        }
+
+        internal static int DontDestroyHandle
+        {
+            get
+            {
+                if (ddolHandle == 0) ddolHandle = Add(new SceneInfo { name = "DontDestroyOnLoad", path = "", buildIndex = -1 });
+                return ddolHandle;
+            }
+        }
+
+        // An entry with a '/' is a scene path ("Assets/.../Name.unity"); otherwise it is a name under Assets/Scenes/.
+        private static SceneInfo Describe(string entry, int index)
+        {
+            if (entry == null) return new SceneInfo { name = "Untitled", path = "", buildIndex = -1 };
+            if (entry.Contains('/')) return new SceneInfo { name = Path.GetFileNameWithoutExtension(entry), path = entry, buildIndex = index };
+            return new SceneInfo { name = entry, path = "Assets/Scenes/" + entry + ".unity", buildIndex = index };
+        }
+
+        private static int Add(SceneInfo info)
+        {
+            scenes[++nextHandle] = info;
+            return nextHandle;
+        }
+
+        internal static void SetBuild(string[] names)
+        {
+            build.Clear();
+            build.AddRange(names);
+            if (activeHandle == 0 || activeHandle == firstHandle) scenes[ActiveHandle] = Describe(build.Count > 0 ? build[0] : null, 0);
+        }
+
+        internal static void Reset()
+        {
+            scenes.Clear();
+            pending.Clear();
+            activeHandle = firstHandle = ddolHandle = 0;
+        }
+
+        internal static void RaiseFirstLoaded() => Raise(new Scene(ActiveHandle), LoadSceneMode.Single);
+
+        internal static void ProcessLoads()
+        {
+            while (pending.Count > 0)
+            {
+                (int index, LoadSceneMode mode) = pending[0];
+                pending.RemoveAt(0);
+                Scene old = GetActiveScene();
+                if (mode == LoadSceneMode.Single)
+                {
+                    foreach (GameObject g in Engine.gameObjects.ToArray())
+                    {
+                        if (!g.destroyed && g.tr.parentT == null && g.sceneHandle != ddolHandle) Engine.DestroyNow(g);
+                    }
+                    foreach (KeyValuePair<int, SceneInfo> pair in scenes)
+                    {
+                        if (pair.Key != ddolHandle) pair.Value.loaded = false;
+                    }
+                }
+                var loaded = new Scene(Add(Describe(build[index], index)));
+                if (mode == LoadSceneMode.Single) activeHandle = loaded.handle;
+                Raise(loaded, mode);
+                if (mode == LoadSceneMode.Single && activeSceneChanged != null)
+                {
+                    foreach (Action<Scene, Scene> handler in activeSceneChanged.GetInvocationList()) Engine.Guard(() => handler(old, loaded));
+                }
+            }
+        }
+
+        private static void Raise(Scene scene, LoadSceneMode mode)
+        {
+            if (sceneLoaded == null) return;
+            foreach (Action<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList()) Engine.Guard(() => handler(scene, mode));
+        }
+    }
+}

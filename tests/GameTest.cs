@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Base of every test: a fresh engine world, the build's scene list and an empty save folder of its own.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string DataPath;
+    protected readonly List<string> Log = new List<string>();
+
+    protected GameTest()
+    {
+        DataPath = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("PROGRAM_DATA_PATH", DataPath);
+        Engine.OnLog += Log.Add;
+        Engine.Reset();
+        Boot.SetBuildScenes();
+    }
+
+    public virtual void Dispose()
+    {
+        Engine.Reset();
+        Engine.OnLog -= Log.Add;
+        if (Directory.Exists(DataPath))
+        {
+            Directory.Delete(DataPath, true);
+        }
+    }
+}
