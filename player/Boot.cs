@@ -1,4 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using BRAVETOR.Levels;
+using Game.Notifications;
+using Synergies;
+using TMPro;
+using UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 /// <summary>
 /// The engine's part of the start: the build's scene list and the boot scene, built from the game's own classes.
@@ -16,8 +28,238 @@ public static class Boot
         ClassicFolder + "Duel Shop Classic UI", "Duel Combat", "Duel Victory Screen", "Shop Test"
     };
 
+    // Savable managers in load order: what a later FirstLoad reads must be loaded before it.
+    public static readonly Type[] Savables =
+    {
+        typeof(SaveVersion), typeof(SkinManager), typeof(RunStateManager), typeof(FunStuffProgression), typeof(EventSetter),
+        typeof(AccountManager), typeof(DuelServerComs), typeof(DuelRankManager), typeof(DuelLeaderboardManager),
+        typeof(DuelDatabase), typeof(DuelHistoryManager), typeof(QuestManager), typeof(SaveSnippetManager),
+        typeof(AchievementManager), typeof(ZonesManager), typeof(DifficultyManager), typeof(HeroDataManager),
+        typeof(ItemManager), typeof(BagData), typeof(PartyData), typeof(ShopData), typeof(InteractionNodeData),
+        typeof(DuelProgressManager), typeof(MapProgress), typeof(DreekProgressController)
+    };
+
+    // Managers that keep themselves across scenes (their own DontDestroyOnLoad): root objects of the boot scene.
+    public static readonly Type[] Persistent =
+    {
+        typeof(SynergyManager), typeof(ZonesManager), typeof(InputManager), typeof(InputTypeManager), typeof(SkinManager),
+        typeof(ColorManager), typeof(DifficultyManager), typeof(NotificationAlertManager), typeof(WickedAudio),
+        typeof(QuestManager), typeof(InteractionNodeData), typeof(CombatManager),
+        typeof(ItemManager), typeof(CompendiumController), typeof(PartyData), typeof(ProgressManager),
+        typeof(AchievementManager), typeof(DuelPartyData), typeof(EventSetter), typeof(GlobalCursor), typeof(TooltipManager),
+        typeof(ShopData), typeof(TutorialFlow), typeof(GoldPerCombatLayer), typeof(WarningManager), typeof(HeroDataManager),
+        typeof(LanguageManager), typeof(ConfirmScreenManager), typeof(LeanLocalizationGlobal),
+        typeof(BackButtonManager), typeof(AndroidImmersiveMode), typeof(DebugQuickOptions), typeof(SaveManager),
+        typeof(BRAVETOR.Utilities.Persistent), typeof(MapProgress)
+    };
+
+    // Save participants without a DontDestroyOnLoad of their own: inactive children that CoreManagers switches on.
+    public static readonly Type[] CoreChildren =
+    {
+        typeof(BagData), typeof(SaveVersion), typeof(RunStateManager), typeof(FunStuffProgression), typeof(DuelServerComs),
+        typeof(DuelDatabase), typeof(DuelRankManager), typeof(DuelProgressManager), typeof(DuelHistoryManager),
+        typeof(DuelLeaderboardManager), typeof(SaveSnippetManager), typeof(AccountManager), typeof(DreekProgressController)
+    };
+
     public static void SetBuildScenes()
     {
         Engine.SetBuildScenes(Scenes);
     }
+
+    /// <summary>
+    /// Unity's domain reload when play starts: every static field of the game's scripts back to its initial value, then
+    /// the [RuntimeInitializeOnLoadMethod] methods again. A new process has this already; tests call it to start twice.
+    /// </summary>
+    public static void ReloadDomain()
+    {
+        Assembly game = typeof(WickedSaveManager).Assembly;
+        var types = game.GetTypes().Where(t => !t.ContainsGenericParameters && !t.Name.Contains('<')).ToArray();
+        foreach (Type type in types)
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!field.IsLiteral && !field.IsInitOnly)
+                {
+                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                }
+            }
+        }
+        foreach (Type type in types.Where(t => t.TypeInitializer != null))
+        {
+            // Reflection runs a type initializer once only; a call from emitted code runs it again.
+            var rerun = new DynamicMethod("Reload", null, Type.EmptyTypes, type.Module, true);
+            ILGenerator il = rerun.GetILGenerator();
+            il.Emit(OpCodes.Call, type.TypeInitializer);
+            il.Emit(OpCodes.Ret);
+            rerun.Invoke(null, null);
+        }
+        foreach (Type type in types)
+        {
+            foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (method.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute)) && method.GetParameters().Length == 0)
+                {
+                    method.Invoke(null, null);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Builds the boot scene: every object is made inactive, given its inspector data, then switched on in scene order,
+    /// so each Awake finds its serialized references set.
+    /// </summary>
+    public static BootScene BuildBootScene(BootAssets assets = null)
+    {
+        assets ??= new BootAssets();
+        var scene = new BootScene { Assets = assets };
+
+        var camera = scene.Root("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        scene.Root("EventSystem").AddComponent<EventSystem>();
+
+        scene.Add<ConnectionManager>(scene.Root("ConnectionManager"));
+        var saveManager = scene.Add<WickedSaveManager>(scene.Root("WickedSaveManager"));
+
+        var core = scene.Root("CoreManagers");
+        scene.Add<CoreManagers>(core);
+        foreach (Type type in CoreChildren)
+        {
+            scene.Add(type, Child(core, type.Name, false));
+        }
+        foreach (Type type in Persistent)
+        {
+            scene.Add(type, scene.Root(type.Name));
+        }
+
+        var splash = scene.Root("SplashScreen");
+        scene.Add<SplashScreen>(splash).Set("slider", Ui<Slider>(splash, "Slider")).Set("whatIsLoadingText", Ui<TextMeshProUGUI>(splash, "WhatIsLoading"));
+        var levelLoader = scene.Add<LevelLoader>(scene.Root("LevelLoader"));
+        levelLoader.transition = levelLoader.gameObject.AddComponent<Animator>();
+        scene.Add<TermsOfService>(scene.Root("TermsOfService"));
+
+        // The settings and pause canvas.
+        var settings = scene.Root("Settings Canvas");
+        settings.AddComponent<Canvas>();
+        scene.Add<AudioMenuOpener>(settings).Set("audioMenu", Child(settings, "Audio Menu", false)).Set("inputMenu", Child(settings, "Input Menu", false))
+            .Set("buttonsPanel", Child(settings, "Buttons Panel", false)).Set("heroPanel", Child(settings, "Hero Panel", false));
+        var resolution = scene.Add<ScreenResolution>(settings);
+        resolution.gameResolutions = new[] { new ScreenResolution.Resolutions { width = 1920, height = 1080 } };
+        resolution.resolutionText = Ui<TextMeshProUGUI>(settings, "Resolution");
+        resolution.ToggleFullScreen = Ui<Toggle>(settings, "Fullscreen");
+        scene.Add<VsyncFpsType>(settings).Set("display", Ui<TextMeshProUGUI>(settings, "Vsync"));
+        var optionMenu = Child(settings, "Option Menu", false);
+        optionMenu.AddComponent<CanvasGroup>();
+        scene.Add<PauseMenu>(settings).optionMenu = optionMenu;
+
+        scene.Get<SynergyManager>().Set("synergies", assets.Synergies.ToArray());
+        scene.Get<HeroDataManager>().Set("allHeroPool", new List<HeroDataRework>(assets.Heroes)).Set("defaultHeroes", new List<HeroDataRework>(assets.DefaultHeroes));
+        scene.Get<TutorialFlow>().Set("tutorialPrefab", assets.TutorialPrefab);
+        scene.Get<EventSetter>().Event = EventOptions.None;
+        var items = scene.Get<ItemManager>();
+        items.itemList = new List<ItemData>(assets.Items);
+        items.rarityBorders = Enumerable.Range(0, 7).Select(i => BootAssets.Sprite("Rarity " + i)).ToArray();
+        var skins = scene.Get<SkinManager>().Set("heroDataManager", scene.Get<HeroDataManager>());
+        skins.HeroSkins = new Dictionary<string, List<SkinData>>(assets.HeroSkins);
+        var zones = scene.Get<ZonesManager>().Set("zones", new List<ZoneData>(assets.Zones));
+        zones.EventZone = assets.EventZone;
+        scene.Get<AchievementManager>().Achievements = new Dictionary<int, AchievementData>(assets.Achievements);
+
+        var bag = scene.Get<BagData>();
+        bag.ItemHolder = Child(bag.gameObject, "Items").transform;
+        var party = scene.Get<PartyData>();
+        party.HeroHolder = Child(party.gameObject, "Heroes").transform;
+        party.ItemHolder = Child(party.gameObject, "Items").transform;
+
+        var tooltips = scene.Get<TooltipManager>();
+        tooltips.listBase = Child(tooltips.gameObject, "List Base");
+        tooltips.listBase.AddComponent<CanvasGroup>();
+        tooltips.canvas = tooltips.gameObject.AddComponent<Canvas>();
+
+        // The warning popup: a body that navigates, a close button and a button per choice, with one sprite per ButtonColor.
+        var warning = scene.Get<WarningManager>().gameObject;
+        var messageBody = Child(warning, "Message Body", false);
+        messageBody.AddComponent<NavigationManager>();
+        var choices = new List<Button>();
+        for (int i = 1; i <= 3; i++)
+        {
+            choices.Add(LabelledButton(warning, "Button " + i));
+        }
+        scene.Get<WarningManager>().Set("message", Ui<TextMeshProUGUI>(warning, "Message")).Set("messageBody", messageBody)
+            .Set("closeButton", LabelledButton(warning, "Close")).Set("buttons", choices)
+            .Set("buttonSprites", new List<Sprite> { BootAssets.Sprite("Green"), BootAssets.Sprite("Red"), BootAssets.Sprite("Grey"), BootAssets.Sprite("Yellow") });
+
+        var language = scene.Get<LanguageManager>();
+        language.Set("panel", Child(language.gameObject, "Panel", false)).Set("title", Ui<TextMeshProUGUI>(language.gameObject, "Title"));
+        language.languageSelected = Ui<TextMeshProUGUI>(language.gameObject, "Selected");
+
+        var confirm = scene.Get<ConfirmScreenManager>();
+        confirm.MessageBody = Child(confirm.gameObject, "Message Body", false);
+        confirm.messageText = Ui<TextMeshProUGUI>(confirm.gameObject, "Message");
+        confirm.confirmButton = Ui<Button>(confirm.gameObject, "Confirm");
+        confirm.cancelButton = Ui<Button>(confirm.gameObject, "Cancel");
+        confirm.closeButton = Ui<Button>(confirm.gameObject, "Close");
+
+        var savables = new List<Component>();
+        foreach (Type type in Savables)
+        {
+            savables.Add(scene.Get(type));
+        }
+        saveManager.Set("savableComponents", savables);
+
+        foreach (GameObject root in scene.Roots)
+        {
+            root.SetActive(true);
+        }
+        return scene;
+    }
+
+    public static GameObject Child(GameObject parent, string name, bool active = true)
+    {
+        var child = new GameObject(name);
+        child.SetActive(active);
+        child.transform.SetParent(parent.transform);
+        return child;
+    }
+
+    /// <summary>
+    /// A button with its image and its label, as the game's buttons are built.
+    /// </summary>
+    public static Button LabelledButton(GameObject parent, string name)
+    {
+        var button = Ui<Button>(parent, name);
+        button.gameObject.AddComponent<Image>();
+        Ui<TextMeshProUGUI>(button.gameObject, "Label");
+        return button;
+    }
+
+    public static T Ui<T>(GameObject parent, string name) where T : Component => Inspector.Deserialize(Child(parent, name).AddComponent<T>());
+}
+
+/// <summary>
+/// What the boot scene holds, for the tests built on it.
+/// </summary>
+public sealed class BootScene
+{
+    private readonly Dictionary<Type, Component> components = new Dictionary<Type, Component>();
+
+    public BootAssets Assets { get; internal set; }
+    public List<GameObject> Roots { get; } = new List<GameObject>();
+
+    public T Get<T>() where T : Component => (T)Get(typeof(T));
+
+    public Component Get(Type type) => components[type];
+
+    internal GameObject Root(string name)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        Roots.Add(go);
+        return go;
+    }
+
+    internal T Add<T>(GameObject go) where T : Component => (T)Add(typeof(T), go);
+
+    internal Component Add(Type type, GameObject go) => components[type] = Inspector.Deserialize(go.AddComponent(type));
 }

@@ -29,6 +29,8 @@ public static class Program
                 Thread.Sleep(TimeSpan.FromTicks(rest));
             }
         }
+        // Closing the game (Ctrl+C) quits it as closing its window would: OnApplicationQuit runs.
+        Application.Quit();
         return 0;
     }
 }

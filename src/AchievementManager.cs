@@ -8,7 +8,6 @@ using BRAVETOR.Utilities;
 using UnityEngine.Events;
 using Game;
 using Newtonsoft.Json.Linq;
-using static ConnectionManager;
 using Lean.Localization;
 using JetBrains.Annotations;
   

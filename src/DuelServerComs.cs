@@ -269,7 +269,7 @@ public class DuelServerComs : MonoBehaviour, IWickedSaveable {
 
 
     //SERVER COMMS
-    static readonly string uriBase = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DUEL_SERVER_URL")) ? "https://duel-api.example/KingDuel/Duel/" : Environment.GetEnvironmentVariable("DUEL_SERVER_URL");
+    static string uriBase => string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DUEL_SERVER_URL")) ? "https://duel-api.example/KingDuel/Duel/" : Environment.GetEnvironmentVariable("DUEL_SERVER_URL");
     const string uriLogin = "Login";
     const string uriServerData = "ServerData";
     const string uriAdvance = "RunAdvance";

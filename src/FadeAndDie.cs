@@ -49,22 +49,20 @@ public class FadeAndDie : MonoBehaviour
     {
         if (sequence != null) return;
 
+        var duration = fadeOutDuration / Mathf.Max(dieSpeed, 0.01f);
+
         sequence = DOTween.Sequence();
         sequence.AppendInterval(delay);
-
-        var duration = fadeOutDuration / Mathf.Max(dieSpeed, 0.01f);
-        if (Renderers.Length == 0) sequence.AppendInterval(duration);
-
-        for (var i = 0; i < Renderers.Length; i++)
+        // The fades start only after the delay, so they begin from the alpha shown at that moment.
+        sequence.AppendCallback(() =>
         {
-            Renderers[i].DOKill();
-            var fade = Renderers[i].DOFade(0f, duration);
-
-            // The first fade starts after the delay; the others run alongside it.
-            if (i == 0) sequence.Append(fade);
-            else sequence.Join(fade);
-        }
-
+            foreach (var spriteRenderer in Renderers)
+            {
+                spriteRenderer.DOKill();
+                spriteRenderer.DOFade(0f, duration);
+            }
+        });
+        sequence.AppendInterval(duration);
         sequence.AppendCallback(() => Destroy(gameObject));
     }
 }

@@ -14,6 +14,11 @@ public class FadeAndDieImage : MonoBehaviour
     private void OnDestroy()
     {
         sequence?.Kill();
+
+        foreach (var image in GetComponentsInChildren<Image>(true))
+        {
+            image.DOKill();
+        }
     }
 
     /// <summary>
@@ -26,21 +31,20 @@ public class FadeAndDieImage : MonoBehaviour
 
         var images = GetComponentsInChildren<Image>(true);
 
+        var duration = fadeOutDuration / Mathf.Max(dieSpeed, 0.01f);
+
         sequence = DOTween.Sequence();
         sequence.AppendInterval(delay);
-
-        var duration = fadeOutDuration / Mathf.Max(dieSpeed, 0.01f);
-        if (images.Length == 0) sequence.AppendInterval(duration);
-
-        for (var i = 0; i < images.Length; i++)
+        // The fades start only after the delay, so they begin from the alpha shown at that moment.
+        sequence.AppendCallback(() =>
         {
-            images[i].DOKill();
-            var fade = images[i].DOFade(0f, duration);
-
-            if (i == 0) sequence.Append(fade);
-            else sequence.Join(fade);
-        }
-
+            foreach (var image in images)
+            {
+                image.DOKill();
+                image.DOFade(0f, duration);
+            }
+        });
+        sequence.AppendInterval(duration);
         sequence.AppendCallback(() => Destroy(gameObject));
     }
 }

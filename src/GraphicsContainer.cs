@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using UnityEngine.Serialization;
 using BRAVETOR.Tweens;
 using System;
-using Utility;
 
 /// <summary>
 /// Drives a unit's look: skin, main colour, rank star and weapon sprites, facing, hit and heal

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Utility;
 
 [CreateAssetMenu(fileName = "Targeter", menuName = "Projectiles/Penetration Targeter Injector", order = 2)]
 public class PenetrationTargeterInjector : ProjectileTargeterInjector

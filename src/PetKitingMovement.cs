@@ -1,7 +1,6 @@
 using DG.Tweening;
 using System.Collections;
 using UnityEngine;
-using Utility;
 
 /// <summary>
 /// Pet movement: chases the nearest enemy, follows the king if there is no enemy, and flees for a

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-/// <summary>
-/// JSON is written as a tuple but read by the lower-case keys below; the two forms differ.
-/// </summary>
 [JsonConverter(typeof(PlayerCardConverter))]
 public class PlayerCard
 {
@@ -59,10 +56,7 @@ public class PlayerCardConverter : JsonConverter<PlayerCard>
 {
     public override void WriteJson(JsonWriter writer, PlayerCard value, JsonSerializer serializer)
     {
-        (string ID, string name, int icon, int border, int plat, List<RunCard> runs) =  (value.PlayerID, value.PlayerName, value.PlayerIcon, value.PlayerBorder, (int)value.PlayerPlatform, value.Runs);
-        // Serialised as a ValueTuple, so the keys are Item1..Item6, which ReadJson does not read
-        // back.
-        serializer.Serialize(writer, (ID, name, icon, border, plat, runs));
+        serializer.Serialize(writer, new { playerID = value.PlayerID, playerName = value.PlayerName, playerIcon = value.PlayerIcon, playerBorder = value.PlayerBorder, playerPlatform = (int)value.PlayerPlatform, runs = value.Runs });
     }
 
     public override PlayerCard ReadJson(JsonReader reader, System.Type objectType, PlayerCard existingValue, bool hasExistingValue, JsonSerializer serializer)

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using BRAVETOR.Utilities;
 using UnityEngine.InputSystem;
-using Utility;
 
 /// <summary>
 /// Reads combat input each frame and drives the MovementController according to the current move

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utility;
 
 /// <summary>
 /// Moves a unit toward followPoint plus offset, speeding up with distance and stopping inside

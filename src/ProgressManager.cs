@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using BRAVETOR.PartyManagement;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -49,7 +49,7 @@ public static class QuestFactory
 			break;
 		}
 		questSave.ID = text;
-		questSave.EventType = QuestEventType.Daily;
+		questSave.EventType = QuestEventType.Repeatable;
 		// Tier 2 gives 300 reward with goals like 3 wins or 40 nana eliminations.
 		questSave.Reward = dailyRewardCurve.SafeIndex(num);
 		return Create(questSave);

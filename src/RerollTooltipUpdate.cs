@@ -1,4 +1,3 @@
-using Audio;
 using Data;
 using TMPro;
 using UnityEngine;

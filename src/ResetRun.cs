@@ -1,8 +1,6 @@
-using BRAVETOR.PartyManagement;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using BRAVETOR.Levels;
-using BRAVETOR.PartyManagement.Synergies;
 
 public class ResetRun : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
-using Data;
 using System;
 using JetBrains.Annotations;
 using UnityEngine.EventSystems;

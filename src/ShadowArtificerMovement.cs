@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 
-using Utility;
 
 /// <summary>
 /// Target priority, re-evaluated every 0.2 s: first the nearest scrap crate, but only while armor

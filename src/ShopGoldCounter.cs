@@ -1,4 +1,3 @@
-using Data;
 using Lean.Localization;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utility;
 
 /// <summary>
 /// Movement operator that turns off the entity's other operators and walks it toward TauntPosition.

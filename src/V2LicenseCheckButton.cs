@@ -1,4 +1,3 @@
-using Data;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -15,8 +15,11 @@ public abstract class GameTest : IDisposable
     {
         DataPath = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("PROGRAM_DATA_PATH", DataPath);
+        // No test reaches the address the code names: without a stand-in server the calls are refused on this machine.
+        Environment.SetEnvironmentVariable("DUEL_SERVER_URL", "http://127.0.0.1:9/KingDuel/Duel/");
         Engine.OnLog += Log.Add;
         Engine.Reset();
+        Boot.ReloadDomain();
         Boot.SetBuildScenes();
     }
 

@@ -27,6 +27,8 @@ public class DuelServerSettings
     public int PassiveWinPoints = 2;
     public int ReportLimit = 3;
     public int MaxRuns = 20;
+    // Nonzero: every Login is refused with this statusCode (501 lose run progress, 502 login again, 503 both).
+    public int LoginStatus = 0;
     public double SeasonMinutes = 0;
     public string Seed;
     public bool Verbose;
@@ -238,6 +240,8 @@ public sealed class DuelServerInstance : IDisposable
         JObject fail = Check(body, true, out Player p);
         if (fail != null)
             return fail;
+        if (settings.LoginStatus != 0)
+            return Reply(settings.LoginStatus, "Refused (LoginStatus " + settings.LoginStatus + ")");
 
         if (settings.RequireSignature && !p.Signed)
         {

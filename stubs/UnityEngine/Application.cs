@@ -17,7 +17,7 @@ namespace UnityEngine
             }
         }
 
-        public static string version => "1.0.0";
+        public static string version { get; set; } = "1.0.0";
         public static bool isEditor => false;
         public static bool isPlaying => true;
         public static bool isMobilePlatform => false;

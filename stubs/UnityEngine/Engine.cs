@@ -1,8 +1,10 @@
 // Not a Unity type: the frame loop and world state of the engine stand-in, driven by the player program and the tests.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -37,6 +39,7 @@ namespace UnityEngine
         public static void Step()
         {
             if (!initialized) Initialize();
+            SynchronizationContext.SetSynchronizationContext(MainThread);
             inStep = true;
             try
             {
@@ -56,6 +59,7 @@ namespace UnityEngine
                 }
                 FlushStarts();
                 Send(m => m.Update);
+                MainThread.Run();
                 Coroutine.RunPhase(false);
                 Send(m => m.LateUpdate);
                 Coroutine.RunPhase(true);
@@ -126,8 +130,24 @@ namespace UnityEngine
             Time.timeScale = 1f;
             QuitRequested = quitPending = false;
             PlayerPrefs.Reload();
+            MainThread.queue.Clear();
             initialized = false;
             Initialize();
+        }
+
+        // Where awaited work resumes: on the frame loop, after Update, as in Unity.
+        private static readonly FrameContext MainThread = new FrameContext();
+
+        private sealed class FrameContext : SynchronizationContext
+        {
+            internal readonly ConcurrentQueue<(SendOrPostCallback call, object state)> queue = new ConcurrentQueue<(SendOrPostCallback, object)>();
+
+            public override void Post(SendOrPostCallback d, object state) => queue.Enqueue((d, state));
+
+            internal void Run()
+            {
+                for (int n = queue.Count; n > 0 && queue.TryDequeue(out var item); n--) Guard(() => item.call(item.state));
+            }
         }
 
         internal static void Emit(string line) => OnLog?.Invoke(line);

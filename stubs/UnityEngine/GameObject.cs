@@ -141,20 +141,21 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
-            Collect(this, includeInactive, found, true);
+            Collect(this, true, includeInactive, found, true);
             return found.Count > 0 ? found[0] : default;
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
-            Collect(this, includeInactive, found, false);
+            Collect(this, true, includeInactive, found, false);
             return found.ToArray();
         }
 
-        private static bool Collect<T>(GameObject g, bool includeInactive, List<T> found, bool firstOnly)
+        // The object searched from is always searched; below it, inactive objects only with includeInactive.
+        private static bool Collect<T>(GameObject g, bool self, bool includeInactive, List<T> found, bool firstOnly)
         {
-            if (!includeInactive && !g.activeInHierarchy) return false;
+            if (!self && !includeInactive && !g.activeSelf) return false;
             foreach (Component c in g.components)
             {
                 if (c is T t)
@@ -165,7 +166,7 @@ namespace UnityEngine
             }
             foreach (Transform child in g.tr.children)
             {
-                if (Collect(child.go, includeInactive, found, firstOnly) && firstOnly) return true;
+                if (Collect(child.go, false, includeInactive, found, firstOnly) && firstOnly) return true;
             }
             return false;
         }

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using Utility;
 
 namespace BRAVETOR.Tweens
 {

@@ -93,6 +93,8 @@ namespace UnityEngine.SceneManagement
             scenes.Clear();
             pending.Clear();
             activeHandle = firstHandle = ddolHandle = 0;
+            sceneLoaded = null;
+            activeSceneChanged = null;
         }
 
         internal static void RaiseFirstLoaded() => Raise(new Scene(ActiveHandle), LoadSceneMode.Single);
