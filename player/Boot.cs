@@ -31,8 +31,8 @@ public static class Boot
     // Savable managers in load order: what a later FirstLoad reads must be loaded before it.
     public static readonly Type[] Savables =
     {
-        typeof(SaveVersion), typeof(SkinManager), typeof(RunStateManager), typeof(FunStuffProgression), typeof(EventSetter),
-        typeof(AccountManager), typeof(DuelServerComs), typeof(DuelRankManager), typeof(DuelLeaderboardManager),
+        typeof(SaveVersion), typeof(AccountManager), typeof(SkinManager), typeof(RunStateManager), typeof(FunStuffProgression),
+        typeof(EventSetter), typeof(DuelServerComs), typeof(DuelRankManager), typeof(DuelLeaderboardManager),
         typeof(DuelDatabase), typeof(DuelHistoryManager), typeof(QuestManager), typeof(SaveSnippetManager),
         typeof(AchievementManager), typeof(ZonesManager), typeof(DifficultyManager), typeof(HeroDataManager),
         typeof(ItemManager), typeof(BagData), typeof(PartyData), typeof(ShopData), typeof(InteractionNodeData),

@@ -240,6 +240,7 @@ public class HeroDataRework : MonoBehaviour, ItemOwner
     {
         List<ItemData> itemToBag = new List<ItemData>();
 
+        Items[index].EquipItem(entityController, true);
         itemToBag.Add(Items[index]);
         BagData.Instance.SendItemsToBag(itemToBag);
 

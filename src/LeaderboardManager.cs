@@ -87,6 +87,7 @@ public class DuelLeaderboardManager : MonoBehaviour, IWickedSaveable
 
         // Highest points first; opponent selection relies on this descending order.
         playerLeaderboard.Sort((a, b) => a.Points > b.Points ? -1 : 1);
+        OnLeaderboardUpdate?.Invoke();
 
         // Every rebuild restarts the refresh timer, so there is at most one pending fetch,
         // scheduled five minutes after the latest update.

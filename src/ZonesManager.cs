@@ -340,11 +340,14 @@ public class ZonesManager : MonoBehaviour, IWickedSaveable
 
     /// <summary>
     /// Statuses are rebuilt from scratch each load: first zone unlocked, rest locked, then opened
-    /// by boss achievements rather than read from the save.
+    /// by boss achievements rather than read from the save. Crowns and badges start empty, so a
+    /// slot without them does not keep the previous slot's.
     /// </summary>
     public void SlotLoad()
     {
         ZonesData = new List<Zone>();
+        crownData = new Dictionary<ZoneId, Dictionary<string, CrownDataPoint>>();
+        ZoneNotification = new Dictionary<ZoneId, bool>();
 
         for (var i = ZonesData.Count; i < zones.Count; i++)
         {

@@ -27,9 +27,17 @@ public abstract class GameTest : IDisposable
     {
         Engine.Reset();
         Engine.OnLog -= Log.Add;
-        if (Directory.Exists(DataPath))
+        // A download still finishing on another thread may write into the folder while it is deleted.
+        for (int attempt = 0; attempt < 5 && Directory.Exists(DataPath); attempt++)
         {
-            Directory.Delete(DataPath, true);
+            try
+            {
+                Directory.Delete(DataPath, true);
+            }
+            catch (IOException)
+            {
+                System.Threading.Thread.Sleep(200);
+            }
         }
     }
 }

@@ -39,6 +39,7 @@ namespace UnityEngine
         public static void Step()
         {
             if (!initialized) Initialize();
+            SynchronizationContext caller = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(MainThread);
             inStep = true;
             try
@@ -77,6 +78,7 @@ namespace UnityEngine
             {
                 Time.inFixedStep = false;
                 inStep = false;
+                SynchronizationContext.SetSynchronizationContext(caller);
             }
             Time.frameCount++;
             Time.timeD += FrameTime * Time.timeScale;
@@ -259,6 +261,8 @@ namespace UnityEngine
                 foreach (MonoBehaviour mb in list)
                 {
                     if (mb.destroyed || mb.started || !mb.enableNotified) continue;
+                    // An object destroyed before its first frame (e.g. by its own Awake) never starts.
+                    if (destroyQueue.Contains(mb) || destroyQueue.Contains(mb.gameObject)) continue;
                     mb.started = true;
                     mb.Call(mb.Msg.Start);
                 }

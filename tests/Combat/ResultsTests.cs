@@ -1,0 +1,88 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Combat
+{
+    public class ResultsTests : CombatTest
+    {
+        private static string Title(EndCombatHudController screen) => ((TMP_Text)Inspector.Get(screen, "mainText")).text;
+
+        private static Button Continue(EndCombatHudController screen) => (Button)Inspector.Get(screen, "continueButton");
+
+        [Fact]
+        public void AWonFightPaysGoldAndTheMvpTokenThenContinuesToTheShop()
+        {
+            Enemy(Goblin(5), "goblin");
+            Zone.Stage1 = Stage(0, new[] { Wave("a: 2 goblin\n-/a/-\n-/-/-\n-/-/-") });
+            EnterZone();
+            HeroDataRework champ = Hero("champ", Fighter());
+            SetParty(KingUnit(1000), champ);
+            int gold = ShopData.Instance.Gold;
+            Lean.Localization.LeanLocalization.AddPhrase("EN", "Victory", "Victory!");
+
+            StartFight(CombatDifficulties.Normal1);
+            Assert.True(Engine.RunUntil(() => ResultsScreen, 1800));
+
+            EndCombatHudController screen = ResultsScreen;
+            Assert.Equal("Victory!", Title(screen));
+            Assert.Equal(gold + 7, ShopData.Instance.Gold);
+            var (synergy, count) = Assert.Single(ShopData.Instance.GetTokens().Where(t => t.count > 0));
+            Assert.Contains(synergy, champ.HeroSynergies);
+            Assert.Equal(1, count);
+            Click(Continue(screen));
+            Assert.True(Engine.RunUntil(() => ActiveScene == "Shop Rework", 600));
+            Assert.Empty(Exceptions);
+        }
+    
+        [Fact]
+        public void TheKingsDeathLosesTheFightAndEndsTheRun()
+        {
+            Enemy(Goblin(1000, 10), "goblin");
+            Zone.Stage1 = Stage(0, new[] { Wave("a: 1 goblin\n-/a/-\n-/-/-\n-/-/-") });
+            EnterZone();
+            SetParty(KingUnit(5), Hero("champ", Unit("Squire", 5, "hero")));
+            RunStateManager.SetRunReset(false);
+            HeroDataRework runKing = PartyData.Instance.GetHeroInPosition(4);
+            int gold = ShopData.Instance.Gold;
+
+            StartFight(CombatDifficulties.Normal1);
+            Assert.True(Engine.RunUntil(() => ResultsScreen, 1800));
+            Assert.False(KingController.Instance);
+            Assert.Equal(gold, ShopData.Instance.Gold);
+            Assert.False(CombatManager.Instance.CombatVictory);
+
+            Click(Continue(ResultsScreen));
+            Assert.True(Engine.RunUntil(() => ActiveScene == "VictoryScreen", 600));
+            // The run starts over: a new king and no heroes.
+            Assert.NotSame(runKing, PartyData.Instance.GetHeroInPosition(4));
+            Assert.Null(PartyData.Instance.GetHeroInPosition(0));
+            Assert.Empty(Exceptions);
+        }
+
+        [Fact]
+        public void BeatingTheBossCompletesTheZoneAndEndsTheRunInVictory()
+        {
+            Enemy(Goblin(5), "goblin");
+            Zone.StageBoss = Stage(0, new TextAsset[0], null, new[] { Wave("a: 1 goblin\n-/a/-\n-/-/-\n-/-/-") });
+            EnterZone();
+            SetParty(KingUnit(1000), Hero("champ", Fighter()));
+            int xp = AccountManager.GetCurrentXP();
+
+            CombatManager.Instance.LoadBossSpawn();
+            GoToCombat();
+            Assert.True(Engine.RunUntil(() => ResultsScreen, 1800));
+            Assert.True(CombatManager.Instance.CombatVictory);
+            Assert.True(AccountManager.GetCurrentXP() > xp || AccountManager.GetLevel() > 1);
+            Assert.Equal(1, ZonesManager.GetHeroCrowns("champ")[0].Quantity);
+
+            Click(Continue(ResultsScreen));
+            Assert.True(Engine.RunUntil(() => ActiveScene == "VictoryScreen", 600));
+            Assert.Equal(ZoneStates.Beaten, ZonesManager.Instance.GetZoneStatus(Zone));
+            Assert.Equal(ZoneStates.Unlocked, ZonesManager.Instance.GetZoneStatus(Zone.LockedZones[0]));
+            Assert.Empty(Exceptions);
+        }
+    }
+}

@@ -1,0 +1,290 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Audio;
+using Lean.Localization;
+using TMPro;
+using UnityEditor.Events;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Events;
+using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.Controls;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Settings
+{
+    /// <summary>
+    /// Starts the program as the player does and builds, as the scenes would, the option widgets, menus and panels
+    /// the settings jobs go through. A restart keeps the data folder (and so PlayerPrefs), as a second run would.
+    /// </summary>
+    public abstract class SettingsTest : GameTest
+    {
+        protected BootScene Scene;
+        private readonly List<InputDevice> devices = new List<InputDevice>();
+        private readonly DuelServerInstance server = DuelServerHost.Start("http://127.0.0.1:0", new DuelServerSettings());
+
+        protected SettingsTest()
+        {
+            Environment.SetEnvironmentVariable("DUEL_SERVER_URL", server.ApiUrl);
+            FreshProcess();
+            Log.Clear();
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            devices.ForEach(InputSystem.RemoveDevice);
+            Environment.SetEnvironmentVariable("DUEL_SERVER_URL", null);
+            server.Dispose();
+            FreshProcess();
+        }
+
+        /// <summary>
+        /// What a new run of the program starts with: the game's statics back to their initial values, no input
+        /// action or input listener of an earlier run still there, and the language read again from PlayerPrefs.
+        /// </summary>
+        private static void FreshProcess()
+        {
+            var enabled = (IList)typeof(InputAction).GetField("enabledActions", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            foreach (InputAction action in enabled.Cast<InputAction>().ToArray())
+            {
+                action.Disable();
+            }
+            // Fresh devices: an earlier run's key and button presses are dated by its own frame count.
+            InputSystem.RemoveDevice(Keyboard.current);
+            InputSystem.AddDevice<Keyboard>();
+            InputSystem.RemoveDevice(Mouse.current);
+            InputSystem.AddDevice<Mouse>();
+            object anyButton = typeof(InputSystem).GetField("anyButtonPress", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            ((IList)anyButton.GetType().GetField("observers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(anyButton)).Clear();
+            typeof(InputSystem).GetField("onEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(LeanLocalization).GetField("currentLanguage", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Screen.SetResolution(1920, 1080, true);
+            Application.targetFrameRate = -1;
+            Application.version = "1.0.0";
+            QualitySettings.vSyncCount = 1;
+            Cursor.SetCursor(null, Vector2.zero, CursorMode.Auto);
+            Boot.ReloadDomain();
+        }
+
+        protected static bool InMenu => WickedSaveManager.Instance && WickedSaveManager.Instance.DoneLoading && SceneManager.GetActiveScene().name == "Menu";
+
+        /// <summary>
+        /// The boot scene (plus the settings canvas's volume holder and the music player), then frames until the menu.
+        /// setUp runs on the scene before its first frame, where inspector data that Start reads goes.
+        /// </summary>
+        protected void Start(Action<BootScene> setUp = null)
+        {
+            Scene = Boot.BuildBootScene();
+            Scene.Get<AudioMenuOpener>().gameObject.AddComponent<AudioVolumes>();
+            Build<MusicManager>(null, "Music", ("music", AudioClip.Create("Theme", 1, 1, 1000, false)));
+            var confirm = Scene.Get<ConfirmScreenManager>();
+            if (!confirm.MessageBody.GetComponent<NavigationManager>())
+            {
+                // The boot's confirm popup lacks the body's navigation, the button labels that CallConfirmScreen uses,
+                // and the scene's wiring of cancel and close to hide the body.
+                GameObject body = confirm.MessageBody;
+                body.AddComponent<NavigationManager>();
+                Ui<TextMeshProUGUI>(confirm.confirmButton.gameObject, "Label");
+                Ui<TextMeshProUGUI>(confirm.cancelButton.gameObject, "Label");
+                confirm.cancelButton.onClick.AddListener(() => body.SetActive(false));
+                confirm.closeButton.onClick.AddListener(() => body.SetActive(false));
+            }
+            setUp?.Invoke(Scene);
+            Assert.True(Engine.RunUntil(() => InMenu, 600));
+            // The opponents' files download in the background; they land before the test goes on (and its folder goes).
+            DateTime end = DateTime.UtcNow.AddSeconds(5);
+            while (!(BracketReady("UpToDateRanked") && BracketReady("UpToDateUnranked")) && DateTime.UtcNow < end)
+            {
+                Engine.Step();
+                Thread.Sleep(1);
+            }
+            SceneBasics();
+            Engine.RunFrames(3);
+        }
+
+        /// <summary>
+        /// The camera and event system of the scene now loaded, as each scene holds its own.
+        /// </summary>
+        protected static void SceneBasics()
+        {
+            var camera = new GameObject("Main Camera").AddComponent<Camera>();
+            camera.tag = "MainCamera";
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+        }
+
+        private static bool BracketReady(string flag) => (bool)typeof(DuelDatabase).GetField(flag, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
+        protected void Restart(Action<BootScene> setUp = null)
+        {
+            Engine.Reset();
+            Boot.SetBuildScenes();
+            FreshProcess();
+            Start(setUp);
+        }
+
+        protected void AssertRanClean()
+        {
+            string[] exceptions = Log.Where(line => line.StartsWith("Exception:")).ToArray();
+            Assert.True(exceptions.Length == 0, string.Join("\n", exceptions));
+        }
+
+        protected static T Ui<T>(GameObject parent, string name) where T : Component => Boot.Ui<T>(parent, name);
+
+        /// <summary>
+        /// A component on a new object, given its inspector data before it wakes (a root object when parent is null).
+        /// </summary>
+        protected static T Build<T>(GameObject parent, string name, params (string field, object value)[] fields) where T : Component
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            if (parent)
+            {
+                go.transform.SetParent(parent.transform);
+            }
+            T component = Inspector.Deserialize(go.AddComponent<T>());
+            foreach ((string field, object value) in fields)
+            {
+                component.Set(field, value);
+            }
+            go.SetActive(true);
+            return component;
+        }
+
+        /// <summary>
+        /// A button whose onClick the scene wires to call (a call with an argument, as the inspector's static argument).
+        /// </summary>
+        protected static Button Button(GameObject parent, string name, UnityAction call)
+        {
+            Button button = Boot.LabelledButton(parent, name);
+            if (call.Target is UnityEngine.Object)
+            {
+                UnityEventTools.AddPersistentListener(button.onClick, call);
+            }
+            else
+            {
+                button.onClick.AddListener(call);
+            }
+            return button;
+        }
+
+        protected static void Click(Component target)
+        {
+            ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            Engine.Step();
+        }
+
+        protected static void PointerEnter(Component target) =>
+            ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+
+        /// <summary>
+        /// A message the engine sends by name, such as OnApplicationFocus.
+        /// </summary>
+        protected static void Message(Component target, string message, params object[] args) =>
+            target.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
+
+        protected static void Phrases(string language, params (string name, string text)[] phrases)
+        {
+            foreach ((string name, string text) in phrases)
+            {
+                LeanLocalization.AddPhrase(language, name, text);
+            }
+            LeanLocalization.UpdateTranslations();
+        }
+
+        protected static void Press(ButtonControl key)
+        {
+            key.Press();
+            Engine.Step();
+            key.Release();
+        }
+
+        protected static Keyboard Keys => Keyboard.current;
+
+        protected Gamepad AddGamepad()
+        {
+            var pad = InputSystem.AddDevice<Gamepad>();
+            devices.Add(pad);
+            return pad;
+        }
+
+        /// <summary>
+        /// The options page of the settings canvas (its audio menu), as the scene holds it.
+        /// </summary>
+        protected sealed class Options
+        {
+            public Slider Music, Effect, Shop, Bard, FontSize;
+            public Toggle Fullscreen, DamageNumbers, Screenshake, ReducedUI, ClassicTooltips, BigCursor, PauseOutFocus, HideNick, RestoreSteam;
+            public Button NextResolution, PrevResolution, NextVsync, NextInput, PrevInput, Zoom, AdvancedTooltips, OpenLanguages;
+            public ToggleController ZoomMarker;
+            public Image AdvancedMarker;
+            public Texture2D BigCursorTexture;
+        }
+
+        protected Options BuildOptions()
+        {
+            GameObject page = (GameObject)Inspector.Get(Scene.Get<AudioMenuOpener>(), "audioMenu");
+            var o = new Options();
+            o.Music = Ui<Slider>(page, "Music");
+            o.Effect = Ui<Slider>(page, "Effect");
+            o.Shop = Ui<Slider>(page, "Shop");
+            o.Bard = Ui<Slider>(page, "Bard");
+            Build<AudioPanelUI>(page, "Audio", ("musicSlider", o.Music), ("effectSlider", o.Effect), ("shopSlider", o.Shop), ("bardSlider", o.Bard));
+
+            ScreenResolution resolution = Scene.Get<ScreenResolution>();
+            o.Fullscreen = resolution.ToggleFullScreen;
+            Build<SetFullscreenToggleOnActivate>(page, "Fullscreen Mirror", ("manager", resolution), ("MyToggle", o.Fullscreen));
+            o.NextResolution = Button(page, "Next Resolution", resolution.NextResolution);
+            o.PrevResolution = Button(page, "Prev Resolution", resolution.PrevResolution);
+            o.NextVsync = Button(page, "Next Vsync", Scene.Get<VsyncFpsType>().NextVsyncOption);
+            o.NextInput = Button(page, "Next Input", Scene.Get<InputTypeManager>().NextInput);
+            o.PrevInput = Button(page, "Prev Input", Scene.Get<InputTypeManager>().PrevInput);
+            o.OpenLanguages = Button(page, "Languages", page.AddComponent<LanguageChangeWithTrigger>().OpenLanguageMenu);
+
+            o.DamageNumbers = Ui<Toggle>(page, "Damage Numbers");
+            Build<SetDamageNumbersOnActivate>(page, "Damage Numbers Option", ("myToggle", o.DamageNumbers));
+            o.Screenshake = Ui<Toggle>(page, "Screenshake");
+            Build<SetScrenshakeOnActivate>(page, "Screenshake Option", ("myToggle", o.Screenshake));
+            o.ZoomMarker = Build<ToggleController>(page, "Zoom Marker", ("marker", Ui<Image>(page, "Zoom Check")));
+            var zoom = Build<SetZoomOnActivate>(page, "Zoom Option", ("toggle", o.ZoomMarker), ("state", true));
+            o.Zoom = Button(page, "Zoom", zoom.Toggle);
+            o.ReducedUI = Ui<Toggle>(page, "Reduced UI");
+            Build<ReducedUIToogle>(page, "Reduced UI Option", ("myToggle", o.ReducedUI));
+            o.FontSize = Ui<Slider>(page, "Font Size");
+            Build<SliderFontSize>(page, "Font Size Option", ("mySlider", o.FontSize));
+            o.AdvancedMarker = Ui<Image>(page, "Advanced Check");
+            o.AdvancedTooltips = Button(page, "Advanced Tooltips", Build<AdvancedTooltipsSettings>(page, "Advanced Option", ("marker", o.AdvancedMarker)).Toggle);
+            o.ClassicTooltips = Ui<Toggle>(page, "Classic Tooltips");
+            Build<ClassicTooltipsSettings>(page, "Classic Option", ("toggle", o.ClassicTooltips));
+            o.BigCursor = Ui<Toggle>(page, "Bigger Cursor");
+            o.BigCursorTexture = new Texture2D(64, 64);
+            Build<SetBiggerCursorOnActive>(page, "Cursor Option", ("setBigCurtor_Toggle", o.BigCursor), ("bigCursorTexture", o.BigCursorTexture),
+                ("defaultCursorTexture", new Texture2D(32, 32)));
+            o.PauseOutFocus = Ui<Toggle>(page, "Pause Out Of Focus");
+            Build<PositivityMode>(page, "Focus Option", ("myToggle", o.PauseOutFocus));
+            o.HideNick = Ui<Toggle>(page, "Hide Nick");
+            Build<PauseGenericToogleOption>(page, "Hide Nick Option", ("optionKey", "HidePlayerNickOnDuel"), ("genericToggle", o.HideNick));
+            o.RestoreSteam = Ui<Toggle>(page, "Restore Steam");
+            Build<RestoreSteamAchievementsMenuToogle>(page, "Restore Option", ("myToggle", o.RestoreSteam),
+                ("toggle", Build<ToggleController>(page, "Restore Marker", ("marker", Ui<Image>(page, "Restore Check")))));
+            return o;
+        }
+
+        /// <summary>
+        /// The menu's options button: it opens the pause canvas with its options page.
+        /// </summary>
+        protected Options OpenOptions()
+        {
+            Options options = BuildOptions();
+            Click(Button(new GameObject("Menu Canvas"), "Options", PauseMenu.Instance.StartedPauseScreen));
+            Engine.RunFrames(2);
+            return options;
+        }
+    }
+}
