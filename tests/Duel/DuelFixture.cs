@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Text;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using TMPro;
@@ -171,9 +173,15 @@ namespace Tests.Duel
         }
 
         /// <summary>
-        /// Waits for the start's download of the unranked bracket to be merged into the local file.
+        /// Waits for the start to have merged the unranked bracket file that the server names now.
         /// </summary>
-        protected void WaitForBracket() => Until(() => (bool)Field(typeof(DuelDatabase), "UpToDateUnranked"));
+        protected void WaitForBracket()
+        {
+            using var http = new HttpClient();
+            var ask = new StringContent("{\"info\":0}", Encoding.UTF8, "application/json");
+            string name = (string)JObject.Parse(http.PostAsync(Server.ApiUrl + "ServerData", ask).Result.Content.ReadAsStringAsync().Result)["brackets"]["bronze"]["fileName"];
+            Until(() => (string)Field(typeof(DuelDatabase), "bracketFileNameUnranked") == name && (bool)Field(typeof(DuelDatabase), "UpToDateUnranked"));
+        }
 
         /// <summary>
         /// Runs frames until done, at most a few hundred a second so that server replies arrive within the game's
@@ -262,6 +270,16 @@ namespace Tests.Duel
         }
 
         /// <summary>
+        /// Goes into the next duel fight, as the shop's play button does, and waits for its scene.
+        /// </summary>
+        protected void GoToFight()
+        {
+            CombatSpawner before = CombatSpawner.Instance;
+            LevelLoader.Instance.GoToScene("Duel Combat");
+            Until(() => CombatSpawner.Instance && CombatSpawner.Instance != before);
+        }
+
+        /// <summary>
         /// A roster hero as its prefab holds it, with the unit its duels spawn: identity, stats with health, looks and
         /// health.
         /// </summary>
@@ -276,6 +294,7 @@ namespace Tests.Duel
             hero.gameObject.AddComponent<AttributeController>();
             hero.gameObject.AddComponent<SkinController>().HeroSkinID = id;
             hero.gameObject.AddComponent<TooltipAttributeOperator>();
+            Inspector.Deserialize(hero);
             var unit = BootAssets.Prefab(id + " (Duel)");
             hero.DuelPrefab = unit.AddComponent<EntityController>();
             Inspector.Deserialize(unit.AddComponent<AttributeController>()).Set("startingKeyValues", new List<AttKeyValue> { new AttKeyValue { Key = "hp", Value = new AttributeValue(50) } });

@@ -20,8 +20,7 @@ namespace Tests.Duel
             DuelProgressManager.Instance.TurnVictory();
             DuelHero("imp");
 
-            LevelLoader.Instance.GoToScene("Duel Combat");
-            Until(() => ActiveScene == "Duel Combat");
+            GoToFight();
             Assert.Single(DuelDatabase.GetPlayerCurrentRun().Turns);
             Assert.Equal("archer", DuelDatabase.GetPlayerCurrentRun().Turns[0].Front.ID);
             Assert.Equal("Variant Object 1(Clone)", Object.FindObjectsOfType<Transform>().Single(t => t.name.StartsWith("Variant Object")).name);
@@ -29,12 +28,10 @@ namespace Tests.Duel
             Assert.Null(DuelSpawnerHub.GetDuelSpawner(true).GetSpawnedHeroAtPosition(0));
             Engine.RunSeconds(0.2f);
             EntityController mine = DuelSpawnerHub.GetDuelSpawner(true).GetSpawnedHeroAtPosition(0);
-            Assert.True(mine != null, string.Join("\n", Log.TakeLast(40)));
             EntityController theirs = DuelSpawnerHub.GetDuelSpawner(false).GetSpawnedHeroAtPosition(0);
-            Assert.True(theirs != null, string.Join("\n", Log.TakeLast(40)));
             Assert.Equal(("archer (Duel)(Clone)", 1), (mine.name, mine.Team));
             Assert.Equal(("imp (Duel)(Clone)", 2), (theirs.name, theirs.Team));
-            Assert.Equal(4, DuelSpawnerHub.GetDuelSpawner(true).GetRegisteredEntities().Count + DuelSpawnerHub.GetDuelSpawner(false).GetRegisteredEntities().Count + 2);
+            Assert.Equal((1, 1), (DuelSpawnerHub.GetDuelSpawner(true).GetRegisteredEntities().Count, DuelSpawnerHub.GetDuelSpawner(false).GetRegisteredEntities().Count));
 
             int gold = ShopData.Instance.Gold;
             CombatSpawner.Instance.DuelWin();
@@ -42,6 +39,55 @@ namespace Tests.Duel
             Assert.True(ShopData.Instance.Gold > gold);
             Assert.Empty(DuelHistoryManager.GetFullRunHistory());
             AssertRanClean();
+        }
+
+        // Two lives and ten turns: a lost fight costs a life and the run goes on; the second loss ends the run, which
+        // is recorded in the history and the runs to upload; the tenth fight ends the run either way, a win there
+        // winning it.
+        [Fact]
+        public void TwoLostFightsOrTheTenthFightEndTheRun()
+        {
+            Play(new DuelServerSettings { Seed = Seed(Rival("76561198000000002", "Rival", "Bronze", 1, Enumerable.Repeat("imp", 10).ToArray())) });
+            WaitForBracket();
+            EnterDuels();
+            Recruit("archer", 0);
+            DuelHero("imp");
+            DuelProgressManager.Instance.TurnVictory();
+            Fight(false);
+            Assert.Equal((3, 1), (DuelProgressManager.CurrentTurn, DuelProgressManager.CurrentLives));
+            Assert.Empty(DuelHistoryManager.GetFullRunHistory());
+
+            Fight(false);
+            Assert.Equal((1, 2), (DuelProgressManager.CurrentTurn, DuelProgressManager.CurrentLives));
+            Assert.Equal(new[] { (3, false) }, DuelHistoryManager.GetFullRunHistory().Select(m => (m.Round, m.Victory)));
+            Assert.Equal(new[] { false }, DuelDatabase.GetPlayerRuns().Select(r => r.Victory));
+
+            foreach (bool win in new[] { false, true })
+            {
+                for (int turn = 1; turn < DuelProgressManager.MaxTurns; turn++)
+                {
+                    DuelProgressManager.Instance.TurnVictory();
+                }
+                Fight(win);
+                Assert.Equal((1, 2), (DuelProgressManager.CurrentTurn, DuelProgressManager.CurrentLives));
+            }
+            Assert.Equal(new[] { (10, true), (10, false), (3, false) }, DuelHistoryManager.GetFullRunHistory().Select(m => (m.Round, m.Victory)));
+            Assert.Equal(50, DuelRankManager.CurrentPoints);
+            AssertRanClean();
+        }
+
+        private void Fight(bool win)
+        {
+            GoToFight();
+            Engine.RunSeconds(3.1f);
+            if (win)
+            {
+                CombatSpawner.Instance.DuelWin();
+            }
+            else
+            {
+                CombatSpawner.Instance.DuelLose();
+            }
         }
     }
 }

@@ -35,7 +35,9 @@ namespace Tests.Duel
                 .Set("playerSoloCell", Boot.Child(board, "Steam Me").AddComponent<LeaderboardCell>());
             board.SetActive(true);
 
+            int built = Time.frameCount; int updated = -1; DuelLeaderboardManager.OnLeaderboardUpdate += () => updated = Time.frameCount;
             Until(() => DuelLeaderboardManager.Instance.GetFullLeaderboard().Count == 4);
+            Assert.True(rows.GetComponentsInChildren<LeaderboardCellMixed>().Length == 4, $"built {built} updated {updated}\n" + string.Join("\n", Log.TakeLast(30)));
             Assert.Equal(new[] { "Ann", "Bob", "Cid", "Dee" }, DuelLeaderboardManager.Instance.GetFullLeaderboard().Select(p => p.PlayerInfo.PlayerName));
             Assert.Equal(new[] { "Ann", "Bob", "Cid", "Dee" }, rows.GetComponentsInChildren<LeaderboardCellMixed>().Select(c => ((TMP_Text)Inspector.Get(c, "playerName")).text));
             Engine.RunFrames(5);

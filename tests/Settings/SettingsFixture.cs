@@ -221,7 +221,7 @@ namespace Tests.Settings
         {
             public Slider Music, Effect, Shop, Bard, FontSize;
             public Toggle Fullscreen, DamageNumbers, Screenshake, ReducedUI, ClassicTooltips, BigCursor, PauseOutFocus, HideNick, RestoreSteam;
-            public Button NextResolution, PrevResolution, NextVsync, NextInput, PrevInput, Zoom, AdvancedTooltips, OpenLanguages;
+            public Button NextResolution, PrevResolution, NextVsync, PrevInput, Zoom, AdvancedTooltips, OpenLanguages;
             public ToggleController ZoomMarker;
             public Image AdvancedMarker;
             public Texture2D BigCursorTexture;
@@ -243,7 +243,6 @@ namespace Tests.Settings
             o.NextResolution = Button(page, "Next Resolution", resolution.NextResolution);
             o.PrevResolution = Button(page, "Prev Resolution", resolution.PrevResolution);
             o.NextVsync = Button(page, "Next Vsync", Scene.Get<VsyncFpsType>().NextVsyncOption);
-            o.NextInput = Button(page, "Next Input", Scene.Get<InputTypeManager>().NextInput);
             o.PrevInput = Button(page, "Prev Input", Scene.Get<InputTypeManager>().PrevInput);
             o.OpenLanguages = Button(page, "Languages", page.AddComponent<LanguageChangeWithTrigger>().OpenLanguageMenu);
 
