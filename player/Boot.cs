@@ -160,6 +160,7 @@ public static class Boot
         var items = scene.Get<ItemManager>();
         items.itemList = new List<ItemData>(assets.Items);
         items.rarityBorders = Enumerable.Range(0, 7).Select(i => BootAssets.Sprite("Rarity " + i)).ToArray();
+        items.Set("rarityColor", Enumerable.Repeat(Color.white, 7).ToArray());
         var skins = scene.Get<SkinManager>().Set("heroDataManager", scene.Get<HeroDataManager>());
         skins.HeroSkins = new Dictionary<string, List<SkinData>>(assets.HeroSkins);
         var zones = scene.Get<ZonesManager>().Set("zones", new List<ZoneData>(assets.Zones));
@@ -171,6 +172,7 @@ public static class Boot
         var party = scene.Get<PartyData>();
         party.HeroHolder = Child(party.gameObject, "Heroes").transform;
         party.ItemHolder = Child(party.gameObject, "Items").transform;
+        party.Set("kingPrefab", assets.Heroes.FirstOrDefault(h => h.ID == "king"));
 
         var tooltips = scene.Get<TooltipManager>();
         tooltips.listBase = Child(tooltips.gameObject, "List Base");
@@ -196,9 +198,10 @@ public static class Boot
 
         var confirm = scene.Get<ConfirmScreenManager>();
         confirm.MessageBody = Child(confirm.gameObject, "Message Body", false);
+        confirm.MessageBody.AddComponent<NavigationManager>();
         confirm.messageText = Ui<TextMeshProUGUI>(confirm.gameObject, "Message");
-        confirm.confirmButton = Ui<Button>(confirm.gameObject, "Confirm");
-        confirm.cancelButton = Ui<Button>(confirm.gameObject, "Cancel");
+        confirm.confirmButton = LabelledButton(confirm.gameObject, "Confirm");
+        confirm.cancelButton = LabelledButton(confirm.gameObject, "Cancel");
         confirm.closeButton = Ui<Button>(confirm.gameObject, "Close");
 
         var savables = new List<Component>();

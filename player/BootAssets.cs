@@ -53,7 +53,10 @@ public class BootAssets
             var skins = new List<SkinData>();
             for (int i = 0; i < (hero.ID == "king" ? 4 : 1); i++)
             {
-                skins.Add(Asset<SkinData>(hero.ID + " skin " + i));
+                SkinData skin = Asset<SkinData>(hero.ID + " skin " + i);
+                skin.Set("baseSkin", skin);
+                ((SkinPair)Inspector.Get(skin, "heroBaseSkin")).Sprite = Sprite(skin.name);
+                skins.Add(skin);
             }
             HeroSkins[hero.ID] = skins;
         }
@@ -98,11 +101,16 @@ public class BootAssets
     }
 
     /// <summary>
-    /// A hero prefab with its id, name and two synergies, added to Heroes.
+    /// A hero prefab with its unit components, id, name and two synergies, added to Heroes.
     /// </summary>
     public HeroDataRework Hero(string id, SynergyData first, SynergyData second)
     {
-        HeroDataRework hero = Prefab(id).AddComponent<HeroDataRework>();
+        GameObject go = Prefab(id);
+        go.AddComponent<EntityController>().Tags.Add("hero");
+        Inspector.Deserialize(go.AddComponent<AttributeController>());
+        go.AddComponent<SkinController>().HeroSkinID = id;
+        Inspector.Deserialize(go.AddComponent<TooltipAttributeOperator>());
+        HeroDataRework hero = Inspector.Deserialize(go.AddComponent<HeroDataRework>());
         hero.ID = id;
         hero.Name = id;
         hero.HeroSynergies = new List<SynergyData> { first, second };

@@ -28,6 +28,9 @@ namespace Lean.Localization
             UpdateTranslations();
         }
 
+        // A new run reads the language from PlayerPrefs again; the phrases are the scene's data and stay.
+        internal static void Reset() => currentLanguage = null;
+
         public static void UpdateTranslations() => OnLocalizationChanged?.Invoke();
 
         // Not part of the asset (whose phrases live in the scene): fills the phrase table; call UpdateTranslations after. Data is text, or an asset such as a font.

@@ -23,6 +23,9 @@ namespace UnityEngine
         public static bool isMobilePlatform => false;
         public static int targetFrameRate { get; set; } = -1;
 
+        // The version is the build's, not the run's: it stays.
+        internal static void Reset() => targetFrameRate = -1;
+
         public static void Quit() => Engine.RequestQuit();
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
     }

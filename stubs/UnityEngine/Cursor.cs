@@ -21,6 +21,13 @@ namespace UnityEngine
         public static Texture2D texture { get; private set; }
         public static Vector2 hotspot { get; private set; }
 
+        internal static void Reset()
+        {
+            visible = true;
+            lockState = CursorLockMode.None;
+            SetCursor(null, Vector2.zero, CursorMode.Auto);
+        }
+
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
         {
             Cursor.texture = texture;

@@ -132,13 +132,22 @@ namespace UnityEngine
             Time.timeScale = 1f;
             QuitRequested = quitPending = false;
             PlayerPrefs.Reload();
-            MainThread.queue.Clear();
+            MainThread = new FrameContext();
+            // The stand-ins' state as a new run of the program has it.
+            InputSystem.InputSystem.Reset();
+            Input.Reset();
+            Lean.Localization.LeanLocalization.Reset();
+            Screen.Reset();
+            Cursor.Reset();
+            Application.Reset();
+            QualitySettings.Reset();
             initialized = false;
             Initialize();
         }
 
-        // Where awaited work resumes: on the frame loop, after Update, as in Unity.
-        private static readonly FrameContext MainThread = new FrameContext();
+        // Where awaited work resumes: on the frame loop, after Update, as in Unity. Reset starts a new one, so work
+        // that an earlier world awaited never resumes in the next.
+        private static FrameContext MainThread = new FrameContext();
 
         private sealed class FrameContext : SynchronizationContext
         {

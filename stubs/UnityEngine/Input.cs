@@ -38,6 +38,17 @@ namespace UnityEngine
 
         public static void SetTouches(params Touch[] current) => touches = current ?? new Touch[0];
 
+        internal static void Reset()
+        {
+            keysDown.Clear();
+            keysUp.Clear();
+            buttonsDown.Clear();
+            buttonsUp.Clear();
+            touches = new Touch[0];
+            mousePosition = Vector3.zero;
+            mousePresent = true;
+        }
+
         private static void Set<T>(Dictionary<T, int> down, Dictionary<T, int> up, T key, bool pressed)
         {
             if (pressed && !down.ContainsKey(key))

@@ -4,5 +4,7 @@ namespace UnityEngine
     public static class QualitySettings
     {
         public static int vSyncCount { get; set; } = 1;
+
+        internal static void Reset() => vSyncCount = 1;
     }
 }

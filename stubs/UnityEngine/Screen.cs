@@ -9,6 +9,12 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static Rect safeArea => new Rect(0f, 0f, width, height);
 
+        internal static void Reset()
+        {
+            SetResolution(1920, 1080, true);
+            sleepTimeout = SleepTimeout.SystemSetting;
+        }
+
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;

@@ -30,10 +30,6 @@ namespace Tests.Combat
                 var rewards = Child(Game.Get<CoreManagers>().transform, "RewardManager");
                 Inspector.Deserialize(rewards.AddComponent<RewardManager>()).Set("panel", Child(rewards.transform, "Panel"));
             }
-            foreach (SkinData skin in Game.Assets.HeroSkins.Values.SelectMany(x => x))
-            {
-                skin.Set("baseSkin", skin);
-            }
             Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 600);
             var holder = new GameObject("Prefabs");
             holder.SetActive(false);
@@ -41,10 +37,6 @@ namespace Tests.Combat
             Prefabs = holder.transform;
             Zone = Game.Assets.Zones[0];
             SceneManager.sceneLoaded += BuildScene;
-            if (ItemManager.Instance.rarityBorders.Length == 0)
-            {
-                ItemManager.Instance.rarityBorders = Enumerable.Range(0, 5).Select(i => Sprite.Create(null, new Rect(), Vector2.zero)).ToArray();
-            }
         }
 
         public override void Dispose()
@@ -211,21 +203,11 @@ namespace Tests.Combat
         }
 
         /// <summary>
-        /// Completes a hero of the roster as its prefab holds it (identity, stats, skin, tooltip stats) and makes the
-        /// given unit its combat and shadow prefab.
+        /// A hero of the roster (or a new one) whose combat and shadow prefab is the given unit.
         /// </summary>
         protected HeroDataRework Hero(string id, Health unit)
         {
             var hero = Game.Assets.Heroes.FirstOrDefault(h => h.ID == id) ?? Game.Assets.Hero(id, Game.Assets.Synergies[0], Game.Assets.Synergies[11]);
-            var go = hero.gameObject;
-            if (!go.GetComponent<EntityController>())
-            {
-                go.AddComponent<EntityController>().Tags.Add("hero");
-                go.AddComponent<AttributeController>();
-                go.AddComponent<SkinController>().HeroSkinID = id;
-                go.AddComponent<TooltipAttributeOperator>();
-                Inspector.Deserialize(hero);
-            }
             hero.HeroPrefab = unit;
             hero.ShadowHeroPrefab = unit;
             return hero;

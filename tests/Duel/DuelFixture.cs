@@ -216,7 +216,7 @@ namespace Tests.Duel
                     Modes.CrownsUI = Boot.Ui<TextMeshProUGUI>(menu, "Crowns");
                     Modes.DuelProgressUI = Boot.Ui<TextMeshProUGUI>(menu, "Duel Progress");
                     Modes.DuelBannerUI = Boot.Ui<Image>(menu, "Duel Banner");
-                    Modes.DuelRankBanners = new List<Sprite> { Sprite.Create(null, new Rect(), Vector2.zero) };
+                    Modes.DuelRankBanners = new List<Sprite> { BootAssets.Sprite("Banner") };
                     Modes.TrphyListUI = new List<TextMeshProUGUI>();
                     Modes.ZoneUIJkjk = Boot.Ui<TextMeshProUGUI>(menu, "Zone JKJK");
                     DuelButton = Boot.Ui<Button>(menu, "Duel Button");
@@ -280,8 +280,7 @@ namespace Tests.Duel
         }
 
         /// <summary>
-        /// A roster hero as its prefab holds it, with the unit its duels spawn: identity, stats with health, looks and
-        /// health.
+        /// A roster hero as its prefab holds it, with the unit its duels spawn: identity, stats, looks and health.
         /// </summary>
         protected HeroDataRework DuelHero(string id)
         {

@@ -59,7 +59,7 @@ namespace Tests.Duel
             if (status == 504)
             {
                 Until(() => !DuelServerComs.TermSigned);
-                Click(SignToggle);
+                Click(SignToggle); // the box is still ticked: off, then on again
                 Click(SignToggle);
                 Until(() => State == DuelServerComs.ConnectionState.Connected);
                 Assert.Empty(DuelDatabase.GetPlayerRuns());
@@ -89,7 +89,6 @@ namespace Tests.Duel
         [InlineData(true)]
         public void AnOutdatedVersionWarnsAndAHardMinimumOnlyLetsThePlayerQuit(bool hard)
         {
-            Application.version = "1.0.0";
             Play(new DuelServerSettings { MinVersion = "1.0.1", MinVersionHard = hard });
             Until(() => Warning.IsShowing());
             Assert.Equal("WarningUpdateAvailable", WarningText);

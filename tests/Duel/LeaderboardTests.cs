@@ -9,9 +9,9 @@ namespace Tests.Duel
 {
     public class LeaderboardTests : DuelTest
     {
-        // Job 58: once the terms are signed the season board comes from the server, best first, into the board UI; every five
-        // minutes it is fetched again (here in a new season: an empty board, and last week's top three). Steam's
-        // own boards, which nothing uploads to, show no rows.
+        // Job 58: once the terms are signed the season board comes from the server, best first, into the board UI;
+        // every five minutes it is fetched again (here in a new season: an empty board, and last week's top three).
+        // Steam's own boards, which nothing uploads to, show no rows.
         [Fact]
         public void TheServerBoardComesBestFirstAndRefreshesEveryFiveMinutes()
         {
@@ -20,7 +20,8 @@ namespace Tests.Duel
                 Seed = Seed(Rival("76561198000000004", "Cid", "Ranked", 3, "imp"), Rival("76561198000000002", "Ann", "Ranked", 5, "imp"),
                     Rival("76561198000000005", "Dee", "Ranked", 2, "imp"), Rival("76561198000000003", "Bob", "Ranked", 4, "imp")),
             });
-            EnterDuels();
+            Modes.SelectGameMode("Duel");
+            Until(() => ActiveScene == "Duel First");
             var board = new GameObject("Board");
             board.SetActive(false);
             var row = Boot.Child(board, "Row", false);
@@ -34,10 +35,9 @@ namespace Tests.Duel
             board.AddComponent<LeaderboardController>().Set("leaderboardType", LeaderboardType.Current).Set("cells", steamCells)
                 .Set("playerSoloCell", Boot.Child(board, "Steam Me").AddComponent<LeaderboardCell>());
             board.SetActive(true);
+            SignTerms();
 
-            int built = Time.frameCount; int updated = -1; DuelLeaderboardManager.OnLeaderboardUpdate += () => updated = Time.frameCount;
             Until(() => DuelLeaderboardManager.Instance.GetFullLeaderboard().Count == 4);
-            Assert.True(rows.GetComponentsInChildren<LeaderboardCellMixed>().Length == 4, $"built {built} updated {updated}\n" + string.Join("\n", Log.TakeLast(30)));
             Assert.Equal(new[] { "Ann", "Bob", "Cid", "Dee" }, DuelLeaderboardManager.Instance.GetFullLeaderboard().Select(p => p.PlayerInfo.PlayerName));
             Assert.Equal(new[] { "Ann", "Bob", "Cid", "Dee" }, rows.GetComponentsInChildren<LeaderboardCellMixed>().Select(c => ((TMP_Text)Inspector.Get(c, "playerName")).text));
             Engine.RunFrames(5);

@@ -59,14 +59,11 @@ namespace Tests.Meta
                 foreach (SkinData skin in skins)
                 {
                     skin.Set("baseSkin", skins[0]);
-                    ((SkinPair)Inspector.Get(skin, "heroBaseSkin")).Sprite = BootAssets.Sprite(skin.name);
                 }
             }
             Scene = Boot.BuildBootScene(data);
             Rewards = RewardPopup(Scene.Get<CoreManagers>().gameObject);
             AchievementPopup(Scene.Get<AchievementManager>());
-            Scene.Get<ItemManager>().Set("rarityColor", Enumerable.Repeat(Color.white, 7).ToArray());
-            ConfirmDialog(Scene.Get<ConfirmScreenManager>());
             setup?.Invoke(Scene);
             Assert.True(Engine.RunUntil(() => InMenu, 600));
             new GameObject("EventSystem").AddComponent<EventSystem>();
@@ -145,24 +142,6 @@ namespace Tests.Meta
             UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick,
                 (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, method));
             return button;
-        }
-
-        /// <summary>
-        /// What the confirm dialog needs beyond the boot's: a navigating body and labelled buttons.
-        /// </summary>
-        private static void ConfirmDialog(ConfirmScreenManager confirm)
-        {
-            if (!confirm.MessageBody.GetComponent<NavigationManager>())
-            {
-                confirm.MessageBody.AddComponent<NavigationManager>();
-            }
-            foreach (Button button in new[] { confirm.confirmButton, confirm.cancelButton })
-            {
-                if (!button.GetComponentInChildren<TextMeshProUGUI>())
-                {
-                    Ui<TextMeshProUGUI>(button.gameObject, "Label");
-                }
-            }
         }
 
         private static RewardManager RewardPopup(GameObject parent)

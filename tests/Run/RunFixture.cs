@@ -80,35 +80,17 @@ namespace Tests.Run
                     field.SetValue(zone, stage);
                 }
             }
-            foreach (SkinData skin in data.HeroSkins.Values.SelectMany(x => x))
-            {
-                skin.Set("baseSkin", skin);
-            }
             foreach (HeroDataRework hero in data.Heroes)
             {
-                var entity = hero.gameObject.AddComponent<EntityController>();
-                entity.Tags.AddRange(hero.HeroSynergies.Select(s => s.ID).Append(hero.ID).Append("hero"));
-                hero.gameObject.AddComponent<AttributeController>();
-                hero.gameObject.AddComponent<TooltipAttributeOperator>();
-                hero.gameObject.AddComponent<SkinController>().HeroSkinID = hero.ID;
-                Inspector.Deserialize(hero);
+                hero.GetComponent<EntityController>().Tags.AddRange(hero.HeroSynergies.Select(s => s.ID).Append(hero.ID));
                 hero.HeroPrefab = Unit(hero.ID, hero.ID == "king");
             }
             extraAssets?.Invoke(data);
             Game = Boot.BuildBootScene(data);
-            Game.Get<PartyData>().Set("kingPrefab", data.Heroes.First(h => h.ID == "king"));
-
-            var warning = Game.Get<WarningManager>();
-            ((GameObject)Inspector.Get(warning, "messageBody")).AddComponent<NavigationManager>();
-            foreach (Button button in ((List<Button>)Inspector.Get(warning, "buttons")).Append((Button)Inspector.Get(warning, "closeButton")))
-            {
-                Boot.Ui<TextMeshProUGUI>(button.gameObject, "Text");
-            }
             Game.Get<InteractionNodeData>().Set("nodeDataRework", InteractionAssets());
             LeanLocalization.AddPhrase("EN", "Level", "Level");
             LeanLocalization.AddPhrase("EN", "Boss", "Boss");
             var items = Game.Get<ItemManager>();
-            items.rarityBorders = Enumerable.Range(0, 7).Select(i => Sprite.Create(null, new Rect(), Vector2.zero)).ToArray();
             var candy = Boot.Child(Prefabs.gameObject, "Candy").AddComponent<ItemData>();
             candy.ID = candy.Name = "candy";
             items.Set("HalloweenList", new List<ItemData> { candy });

@@ -26,50 +26,20 @@ namespace Tests.Settings
     public abstract class SettingsTest : GameTest
     {
         protected BootScene Scene;
-        private readonly List<InputDevice> devices = new List<InputDevice>();
         private readonly DuelServerInstance server = DuelServerHost.Start("http://127.0.0.1:0", new DuelServerSettings());
 
         protected SettingsTest()
         {
             Environment.SetEnvironmentVariable("DUEL_SERVER_URL", server.ApiUrl);
-            FreshProcess();
+            Boot.ReloadDomain();
             Log.Clear();
         }
 
         public override void Dispose()
         {
             base.Dispose();
-            devices.ForEach(InputSystem.RemoveDevice);
             Environment.SetEnvironmentVariable("DUEL_SERVER_URL", null);
             server.Dispose();
-            FreshProcess();
-        }
-
-        /// <summary>
-        /// What a new run of the program starts with: the game's statics back to their initial values, no input
-        /// action or input listener of an earlier run still there, and the language read again from PlayerPrefs.
-        /// </summary>
-        private static void FreshProcess()
-        {
-            var enabled = (IList)typeof(InputAction).GetField("enabledActions", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            foreach (InputAction action in enabled.Cast<InputAction>().ToArray())
-            {
-                action.Disable();
-            }
-            // Fresh devices: an earlier run's key and button presses are dated by its own frame count.
-            InputSystem.RemoveDevice(Keyboard.current);
-            InputSystem.AddDevice<Keyboard>();
-            InputSystem.RemoveDevice(Mouse.current);
-            InputSystem.AddDevice<Mouse>();
-            object anyButton = typeof(InputSystem).GetField("anyButtonPress", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            ((IList)anyButton.GetType().GetField("observers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(anyButton)).Clear();
-            typeof(InputSystem).GetField("onEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            typeof(LeanLocalization).GetField("currentLanguage", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            Screen.SetResolution(1920, 1080, true);
-            Application.targetFrameRate = -1;
-            Application.version = "1.0.0";
-            QualitySettings.vSyncCount = 1;
-            Cursor.SetCursor(null, Vector2.zero, CursorMode.Auto);
             Boot.ReloadDomain();
         }
 
@@ -84,18 +54,10 @@ namespace Tests.Settings
             Scene = Boot.BuildBootScene();
             Scene.Get<AudioMenuOpener>().gameObject.AddComponent<AudioVolumes>();
             Build<MusicManager>(null, "Music", ("music", AudioClip.Create("Theme", 1, 1, 1000, false)));
+            // The scene wires the confirm popup's cancel and close to hide its body.
             var confirm = Scene.Get<ConfirmScreenManager>();
-            if (!confirm.MessageBody.GetComponent<NavigationManager>())
-            {
-                // The boot's confirm popup lacks the body's navigation, the button labels that CallConfirmScreen uses,
-                // and the scene's wiring of cancel and close to hide the body.
-                GameObject body = confirm.MessageBody;
-                body.AddComponent<NavigationManager>();
-                Ui<TextMeshProUGUI>(confirm.confirmButton.gameObject, "Label");
-                Ui<TextMeshProUGUI>(confirm.cancelButton.gameObject, "Label");
-                confirm.cancelButton.onClick.AddListener(() => body.SetActive(false));
-                confirm.closeButton.onClick.AddListener(() => body.SetActive(false));
-            }
+            confirm.cancelButton.onClick.AddListener(() => confirm.MessageBody.SetActive(false));
+            confirm.closeButton.onClick.AddListener(() => confirm.MessageBody.SetActive(false));
             setUp?.Invoke(Scene);
             Assert.True(Engine.RunUntil(() => InMenu, 600));
             // The opponents' files download in the background; they land before the test goes on (and its folder goes).
@@ -125,7 +87,7 @@ namespace Tests.Settings
         {
             Engine.Reset();
             Boot.SetBuildScenes();
-            FreshProcess();
+            Boot.ReloadDomain();
             Start(setUp);
         }
 
@@ -207,12 +169,7 @@ namespace Tests.Settings
 
         protected static Keyboard Keys => Keyboard.current;
 
-        protected Gamepad AddGamepad()
-        {
-            var pad = InputSystem.AddDevice<Gamepad>();
-            devices.Add(pad);
-            return pad;
-        }
+        protected static Gamepad AddGamepad() => InputSystem.AddDevice<Gamepad>();
 
         /// <summary>
         /// The options page of the settings canvas (its audio menu), as the scene holds it.

@@ -96,7 +96,6 @@ namespace Tests.Shop
             Dress(assets);
             BootScene game = Boot.BuildBootScene(assets);
             ItemCatalogue.Fill(game.Get<ItemManager>());
-            game.Get<PartyData>().Set("kingPrefab", assets.Heroes.First(x => x.ID == "king"));
             var tooltips = game.Get<TooltipManager>();
             tooltips.listContainerPrefab = BootAssets.Prefab("Tooltip Column").AddComponent<TooltipColumnController>();
             tooltips.moveContainer = Boot.Ui<RectTransform>(tooltips.gameObject, "Move Container").gameObject;
@@ -201,7 +200,7 @@ namespace Tests.Shop
         private static readonly string[] FirstSynergies = { "hothands", "strategist", "protagonist", "heavenly", "shadybusiness", "frenzy", "woodlander", "cold", "deep", "yokai", "mythic", "mythic", "cold" };
 
         /// <summary>
-        /// Hero prefabs carry their unit components and a skin with a sprite, as the project's prefabs do.
+        /// Hero prefabs carry their synergies' tags and a skin with a sprite, as the project's prefabs do.
         /// </summary>
         private static void Dress(BootAssets assets)
         {
@@ -210,13 +209,7 @@ namespace Tests.Shop
             {
                 int i = Array.IndexOf(HeroIds, hero.ID);
                 hero.HeroSynergies = i < 0 ? new List<SynergyData>() : new List<SynergyData> { assets.Synergies.First(x => x.ID == FirstSynergies[i]), assets.Synergies.First(x => x.ID == (i % 2 == 0 ? "tough" : "rusher")) };
-                GameObject go = hero.gameObject;
-                go.AddComponent<EntityController>().Tags.AddRange(hero.HeroSynergies.Select(x => x.ID));
-                Inspector.Deserialize(go.AddComponent<AttributeController>());
-                Inspector.Deserialize(go.AddComponent<TooltipAttributeOperator>());
-                go.AddComponent<SkinController>().HeroSkinID = hero.ID;
-                hero.SpriteOverrideID = "";
-                hero.PetSpriteID = "";
+                hero.GetComponent<EntityController>().Tags.AddRange(hero.HeroSynergies.Select(x => x.ID));
             }
             // Synergies tier at 2, 4 and 6 heroes; their bonus object is levelled by tier. Their phrases as the localization asset holds them.
             foreach (SynergyData synergy in assets.Synergies)
@@ -362,8 +355,6 @@ namespace Tests.Shop
 
             manager.itemList = items;
             manager.Set("MerchantList", wares).Set("CakesList", new List<ItemData> { cake });
-            manager.rarityBorders = Enumerable.Range(0, 7).Select(i => Sprite.Create(null, new Rect(), Vector2.zero)).ToArray();
-            manager.Set("rarityColor", Enumerable.Repeat(Color.white, 7).ToArray());
         }
 
         private static FXEffect Fx()

@@ -31,6 +31,16 @@ namespace UnityEngine.InputSystem
             if (deviceList.Remove(device)) device.OnRemoved();
         }
 
+        // A new run: no action enabled, no listener, and the desktop's own fresh mouse and keyboard on first use.
+        internal static void Reset()
+        {
+            foreach (InputAction action in InputAction.enabledActions.ToArray()) action.Disable();
+            foreach (InputDevice device in deviceList.ToArray()) RemoveDevice(device);
+            initialized = false;
+            anyButtonPress.observers.Clear();
+            onEvent = null;
+        }
+
         internal static void EnsureDevices()
         {
             if (initialized) return;
