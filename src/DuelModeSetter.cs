@@ -12,7 +12,7 @@ public class DuelModeSetter : MonoBehaviour
     }
 
     /// <summary>
-    /// Only raises OnGameModeChange when the mode differs; the mode is not set here.
+    /// Only raises OnGameModeChange when the mode differs; WickedSaveManager then swaps the mode.
     /// </summary>
     public void Activate()
     {

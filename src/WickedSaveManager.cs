@@ -79,6 +79,7 @@ public class WickedSaveManager : MonoBehaviour
         Instance = this;
 
         DontDestroyOnLoad(gameObject);
+        DuelProgressManager.OnGameModeChange += _ => ChangeGameMode();
 
         StartPlayTime = DateTime.Now.Ticks;
     }

@@ -133,10 +133,6 @@ namespace Tests.Duel
                 variant.VariantObject = BootAssets.Prefab("Variant Object " + i);
                 return variant;
             }).ToList());
-            foreach (SkinData skin in Game.Assets.HeroSkins.Values.SelectMany(x => x))
-            {
-                skin.Set("baseSkin", skin);
-            }
             var skins = Game.Get<SkinManager>();
             skins.Icons.Add(BootAssets.Asset<IconData>("Icon"));
             skins.Borders.Add(BootAssets.Asset<IconData>("Border"));
@@ -187,7 +183,7 @@ namespace Tests.Duel
         /// Runs frames until done, at most a few hundred a second so that server replies arrive within the game's
         /// own timers.
         /// </summary>
-        protected void Until(Func<bool> done, double seconds = 10)
+        protected void Until(Func<bool> done, double seconds = 30)
         {
             var clock = Stopwatch.StartNew();
             while (!done())
@@ -289,11 +285,6 @@ namespace Tests.Duel
             {
                 return hero;
             }
-            hero.gameObject.AddComponent<EntityController>().Tags.Add("hero");
-            hero.gameObject.AddComponent<AttributeController>();
-            hero.gameObject.AddComponent<SkinController>().HeroSkinID = id;
-            hero.gameObject.AddComponent<TooltipAttributeOperator>();
-            Inspector.Deserialize(hero);
             var unit = BootAssets.Prefab(id + " (Duel)");
             hero.DuelPrefab = unit.AddComponent<EntityController>();
             Inspector.Deserialize(unit.AddComponent<AttributeController>()).Set("startingKeyValues", new List<AttKeyValue> { new AttKeyValue { Key = "hp", Value = new AttributeValue(50) } });

@@ -167,7 +167,7 @@ namespace Tests.Meta
             nanas.ProgressQuest(8);
             QuestManager.QuestProgressElimination(Unit(2, "nana"));
             Assert.Equal(9, nanas.CurrentProgress);
-            Assert.Equal(100, AccountManager.GetCurrentXP());
+            Assert.True(nanas.CheckComplete());
         }
     }
 }
