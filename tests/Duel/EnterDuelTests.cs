@@ -100,6 +100,20 @@ namespace Tests.Duel
             AssertRanClean();
         }
 
+        // The menu's duel button switches the game to duel mode before it starts the run's first scene.
+        [Fact]
+        public void TheDuelButtonSwitchesToDuelModeAndStartsTheRun()
+        {
+            Play();
+            Until(() => DuelServerComs.CurrentSeason > 0);
+
+            Click(DuelButton);
+            Until(() => ActiveScene == "Duel First");
+            Assert.Equal("Duel", WickedSaveManager.CurrentGameMode);
+            Assert.Equal(1, DuelProgressManager.CurrentTurn);
+            AssertRanClean();
+        }
+
         // Duels need Steam: without it the start goes offline with a warning, and the menu's duel button stays shut.
         [Fact]
         public void WithoutSteamTheDuelButtonStaysShut()
