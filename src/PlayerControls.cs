@@ -183,7 +183,6 @@ public class PlayerControls : IDisposable
         public InputAction @StartAutoSelect => m_Wrapper.m_ShopActions_StartAutoSelect;
         public InputAction @TabQuickSelectPC => m_Wrapper.m_ShopActions_TabQuickSelectPC;
         public InputActionMap Get() { return m_Wrapper.m_ShopActions; }
-        public void Enable() { Get().Enable(); }
     }
     public ShopActionsActions @ShopActions => new ShopActionsActions(this);
 

@@ -1,10 +1,9 @@
 using System;
 
 /// <summary>
-/// Base of the entries that apply once a count reaches Threshold.
+/// Base of the entries that apply once a count reaches a threshold.
 /// </summary>
 [Serializable]
 public class ThresholdObject
 {
-    public int Threshold;
 }

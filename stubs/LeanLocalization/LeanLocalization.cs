@@ -75,16 +75,6 @@ namespace Lean.Localization
     {
         [SerializeField] private string translationName;
 
-        public string TranslationName
-        {
-            get => translationName;
-            set
-            {
-                translationName = value;
-                UpdateLocalization();
-            }
-        }
-
         public abstract void UpdateTranslation(LeanTranslation translation);
 
         public void UpdateLocalization() => UpdateTranslation(LeanLocalization.GetTranslation(translationName));

@@ -104,12 +104,6 @@ namespace Steamworks
             return true;
         }
 
-        public static bool SetStat(string pchName, float fData)
-        {
-            SteamClient.User.Stats[pchName] = fData;
-            return true;
-        }
-
         public static bool StoreStats()
         {
             SteamClient.SaveUser();

@@ -30,7 +30,6 @@ namespace Steamworks
 
     public struct SteamLeaderboardEntries_t
     {
-        public ulong m_SteamLeaderboardEntries;
     }
 
     public enum ELeaderboardDataRequest

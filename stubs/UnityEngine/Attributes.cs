@@ -75,7 +75,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0, m_Type1;
 
         public RequireComponent(Type requiredComponent)
         {
@@ -85,11 +85,6 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent)
         {
             m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2)
-        {
-            m_Type2 = requiredComponent3;
         }
     }
 
@@ -128,10 +123,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
     {
-        public RuntimeInitializeOnLoadMethodAttribute()
-        {
-        }
-
         public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType)
         {
         }

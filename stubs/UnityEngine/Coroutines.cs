@@ -12,7 +12,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
         internal bool finished;
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         private object wait;
@@ -23,7 +22,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            root = routine;
             stack.Push(routine);
         }
 
@@ -171,56 +169,17 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => predicate();
-    }
-
     // Coroutines wait on isDone; the stand-in that owns the work calls Complete() (on the main thread).
     public class AsyncOperation : YieldInstruction
     {
-        private Action<AsyncOperation> onCompleted;
-
         public bool isDone { get; private set; }
         public float progress { get; internal set; }
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone) value(this);
-                else onCompleted += value;
-            }
-            remove => onCompleted -= value;
-        }
 
         internal void Complete()
         {
             if (isDone) return;
             isDone = true;
             progress = 1f;
-            Action<AsyncOperation> handlers = onCompleted;
-            onCompleted = null;
-            handlers?.Invoke(this);
         }
     }
 }

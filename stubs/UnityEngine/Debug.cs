@@ -6,11 +6,9 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Engine.Emit(Text(message));
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Engine.Emit("Warning: " + Text(message));
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Engine.Emit("Error: " + Text(message));
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => Engine.Emit("Exception: " + exception);
 
         private static string Text(object message) => message?.ToString() ?? "Null";

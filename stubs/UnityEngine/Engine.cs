@@ -34,8 +34,6 @@ namespace UnityEngine
             Initialize();
         }
 
-        public static void RegisterResource(string path, Object asset) => Resources.registered[Resources.Key(path)] = asset;
-
         public static void Step()
         {
             if (!initialized) Initialize();

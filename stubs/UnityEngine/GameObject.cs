@@ -30,7 +30,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string tag) => this.tag == tag;
         public Transform transform => tr;
         public GameObject gameObject => this;
         public Scene scene => new Scene(tr.root.go.sceneHandle);
@@ -88,7 +87,7 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in componentType.GetCustomAttributes<RequireComponent>(true))
             {
-                foreach (Type needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                foreach (Type needed in new[] { require.m_Type0, require.m_Type1 })
                 {
                     if (needed != null && !needed.IsAbstract && !needed.IsInterface && GetComponent(needed) == null) AddComponent(needed);
                 }

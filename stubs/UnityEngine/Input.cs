@@ -1,4 +1,4 @@
-// Stand-in for Unity's legacy UnityEngine.Input (with Touch); not Unity API: SetKey, SetMouseButton, SetMousePosition, SetTouches let tests and the player set the state.
+// Stand-in for Unity's legacy UnityEngine.Input (with Touch): keys, buttons and touches read from a state that Reset clears.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -28,16 +28,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => buttonsDown.ContainsKey(button);
         public static bool GetMouseButtonDown(int button) => buttonsDown.TryGetValue(button, out int frame) && frame == Time.frameCount;
 
-        /// <summary>Presses or releases a key; GetKeyUp reports a release during the current frame.</summary>
-        public static void SetKey(KeyCode key, bool pressed) => Set(keysDown, keysUp, key, pressed);
-
-        /// <summary>Presses or releases a mouse button (0 left, 1 right, 2 middle).</summary>
-        public static void SetMouseButton(int button, bool pressed) => Set(buttonsDown, buttonsUp, button, pressed);
-
-        public static void SetMousePosition(Vector3 position) => mousePosition = position;
-
-        public static void SetTouches(params Touch[] current) => touches = current ?? new Touch[0];
-
         internal static void Reset()
         {
             keysDown.Clear();
@@ -47,19 +37,6 @@ namespace UnityEngine
             touches = new Touch[0];
             mousePosition = Vector3.zero;
             mousePresent = true;
-        }
-
-        private static void Set<T>(Dictionary<T, int> down, Dictionary<T, int> up, T key, bool pressed)
-        {
-            if (pressed && !down.ContainsKey(key))
-            {
-                down[key] = Time.frameCount;
-                up.Remove(key);
-            }
-            else if (!pressed && down.Remove(key))
-            {
-                up[key] = Time.frameCount;
-            }
         }
     }
 }

@@ -6,11 +6,6 @@ namespace UnityEngine
         private static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, null, null, null, null, null, null, null, null,
             null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null };
 
-        public int value { get; set; }
-
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
-
         public static int NameToLayer(string layerName)
         {
             int free = -1;

@@ -17,7 +17,5 @@ namespace UnityEngine
         {
             Array.Copy(newPositions, positions, Math.Min(newPositions.Length, positions.Length));
         }
-
-        public Vector3 GetPosition(int index) => positions[index];
     }
 }

@@ -30,7 +30,5 @@ namespace UnityEngine
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
 
         public void SetInt(int nameID, int value) => SetFloat(nameID, value);
-
-        public int GetInt(int nameID) => (int)GetFloat(nameID);
     }
 }

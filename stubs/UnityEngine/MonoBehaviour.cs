@@ -34,7 +34,6 @@ namespace UnityEngine
             if (routine != null && routine.owner == this) routine.Stop();
         }
 
-        public void StopCoroutine(IEnumerator routine) => routines.Find(c => c.root == routine)?.Stop();
 
         public void StopAllCoroutines()
         {

@@ -47,7 +47,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) => Engine.QueueDestroy(obj, t);
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -73,14 +72,8 @@ namespace UnityEngine
             return sortMode == FindObjectsSortMode.InstanceID ? found.OrderBy(o => o.id).ToArray() : found.ToArray();
         }
 
-        public static Object Instantiate(Object original) => Clone(original, null, false, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, instantiateInWorldSpace, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, false, (position, rotation));
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, false, (position, rotation));
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, false, (position, rotation));
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, false, (position, rotation));
 

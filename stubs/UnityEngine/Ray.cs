@@ -13,12 +13,6 @@ namespace UnityEngine
 
         public Vector3 origin { get; set; }
 
-        public Vector3 direction
-        {
-            get => m_Direction;
-            set => m_Direction = value.normalized;
-        }
-
         public Vector3 GetPoint(float distance) => origin + m_Direction * distance;
     }
 
@@ -33,12 +27,6 @@ namespace UnityEngine
         }
 
         public Vector2 origin { get; set; }
-
-        public Vector2 direction
-        {
-            get => m_Direction;
-            set => m_Direction = value.normalized;
-        }
 
         public Vector2 GetPoint(float distance) => origin + m_Direction * distance;
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.RectOffset (layout padding): four edges and their sums.
+// Stand-in for Unity's UnityEngine.RectOffset (layout padding): its edges and their horizontal sum.
 using System;
 
 namespace UnityEngine
@@ -9,12 +9,9 @@ namespace UnityEngine
         [SerializeField] private int m_Left;
         [SerializeField] private int m_Right;
         [SerializeField] private int m_Top;
-        [SerializeField] private int m_Bottom;
 
         public int left { get => m_Left; set => m_Left = value; }
-        public int right { get => m_Right; set => m_Right = value; }
         public int top { get => m_Top; set => m_Top = value; }
-        public int bottom { get => m_Bottom; set => m_Bottom = value; }
         public int horizontal => m_Left + m_Right;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Resources: files under <app>/Resources as TextAssets, plus assets registered by the start or tests.
+// Stand-in for Unity's UnityEngine.Resources: files under <app>/Resources as TextAssets.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,11 +8,8 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        internal static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>();
         private static readonly Dictionary<string, TextAsset> files = new Dictionary<string, TextAsset>();
 
-        public static Object Load(string path) => Load<Object>(path);
-        public static T Load<T>(string path) where T : Object => Entries(Key(path), false).OfType<T>().FirstOrDefault();
         public static Object[] LoadAll(string path, Type systemTypeInstance) => Entries(Key(path), true).Where(systemTypeInstance.IsInstanceOfType).ToArray();
 
         internal static string Key(string path) => path.Replace('\\', '/').Trim('/');
@@ -30,10 +27,6 @@ namespace UnityEngine
                     string name = relative.Substring(0, relative.Length - Path.GetExtension(relative).Length);
                     if (Matches(name, key, folder)) found[name] = FileAsset(file);
                 }
-            }
-            foreach (KeyValuePair<string, Object> pair in registered)
-            {
-                if (Matches(pair.Key, key, folder)) found[pair.Key] = pair.Value;
             }
             return found.Values;
         }

@@ -9,12 +9,6 @@ namespace UnityEngine
         public float mass { get; set; } = 1f;
         public RigidbodyType2D bodyType { get; set; } = RigidbodyType2D.Dynamic;
 
-        public Vector2 position
-        {
-            get => transform.position;
-            set => transform.position = new Vector3(value.x, value.y, transform.position.z);
-        }
-
         public void AddForce(Vector2 force)
         {
             if (bodyType == RigidbodyType2D.Dynamic) linearVelocity += force / mass * Time.fixedDeltaTime;

@@ -12,7 +12,6 @@ namespace UnityEngine
         public static float fixedDeltaTime => Engine.FrameTime;
         public static float time => (float)timeD;
         public static float unscaledTime => (float)unscaledD;
-        public static float realtimeSinceStartup => (float)unscaledD;
         public static int frameCount { get; internal set; }
     }
 }

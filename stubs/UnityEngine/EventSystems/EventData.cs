@@ -3,10 +3,6 @@ namespace UnityEngine.EventSystems
 {
     public abstract class AbstractEventData
     {
-        protected bool m_Used;
-
-        public virtual bool used => m_Used;
-        public virtual void Use() => m_Used = true;
     }
 
     public class BaseEventData : AbstractEventData

@@ -15,7 +15,6 @@ namespace UnityEngine.EventSystems
 
         public BaseRaycaster module;
         public int index;
-        public int depth;
         public Vector2 screenPosition;
     }
 
@@ -25,7 +24,6 @@ namespace UnityEngine.EventSystems
 
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
 
-        public virtual Camera eventCamera => null;
         public virtual int sortOrderPriority => int.MinValue;
 
         protected override void OnEnable()

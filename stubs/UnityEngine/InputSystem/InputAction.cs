@@ -228,7 +228,6 @@ namespace UnityEngine.InputSystem
             public InputAction action { get; }
             public InputControl control { get; }
             public InputActionPhase phase { get; }
-            public bool started => phase == InputActionPhase.Started;
             public bool performed => phase == InputActionPhase.Performed;
             public bool canceled => phase == InputActionPhase.Canceled;
 

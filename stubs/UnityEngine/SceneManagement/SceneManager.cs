@@ -11,8 +11,6 @@ namespace UnityEngine.SceneManagement
         internal sealed class SceneInfo
         {
             public string name, path;
-            public int buildIndex;
-            public bool loaded = true;
         }
 
         private static readonly Dictionary<int, SceneInfo> scenes = new Dictionary<int, SceneInfo>();
@@ -23,7 +21,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCountInBuildSettings => build.Count;
         public static Scene GetActiveScene() => new Scene(ActiveHandle);
 
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
@@ -38,7 +35,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
-            int index = build.FindIndex(entry => entry == sceneName || Describe(entry, 0).name == sceneName);
+            int index = build.FindIndex(entry => entry == sceneName || Describe(entry).name == sceneName);
             if (index < 0)
             {
                 Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been added to the build settings.");
@@ -53,7 +50,7 @@ namespace UnityEngine.SceneManagement
         {
             get
             {
-                if (activeHandle == 0) activeHandle = firstHandle = Add(Describe(build.Count > 0 ? build[0] : null, 0));
+                if (activeHandle == 0) activeHandle = firstHandle = Add(Describe(build.Count > 0 ? build[0] : null));
                 return activeHandle;
             }
         }
@@ -62,17 +59,17 @@ namespace UnityEngine.SceneManagement
         {
             get
             {
-                if (ddolHandle == 0) ddolHandle = Add(new SceneInfo { name = "DontDestroyOnLoad", path = "", buildIndex = -1 });
+                if (ddolHandle == 0) ddolHandle = Add(new SceneInfo { name = "DontDestroyOnLoad", path = "" });
                 return ddolHandle;
             }
         }
 
         // An entry with a '/' is a scene path ("Assets/.../Name.unity"); otherwise it is a name under Assets/Scenes/.
-        private static SceneInfo Describe(string entry, int index)
+        private static SceneInfo Describe(string entry)
         {
-            if (entry == null) return new SceneInfo { name = "Untitled", path = "", buildIndex = -1 };
-            if (entry.Contains('/')) return new SceneInfo { name = Path.GetFileNameWithoutExtension(entry), path = entry, buildIndex = index };
-            return new SceneInfo { name = entry, path = "Assets/Scenes/" + entry + ".unity", buildIndex = index };
+            if (entry == null) return new SceneInfo { name = "Untitled", path = "" };
+            if (entry.Contains('/')) return new SceneInfo { name = Path.GetFileNameWithoutExtension(entry), path = entry };
+            return new SceneInfo { name = entry, path = "Assets/Scenes/" + entry + ".unity" };
         }
 
         private static int Add(SceneInfo info)
@@ -85,7 +82,7 @@ namespace UnityEngine.SceneManagement
         {
             build.Clear();
             build.AddRange(names);
-            if (activeHandle == 0 || activeHandle == firstHandle) scenes[ActiveHandle] = Describe(build.Count > 0 ? build[0] : null, 0);
+            if (activeHandle == 0 || activeHandle == firstHandle) scenes[ActiveHandle] = Describe(build.Count > 0 ? build[0] : null);
         }
 
         internal static void Reset()
@@ -112,12 +109,8 @@ namespace UnityEngine.SceneManagement
                     {
                         if (!g.destroyed && g.tr.parentT == null && g.sceneHandle != ddolHandle) Engine.DestroyNow(g);
                     }
-                    foreach (KeyValuePair<int, SceneInfo> pair in scenes)
-                    {
-                        if (pair.Key != ddolHandle) pair.Value.loaded = false;
-                    }
                 }
-                var loaded = new Scene(Add(Describe(build[index], index)));
+                var loaded = new Scene(Add(Describe(build[index])));
                 if (mode == LoadSceneMode.Single) activeHandle = loaded.handle;
                 Raise(loaded, mode);
                 if (mode == LoadSceneMode.Single && activeSceneChanged != null)

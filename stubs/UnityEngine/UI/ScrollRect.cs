@@ -30,9 +30,7 @@ namespace UnityEngine.UI
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
         public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
-        public bool vertical { get => m_Vertical; set => m_Vertical = value; }
         public MovementType movementType { get => m_MovementType; set => m_MovementType = value; }
-        public float scrollSensitivity { get => m_ScrollSensitivity; set => m_ScrollSensitivity = value; }
         public Scrollbar verticalScrollbar { get => m_VerticalScrollbar; set => m_VerticalScrollbar = value; }
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public Vector2 velocity { get; set; }

@@ -24,16 +24,6 @@ namespace UnityEngine.UI
             set => m_OnValueChanged = value;
         }
 
-        public float minValue
-        {
-            get => m_MinValue;
-            set
-            {
-                m_MinValue = value;
-                Set(m_Value, true);
-            }
-        }
-
         public float maxValue
         {
             get => m_MaxValue;
@@ -44,23 +34,11 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool wholeNumbers
-        {
-            get => m_WholeNumbers;
-            set
-            {
-                m_WholeNumbers = value;
-                Set(m_Value, true);
-            }
-        }
-
         public virtual float value
         {
             get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value;
             set => Set(value, true);
         }
-
-        public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
         protected virtual void Set(float input, bool sendCallback)
         {

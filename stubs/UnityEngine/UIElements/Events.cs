@@ -27,8 +27,6 @@ namespace UnityEngine.UIElements
     public static class PointerType
     {
         public static readonly string mouse = "mouse";
-        public static readonly string touch = "touch";
-        public static readonly string pen = "pen";
     }
 
     public interface IEventHandler

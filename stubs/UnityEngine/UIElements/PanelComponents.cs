@@ -6,7 +6,6 @@ namespace UnityEngine.UIElements
 {
     public class PanelEventHandler : UIBehaviour
     {
-        public IPanel panel { get; set; }
     }
 
     // A pointer over a pickable element of its panel hits this object.

@@ -80,7 +80,6 @@ namespace UnityEngine.UIElements
         public StyleKeyword keyword { get; set; }
 
         public static implicit operator StyleLength(float v) => new StyleLength(v);
-        public static implicit operator StyleLength(Length v) => new StyleLength(v);
         public static implicit operator StyleLength(StyleKeyword keyword) => new StyleLength(keyword);
     }
 
@@ -135,7 +134,6 @@ namespace UnityEngine.UIElements
         public Background value { get; set; }
         public StyleKeyword keyword { get; set; }
 
-        public static implicit operator StyleBackground(Background v) => new StyleBackground(v);
         public static implicit operator StyleBackground(StyleKeyword keyword) => new StyleBackground(keyword);
     }
 

@@ -17,12 +17,6 @@ namespace UnityEngine.UIElements
             callbacks.Add((typeof(TEventType), callback, e => callback((TEventType)e), useTrickleDown));
         }
 
-        public void UnregisterCallback<TEventType>(EventCallback<TEventType> callback, TrickleDown useTrickleDown = TrickleDown.NoTrickleDown)
-            where TEventType : EventBase<TEventType>, new()
-        {
-            callbacks.RemoveAll(c => c.original.Equals(callback) && c.phase == useTrickleDown);
-        }
-
         public abstract void SendEvent(EventBase e);
 
         // Runs this handler's callbacks for the event; phase null means at the target (both kinds).
