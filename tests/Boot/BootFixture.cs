@@ -29,7 +29,6 @@ namespace Tests.BootSave
             base.Dispose();
             Environment.SetEnvironmentVariable("DUEL_SERVER_URL", null);
             server.Dispose();
-            Application.version = "1.0.0";
             Boot.ReloadDomain();
         }
 

@@ -84,5 +84,126 @@ namespace Tests.Combat
             Assert.True(Scene.BossBar.gameObject.activeSelf);
             Assert.Empty(Exceptions);
         }
+
+        private static List<BonfireBehaviour> Bonfires(params (float x, bool lit)[] places)
+        {
+            var fires = places.Select(p =>
+            {
+                var fire = new GameObject("Bonfire").AddComponent<BonfireBehaviour>().Set("isLit", p.lit).Set("effects", new List<EffectBase>());
+                fire.transform.position = new Vector3(p.x, 0);
+                return fire;
+            }).ToList();
+            new GameObject("Bonfires").AddComponent<BonfireManager>().Set("bonfires", fires);
+            return fires;
+        }
+
+        [Fact]
+        public void TheFrostBossDropsAnEggFliesToTheLitBonfireAndPutsItOutThenAnotherLights()
+        {
+            Arena();
+            var fires = Bonfires((-4, false), (4, false));
+            Health frost = Unit("FrostBoss", 500, "boss");
+            var egg = Child(frost.transform, "Egg");
+            egg.SetActive(false);
+            var hatch = egg.AddComponent<EggController>().Set("chickPrefab", Unit("Chick", 5).GetComponent<EntityController>())
+                .Set("owner", frost.GetComponent<EntityController>()).Set("hatchDelay", 1f);
+            frost.gameObject.AddComponent<BossFrostMovement>().Set("animator", frost.gameObject.AddComponent<Animator>()).Set("eggSummon", hatch);
+            Transform boss = Spawn(frost, new Vector2(0, 3), 2).transform;
+            Engine.Step();
+            // None was lit: the manager lit one at random.
+            BonfireBehaviour lit = BonfireManager.Instance.GetLitBonfire();
+            Assert.Single(fires, f => f.IsLit);
+
+            Engine.RunSeconds(1.5f);
+            Assert.Single(Object.FindObjectsOfType<EggController>());
+            Assert.Equal(new Vector3(0, 3), boss.position);
+            Assert.True(lit.IsLit);
+            Assert.True(Engine.RunUntil(() => !lit.IsLit, 300));
+            Assert.Equal(lit.transform.position, boss.position);
+            // The egg hatched two chicks for the boss's side where it fell.
+            Assert.Empty(Object.FindObjectsOfType<EggController>());
+            var chicks = Units(2).Where(u => u.name.StartsWith("Chick")).ToList();
+            Assert.Equal(2, chicks.Count);
+            Assert.All(chicks, c => Assert.InRange(Vector2.Distance(c.transform.position, new Vector2(0, 3)), 0f, 0.75f));
+            Assert.Null(BonfireManager.Instance.GetLitBonfire());
+            Engine.RunSeconds(1.1f);
+            Assert.Same(fires.Single(f => f != lit), BonfireManager.Instance.GetLitBonfire());
+            Assert.Empty(Exceptions);
+        }
+
+        [Fact]
+        public void BitterColdFreezesHeroesUntilALitBonfireThawsThemAndWardsTheColdOff()
+        {
+            Arena();
+            new GameObject("BitterCold").AddComponent<BitterColdManager>().Set("frostbiteSprite", Sprite.Create(null, new Rect(), Vector2.zero));
+            var fire = Bonfires((-4, true))[0];
+            fire.Set("effects", new List<EffectBase> { fire.gameObject.AddComponent<RemoveFrostbiteEffect>() });
+            Health hero = Spawn(Unit("Hero", 50, "hero"), new Vector2(4, 0), 1);
+            var buffs = hero.GetComponent<BuffController>();
+            var legs = hero.GetComponent<MovementController>();
+
+            Engine.RunSeconds(3.5f);
+            Assert.True(buffs.TryGetBuff("Frostbite", out BuffBase frostbite));
+            Assert.Equal(3f, ((BRAVETOR.PartyManagement.Synergies.Instances.FrostbiteBuff)frostbite).Stacks);
+            Assert.True(legs.IsSlowed());
+            Assert.True(legs.GetSpeed() < legs.GetBaseSpeed());
+
+            // By the fire five stacks thaw at once, and the warmth keeps the cold off for a while.
+            hero.transform.position = new Vector3(-3, 0);
+            Engine.RunSeconds(0.6f);
+            Assert.False(buffs.TryGetBuff("Frostbite", out _));
+            Assert.True(buffs.TryGetBuff("FrostbiteImmunity", out _));
+            Assert.False(legs.IsSlowed());
+            Assert.Equal(legs.GetBaseSpeed(), legs.GetSpeed());
+            fire.TurnOff();
+            hero.transform.position = new Vector3(4, 0);
+            Engine.RunSeconds(2.5f);
+            Assert.False(buffs.TryGetBuff("Frostbite", out _));
+            Engine.RunSeconds(2.5f);
+            Assert.True(buffs.TryGetBuff("Frostbite", out _));
+            Assert.Empty(Exceptions);
+        }
+
+        [Fact]
+        public void TheOwlKidnapsAHeroIntoAnEggThatFreesItWhereItBreaks()
+        {
+            Health egg = Unit("KidnapEgg", 10);
+            egg.GetComponent<EntityController>().SetTeam(2);
+            egg.gameObject.AddComponent<OwlKidnapEgg>().Set("spriteRenderer", egg.gameObject.AddComponent<SpriteRenderer>())
+                .Set("floatingTextEffect", egg.gameObject.AddComponent<FloatingTextEffect>());
+            Health owl = Unit("Owl", 500, "boss");
+            var kidnap = owl.gameObject.AddComponent<OwlKidnapHero>().Set("kidnapEggRef", egg.GetComponent<OwlKidnapEgg>());
+            Enemy(owl, "owl");
+            Zone.Stage1 = Stage(0, new[] { Wave("a: 1 owl\n-/a/-\n-/-/-\n-/-/-") });
+            EnterZone();
+            SetParty(KingUnit(1000), Hero("champ", Fighter(1, 0.5f)));
+            StartFight(CombatDifficulties.Normal1);
+            Assert.True(Engine.RunUntil(() => Units(2).Count == 1, 600));
+            EntityController champ = Units(1).Single(u => u.name.StartsWith("Fighter"));
+            Transform looks = champ.GetComponent<GraphicsContainer>().GetGraphicsContainer();
+            kidnap = Units(2)[0].GetComponent<OwlKidnapHero>();
+
+            // The owl dives on the party: the king is left, the hero is carried off into an egg.
+            kidnap.transform.position = champ.transform.position;
+            kidnap.Activate();
+            Engine.Step();
+            Assert.Equal(EntityType.HiddenUnit, champ.Type);
+            Assert.False(looks.gameObject.activeSelf);
+            var buffs = champ.GetComponent<BuffController>();
+            Assert.True(buffs.TryGetBuff("Hide", out _));
+            Health shell = Object.FindFirstObjectByType<OwlKidnapEgg>().GetComponent<Health>();
+            Engine.RunSeconds(2);
+            Assert.Equal(EntityType.HiddenUnit, champ.Type);
+            Assert.Equal(EntityType.Unit, shell.GetComponent<EntityController>().Type);
+
+            shell.transform.position = new Vector3(2, -1);
+            shell.Die();
+            Engine.Step();
+            Assert.Equal(EntityType.Unit, champ.Type);
+            Assert.True(looks.gameObject.activeSelf);
+            Assert.False(buffs.TryGetBuff("Hide", out _));
+            Assert.Equal(new Vector3(2, -1), champ.transform.position);
+            Assert.Empty(Exceptions);
+        }
     }
 }
