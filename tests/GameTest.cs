@@ -18,8 +18,9 @@ public abstract class GameTest : IDisposable
         // No test reaches the address the code names: without a stand-in server the calls are refused on this machine.
         Environment.SetEnvironmentVariable("DUEL_SERVER_URL", "http://127.0.0.1:9/KingDuel/Duel/");
         Engine.OnLog += Log.Add;
-        // The build's version, which a test may change.
+        // The build's version and a running Steam client, which a test may change.
         Application.version = "1.0.0";
+        SteamManager.ClientRunning = true;
         Engine.Reset();
         Boot.ReloadDomain();
         Boot.SetBuildScenes();
