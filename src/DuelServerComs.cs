@@ -269,7 +269,7 @@ public class DuelServerComs : MonoBehaviour, IWickedSaveable {
 
 
     //SERVER COMMS
-    static string uriBase => string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DUEL_SERVER_URL")) ? "https://duel-api.example/KingDuel/Duel/" : Environment.GetEnvironmentVariable("DUEL_SERVER_URL");
+    static string uriBase => Environment.GetEnvironmentVariable("DUEL_SERVER_URL") is { Length: > 0 } url ? url : "https://duel-api.example/KingDuel/Duel/";
     const string uriLogin = "Login";
     const string uriServerData = "ServerData";
     const string uriAdvance = "RunAdvance";

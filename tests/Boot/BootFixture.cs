@@ -29,7 +29,6 @@ namespace Tests.BootSave
             base.Dispose();
             Environment.SetEnvironmentVariable("DUEL_SERVER_URL", null);
             server.Dispose();
-            Boot.ReloadDomain();
         }
 
         protected string Saves => Path.Combine(DataPath, "Saves");

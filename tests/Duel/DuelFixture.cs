@@ -33,7 +33,6 @@ namespace Tests.Duel
 
         protected DuelTest()
         {
-            Boot.ReloadDomain();
             SceneManager.sceneLoaded += BuildScene;
         }
 
@@ -43,8 +42,6 @@ namespace Tests.Duel
             base.Dispose();
             Server?.Dispose();
             Environment.SetEnvironmentVariable("DUEL_SERVER_URL", null);
-            SteamManager.ClientRunning = true;
-            Boot.ReloadDomain();
         }
 
         protected static string ActiveScene => SceneManager.GetActiveScene().name;

@@ -39,7 +39,6 @@ namespace Tests.Meta
             Environment.SetEnvironmentVariable("DUEL_SERVER_URL", null);
             server.Dispose();
             base.Dispose();
-            Boot.ReloadDomain();
         }
 
         protected static bool InMenu => WickedSaveManager.Instance && WickedSaveManager.Instance.DoneLoading && SceneManager.GetActiveScene().name == "Menu";

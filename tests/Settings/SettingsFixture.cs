@@ -30,7 +30,6 @@ namespace Tests.Settings
         protected SettingsTest()
         {
             Environment.SetEnvironmentVariable("DUEL_SERVER_URL", server.ApiUrl);
-            Boot.ReloadDomain();
             Log.Clear();
         }
 
@@ -39,7 +38,6 @@ namespace Tests.Settings
             base.Dispose();
             Environment.SetEnvironmentVariable("DUEL_SERVER_URL", null);
             server.Dispose();
-            Boot.ReloadDomain();
         }
 
         protected static bool InMenu => WickedSaveManager.Instance && WickedSaveManager.Instance.DoneLoading && SceneManager.GetActiveScene().name == "Menu";

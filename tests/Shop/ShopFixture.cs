@@ -26,7 +26,6 @@ namespace Tests.Shop
 
         protected ShopTest()
         {
-            ResetStatics();
             SteamManager.ClientRunning = false;
             UnityEngine.Random.InitState(11);
             StartGame();
@@ -38,8 +37,6 @@ namespace Tests.Shop
         {
             SceneManager.sceneLoaded -= BuildScene;
             base.Dispose();
-            ResetStatics();
-            SteamManager.ClientRunning = true;
         }
 
         protected void AssertClean() => Xunit.Assert.False(Log.Any(l => l.StartsWith("Exception:")), string.Join("\n", Log.Where(l => l.StartsWith("Exception:"))));
@@ -81,7 +78,7 @@ namespace Tests.Shop
             WickedSaveManager.Instance.SaveAll();
             SceneManager.sceneLoaded -= BuildScene;
             Engine.Reset();
-            ResetStatics();
+            Boot.ReloadDomain();
             Shop = null;
             StartGame();
             EnterShop();
@@ -92,6 +89,7 @@ namespace Tests.Shop
         /// </summary>
         private void StartGame()
         {
+            HeroDataManager.HeroIDOrder = new List<string> { "king" }.Concat(HeroIds).ToList();
             var assets = new BootAssets();
             Dress(assets);
             BootScene game = Boot.BuildBootScene(assets);
@@ -253,31 +251,6 @@ namespace Tests.Shop
             }
         }
 
-        /// <summary>
-        /// Game statics that outlive a boot: the item pools (appended to on every load) and the run's map state.
-        /// </summary>
-        private static void ResetStatics()
-        {
-            foreach (FieldInfo field in typeof(ItemManager).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-            {
-                if (field.FieldType == typeof(List<ItemData>))
-                {
-                    field.SetValue(null, new List<ItemData>());
-                }
-                else if (field.FieldType == typeof(HashSet<string>))
-                {
-                    field.SetValue(null, new HashSet<string>());
-                }
-            }
-            HeroDataManager.HeroIDOrder = new List<string> { "king" }.Concat(HeroIds).ToList();
-            InputManager.IsMouseActive = false;
-            InputManager.LastDeviceUsed = DeviceType.Mouse;
-            ((IList)typeof(InputManager).GetField("inputStates", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-            SmithController.SmithChanged = null;
-            WickedSaveManager.CurrentGameMode = GameModeKeys.Campaign;
-            MapGlobalInfo.ResetLayerProgress();
-            MythicData.Reset();
-        }
     }
 
     /// <summary>
