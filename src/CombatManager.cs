@@ -488,6 +488,7 @@ public class CombatManager : MonoBehaviour
     private void ResetRun()
     {
         AchievementManager.OnRunReset?.Invoke();
+        RunStateManager.SetRunReset(true);
         
         SynergyManager.Instance.Clear();
         MapProgress.Instance.Clear();

@@ -52,6 +52,8 @@ namespace Tests.Run
             Click((Button)Inspector.Get(Victory, "continueButton"));
             RunToScene("Menu");
             Assert.False(CanContinueController.CanContinue);
+            // The run was reset: Campaign starts a new one, through the difficulty and zone screens.
+            NewRun("Campaign");
             RanClean();
         }
 
