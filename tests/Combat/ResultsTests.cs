@@ -19,7 +19,9 @@ namespace Tests.Combat
             Zone.Stage1 = Stage(0, new[] { Wave("a: 2 goblin\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
             HeroDataRework champ = Hero("champ", Fighter());
-            SetParty(KingUnit(1000), champ);
+            Health king = KingUnit(1000);
+            king.gameObject.AddComponent<KingDamageReduction>();
+            SetParty(king, champ);
             int gold = ShopData.Instance.Gold;
             Lean.Localization.LeanLocalization.AddPhrase("EN", "Victory", "Victory!");
 

@@ -105,10 +105,13 @@ namespace UnityEngine.SceneManagement
                 Scene old = GetActiveScene();
                 if (mode == LoadSceneMode.Single)
                 {
-                    foreach (GameObject g in Engine.gameObjects.ToArray())
+                    // As in Unity, every object of the unloaded scene gets OnDisable before any gets OnDestroy.
+                    GameObject[] roots = Engine.gameObjects.FindAll(g => !g.destroyed && g.tr.parentT == null && g.sceneHandle != ddolHandle).ToArray();
+                    foreach (GameObject g in roots)
                     {
-                        if (!g.destroyed && g.tr.parentT == null && g.sceneHandle != ddolHandle) Engine.DestroyNow(g);
+                        if (!g.destroyed && g.activeInHierarchy) g.Deactivate();
                     }
+                    foreach (GameObject g in roots) Engine.DestroyNow(g);
                 }
                 var loaded = new Scene(Add(Describe(build[index])));
                 if (mode == LoadSceneMode.Single) activeHandle = loaded.handle;
