@@ -18,7 +18,9 @@ public class DuelServerSettings
     public int Variant = 0;
     public string MinVersion = "0.0.0";
     public bool MinVersionHard = false;
-    public bool RequireSignature = true;
+    // True: the terms changed since the players signed them in the game; each login is refused with 504 until one
+    // carries the signature.
+    public bool RequireSignature = false;
     public int TokenMinutes = 60;
     public int RankedEnterWins = 1;
     public int StartPoints = 0;

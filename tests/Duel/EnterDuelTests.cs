@@ -39,7 +39,7 @@ namespace Tests.Duel
         [InlineData(0, 2, false, "ConnectionError")]
         public void QueuedRunsLogInAndTheServersRefusalsResetTheirPart(int status, int turn, bool tokenCleared, string warning)
         {
-            Play(new DuelServerSettings { LoginStatus = status == 504 ? 0 : status });
+            Play(new DuelServerSettings { LoginStatus = status == 504 ? 0 : status, RequireSignature = status == 504 });
             Modes.SelectGameMode("Duel");
             Until(() => ActiveScene == "Duel First");
             DuelDatabase.CompleteRun(true);

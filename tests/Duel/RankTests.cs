@@ -13,7 +13,7 @@ namespace Tests.Duel
         [Fact]
         public void WinsClimbToRankedWhichLastsIntoTheNextSeason()
         {
-            Play(new DuelServerSettings { RankedEnterWins = 5, RequireSignature = false });
+            Play(new DuelServerSettings { RankedEnterWins = 5 });
             EnterDuels();
             bool answered = false;
             DuelRankManager.OnRankedValidationReturn += () => answered = true;
@@ -42,7 +42,7 @@ namespace Tests.Duel
         [Fact]
         public void ARefusedRankedEntryLeavesThePlayerStuckAtTheTopOfGold()
         {
-            Play(new DuelServerSettings { RankedEnterWins = 6, RequireSignature = false });
+            Play(new DuelServerSettings { RankedEnterWins = 6 });
             EnterDuels();
             while (!WinRun())
             {
@@ -59,7 +59,7 @@ namespace Tests.Duel
         [Fact]
         public void MissedSeasonsCostBracketsAndAPlayedSeasonATrophy()
         {
-            Play(new DuelServerSettings { RequireSignature = false });
+            Play();
             EnterDuels();
             for (int i = 0; i < 7; i++)
             {
