@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
+using Audio;
 using BRAVETOR.Levels;
 using Game.Notifications;
 using Synergies;
@@ -50,7 +51,7 @@ public static class Boot
         typeof(ShopData), typeof(TutorialFlow), typeof(GoldPerCombatLayer), typeof(WarningManager), typeof(HeroDataManager),
         typeof(LanguageManager), typeof(ConfirmScreenManager), typeof(LeanLocalizationGlobal),
         typeof(BackButtonManager), typeof(AndroidImmersiveMode), typeof(DebugQuickOptions), typeof(SaveManager),
-        typeof(BRAVETOR.Utilities.Persistent), typeof(MapProgress)
+        typeof(BRAVETOR.Utilities.Persistent), typeof(MapProgress), typeof(SoundManager), typeof(MusicManager)
     };
 
     // Save participants without a DontDestroyOnLoad of their own: inactive children that CoreManagers switches on.
@@ -203,6 +204,59 @@ public static class Boot
         confirm.confirmButton = LabelledButton(confirm.gameObject, "Confirm");
         confirm.cancelButton = LabelledButton(confirm.gameObject, "Cancel");
         confirm.closeButton = Ui<Button>(confirm.gameObject, "Close");
+
+        // The confirm popup's cancel and close hide its body. The sounds, the music, and the saved volumes' loader.
+        confirm.cancelButton.onClick.AddListener(() => confirm.MessageBody.SetActive(false));
+        confirm.closeButton.onClick.AddListener(() => confirm.MessageBody.SetActive(false));
+        scene.Get<SoundManager>().Set("sounds", assets.Sounds.ToArray());
+        scene.Get<AudioMenuOpener>().Set("sounds", assets.Sounds.ToArray());
+        scene.Get<MusicManager>().Set("music", BootAssets.Clip("Music"));
+        scene.Add<AudioVolumes>(settings);
+
+        // The settings canvas's options page: the volumes, the screen, input and language choices, the display options.
+        var page = settings.transform.Find("Audio Menu").gameObject;
+        void Wired(string name, UnityEngine.Events.UnityAction call) =>
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(LabelledButton(page, name).onClick, call);
+        var volumes = new[] { "Music", "Effect", "Shop", "Bard" }.Select(name => Ui<Slider>(page, name)).ToArray();
+        Ui<AudioPanelUI>(page, "Audio").Set("musicSlider", volumes[0]).Set("effectSlider", volumes[1]).Set("shopSlider", volumes[2]).Set("bardSlider", volumes[3]);
+        Ui<SetFullscreenToggleOnActivate>(page, "Fullscreen Option").Set("manager", resolution).Set("MyToggle", resolution.ToggleFullScreen);
+        Wired("Next Resolution", resolution.NextResolution);
+        Wired("Prev Resolution", resolution.PrevResolution);
+        Wired("Next Vsync", scene.Get<VsyncFpsType>().NextVsyncOption);
+        Wired("Prev Input", scene.Get<InputTypeManager>().PrevInput);
+        Wired("Languages", page.AddComponent<LanguageChangeWithTrigger>().OpenLanguageMenu);
+        Ui<SetDamageNumbersOnActivate>(page, "Damage Numbers Option").Set("myToggle", Ui<Toggle>(page, "Damage Numbers"));
+        Ui<SetScrenshakeOnActivate>(page, "Screenshake Option").Set("myToggle", Ui<Toggle>(page, "Screenshake"));
+        var zoomMarker = Ui<ToggleController>(page, "Zoom Marker").Set("marker", Ui<Image>(page, "Zoom Check"));
+        Wired("Zoom", Ui<SetZoomOnActivate>(page, "Zoom Option").Set("toggle", zoomMarker).Set("state", true).Toggle);
+        Ui<ReducedUIToogle>(page, "Reduced UI Option").Set("myToggle", Ui<Toggle>(page, "Reduced UI"));
+        Ui<SliderFontSize>(page, "Font Size Option").Set("mySlider", Ui<Slider>(page, "Font Size"));
+        Wired("Advanced Tooltips", Ui<AdvancedTooltipsSettings>(page, "Advanced Option").Set("marker", Ui<Image>(page, "Advanced Check")).Toggle);
+        Ui<ClassicTooltipsSettings>(page, "Classic Option").Set("toggle", Ui<Toggle>(page, "Classic Tooltips"));
+        Ui<SetBiggerCursorOnActive>(page, "Cursor Option").Set("setBigCurtor_Toggle", Ui<Toggle>(page, "Bigger Cursor"))
+            .Set("bigCursorTexture", new Texture2D(64, 64)).Set("defaultCursorTexture", new Texture2D(32, 32));
+        Ui<PositivityMode>(page, "Focus Option").Set("myToggle", Ui<Toggle>(page, "Pause Out Of Focus"));
+        Ui<PauseGenericToogleOption>(page, "Hide Nick Option").Set("optionKey", "HidePlayerNickOnDuel").Set("genericToggle", Ui<Toggle>(page, "Hide Nick"));
+        var restoreMarker = Ui<ToggleController>(page, "Restore Marker").Set("marker", Ui<Image>(page, "Restore Check"));
+        Ui<RestoreSteamAchievementsMenuToogle>(page, "Restore Option").Set("myToggle", Ui<Toggle>(page, "Restore Steam")).Set("toggle", restoreMarker)
+            .Set("state", true);
+
+        // The unlock-reward popup, kept across scenes as a child of the core managers: one banner per rank bracket, one
+        // trophy per rank. The achievement popup, spawned under its manager, and the manager's list.
+        var rewards = scene.Add<RewardManager>(Child(core, "RewardManager", false));
+        var rewardPanel = Child(rewards.gameObject, "Panel", false);
+        rewards.Set("panel", rewardPanel).Set("displayIcon", Ui<Image>(rewardPanel, "Icon")).Set("displayName", Ui<TextMeshProUGUI>(rewardPanel, "Name"))
+            .Set("displayDesc", Ui<TextMeshProUGUI>(rewardPanel, "Description")).Set("bounceTrigger", Ui<BounceOnTrigger>(rewardPanel, "Bounce"))
+            .Set("rankBannersRef", Enumerable.Range(0, 16).Select(i => BootAssets.Sprite("Rank " + i)).ToList())
+            .Set("trophies", Enumerable.Range(0, 4).Select(i => BootAssets.Sprite("Trophy " + i)).ToList()).Set("rewardSfx", BootAssets.Clip("Reward"));
+        var achievements = scene.Get<AchievementManager>();
+        achievements.Set("prefabNotification", assets.AchievementNotification).Set("achievementSpawn", Child(achievements.gameObject, "Spawn").transform)
+            .Set("achievementList", Child(achievements.gameObject, "List", false));
+
+        // The duels' week variants; the profile's icons and borders.
+        scene.Get<DuelProgressManager>().Set("duelVariants", new List<DuelVariantCard>(assets.DuelVariants));
+        skins.Icons = new List<IconData>(assets.Icons);
+        skins.Borders = new List<IconData>(assets.Borders);
 
         var savables = new List<Component>();
         foreach (Type type in Savables)

@@ -24,12 +24,6 @@ namespace Tests.Combat
         {
             UnityEngine.Random.InitState(7);
             Game = Boot.BuildBootScene();
-            if (!RewardManager.Instance)
-            {
-                // The persistent unlock-reward popup, not yet among the boot scene's managers.
-                var rewards = Child(Game.Get<CoreManagers>().transform, "RewardManager");
-                Inspector.Deserialize(rewards.AddComponent<RewardManager>()).Set("panel", Child(rewards.transform, "Panel"));
-            }
             Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 600);
             var holder = new GameObject("Prefabs");
             holder.SetActive(false);

@@ -123,23 +123,6 @@ namespace Tests.Duel
         private void Launch()
         {
             Game = Boot.BuildBootScene();
-            // The boot's duel inspector data: the week variants, each with the object its fights show.
-            Game.Get<DuelProgressManager>().Set("duelVariants", Enumerable.Range(0, 2).Select(i =>
-            {
-                var variant = BootAssets.Asset<DuelVariantCard>("Variant " + i);
-                variant.VariantObject = BootAssets.Prefab("Variant Object " + i);
-                return variant;
-            }).ToList());
-            var skins = Game.Get<SkinManager>();
-            skins.Icons.Add(BootAssets.Asset<IconData>("Icon"));
-            skins.Borders.Add(BootAssets.Asset<IconData>("Border"));
-            // The reward pop-up that rank and season changes report to, kept across scenes.
-            var rewards = new GameObject("Rewards");
-            rewards.SetActive(false);
-            Object.DontDestroyOnLoad(rewards);
-            Inspector.Deserialize(rewards.AddComponent<RewardManager>())
-                .Set("rankBannersRef", new List<Sprite> { BootAssets.Sprite("Banner") }).Set("trophies", new List<Sprite> { BootAssets.Sprite("Trophy") });
-            rewards.SetActive(true);
             Until(() => ActiveScene == "Menu" && Game.Get<WickedSaveManager>().DoneLoading);
         }
 
@@ -273,31 +256,9 @@ namespace Tests.Duel
         }
 
         /// <summary>
-        /// A roster hero as its prefab holds it, with the unit its duels spawn: identity, stats, looks and health.
-        /// </summary>
-        protected HeroDataRework DuelHero(string id)
-        {
-            HeroDataRework hero = Game.Assets.Heroes.First(h => h.ID == id);
-            if (hero.DuelPrefab)
-            {
-                return hero;
-            }
-            var unit = BootAssets.Prefab(id + " (Duel)");
-            hero.DuelPrefab = unit.AddComponent<EntityController>();
-            Inspector.Deserialize(unit.AddComponent<AttributeController>()).Set("startingKeyValues", new List<AttKeyValue> { new AttKeyValue { Key = "hp", Value = new AttributeValue(50) } });
-            var looks = Inspector.Deserialize(unit.AddComponent<GraphicsContainer>()).Set("graphics", Boot.Child(unit, "Graphics").transform);
-            looks.BodySpriteRenderer = Boot.Child(unit, "Body").AddComponent<SpriteRenderer>();
-            looks.handSpriteRenderer = Boot.Child(unit, "Hand").AddComponent<SpriteRenderer>();
-            looks.WeaponSpriteRenderer = Boot.Child(unit, "Weapon").AddComponent<SpriteRenderer>();
-            Inspector.Deserialize(unit.AddComponent<Health>());
-            unit.AddComponent<SkinController>().HeroSkinID = id;
-            return hero;
-        }
-
-        /// <summary>
         /// Buys a hero into a party slot, as the duel's first shop does.
         /// </summary>
-        protected void Recruit(string id, int slot) => PartyData.Instance.AddHeroToParty(Object.Instantiate(DuelHero(id)), slot);
+        protected void Recruit(string id, int slot) => PartyData.Instance.AddHeroToParty(Object.Instantiate(Game.Assets.Heroes.First(h => h.ID == id)), slot);
 
         /// <summary>
         /// The terms of service with their sign form, open where a tab shows it, closed where only the login opens it.

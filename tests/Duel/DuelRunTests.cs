@@ -1,5 +1,4 @@
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -18,7 +17,6 @@ namespace Tests.Duel
             EnterDuels();
             Recruit("archer", 0);
             DuelProgressManager.Instance.TurnVictory();
-            DuelHero("imp");
 
             GoToFight();
             Assert.Single(DuelDatabase.GetPlayerCurrentRun().Turns);
@@ -43,7 +41,7 @@ namespace Tests.Duel
 
         // Two lives and ten turns: a lost fight costs a life and the run goes on; the second loss ends the run, which
         // is recorded in the history and the runs to upload; the tenth fight ends the run either way, a win there
-        // winning it.
+        // winning it. The first turn is fought against two of the arena zone's minion creeps.
         [Fact]
         public void TwoLostFightsOrTheTenthFightEndTheRun()
         {
@@ -51,15 +49,14 @@ namespace Tests.Duel
             WaitForBracket();
             EnterDuels();
             Recruit("archer", 0);
-            DuelHero("imp");
-            DuelProgressManager.Instance.TurnVictory();
             Fight(false);
-            Assert.Equal((3, 1), (DuelProgressManager.CurrentTurn, DuelProgressManager.CurrentLives));
+            Assert.Equal(new[] { "Forest mn(Clone)", "Forest mn(Clone)" }, DuelSpawnerHub.GetDuelSpawner(false).GetRegisteredEntities().Select(h => h.name));
+            Assert.Equal((2, 1), (DuelProgressManager.CurrentTurn, DuelProgressManager.CurrentLives));
             Assert.Empty(DuelHistoryManager.GetFullRunHistory());
 
             Fight(false);
             Assert.Equal((1, 2), (DuelProgressManager.CurrentTurn, DuelProgressManager.CurrentLives));
-            Assert.Equal(new[] { (3, false) }, DuelHistoryManager.GetFullRunHistory().Select(m => (m.Round, m.Victory)));
+            Assert.Equal(new[] { (2, false) }, DuelHistoryManager.GetFullRunHistory().Select(m => (m.Round, m.Victory)));
             Assert.Equal(new[] { false }, DuelDatabase.GetPlayerRuns().Select(r => r.Victory));
 
             foreach (bool win in new[] { false, true })
@@ -71,7 +68,7 @@ namespace Tests.Duel
                 Fight(win);
                 Assert.Equal((1, 2), (DuelProgressManager.CurrentTurn, DuelProgressManager.CurrentLives));
             }
-            Assert.Equal(new[] { (10, true), (10, false), (3, false) }, DuelHistoryManager.GetFullRunHistory().Select(m => (m.Round, m.Victory)));
+            Assert.Equal(new[] { (10, true), (10, false), (2, false) }, DuelHistoryManager.GetFullRunHistory().Select(m => (m.Round, m.Victory)));
             Assert.Equal(50, DuelRankManager.CurrentPoints);
             AssertRanClean();
         }

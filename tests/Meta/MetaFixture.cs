@@ -15,8 +15,8 @@ namespace Tests.Meta
 {
     /// <summary>
     /// Progression and meta: the program started as the player does (fresh statics, the boot scene, frames until the menu,
-    /// which has its own event system), with the inspector data a test asks for (skins drawn on their hero's base skin);
-    /// the reward and achievement popups sit with the persistent managers. The duel server stand-in answers start-up calls.
+    /// which has its own event system), with the inspector data a test asks for (skins drawn on their hero's base skin).
+    /// The duel server stand-in answers start-up calls.
     /// </summary>
     public abstract class MetaTest : GameTest
     {
@@ -61,8 +61,7 @@ namespace Tests.Meta
                 }
             }
             Scene = Boot.BuildBootScene(data);
-            Rewards = RewardPopup(Scene.Get<CoreManagers>().gameObject);
-            AchievementPopup(Scene.Get<AchievementManager>());
+            Rewards = Scene.Get<RewardManager>();
             setup?.Invoke(Scene);
             Assert.True(Engine.RunUntil(() => InMenu, 600));
             new GameObject("EventSystem").AddComponent<EventSystem>();
@@ -141,29 +140,6 @@ namespace Tests.Meta
             UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick,
                 (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, method));
             return button;
-        }
-
-        private static RewardManager RewardPopup(GameObject parent)
-        {
-            GameObject go = Child(parent, "RewardManager");
-            GameObject panel = Child(go, "Panel", false);
-            return Inspector.Deserialize(go.AddComponent<RewardManager>()).Set("panel", panel)
-                .Set("displayIcon", Ui<Image>(panel, "Icon")).Set("displayName", Ui<TextMeshProUGUI>(panel, "Name"))
-                .Set("displayDesc", Ui<TextMeshProUGUI>(panel, "Description")).Set("bounceTrigger", Ui<BounceOnTrigger>(panel, "Bounce"));
-        }
-
-        /// <summary>
-        /// The achievement popup prefab and where the manager spawns it.
-        /// </summary>
-        private static void AchievementPopup(AchievementManager manager)
-        {
-            GameObject prefab = Prefab("AchievementNotification");
-            prefab.AddComponent<RectTransform>();
-            var notification = Inspector.Deserialize(prefab.AddComponent<AchievementNotification>());
-            notification.Set("iconL", Ui<Image>(prefab, "IconL")).Set("iconR", Ui<Image>(prefab, "IconR")).Set("canvas", prefab.AddComponent<Canvas>())
-                .Set("title", Ui<TextMeshProUGUI>(prefab, "Title")).Set("subTitle", Ui<TextMeshProUGUI>(prefab, "SubTitle"));
-            manager.Set("prefabNotification", notification).Set("achievementSpawn", Child(manager.gameObject, "Spawn").transform)
-                .Set("achievementList", Child(manager.gameObject, "List", false));
         }
     }
 

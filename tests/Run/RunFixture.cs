@@ -553,7 +553,6 @@ namespace Tests.Run
         {
             Boot.Child(root, "Party").AddComponent<PartyController>();
             Boot.Child(root, "Token").AddComponent<EndCombatToken>();
-            Auto(Boot.Child(root, "Rewards").AddComponent<RewardManager>());
             var screen = Boot.Child(Prefabs.gameObject, "End Combat Hud");
             Boot.Child(screen, "Canvas").AddComponent<Canvas>();
             var cards = Enumerable.Range(0, 5).Select(i =>

@@ -222,8 +222,7 @@ namespace Tests.Settings
             var compendium = Boot.Child(CompendiumController.Instance.gameObject, "Compendium Canvas", false);
             compendium.AddComponent<Canvas>();
             CompendiumController.Instance.Set("canvas", compendium);
-            var achievements = Boot.Child(AchievementManager.Instance.gameObject, "Achievement List", false);
-            AchievementManager.Instance.Set("achievementList", achievements);
+            var achievements = (GameObject)Inspector.Get(AchievementManager.Instance, "achievementList");
             var heroPanel = (GameObject)Inspector.Get(AudioMenuOpener.Instance, "heroPanel");
             var slots = new List<GameObject>();
             for (int i = 0; i < 5; i++)

@@ -80,9 +80,10 @@ namespace Tests.Settings
         [Fact]
         public void DisplayTogglesSwitchTheirOptionAndAreKeptAfterARestart()
         {
+            // A player who had switched the Steam restore (on by default) off.
+            PlayerPrefs.SetInt("SteamRestore", 0);
             Start();
             SteamUserStats.SetAchievement("ACHIEVEMENT_" + (int)AchievementCodes.Boss1);
-            AchievementPopups();
             var cursor = Scene.Get<GlobalCursor>();
             var small = Ui<Image>(cursor.gameObject, "Cursor");
             var big = Ui<Image>(cursor.gameObject, "Big Cursor");
@@ -129,19 +130,6 @@ namespace Tests.Settings
             Assert.True(TooltipManager.Instance.showAdvancedTooltips && GlobalOptions.PauseOutFocus);
             Assert.Equal(1f, options.FontSize.value);
             AssertRanClean();
-        }
-
-        /// <summary>
-        /// The menu's reward popup and the achievement manager's notification prefab, which a new completion shows.
-        /// </summary>
-        private void AchievementPopups()
-        {
-            Build<RewardManager>(new GameObject("Menu Canvas"), "Rewards", ("panel", Boot.Child(new GameObject("Reward Panel"), "Panel", false)));
-            GameObject prefab = BootAssets.Prefab("AchievementNotification");
-            var notification = Inspector.Deserialize(prefab.AddComponent<AchievementNotification>()).Set("iconL", Ui<Image>(prefab, "L"))
-                .Set("iconR", Ui<Image>(prefab, "R")).Set("canvas", prefab.AddComponent<Canvas>()).Set("title", Ui<TMPro.TextMeshProUGUI>(prefab, "Title"))
-                .Set("subTitle", Ui<TMPro.TextMeshProUGUI>(prefab, "Sub"));
-            AchievementManager.Instance.Set("prefabNotification", notification).Set("achievementSpawn", AchievementManager.Instance.transform);
         }
 
         [Fact]

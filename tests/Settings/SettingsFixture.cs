@@ -1,11 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
-using Audio;
 using Lean.Localization;
-using TMPro;
 using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -43,18 +40,12 @@ namespace Tests.Settings
         protected static bool InMenu => WickedSaveManager.Instance && WickedSaveManager.Instance.DoneLoading && SceneManager.GetActiveScene().name == "Menu";
 
         /// <summary>
-        /// The boot scene (plus the settings canvas's volume holder and the music player), then frames until the menu.
+        /// The boot scene, then frames until the menu.
         /// setUp runs on the scene before its first frame, where inspector data that Start reads goes.
         /// </summary>
         protected void Start(Action<BootScene> setUp = null)
         {
             Scene = Boot.BuildBootScene();
-            Scene.Get<AudioMenuOpener>().gameObject.AddComponent<AudioVolumes>();
-            Build<MusicManager>(null, "Music", ("music", AudioClip.Create("Theme", 1, 1, 1000, false)));
-            // The scene wires the confirm popup's cancel and close to hide its body.
-            var confirm = Scene.Get<ConfirmScreenManager>();
-            confirm.cancelButton.onClick.AddListener(() => confirm.MessageBody.SetActive(false));
-            confirm.closeButton.onClick.AddListener(() => confirm.MessageBody.SetActive(false));
             setUp?.Invoke(Scene);
             Assert.True(Engine.RunUntil(() => InMenu, 600));
             // The opponents' files download in the background; they land before the test goes on (and its folder goes).
@@ -169,7 +160,7 @@ namespace Tests.Settings
         protected static Gamepad AddGamepad() => InputSystem.AddDevice<Gamepad>();
 
         /// <summary>
-        /// The options page of the settings canvas (its audio menu), as the scene holds it.
+        /// The options page of the settings canvas (its audio menu), as the boot scene holds it.
         /// </summary>
         protected sealed class Options
         {
@@ -181,52 +172,22 @@ namespace Tests.Settings
             public Texture2D BigCursorTexture;
         }
 
-        protected Options BuildOptions()
+        protected Options FindOptions()
         {
             GameObject page = (GameObject)Inspector.Get(Scene.Get<AudioMenuOpener>(), "audioMenu");
-            var o = new Options();
-            o.Music = Ui<Slider>(page, "Music");
-            o.Effect = Ui<Slider>(page, "Effect");
-            o.Shop = Ui<Slider>(page, "Shop");
-            o.Bard = Ui<Slider>(page, "Bard");
-            Build<AudioPanelUI>(page, "Audio", ("musicSlider", o.Music), ("effectSlider", o.Effect), ("shopSlider", o.Shop), ("bardSlider", o.Bard));
-
-            ScreenResolution resolution = Scene.Get<ScreenResolution>();
-            o.Fullscreen = resolution.ToggleFullScreen;
-            Build<SetFullscreenToggleOnActivate>(page, "Fullscreen Mirror", ("manager", resolution), ("MyToggle", o.Fullscreen));
-            o.NextResolution = Button(page, "Next Resolution", resolution.NextResolution);
-            o.PrevResolution = Button(page, "Prev Resolution", resolution.PrevResolution);
-            o.NextVsync = Button(page, "Next Vsync", Scene.Get<VsyncFpsType>().NextVsyncOption);
-            o.PrevInput = Button(page, "Prev Input", Scene.Get<InputTypeManager>().PrevInput);
-            o.OpenLanguages = Button(page, "Languages", page.AddComponent<LanguageChangeWithTrigger>().OpenLanguageMenu);
-
-            o.DamageNumbers = Ui<Toggle>(page, "Damage Numbers");
-            Build<SetDamageNumbersOnActivate>(page, "Damage Numbers Option", ("myToggle", o.DamageNumbers));
-            o.Screenshake = Ui<Toggle>(page, "Screenshake");
-            Build<SetScrenshakeOnActivate>(page, "Screenshake Option", ("myToggle", o.Screenshake));
-            o.ZoomMarker = Build<ToggleController>(page, "Zoom Marker", ("marker", Ui<Image>(page, "Zoom Check")));
-            var zoom = Build<SetZoomOnActivate>(page, "Zoom Option", ("toggle", o.ZoomMarker), ("state", true));
-            o.Zoom = Button(page, "Zoom", zoom.Toggle);
-            o.ReducedUI = Ui<Toggle>(page, "Reduced UI");
-            Build<ReducedUIToogle>(page, "Reduced UI Option", ("myToggle", o.ReducedUI));
-            o.FontSize = Ui<Slider>(page, "Font Size");
-            Build<SliderFontSize>(page, "Font Size Option", ("mySlider", o.FontSize));
-            o.AdvancedMarker = Ui<Image>(page, "Advanced Check");
-            o.AdvancedTooltips = Button(page, "Advanced Tooltips", Build<AdvancedTooltipsSettings>(page, "Advanced Option", ("marker", o.AdvancedMarker)).Toggle);
-            o.ClassicTooltips = Ui<Toggle>(page, "Classic Tooltips");
-            Build<ClassicTooltipsSettings>(page, "Classic Option", ("toggle", o.ClassicTooltips));
-            o.BigCursor = Ui<Toggle>(page, "Bigger Cursor");
-            o.BigCursorTexture = new Texture2D(64, 64);
-            Build<SetBiggerCursorOnActive>(page, "Cursor Option", ("setBigCurtor_Toggle", o.BigCursor), ("bigCursorTexture", o.BigCursorTexture),
-                ("defaultCursorTexture", new Texture2D(32, 32)));
-            o.PauseOutFocus = Ui<Toggle>(page, "Pause Out Of Focus");
-            Build<PositivityMode>(page, "Focus Option", ("myToggle", o.PauseOutFocus));
-            o.HideNick = Ui<Toggle>(page, "Hide Nick");
-            Build<PauseGenericToogleOption>(page, "Hide Nick Option", ("optionKey", "HidePlayerNickOnDuel"), ("genericToggle", o.HideNick));
-            o.RestoreSteam = Ui<Toggle>(page, "Restore Steam");
-            Build<RestoreSteamAchievementsMenuToogle>(page, "Restore Option", ("myToggle", o.RestoreSteam),
-                ("toggle", Build<ToggleController>(page, "Restore Marker", ("marker", Ui<Image>(page, "Restore Check")))));
-            return o;
+            T Find<T>(string name) => page.transform.Find(name).GetComponent<T>();
+            return new Options
+            {
+                Music = Find<Slider>("Music"), Effect = Find<Slider>("Effect"), Shop = Find<Slider>("Shop"), Bard = Find<Slider>("Bard"),
+                FontSize = Find<Slider>("Font Size"), Fullscreen = Scene.Get<ScreenResolution>().ToggleFullScreen,
+                DamageNumbers = Find<Toggle>("Damage Numbers"), Screenshake = Find<Toggle>("Screenshake"), ReducedUI = Find<Toggle>("Reduced UI"),
+                ClassicTooltips = Find<Toggle>("Classic Tooltips"), BigCursor = Find<Toggle>("Bigger Cursor"), PauseOutFocus = Find<Toggle>("Pause Out Of Focus"),
+                HideNick = Find<Toggle>("Hide Nick"), RestoreSteam = Find<Toggle>("Restore Steam"), NextResolution = Find<Button>("Next Resolution"),
+                PrevResolution = Find<Button>("Prev Resolution"), NextVsync = Find<Button>("Next Vsync"), PrevInput = Find<Button>("Prev Input"),
+                Zoom = Find<Button>("Zoom"), AdvancedTooltips = Find<Button>("Advanced Tooltips"), OpenLanguages = Find<Button>("Languages"),
+                ZoomMarker = Find<ToggleController>("Zoom Marker"), AdvancedMarker = Find<Image>("Advanced Check"),
+                BigCursorTexture = (Texture2D)Inspector.Get(Find<SetBiggerCursorOnActive>("Cursor Option"), "bigCursorTexture")
+            };
         }
 
         /// <summary>
@@ -234,7 +195,7 @@ namespace Tests.Settings
         /// </summary>
         protected Options OpenOptions()
         {
-            Options options = BuildOptions();
+            Options options = FindOptions();
             Click(Button(new GameObject("Menu Canvas"), "Options", PauseMenu.Instance.StartedPauseScreen));
             Engine.RunFrames(2);
             return options;

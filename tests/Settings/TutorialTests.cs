@@ -10,20 +10,6 @@ namespace Tests.Settings
 {
     public class TutorialTests : SettingsTest
     {
-        /// <summary>
-        /// The tutorial overlay prefab: a root holding the manager with its mask, balloon and speaker.
-        /// </summary>
-        private static GameObject TutorialPrefab()
-        {
-            GameObject prefab = BootAssets.Prefab("Tutorial Overlay");
-            GameObject manager = Boot.Child(prefab, "Manager");
-            Inspector.Deserialize(manager.AddComponent<TutorialManager>()).Set("tutorialParent", Ui<RectTransform>(manager, "Highlighted"))
-                .Set("clickMask", Ui<Image>(manager, "Mask").gameObject.AddComponent<RectTransform>()).Set("balloonText", Ui<TextMeshProUGUI>(manager, "Balloon"))
-                .Set("textBG", Ui<Image>(manager, "Balloon Background")).Set("hotkeyImage", Ui<Image>(manager, "Hotkey"))
-                .Set("hotkeyRootObject", Boot.Child(manager, "Hotkey Root")).Set("speakerSprite", Ui<Image>(manager, "Speaker"));
-            return prefab;
-        }
-
         private static void ClickScreen()
         {
             Mouse.current.leftButton.Press();
@@ -38,7 +24,6 @@ namespace Tests.Settings
             Phrases("EN", ("Tutorial_FirstShop_1", "Welcome!"), ("Tutorial_FirstShop_2", "Your party"), ("Tutorial_FirstShop_3", "Heroes go here"),
                 ("Tutorial_FirstShop_4", "Open the shop"));
             Start();
-            Scene.Get<TutorialFlow>().Set("tutorialPrefab", TutorialPrefab());
             GameObject king = Scene.Assets.Heroes[0].gameObject;
             king.AddComponent<EntityController>();
             Inspector.Deserialize(king.AddComponent<AttributeController>());
