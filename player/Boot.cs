@@ -161,6 +161,7 @@ public static class Boot
         items.itemList = new List<ItemData>(assets.Items);
         items.rarityBorders = Enumerable.Range(0, 7).Select(i => BootAssets.Sprite("Rarity " + i)).ToArray();
         items.Set("rarityColor", Enumerable.Repeat(Color.white, 7).ToArray());
+        items.Set("MerchantList", new List<ItemData>(assets.MerchantItems)).Set("CakesList", new List<ItemData>(assets.Cakes)).Set("HalloweenList", new List<ItemData>(assets.EventItems));
         var skins = scene.Get<SkinManager>().Set("heroDataManager", scene.Get<HeroDataManager>());
         skins.HeroSkins = new Dictionary<string, List<SkinData>>(assets.HeroSkins);
         var zones = scene.Get<ZonesManager>().Set("zones", new List<ZoneData>(assets.Zones));
@@ -174,10 +175,20 @@ public static class Boot
         party.ItemHolder = Child(party.gameObject, "Items").transform;
         party.Set("kingPrefab", assets.Heroes.FirstOrDefault(h => h.ID == "king"));
 
+        var compendium = scene.Get<CompendiumController>();
+        var compendiumCanvas = Child(compendium.gameObject, "Canvas", false);
+        compendiumCanvas.AddComponent<Canvas>();
+        compendium.Set("canvas", compendiumCanvas).Set("itemPanel", Child(compendiumCanvas, "Items")).Set("itemBasePrefab", assets.CompendiumCell)
+            .Set("continueButton", Ui<Button>(compendiumCanvas, "Continue")).Set("scrollRect", Ui<ScrollRect>(compendiumCanvas, "Scroll"));
+
         var tooltips = scene.Get<TooltipManager>();
         tooltips.listBase = Child(tooltips.gameObject, "List Base");
         tooltips.listBase.AddComponent<CanvasGroup>();
         tooltips.canvas = tooltips.gameObject.AddComponent<Canvas>();
+        tooltips.moveContainer = Ui<RectTransform>(tooltips.gameObject, "Move Container").gameObject;
+        tooltips.listContainerPrefab = assets.TooltipColumn;
+        tooltips.tooltipPresetBase = tooltips.tooltipPresetSkill = tooltips.tooltipPresetSkillLocked = tooltips.tooltipPresetBuff = assets.TooltipCell;
+        tooltips.tooltipPresetHero = tooltips.tooltipPresetItem = tooltips.tooltipPresetPet = assets.TooltipHeroCell;
 
         // The warning popup: a body that navigates, a close button and a button per choice, with one sprite per ButtonColor.
         var warning = scene.Get<WarningManager>().gameObject;
@@ -215,6 +226,8 @@ public static class Boot
         {
             root.SetActive(true);
         }
+        var interactions = scene.Get<InteractionNodeData>();
+        interactions.Set("nodeDataRework", BootAssets.Interactions(interactions));
         return scene;
     }
 

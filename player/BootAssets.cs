@@ -1,6 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Lean.Localization;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The inspector data the boot scene holds (prefabs and assets), in its plainest working form. Tests add to it
@@ -23,6 +28,13 @@ public class BootAssets
     public readonly Dictionary<int, AchievementData> Achievements = new Dictionary<int, AchievementData>();
     public readonly Dictionary<string, List<SkinData>> HeroSkins = new Dictionary<string, List<SkinData>>();
     public readonly GameObject TutorialPrefab = Prefab("Tutorial");
+    public readonly List<ItemData> MerchantItems = new List<ItemData>();
+    public readonly List<ItemData> Cakes = new List<ItemData>();
+    public readonly List<ItemData> EventItems = new List<ItemData>();
+    public readonly TooltipColumnController TooltipColumn = Inspector.Deserialize(Prefab("Tooltip Column").AddComponent<TooltipColumnController>());
+    public readonly GameObject TooltipCell = TooltipCellPrefab<TooltipCell>("Tooltip Cell");
+    public readonly GameObject TooltipHeroCell = TooltipCellPrefab<TooltipCellHero>("Tooltip Hero Cell");
+    public readonly GameObject CompendiumCell = CompendiumCellPrefab();
 
     private static GameObject holder;
 
@@ -68,6 +80,13 @@ public class BootAssets
             zone.Name = id.ToString();
             zone.zoneId = id;
             zone.CombatSceneName = scenes[(int)id - 1];
+            // Each stage is one wave of the zone's minion Nana.
+            foreach (FieldInfo field in typeof(ZoneData).GetFields().Where(f => f.FieldType == typeof(StageData)))
+            {
+                StageData stage = Asset<StageData>(id + " " + field.Name);
+                stage.ForcedWavesEnd.Add(new TextAsset("a: 2 mn\n-/a/-") { name = stage.name + " wave" });
+                field.SetValue(zone, stage);
+            }
             if (id == ZoneId.Halloween)
             {
                 EventZone = zone;
@@ -90,6 +109,7 @@ public class BootAssets
         // The legacy conversion loads these two achievements' triggers unguarded.
         Achievements[(int)AchievementCodes.FatherOfKaiju].AchievementTrigger = new Trigger();
         Achievements[(int)AchievementCodes.ForgottenPrayers].AchievementTrigger = new Trigger();
+        Catalogue();
     }
 
     /// <summary>
@@ -106,7 +126,7 @@ public class BootAssets
     public HeroDataRework Hero(string id, SynergyData first, SynergyData second)
     {
         GameObject go = Prefab(id);
-        go.AddComponent<EntityController>().Tags.Add("hero");
+        go.AddComponent<EntityController>().Tags.AddRange(new[] { "hero", first.ID, second.ID, id });
         Inspector.Deserialize(go.AddComponent<AttributeController>());
         go.AddComponent<SkinController>().HeroSkinID = id;
         Inspector.Deserialize(go.AddComponent<TooltipAttributeOperator>());
@@ -114,8 +134,188 @@ public class BootAssets
         hero.ID = id;
         hero.Name = id;
         hero.HeroSynergies = new List<SynergyData> { first, second };
+        hero.HeroPrefab = Unit(id + " unit");
+        if (id == "king")
+        {
+            hero.HeroPrefab.gameObject.AddComponent<KingController>();
+        }
         Heroes.Add(hero);
         return hero;
+    }
+
+    /// <summary>
+    /// A combat unit prefab: identity, stats, looks and health.
+    /// </summary>
+    public static Health Unit(string name)
+    {
+        GameObject go = Prefab(name);
+        go.AddComponent<EntityController>();
+        Inspector.Deserialize(go.AddComponent<AttributeController>());
+        GameObject graphics = Boot.Child(go, "Graphics");
+        GraphicsContainer looks = Inspector.Deserialize(go.AddComponent<GraphicsContainer>()).Set("graphics", graphics.transform);
+        looks.BodySpriteRenderer = Boot.Child(graphics, "Body").AddComponent<SpriteRenderer>();
+        looks.handSpriteRenderer = Boot.Child(graphics, "Hand").AddComponent<SpriteRenderer>();
+        looks.WeaponSpriteRenderer = Boot.Child(graphics, "Weapon").AddComponent<SpriteRenderer>();
+        return Inspector.Deserialize(go.AddComponent<Health>());
+    }
+
+    /// <summary>
+    /// ItemManager's item prefabs (ID = index in the item list): basic items, one of each rarity, foods, the special
+    /// items, the merchant's wares, a cake and the event's candy.
+    /// </summary>
+    private void Catalogue()
+    {
+        ItemData Add(string name, string rarity, int cost, params (string key, float flat, ItemGroupType group)[] stats)
+        {
+            ItemData item = Inspector.Deserialize(Prefab(name).AddComponent<ItemData>());
+            item.Name = name;
+            item.Sprite = Sprite(name);
+            item.Rarity = rarity;
+            item.Cost = cost;
+            item.ID = Items.Count.ToString();
+            item.Index = Items.Count;
+            foreach (var (key, flat, group) in stats)
+            {
+                item.itemEffects.Add(new ItemAux { Attribute = new AttKeyValue(key, new AttributeValue(flat, 0)), Group = group });
+            }
+            Items.Add(item);
+            return item;
+        }
+
+        ItemData sword = Add("Sword", "common", 3, ("ad", 5, ItemGroupType.Solo));
+        ItemData sword2 = Add("Sword2", "common", 5, ("ad", 10, ItemGroupType.Solo));
+        ItemData sword3 = Add("Sword3", "common", 8, ("ad", 15, ItemGroupType.Solo));
+        sword.IsBasic = sword2.IsBasic = sword3.IsBasic = true;
+        sword2.Removed = sword3.Removed = true;
+        sword2.Refine = 1;
+        sword3.Refine = 2;
+        sword.gameObject.AddComponent<RefineController>().Set("nextLevel", sword2);
+        sword2.gameObject.AddComponent<RefineController>().Set("nextLevel", sword3).Set("previousLevel", sword);
+        sword3.gameObject.AddComponent<RefineController>().Set("previousLevel", sword2);
+        Add("Shield", "common", 2, ("hp", 20, ItemGroupType.Solo));
+        Add("Lance", "common", 2, ("ad", 4, ItemGroupType.Solo)).itemEffects[0].Restrictions.Add("front");
+        Add("Bow", "rare", 5, ("ad", 2, ItemGroupType.Party));
+        Add("Staff", "epic", 8, ("ap", 8, ItemGroupType.Solo));
+        Add("Crown", "legendary", 12, ("hp", 50, ItemGroupType.Solo));
+        ItemData apple = Add("Apple", "consumable", 2, ("hp", 10, ItemGroupType.Solo));
+        apple.IsConsumable = apple.IsBasicConsumable = true;
+        ItemData pie = Add("Pie", "consumable", 2, ("ad", 3, ItemGroupType.Solo));
+        pie.IsConsumable = pie.IsBasicConsumable = true;
+
+        ItemData Box(string name, int tier)
+        {
+            ItemData box = Add(name, "unique", 4);
+            box.gameObject.AddComponent<AttributeController>().Set("startingKeyValues", new List<AttKeyValue> { new AttKeyValue("tier", new AttributeValue(tier, 0)) });
+            return box;
+        }
+        Box("Lootbox", 2).gameObject.AddComponent<ItemMetaLootbox>();
+        ItemData coal = Add("Coal", "consumable", 0);
+        coal.Removed = true;
+        Box("Present", 3).gameObject.AddComponent<ItemMetaDuelPresent>().Set("coalRef", coal);
+        Add("Golden Ticket", "unique", 6).gameObject.AddComponent<ItemMetaGoldenReroll>().Set("sfx", Fx());
+        Add("Dice", "unique", 6).gameObject.AddComponent<ItemMetaRerollOnSell>().Set("effect", Fx());
+        MerchantItems.AddRange(new[]
+        {
+            Add("Trinket", "common", 4, ("armor", 1, ItemGroupType.Solo)), Add("Wares", "rare", 7, ("armor", 3, ItemGroupType.Solo)),
+            Add("Relic", "epic", 10, ("armor", 5, ItemGroupType.Solo)), Add("Idol", "legendary", 14, ("armor", 8, ItemGroupType.Solo))
+        });
+        ItemData cake = Add("Cake", "consumable", 3, ("hp", 30, ItemGroupType.Solo));
+        cake.IsConsumable = true;
+        Cakes.Add(cake);
+        ItemData candy = Add("Candy", "consumable", 1, ("hp", 5, ItemGroupType.Solo));
+        candy.IsConsumable = candy.Removed = true;
+        EventItems.Add(candy);
+    }
+
+    private static FXEffect Fx() => Inspector.Deserialize(Prefab("Fx").AddComponent<FXEffect>());
+
+    /// <summary>
+    /// A tooltip cell prefab: its four texts and, for hero cells, the list its stat lines go to.
+    /// </summary>
+    private static GameObject TooltipCellPrefab<T>(string name) where T : TooltipCell
+    {
+        GameObject cell = Prefab(name);
+        cell.AddComponent<RectTransform>();
+        T script = Inspector.Deserialize(cell.AddComponent<T>());
+        foreach (string text in new[] { "title", "synergy", "description", "small" })
+        {
+            script.Set(text, Boot.Ui<TextMeshProUGUI>(cell, text));
+        }
+        if (script is TooltipCellHero)
+        {
+            script.Set("statusList", Boot.Child(cell, "Status"));
+            script.statPrefab = Inspector.Deserialize(Prefab(name + " Stat").AddComponent<TextMeshProUGUI>()).gameObject;
+        }
+        return cell;
+    }
+
+    /// <summary>
+    /// The compendium's cell: the item's icon on its rarity border, or the locked look.
+    /// </summary>
+    private static GameObject CompendiumCellPrefab()
+    {
+        GameObject cell = Prefab("Compendium Cell");
+        var script = Inspector.Deserialize(cell.AddComponent<CompendiumCell>());
+        foreach (string image in new[] { "icon", "bg", "selectedPointer", "selectedButton" })
+        {
+            script.Set(image, Boot.Ui<Image>(cell, image));
+        }
+        script.Set("lockedSprite", Sprite("locked")).Set("lockedBg", Sprite("locked bg"));
+        cell.AddComponent<Button>();
+        cell.AddComponent<ScrollButtonSelector>();
+        return cell;
+    }
+
+    /// <summary>
+    /// The interaction assets and their phrases, as the editor converts Resources/Interactions with the game's own
+    /// parser (InteractionNodeData.LoadInteractions, InteractionNodeDataRework.Load): rewards typed from the option
+    /// lines ("Type value [value|word ...]"), texts put in the phrase table. The parser needs the awake boot scene.
+    /// </summary>
+    public static List<InteractionNodeDataRework> Interactions(InteractionNodeData data)
+    {
+        typeof(InteractionNodeData).GetMethod("LoadInteractions", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(data, null);
+        var assets = new List<InteractionNodeDataRework>();
+        foreach (InteractionNodeValues values in data.nodeDataList)
+        {
+            var asset = Asset<InteractionNodeDataRework>(values.name);
+            asset.Load(values);
+            string name = asset.NodeName = asset.NodeName.Trim();
+            LeanLocalization.AddPhrase("EN", "InteractionTitle_" + name, name);
+            LeanLocalization.AddPhrase("EN", "InteractionDesc_" + name, values.nodeDescription.Trim());
+            for (int i = 0; i < asset.Triggers.Count; i++)
+            {
+                InteractionNodeTriggerRework trigger = asset.Triggers[i];
+                trigger.Trigger = trigger.Trigger.Substring("if-".Length);
+                trigger.Rewards = trigger.RewardsOld.Select(Reward).ToList();
+                LeanLocalization.AddPhrase("EN", $"InteractionOption_{name}_{trigger.Trigger}", values.triggers[i].optionDescription.Trim());
+                LeanLocalization.AddPhrase("EN", $"InteractionConsequence_{name}_{trigger.Trigger}", values.triggers[i].optionConsequence.Trim());
+            }
+            assets.Add(asset);
+        }
+        return assets;
+    }
+
+    public static InteractionNodeReward Reward(string line)
+    {
+        string[] words = line.Trim().Split(' ');
+        var reward = new InteractionNodeReward { Type = Enum.Parse<InteractionNodeRewardType>(words[0]) };
+        foreach (string word in words.Skip(1))
+        {
+            if (int.TryParse(word, out int value))
+            {
+                reward.ValueRange.Add(value);
+                reward.Value = reward.ValueRange[0];
+            }
+            else if (Enum.TryParse(word, out InteractionNodeRewardTarget target))
+            {
+                reward.Target = target;
+            }
+            else
+            {
+                reward.TokenType = reward.ItemRarity = word;
+            }
+        }
+        return reward;
     }
 
     /// <summary>

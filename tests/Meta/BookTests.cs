@@ -10,36 +10,16 @@ namespace Tests.Meta
     public class BookTests : MetaTest
     {
         /// <summary>
-        /// Items as the item list holds them: a common, a rare, an epic that an achievement unlocks, a hidden common.
+        /// The item list in place of the boot's: a common, a rare, an epic that an achievement unlocks, a hidden common.
         /// </summary>
         private static void Items(BootAssets assets)
         {
             ItemData[] items = { Item("Stick", "common"), Item("Ring", "rare"), Item("Crown", "epic"), Item("Secret", "common") };
             items[2].Locked = true;
             items[3].HideInCompendium = true;
+            assets.Items.Clear();
             assets.Items.AddRange(items);
             assets.Achievements[(int)AchievementCodes.Item27].ItemUnlock.Add(items[2]);
-        }
-
-        /// <summary>
-        /// The item compendium's canvas and cell prefab.
-        /// </summary>
-        private static void Compendium(BootScene scene)
-        {
-            GameObject cell = Prefab("CompendiumCell");
-            var cellScript = Inspector.Deserialize(cell.AddComponent<CompendiumCell>());
-            foreach (string image in new[] { "icon", "bg", "selectedPointer", "selectedButton" })
-            {
-                cellScript.Set(image, Ui<Image>(cell, image));
-            }
-            cellScript.Set("lockedSprite", BootAssets.Sprite("locked"));
-            cell.AddComponent<Button>();
-            cell.AddComponent<ScrollButtonSelector>();
-            var compendium = scene.Get<CompendiumController>();
-            GameObject canvas = Child(compendium.gameObject, "Canvas", false);
-            canvas.AddComponent<Canvas>();
-            compendium.Set("canvas", canvas).Set("itemPanel", Child(canvas, "Items")).Set("itemBasePrefab", cell)
-                .Set("continueButton", Ui<Button>(canvas, "Continue")).Set("scrollRect", Ui<ScrollRect>(canvas, "Scroll"));
         }
 
         private static string[] Cells() =>
@@ -50,7 +30,7 @@ namespace Tests.Meta
         [Fact]
         public void BookOpensOnQuestsAndTheCompendiumListsItems()
         {
-            Start(Items, Compendium);
+            Start(Items);
             var root = new GameObject("Crownpendium");
             GameObject panel = Child(root, "Book", false);
             panel.AddComponent<NavigationManager>();

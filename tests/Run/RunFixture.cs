@@ -16,9 +16,8 @@ using Object = UnityEngine.Object;
 namespace Tests.Run
 {
     /// <summary>
-    /// A booted game at the menu, with the inspector data a run needs (zones with stages, hero units, the interaction
-    /// assets built from the shipped text) and every scene of the run built as its scene file would hold it when
-    /// SceneManager loads it.
+    /// A booted game at the menu, and every scene of the run built as its scene file would hold it when SceneManager
+    /// loads it.
     /// </summary>
     public abstract class RunTest : GameTest
     {
@@ -65,35 +64,17 @@ namespace Tests.Run
             Object.DontDestroyOnLoad(holder);
             Prefabs = holder.transform;
 
-            // Every stage is one wave whose cluster names no enemy of the sheet: a fight ends by the spawner's own
-            // win path as soon as it starts (the fights themselves are job 35's).
+            // Every fight ends by the spawner's own win path as soon as it starts: the zones' sheets hold no enemy for
+            // the stages' waves to name (the fights themselves are job 35's).
             var data = new BootAssets();
-            var wave = new TextAsset("a: 1 nobody\na/a/a") { name = "Empty wave" };
             foreach (ZoneData zone in data.Zones.Append(data.EventZone))
             {
-                zone.EnemySheet = new List<EnemyKeyPair>();
-                foreach (FieldInfo field in typeof(ZoneData).GetFields().Where(f => f.FieldType == typeof(StageData)))
-                {
-                    var stage = BootAssets.Asset<StageData>(zone.Name + " " + field.Name);
-                    stage.ForcedWavesStart.Add(wave);
-                    stage.ForcedWavesEnd.Add(wave);
-                    field.SetValue(zone, stage);
-                }
-            }
-            foreach (HeroDataRework hero in data.Heroes)
-            {
-                hero.GetComponent<EntityController>().Tags.AddRange(hero.HeroSynergies.Select(s => s.ID).Append(hero.ID));
-                hero.HeroPrefab = Unit(hero.ID, hero.ID == "king");
+                zone.EnemySheet.Clear();
             }
             extraAssets?.Invoke(data);
             Game = Boot.BuildBootScene(data);
-            Game.Get<InteractionNodeData>().Set("nodeDataRework", InteractionAssets());
             LeanLocalization.AddPhrase("EN", "Level", "Level");
             LeanLocalization.AddPhrase("EN", "Boss", "Boss");
-            var items = Game.Get<ItemManager>();
-            var candy = Boot.Child(Prefabs.gameObject, "Candy").AddComponent<ItemData>();
-            candy.ID = candy.Name = "candy";
-            items.Set("HalloweenList", new List<ItemData> { candy });
 
             Engine.RunUntil(() => ModeButtons != null && Game.Get<WickedSaveManager>().DoneLoading, 600);
             Engine.RunFrames(3);
@@ -278,75 +259,6 @@ namespace Tests.Run
         }
 
         // ---- inspector data ------------------------------------------------------------------------------------
-
-        /// <summary>
-        /// A combat unit prefab; the king's loses the fight when it dies.
-        /// </summary>
-        private Health Unit(string name, bool king)
-        {
-            var go = Boot.Child(Prefabs.gameObject, name + " unit");
-            go.AddComponent<EntityController>();
-            go.AddComponent<AttributeController>();
-            Auto(go.AddComponent<GraphicsContainer>());
-            if (king)
-            {
-                go.AddComponent<KingController>();
-            }
-            return go.AddComponent<Health>().Set("max", 100f);
-        }
-
-        /// <summary>
-        /// The interaction assets and phrases as the editor made them from Resources/Interactions: the game's own
-        /// parser (InteractionNodeData.LoadInteractions, InteractionNodeDataRework.Load), then the rewards typed from
-        /// the option lines ("Type value [value|word ...]") and the texts put in the phrase table.
-        /// </summary>
-        private List<InteractionNodeDataRework> InteractionAssets()
-        {
-            var data = Game.Get<InteractionNodeData>();
-            typeof(InteractionNodeData).GetMethod("LoadInteractions", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(data, null);
-            var assets = new List<InteractionNodeDataRework>();
-            foreach (InteractionNodeValues values in data.nodeDataList)
-            {
-                var asset = BootAssets.Asset<InteractionNodeDataRework>(values.name);
-                asset.Load(values);
-                string name = asset.NodeName = asset.NodeName.Trim();
-                LeanLocalization.AddPhrase("EN", "InteractionTitle_" + name, name);
-                LeanLocalization.AddPhrase("EN", "InteractionDesc_" + name, values.nodeDescription.Trim());
-                for (int i = 0; i < asset.Triggers.Count; i++)
-                {
-                    InteractionNodeTriggerRework trigger = asset.Triggers[i];
-                    trigger.Trigger = trigger.Trigger.Substring("if-".Length);
-                    trigger.Rewards = trigger.RewardsOld.Select(Reward).ToList();
-                    LeanLocalization.AddPhrase("EN", $"InteractionOption_{name}_{trigger.Trigger}", values.triggers[i].optionDescription.Trim());
-                    LeanLocalization.AddPhrase("EN", $"InteractionConsequence_{name}_{trigger.Trigger}", values.triggers[i].optionConsequence.Trim());
-                }
-                assets.Add(asset);
-            }
-            return assets;
-        }
-
-        private static InteractionNodeReward Reward(string line)
-        {
-            string[] words = line.Trim().Split(' ');
-            var reward = new InteractionNodeReward { Type = Enum.Parse<InteractionNodeRewardType>(words[0]) };
-            foreach (string word in words.Skip(1))
-            {
-                if (int.TryParse(word, out int value))
-                {
-                    reward.ValueRange.Add(value);
-                    reward.Value = reward.ValueRange[0];
-                }
-                else if (Enum.TryParse(word, out InteractionNodeRewardTarget target))
-                {
-                    reward.Target = target;
-                }
-                else
-                {
-                    reward.TokenType = reward.ItemRarity = word;
-                }
-            }
-            return reward;
-        }
 
         /// <summary>
         /// Gives a component's empty serialized engine references (texts, images, buttons, objects) a child each, as
@@ -569,8 +481,7 @@ namespace Tests.Run
             UnityEventTools.AddPersistentListener(continueButton.onClick, hud.EndLevel);
             ((Button)Inspector.Get(hud, "loopButton")).gameObject.SetActive(false);
 
-            var lootbox = Boot.Child(Prefabs.gameObject, "Lootbox").AddComponent<ItemData>();
-            lootbox.ID = lootbox.Name = "lootbox";
+            var lootbox = ItemManager.Instance.itemList.First(i => i.Name == "Lootbox");
             Spawner = Auto(root.AddComponent<CombatSpawner>().Set("endLevelScreen", hud).Set("endLevelScreenDuel", hud).Set("lootboxReference", lootbox)
                 .Set("stageDisplay", Boot.Child(root, "Stage").AddComponent<StageDisplay>())
                 .Set("attributeControllerNana", Boot.Child(root, "Nana").AddComponent<AttributeController>())
@@ -637,7 +548,7 @@ namespace Tests.Run
             {
                 controller.Set("selectedTriggers", new List<InteractionNodeTriggerRework>
                 {
-                    new InteractionNodeTriggerRework { Trigger = "king", Rewards = { Reward("GoldPool 4 8") } }
+                    new InteractionNodeTriggerRework { Trigger = "king", Rewards = { BootAssets.Reward("GoldPool 4 8") } }
                 });
             }
             return go;

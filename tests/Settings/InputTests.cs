@@ -219,9 +219,7 @@ namespace Tests.Settings
         {
             Start();
             Gamepad pad = AddGamepad();
-            var compendium = Boot.Child(CompendiumController.Instance.gameObject, "Compendium Canvas", false);
-            compendium.AddComponent<Canvas>();
-            CompendiumController.Instance.Set("canvas", compendium);
+            var compendium = (GameObject)Inspector.Get(CompendiumController.Instance, "canvas");
             var achievements = Boot.Child(AchievementManager.Instance.gameObject, "Achievement List", false);
             AchievementManager.Instance.Set("achievementList", achievements);
             var heroPanel = (GameObject)Inspector.Get(AudioMenuOpener.Instance, "heroPanel");

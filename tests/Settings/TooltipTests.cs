@@ -18,29 +18,6 @@ namespace Tests.Settings
         };
 
         /// <summary>
-        /// The tooltip manager's prefabs (a column and a basic cell) and the box that follows the pointer, as the boot
-        /// scene would hold them.
-        /// </summary>
-        private void TooltipPrefabs()
-        {
-            TooltipManager manager = TooltipManager.Instance;
-            manager.listContainerPrefab = Inspector.Deserialize(BootAssets.Prefab("Tooltip Column").AddComponent<TooltipColumnController>());
-            GameObject cell = BootAssets.Prefab("Tooltip Cell");
-            var fields = new[] { "title", "synergy", "description", "small" }.Select(name => (name, (object)Ui<TextMeshProUGUI>(cell, name))).ToArray();
-            foreach ((string name, object text) in fields)
-            {
-                ((TextMeshProUGUI)text).fontSize = 10f;
-            }
-            Inspector.Deserialize(cell.AddComponent<TooltipCell>());
-            foreach ((string name, object text) in fields)
-            {
-                cell.GetComponent<TooltipCell>().Set(name, text);
-            }
-            manager.tooltipPresetBase = cell;
-            manager.moveContainer = Ui<RectTransform>(manager.gameObject, "Move").gameObject;
-        }
-
-        /// <summary>
         /// The shop scene's side panel, with what a described shop element fills in.
         /// </summary>
         private static SideToolTipManager SidePanel()
@@ -90,7 +67,6 @@ namespace Tests.Settings
         {
             Phrases("EN", RerollPhrases);
             Start();
-            TooltipPrefabs();
             ClassicTooltips.Preference = true;
             LoadScene(ClassicTooltips.ShopScene);
             TranslatedTooltip reroll = RerollButton();

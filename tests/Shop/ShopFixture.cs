@@ -93,11 +93,6 @@ namespace Tests.Shop
             var assets = new BootAssets();
             Dress(assets);
             BootScene game = Boot.BuildBootScene(assets);
-            ItemCatalogue.Fill(game.Get<ItemManager>());
-            var tooltips = game.Get<TooltipManager>();
-            tooltips.listContainerPrefab = BootAssets.Prefab("Tooltip Column").AddComponent<TooltipColumnController>();
-            tooltips.moveContainer = Boot.Ui<RectTransform>(tooltips.gameObject, "Move Container").gameObject;
-            tooltips.tooltipPresetBase = tooltips.tooltipPresetHero = Inspector.Deserialize(BootAssets.Prefab("Tooltip Cell").AddComponent<TooltipCell>()).gameObject;
             SceneManager.sceneLoaded += BuildScene;
             Engine.RunUntil(() => game.Get<WickedSaveManager>().DoneLoading, 600);
             Engine.RunFrames(2);
@@ -207,7 +202,7 @@ namespace Tests.Shop
             {
                 int i = Array.IndexOf(HeroIds, hero.ID);
                 hero.HeroSynergies = i < 0 ? new List<SynergyData>() : new List<SynergyData> { assets.Synergies.First(x => x.ID == FirstSynergies[i]), assets.Synergies.First(x => x.ID == (i % 2 == 0 ? "tough" : "rusher")) };
-                hero.GetComponent<EntityController>().Tags.AddRange(hero.HeroSynergies.Select(x => x.ID));
+                hero.GetComponent<EntityController>().Tags = hero.HeroSynergies.Select(x => x.ID).Prepend("hero").Append(hero.ID).ToList();
             }
             // Synergies tier at 2, 4 and 6 heroes; their bonus object is levelled by tier. Their phrases as the localization asset holds them.
             foreach (SynergyData synergy in assets.Synergies)
@@ -224,6 +219,13 @@ namespace Tests.Shop
             {
                 Lean.Localization.LeanLocalization.AddPhrase("EN", key, key);
             }
+            // The phrases a basic item's tooltip reads.
+            foreach (string key in new[] { "skillTitle_", "skillCd_", "skillDesc_" })
+            {
+                Lean.Localization.LeanLocalization.AddPhrase("EN", key + "AttributeBasicTooltip_ad", key);
+                Lean.Localization.LeanLocalization.AddPhrase("EN", key + "AttributeBasicTooltip_ad_Ext", "");
+            }
+            Lean.Localization.LeanLocalization.AddPhrase("EN", "holdShiftForMoreInfoSkill", "");
             foreach (var (id, skins) in assets.HeroSkins)
             {
                 skins.ForEach(x => x.LoadData(id, new SkinPair { Sprite = Sprite.Create(null, new Rect(), Vector2.zero) }, Color.white, new List<Sprite>(), new Dictionary<string, SkinPair>(), true));
@@ -251,89 +253,6 @@ namespace Tests.Shop
             }
         }
 
-    }
-
-    /// <summary>
-    /// The item prefabs of ItemManager's lists, as the project's assets hold them (ID = index in itemList).
-    /// </summary>
-    public static class ItemCatalogue
-    {
-        public static void Fill(ItemManager manager)
-        {
-            var items = new List<ItemData>();
-
-            ItemData Add(string name, string rarity, int cost, params (string key, float flat, ItemGroupType group)[] stats)
-            {
-                ItemData item = Inspector.Deserialize(BootAssets.Prefab(name).AddComponent<ItemData>());
-                item.Name = name;
-                item.Rarity = rarity;
-                item.Cost = cost;
-                item.ID = items.Count.ToString();
-                item.Index = items.Count;
-                foreach (var (key, flat, group) in stats)
-                {
-                    item.itemEffects.Add(new ItemAux { Attribute = new AttKeyValue(key, new AttributeValue(flat, 0)), Group = group });
-                }
-                items.Add(item);
-                return item;
-            }
-
-            ItemData sword = Add("Sword", "common", 3, ("ad", 5, ItemGroupType.Solo));
-            ItemData sword2 = Add("Sword2", "common", 5, ("ad", 10, ItemGroupType.Solo));
-            ItemData sword3 = Add("Sword3", "common", 8, ("ad", 15, ItemGroupType.Solo));
-            sword.IsBasic = sword2.IsBasic = sword3.IsBasic = true;
-            sword2.Removed = sword3.Removed = true;
-            sword2.Refine = 1;
-            sword3.Refine = 2;
-            sword.gameObject.AddComponent<RefineController>().Set("nextLevel", sword2);
-            sword2.gameObject.AddComponent<RefineController>().Set("nextLevel", sword3).Set("previousLevel", sword);
-            sword3.gameObject.AddComponent<RefineController>().Set("previousLevel", sword2);
-            Add("Shield", "common", 2, ("hp", 20, ItemGroupType.Solo));
-            Add("Lance", "common", 2, ("ad", 4, ItemGroupType.Solo)).itemEffects[0].Restrictions.Add("front");
-            Add("Bow", "rare", 5, ("ad", 2, ItemGroupType.Party));
-            Add("Staff", "epic", 8, ("ap", 8, ItemGroupType.Solo));
-            Add("Crown", "legendary", 12, ("hp", 50, ItemGroupType.Solo));
-            ItemData apple = Add("Apple", "consumable", 2, ("hp", 10, ItemGroupType.Solo));
-            apple.IsConsumable = apple.IsBasicConsumable = true;
-            ItemData pie = Add("Pie", "consumable", 2, ("ad", 3, ItemGroupType.Solo));
-            pie.IsConsumable = pie.IsBasicConsumable = true;
-
-            ItemData Box(string name, int tier)
-            {
-                ItemData box = Add(name, "unique", 4);
-                box.gameObject.AddComponent<AttributeController>().Set("startingKeyValues", new List<AttKeyValue> { new AttKeyValue("tier", new AttributeValue(tier, 0)) });
-                return box;
-            }
-            Box("Lootbox", 2).gameObject.AddComponent<ItemMetaLootbox>();
-            ItemData coal = Add("Coal", "consumable", 0);
-            coal.Removed = true;
-            Box("Present", 3).gameObject.AddComponent<ItemMetaDuelPresent>().Set("coalRef", coal);
-            Add("Golden Ticket", "unique", 6).gameObject.AddComponent<ItemMetaGoldenReroll>().Set("sfx", Fx());
-            Add("Dice", "unique", 6).gameObject.AddComponent<ItemMetaRerollOnSell>().Set("effect", Fx());
-            var wares = new List<ItemData>
-            {
-                Add("Trinket", "common", 4, ("armor", 1, ItemGroupType.Solo)), Add("Wares", "rare", 7, ("armor", 3, ItemGroupType.Solo)),
-                Add("Relic", "epic", 10, ("armor", 5, ItemGroupType.Solo)), Add("Idol", "legendary", 14, ("armor", 8, ItemGroupType.Solo))
-            };
-            ItemData cake = Add("Cake", "consumable", 3, ("hp", 30, ItemGroupType.Solo));
-            cake.IsConsumable = true;
-
-            // The phrases a basic item's tooltip reads, as the localization asset holds them.
-            foreach (string key in new[] { "skillTitle_", "skillCd_", "skillDesc_" })
-            {
-                Lean.Localization.LeanLocalization.AddPhrase("EN", key + "AttributeBasicTooltip_ad", key);
-                Lean.Localization.LeanLocalization.AddPhrase("EN", key + "AttributeBasicTooltip_ad_Ext", "");
-            }
-            Lean.Localization.LeanLocalization.AddPhrase("EN", "holdShiftForMoreInfoSkill", "");
-
-            manager.itemList = items;
-            manager.Set("MerchantList", wares).Set("CakesList", new List<ItemData> { cake });
-        }
-
-        private static FXEffect Fx()
-        {
-            return Inspector.Deserialize(BootAssets.Prefab("Fx").AddComponent<FXEffect>());
-        }
     }
 
     /// <summary>
