@@ -219,9 +219,7 @@ namespace Tests.Settings
         {
             Start();
             Gamepad pad = AddGamepad();
-            var compendium = Boot.Child(CompendiumController.Instance.gameObject, "Compendium Canvas", false);
-            compendium.AddComponent<Canvas>();
-            CompendiumController.Instance.Set("canvas", compendium);
+            var compendium = (GameObject)Inspector.Get(CompendiumController.Instance, "canvas");
             var achievements = (GameObject)Inspector.Get(AchievementManager.Instance, "achievementList");
             var heroPanel = (GameObject)Inspector.Get(AudioMenuOpener.Instance, "heroPanel");
             var slots = new List<GameObject>();
