@@ -90,6 +90,14 @@ public class BootAssets
         // The legacy conversion loads these two achievements' triggers unguarded.
         Achievements[(int)AchievementCodes.FatherOfKaiju].AchievementTrigger = new Trigger();
         Achievements[(int)AchievementCodes.ForgottenPrayers].AchievementTrigger = new Trigger();
+        Achievements[(int)AchievementCodes.WinNode01].AchievementTrigger = new AchievementTriggerLevelComplete();
+        Achievements[(int)AchievementCodes.LoseNode01].AchievementTrigger = new AchievementTriggerLevelComplete { Victory = false };
+        // Boss1 to Boss5 fall in the zones of the list in order, as ZonesManager.UnlockThroughAchievement reads them back.
+        AchievementCodes[] bosses = { AchievementCodes.Boss1, AchievementCodes.Boss2, AchievementCodes.Boss3, AchievementCodes.Boss4, AchievementCodes.Boss5 };
+        for (int i = 0; i < bosses.Length; i++)
+        {
+            Achievements[(int)bosses[i]].AchievementTrigger = new AchievementTriggerLevelComplete { BossZone = Zones[i] };
+        }
     }
 
     /// <summary>

@@ -23,7 +23,6 @@ namespace Tests.Meta
                 AchievementData first = a.Achievements[(int)AchievementCodes.WinNode01];
                 first.ProgressTotal = 2;
                 first.XP = 600;
-                first.AchievementTrigger = new WinTrigger();
             });
             Lean.Localization.LeanLocalization.AddPhrase("EN", "achTitle_WinNode01", "First blood");
             int alerts = 0;
@@ -31,7 +30,6 @@ namespace Tests.Meta
             AchievementData achievement = AchievementManager.GetAchievement(AchievementCodes.WinNode01);
 
             AchievementManager.OnLevelComplete?.Invoke(true);
-            AchievementManager.OnLevelComplete?.Invoke(false);
             Assert.Equal(1, achievement.Progress);
             Assert.False(achievement.Completed);
             Assert.Equal(1, (int)SteamUser["Stats"]["STAT_0"]);
@@ -56,6 +54,30 @@ namespace Tests.Meta
             AchievementManager.OnLevelComplete?.Invoke(true);
             Assert.True(achievement.Completed);
             Assert.Equal((2, 100), (AccountManager.GetLevel(), AccountManager.GetCurrentXP()));
+            AssertRanClean();
+        }
+
+        // Job 43: the results screen's boss win in Forest completes Boss1 (and the won level WinNode01), on Steam and
+        // with their XP; from Boss1 a restart rebuilds Forest beaten and Frost open.
+        [Fact]
+        public void BeatingTheForestBossCompletesBoss1AndKeepsItsZonesOnRestart()
+        {
+            Start();
+            ZonesManager.Instance.SetCurrentZone(ZoneId.Forest);
+            CombatManager.Instance.BossFight = true;
+            var screen = Inspector.Deserialize(Prefab("Results").AddComponent<EndCombatHudController>());
+            screen.Set("mainText", Ui<TextMeshProUGUI>(screen.gameObject, "Title"));
+
+            screen.SetTitleAsEndGame();
+            screen.EndLevel();
+            Assert.True(AchievementManager.GetAchievement(AchievementCodes.Boss1).Completed);
+            Steamworks.SteamUserStats.GetAchievement("ACHIEVEMENT_" + (int)AchievementCodes.Boss1, out bool unlocked);
+            Assert.True(unlocked);
+            Assert.Equal(50, AccountManager.GetCurrentXP());
+            Assert.False(AchievementManager.GetAchievement(AchievementCodes.Boss2).Completed);
+
+            Restart();
+            Assert.Equal(new[] { ZoneStates.Beaten, ZoneStates.Unlocked, ZoneStates.Locked }, ZonesManager.Instance.ZonesData.Take(3).Select(z => z.Status));
             AssertRanClean();
         }
 

@@ -168,25 +168,6 @@ namespace Tests.Meta
     }
 
     /// <summary>
-    /// An achievement asset's trigger: counts the won fights the results screen reports.
-    /// </summary>
-    [Serializable]
-    public class WinTrigger : AchievementTriggerBase
-    {
-        public override void Subscribe(AchievementData achievement)
-        {
-            base.Subscribe(achievement);
-            AchievementManager.OnLevelComplete += victory =>
-            {
-                if (victory)
-                {
-                    Achievement.AddProgress();
-                }
-            };
-        }
-    }
-
-    /// <summary>
     /// What a button's serialized listener reaches in a scene, counted.
     /// </summary>
     public class Counter : MonoBehaviour
