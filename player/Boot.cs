@@ -165,6 +165,7 @@ public static class Boot
         items.Set("MerchantList", new List<ItemData>(assets.MerchantItems)).Set("CakesList", new List<ItemData>(assets.Cakes)).Set("HalloweenList", new List<ItemData>(assets.EventItems));
         var skins = scene.Get<SkinManager>().Set("heroDataManager", scene.Get<HeroDataManager>());
         skins.HeroSkins = new Dictionary<string, List<SkinData>>(assets.HeroSkins);
+        scene.Get<CombatManager>().heroThemedLevels = new List<EliteHeroInfo>(assets.ThemedLevels);
         var zones = scene.Get<ZonesManager>().Set("zones", new List<ZoneData>(assets.Zones));
         zones.EventZone = assets.EventZone;
         scene.Get<AchievementManager>().Achievements = new Dictionary<int, AchievementData>(assets.Achievements);

@@ -34,6 +34,7 @@ public class BootAssets
     public readonly List<IconData> Icons = new List<IconData>();
     public readonly List<IconData> Borders = new List<IconData>();
     public readonly List<DuelVariantCard> DuelVariants = new List<DuelVariantCard>();
+    public readonly List<EliteHeroInfo> ThemedLevels = new List<EliteHeroInfo>();
     public readonly List<ItemData> MerchantItems = new List<ItemData>();
     public readonly List<ItemData> Cakes = new List<ItemData>();
     public readonly List<ItemData> EventItems = new List<ItemData>();
@@ -69,6 +70,8 @@ public class BootAssets
             if (i > 0)
             {
                 DefaultHeroes.Add(hero);
+                // Each hero's themed fights: the stages of its Elite, Elite2 and Elite3 nodes.
+                ThemedLevels.Add(new EliteHeroInfo { heroID = hero.ID, stages = Enumerable.Range(1, 3).Select(n => Stage(hero.ID + " Elite" + n)).ToList() });
             }
         }
 
@@ -93,12 +96,9 @@ public class BootAssets
             zone.Name = id.ToString();
             zone.zoneId = id;
             zone.CombatSceneName = scenes[(int)id - 1];
-            // Each stage is one wave of the zone's minion Nana.
             foreach (FieldInfo field in typeof(ZoneData).GetFields().Where(f => f.FieldType == typeof(StageData)))
             {
-                StageData stage = Asset<StageData>(id + " " + field.Name);
-                stage.ForcedWavesEnd.Add(new TextAsset("a: 2 mn\n-/a/-") { name = stage.name + " wave" });
-                field.SetValue(zone, stage);
+                field.SetValue(zone, Stage(id + " " + field.Name));
             }
             if (id == ZoneId.Halloween)
             {
@@ -230,6 +230,16 @@ public class BootAssets
         looks.handSpriteRenderer = Boot.Child(graphics, "Hand").AddComponent<SpriteRenderer>();
         looks.WeaponSpriteRenderer = Boot.Child(graphics, "Weapon").AddComponent<SpriteRenderer>();
         return Inspector.Deserialize(go.AddComponent<Health>());
+    }
+
+    /// <summary>
+    /// A stage of one wave of the zone's minion Nana.
+    /// </summary>
+    private static StageData Stage(string name)
+    {
+        StageData stage = Asset<StageData>(name);
+        stage.ForcedWavesEnd.Add(new TextAsset("a: 2 mn\n-/a/-") { name = name + " wave" });
+        return stage;
     }
 
     /// <summary>

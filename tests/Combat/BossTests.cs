@@ -18,7 +18,7 @@ namespace Tests.Combat
             ogre.gameObject.AddComponent<BossSoftDamageCap>();
             Enemy(ogre, "ogre");
             Enemy(Unit("Imp", 10), "imp");
-            Zone.StageBoss = Stage(0, new TextAsset[0], null, new[] { Wave("a: 1 ogre\nb: 2 imp\n-/-/b\n-/a/-\n-/-/-") });
+            Stage(Zone.StageBoss, 0, new TextAsset[0], null, new[] { Wave("a: 1 ogre\nb: 2 imp\n-/-/b\n-/a/-\n-/-/-") });
             EnterZone();
             SetParty(KingUnit(1000), Hero("champ", Fighter(50)));
 
@@ -53,7 +53,7 @@ namespace Tests.Combat
             owl.gameObject.AddComponent<OwlMovement>().Set("animator", owl.gameObject.AddComponent<Animator>())
                 .Set("frostCocoonSkill", cocoon).Set("headTween", Part<BRAVETOR.Tweens.TweenFloaty>(owl, "Head"));
             Enemy(owl, "owl");
-            Zone.StageBoss = Stage(0, new TextAsset[0], null, new[] { Wave("a: 1 owl\n-/a/-\n-/-/-\n-/-/-") });
+            Stage(Zone.StageBoss, 0, new TextAsset[0], null, new[] { Wave("a: 1 owl\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
             SetParty(KingUnit(1000), Hero("champ", Fighter(1)));
             var bonfires = new List<BonfireBehaviour>();
@@ -174,7 +174,7 @@ namespace Tests.Combat
             Health owl = Unit("Owl", 500, "boss");
             var kidnap = owl.gameObject.AddComponent<OwlKidnapHero>().Set("kidnapEggRef", egg.GetComponent<OwlKidnapEgg>());
             Enemy(owl, "owl");
-            Zone.Stage1 = Stage(0, new[] { Wave("a: 1 owl\n-/a/-\n-/-/-\n-/-/-") });
+            Stage(Zone.Stage1, 0, new[] { Wave("a: 1 owl\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
             SetParty(KingUnit(1000), Hero("champ", Fighter(1, 0.5f)));
             StartFight(CombatDifficulties.Normal1);

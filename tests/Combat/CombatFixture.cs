@@ -242,14 +242,15 @@ namespace Tests.Combat
 
         protected static TextAsset Wave(string text) => new TextAsset(text) { name = text.Split('\n')[0] };
 
-        protected static StageData Stage(int randomCount, IEnumerable<TextAsset> start, IEnumerable<TextAsset> random = null, IEnumerable<TextAsset> end = null)
+        /// <summary>
+        /// Gives one of the boot's stages the waves a case fights.
+        /// </summary>
+        protected static void Stage(StageData stage, int randomCount, IEnumerable<TextAsset> start, IEnumerable<TextAsset> random = null, IEnumerable<TextAsset> end = null)
         {
-            var stage = ScriptableObject.CreateInstance<StageData>();
             stage.ForcedWavesStart = start.ToList();
             stage.RandomWavesCount = randomCount;
             stage.RandomWaves = (random ?? new TextAsset[0]).ToList();
             stage.ForcedWavesEnd = (end ?? new TextAsset[0]).ToList();
-            return stage;
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace Tests.Combat
         {
             GlobalOptions.DamageNumbers = true;
             Enemy(Goblin(1000, 4), "goblin");
-            Zone.Stage1 = Stage(0, new[] { Wave("a: 1 goblin\n-/a/-\n-/-/-\n-/-/-") });
+            Stage(Zone.Stage1, 0, new[] { Wave("a: 1 goblin\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
             Health king = KingUnit(40);
             king.gameObject.AddComponent<KingDamageReduction>();

@@ -32,7 +32,7 @@ namespace Tests.Combat
         {
             Health dummy = Unit("Dummy", 100);
             Enemy(dummy, "dummy");
-            Zone.Stage1 = Stage(0, new[] { Wave("a: 1 dummy\n-/a/-\n-/-/-\n-/-/-") });
+            Stage(Zone.Stage1, 0, new[] { Wave("a: 1 dummy\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
             Health lich = Unit("Lich", 40, "hero");
             CastingBar(lich);
@@ -139,7 +139,7 @@ namespace Tests.Combat
         public void TheSunsLooksFollowTheDayCycleOfTheFight()
         {
             Enemy(Unit("Dummy", 100), "dummy");
-            Zone.Stage1 = Stage(0, new[] { Wave("a: 1 dummy\na/-/-\n-/-/-\n-/-/-") });
+            Stage(Zone.Stage1, 0, new[] { Wave("a: 1 dummy\na/-/-\n-/-/-\n-/-/-") });
             EnterZone();
             var phases = new[] { "Sun", "Meh", "Moon" }.ToDictionary(p => p, p => Sprite.Create(null, new Rect(), Vector2.zero));
             SkinData skin = Game.Assets.HeroSkins["thesun"][0];

@@ -16,7 +16,7 @@ namespace Tests.Combat
         public void AWonFightPaysGoldAndTheMvpTokenThenContinuesToTheShop()
         {
             Enemy(Goblin(5), "goblin");
-            Zone.Stage1 = Stage(0, new[] { Wave("a: 2 goblin\n-/a/-\n-/-/-\n-/-/-") });
+            Stage(Zone.Stage1, 0, new[] { Wave("a: 2 goblin\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
             HeroDataRework champ = Hero("champ", Fighter());
             Health king = KingUnit(1000);
@@ -43,7 +43,7 @@ namespace Tests.Combat
         public void TheKingsDeathLosesTheFightAndEndsTheRun()
         {
             Enemy(Goblin(1000, 10), "goblin");
-            Zone.Stage1 = Stage(0, new[] { Wave("a: 1 goblin\n-/a/-\n-/-/-\n-/-/-") });
+            Stage(Zone.Stage1, 0, new[] { Wave("a: 1 goblin\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
             SetParty(KingUnit(5), Hero("champ", Unit("Squire", 5, "hero")));
             RunStateManager.SetRunReset(false);
@@ -68,7 +68,7 @@ namespace Tests.Combat
         public void BeatingTheBossCompletesTheZoneAndEndsTheRunInVictory()
         {
             Enemy(Goblin(5), "goblin");
-            Zone.StageBoss = Stage(0, new TextAsset[0], null, new[] { Wave("a: 1 goblin\n-/a/-\n-/-/-\n-/-/-") });
+            Stage(Zone.StageBoss, 0, new TextAsset[0], null, new[] { Wave("a: 1 goblin\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
             SetParty(KingUnit(1000), Hero("champ", Fighter()));
             int xp = AccountManager.GetCurrentXP();

@@ -11,7 +11,7 @@ namespace Tests.Combat
         public void EnemiesCloseInWhileAHeroShootsThemOnCooldown()
         {
             Enemy(Goblin(20), "goblin");
-            Zone.Stage1 = Stage(0, new[] { Wave("a: 1 goblin\n-/-/a\n-/-/-\n-/-/-") });
+            Stage(Zone.Stage1, 0, new[] { Wave("a: 1 goblin\n-/-/a\n-/-/-\n-/-/-") });
             EnterZone();
             Health archer = Unit("Archer", 30, "hero");
             Shooter(archer, 3, cooldown: 1f, range: 6f);

@@ -10,7 +10,7 @@ namespace Tests.Combat
         [Fact]
         public void PlayerSteersTheKingAndTheHeroesKeepTheirFormation()
         {
-            Zone.Stage1 = Stage(0, new TextAsset[0]);
+            Stage(Zone.Stage1, 0, new TextAsset[0]);
             EnterZone();
             Health fighter = Fighter();
             Part<PointFollowerMovement>(fighter);

@@ -14,7 +14,7 @@ namespace Tests.Combat
         public void FightSpawnsEachWaveFromItsTextAndCountsThem()
         {
             Enemy(Goblin(), "goblin", "g");
-            Zone.Stage1 = Stage(0, new[] { Wave("a: 2 goblin\n-/a/-\n-/-/-\n-/-/-"), Wave("b: 1 g\nb/-/-\n-/-/-\n-/-/-") });
+            Stage(Zone.Stage1, 0, new[] { Wave("a: 2 goblin\n-/a/-\n-/-/-\n-/-/-"), Wave("b: 1 g\nb/-/-\n-/-/-\n-/-/-") });
             EnterZone();
             SetParty(KingUnit(1000), Hero("champ", Fighter()));
 
@@ -74,8 +74,8 @@ namespace Tests.Combat
         {
             Enemy(Unit("Goblin", 10), "goblin");
             TextAsset Count(int n) => Wave($"a: {n} goblin\n-/a/-");
-            Zone.Stage2 = Stage(2, new[] { Count(1) }, new[] { Count(2), Count(3), Count(4) }, new[] { Count(5) });
-            Zone.Stage5_6 = Stage(1, new TextAsset[0]);
+            Stage(Zone.Stage2, 2, new[] { Count(1) }, new[] { Count(2), Count(3), Count(4) }, new[] { Count(5) });
+            Stage(Zone.Stage5_6, 1, new TextAsset[0]);
             EnterZone();
             List<string> elites = HeroDataManager.GenerateRunHeroPool();
             string outsider = Game.Assets.Heroes.Select(h => h.ID).First(id => id != "king" && !elites.Contains(id));
@@ -105,14 +105,16 @@ namespace Tests.Combat
         {
             Enemy(Unit("Goblin", 10), "goblin");
             TextAsset Count(int n) => Wave($"a: {n} goblin\na/-/-");
-            Zone.StageElite = Stage(0, new[] { Count(1) });
-            Zone.StageBoss = Stage(1, new TextAsset[0], null, new[] { Count(9) });
+            Stage(Zone.StageElite, 0, new[] { Count(1) });
+            Stage(Zone.StageBoss, 1, new TextAsset[0], null, new[] { Count(9) });
             EnterZone();
             string elite = HeroDataManager.GenerateRunHeroPool()[0];
-            CombatManager.Instance.heroThemedLevels = new List<EliteHeroInfo>
+            CombatManager.Instance.heroThemedLevels.RemoveAll(x => x.heroID != elite);
+            List<StageData> themed = CombatManager.Instance.heroThemedLevels.Single().stages;
+            for (int n = 2; n <= 4; n++)
             {
-                new EliteHeroInfo { heroID = elite, stages = new[] { 2, 3, 4 }.Select(n => Stage(0, new[] { Count(n) }, new[] { Count(n * 10) })).ToList() }
-            };
+                Stage(themed[n - 2], 0, new[] { Count(n) }, new[] { Count(n * 10) });
+            }
             int Size(int wave) => CombatManager.Instance.SpawnInfo.Waves[wave].Single().Enemies.Count;
 
             CombatManager.Instance.LoadThemedSpawn(new MapNodeData { Layer = 12, HeroTheme = elite });

@@ -38,7 +38,7 @@ namespace Tests.Shop
         private void WinAFight()
         {
             Enemy(Goblin(5), "goblin");
-            Zone.Stage1 = Stage(0, new[] { Wave("a: 1 goblin\n-/a/-\n-/-/-\n-/-/-") });
+            Stage(Zone.Stage1, 0, new[] { Wave("a: 1 goblin\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
             StartFight(CombatDifficulties.Normal1);
             Assert.True(Engine.RunUntil(() => ResultsScreen, 1800));
@@ -99,7 +99,7 @@ namespace Tests.Shop
             Equip(wizard, orbs);
             Equip(PartyData.Instance.GetHeroInPosition(1), wormhole);
             Enemy(Goblin(1000, 0), "goblin");
-            Zone.Stage1 = Stage(0, new[] { Wave("a: 1 goblin\n-/a/-\n-/-/-\n-/-/-") });
+            Stage(Zone.Stage1, 0, new[] { Wave("a: 1 goblin\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
 
             StartFight(CombatDifficulties.Normal1);
