@@ -265,6 +265,17 @@ public static class Boot
         achievements.Set("prefabNotification", assets.AchievementNotification).Set("achievementSpawn", Child(achievements.gameObject, "Spawn").transform)
             .Set("achievementList", Child(achievements.gameObject, "List", false));
 
+        // The pause menu's party panel with a slot per party place; the move scheme's name; each device's hotkey icons;
+        // the cursor's images.
+        var heroPanel = settings.transform.Find("Hero Panel").gameObject;
+        heroPanel.AddComponent<PauseMenuHeroPanel>().heroList = Enumerable.Range(0, 5).Select(i => Ui<Image>(heroPanel, "Slot " + i).gameObject).ToList();
+        scene.Get<InputTypeManager>().Set("inputDisplay", Ui<TextMeshProUGUI>(scene.Get<InputTypeManager>().gameObject, "Scheme"));
+        scene.Get<InputManager>().Set("hotkeyDeviceDictionary", Enum.GetValues<DeviceType>().ToDictionary(device => device,
+            device => Enum.GetValues<HotkeyType>().ToDictionary(key => key, key => BootAssets.Sprite(device + " " + key))));
+        var cursor = scene.Get<GlobalCursor>();
+        cursor.Set("ParentImage", cursor.gameObject.AddComponent<RectTransform>()).Set("cursorImage", Ui<Image>(cursor.gameObject, "Cursor"))
+            .Set("bigCursorImage", Ui<Image>(cursor.gameObject, "Big Cursor"));
+
         // The duels' week variants; the profile's icons and borders.
         scene.Get<DuelProgressManager>().Set("duelVariants", new List<DuelVariantCard>(assets.DuelVariants));
         skins.Icons = new List<IconData>(assets.Icons);

@@ -57,8 +57,7 @@ namespace Tests.Settings
         {
             Phrases("EN", ("InputOption4", "Tank with the pad"), ("QuitGame", "Quit the game?"));
             Start();
-            var scheme = Ui<TextMeshProUGUI>(Scene.Get<InputTypeManager>().gameObject, "Scheme");
-            Scene.Get<InputTypeManager>().Set("inputDisplay", scheme);
+            var scheme = (TMP_Text)Inspector.Get(Scene.Get<InputTypeManager>(), "inputDisplay");
             int announced = -1;
             InputTypeManager.OnInputTypeChange += type => announced = type;
             Options options = OpenOptions();
@@ -159,11 +158,8 @@ namespace Tests.Settings
         public void ThePadTakesTheDeviceAndOnlyARealMouseMoveTakesItBack()
         {
             Start();
-            Sprite padSubmit = BootAssets.Sprite("Pad A");
-            InputManager.Instance.Set("hotkeyDeviceDictionary", new Dictionary<DeviceType, Dictionary<HotkeyType, Sprite>>
-            {
-                [DeviceType.GamepadGeneric] = new Dictionary<HotkeyType, Sprite> { [HotkeyType.Submit] = padSubmit }
-            });
+            var icons = (Dictionary<DeviceType, Dictionary<HotkeyType, Sprite>>)Inspector.Get(InputManager.Instance, "hotkeyDeviceDictionary");
+            Sprite padSubmit = icons[DeviceType.GamepadGeneric][HotkeyType.Submit];
             var label = new GameObject("Submit Label").AddComponent<TextMeshProUGUI>();
             label.gameObject.AddComponent<ClassicHotkeyLabel>().Set("hotkeyType", HotkeyType.Submit);
             var seen = new List<DeviceType>();
@@ -222,12 +218,7 @@ namespace Tests.Settings
             var compendium = (GameObject)Inspector.Get(CompendiumController.Instance, "canvas");
             var achievements = (GameObject)Inspector.Get(AchievementManager.Instance, "achievementList");
             var heroPanel = (GameObject)Inspector.Get(AudioMenuOpener.Instance, "heroPanel");
-            var slots = new List<GameObject>();
-            for (int i = 0; i < 5; i++)
-            {
-                slots.Add(Ui<Image>(heroPanel, "Slot " + i).gameObject);
-            }
-            heroPanel.AddComponent<PauseMenuHeroPanel>().heroList = slots;
+            List<GameObject> slots = heroPanel.GetComponent<PauseMenuHeroPanel>().heroList;
             var pauseMenu = new GameObject("Pause Buttons");
             Button party = Button(pauseMenu, "Party", () => heroPanel.SetActive(true));
             Button compendiumButton = Button(pauseMenu, "Compendium", PauseMenu.Instance.StartedCompendiumScreen);

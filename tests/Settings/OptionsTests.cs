@@ -85,9 +85,8 @@ namespace Tests.Settings
             Start();
             SteamUserStats.SetAchievement("ACHIEVEMENT_" + (int)AchievementCodes.Boss1);
             var cursor = Scene.Get<GlobalCursor>();
-            var small = Ui<Image>(cursor.gameObject, "Cursor");
-            var big = Ui<Image>(cursor.gameObject, "Big Cursor");
-            cursor.Set("ParentImage", cursor.gameObject.AddComponent<RectTransform>()).Set("cursorImage", small).Set("bigCursorImage", big);
+            var small = (Image)Inspector.Get(cursor, "cursorImage");
+            var big = (Image)Inspector.Get(cursor, "bigCursorImage");
             var maw = Build<ShopUIResizer>(new GameObject("Shop"), "Maw", ("type", ShopUIResizerType.Maw));
             Options options = OpenOptions();
             Assert.True(GlobalOptions.DamageNumbers && GlobalOptions.Screenshake && GlobalOptions.CombatZoom);
