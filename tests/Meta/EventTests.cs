@@ -93,7 +93,12 @@ namespace Tests.Meta
         {
             ItemData present = Item("Present", "epic");
             ItemData lootbox = Item("Lootbox", "epic");
-            Start(a => a.Items.AddRange(new[] { Item("Stick", "common"), Item("Ring", "rare") }));
+            // The item list in place of the boot's: the gifts are drawn from it.
+            Start(a =>
+            {
+                a.Items.Clear();
+                a.Items.AddRange(new[] { Item("Stick", "common"), Item("Ring", "rare") });
+            });
             DifficultyManager.SetModifierStatus(DifficultyModifierOptions.XmasEvent, true);
             ReachLayer(11);
             XmasPermanence.ActualPoints = 25;
