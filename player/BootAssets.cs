@@ -219,7 +219,7 @@ public class BootAssets
     /// <summary>
     /// A combat unit prefab: identity, stats, looks and health.
     /// </summary>
-    public static Health Unit(string name)
+    private static Health Unit(string name)
     {
         GameObject go = Prefab(name);
         go.AddComponent<EntityController>();

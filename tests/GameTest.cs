@@ -26,6 +26,20 @@ public abstract class GameTest : IDisposable
         Boot.SetBuildScenes();
     }
 
+    /// <summary>
+    /// Steps frames until done, for up to the given wall-clock seconds (server answers come in real time).
+    /// </summary>
+    protected static bool RunUntilReal(Func<bool> done, double seconds = 10)
+    {
+        DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+        while (!done() && DateTime.UtcNow < end)
+        {
+            Engine.Step();
+            System.Threading.Thread.Sleep(1);
+        }
+        return done();
+    }
+
     public virtual void Dispose()
     {
         Engine.Reset();

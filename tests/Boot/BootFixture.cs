@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -48,20 +47,6 @@ namespace Tests.BootSave
             Engine.Reset();
             Boot.SetBuildScenes();
             Start();
-        }
-
-        /// <summary>
-        /// Steps frames until done, for up to the given wall-clock seconds (HTTP answers come in real time).
-        /// </summary>
-        protected static bool RunUntilReal(Func<bool> done, double seconds = 10)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-            while (!done() && DateTime.UtcNow < end)
-            {
-                Engine.Step();
-                Thread.Sleep(1);
-            }
-            return done();
         }
 
         protected string[] SlotFiles(int slot) => Files(Path.Combine(Saves, "Save Slot " + slot), $"LocalSave_{slot}_*.king");

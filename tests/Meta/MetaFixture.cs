@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
@@ -84,20 +83,6 @@ namespace Tests.Meta
             Engine.Reset();
             Boot.SetBuildScenes();
             Start(assets, setup);
-        }
-
-        /// <summary>
-        /// Steps frames until done, for up to the given wall-clock seconds (server answers come in real time).
-        /// </summary>
-        protected static bool RunUntilReal(Func<bool> done, double seconds = 10)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-            while (!done() && DateTime.UtcNow < end)
-            {
-                Engine.Step();
-                Thread.Sleep(1);
-            }
-            return done();
         }
 
         protected void AssertRanClean()

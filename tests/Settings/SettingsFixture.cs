@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Lean.Localization;
 using UnityEditor.Events;
 using UnityEngine;
@@ -49,12 +48,7 @@ namespace Tests.Settings
             setUp?.Invoke(Scene);
             Assert.True(Engine.RunUntil(() => InMenu, 600));
             // The opponents' files download in the background; they land before the test goes on (and its folder goes).
-            DateTime end = DateTime.UtcNow.AddSeconds(5);
-            while (!(BracketReady("UpToDateRanked") && BracketReady("UpToDateUnranked")) && DateTime.UtcNow < end)
-            {
-                Engine.Step();
-                Thread.Sleep(1);
-            }
+            RunUntilReal(() => BracketReady("UpToDateRanked") && BracketReady("UpToDateUnranked"), 5);
             SceneBasics();
             Engine.RunFrames(3);
         }
