@@ -60,13 +60,24 @@ public class BootAssets
             SynergyData synergy = Prefab(id).AddComponent<SynergyData>();
             synergy.ID = id;
             synergy.Name = id == "mythic" ? "Mythic" : id;
+            // Tiers at 2, 4 and 6 heroes; the bonus object each party unit gets in combat, levelled by tier.
+            GameObject bonus = Prefab(id + " bonus");
+            bonus.AddComponent<AttributeController>();
+            synergy.gameObject.AddComponent<SynergyBonusBase>().Set("bonusPrefab", bonus);
             Synergies.Add(synergy);
         }
 
-        // The king and the first twelve heroes of the code's default order: the run pool needs twelve.
-        for (int i = 0; i < 13; i++)
+        // The king (no synergies) and the first thirteen heroes of the code's default order, each with its two synergies:
+        // one more than the run pool's minimum of twelve, so the pool editor can take one out; two are Mythic, for the shrine.
+        string[] heroSynergies =
         {
-            HeroDataRework hero = Hero(HeroDataManager.HeroIDOrder[i], Synergies[i % 11], Synergies[11 + i % 2]);
+            "", "heavenly rusher", "hothands tough", "cold rusher", "protagonist tough", "mythic rusher", "strategist rusher", "woodlander tough",
+            "yokai rusher", "mythic tough", "deep tough", "frenzy rusher", "shadybusiness tough", "cold tough"
+        };
+        for (int i = 0; i < heroSynergies.Length; i++)
+        {
+            SynergyData[] synergies = heroSynergies[i].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(id => Synergies.First(x => x.ID == id)).ToArray();
+            HeroDataRework hero = Hero(HeroDataManager.HeroIDOrder[i], synergies);
             if (i > 0)
             {
                 DefaultHeroes.Add(hero);
@@ -82,6 +93,7 @@ public class BootAssets
             for (int i = 0; i < (hero.ID == "king" ? 4 : 1); i++)
             {
                 SkinData skin = Asset<SkinData>(hero.ID + " skin " + i);
+                skin.HeroID = hero.ID;
                 skin.Set("baseSkin", skin);
                 ((SkinPair)Inspector.Get(skin, "heroBaseSkin")).Sprite = Sprite(skin.name);
                 skins.Add(skin);
@@ -173,6 +185,7 @@ public class BootAssets
             }
         }
         Catalogue();
+        Phrases();
     }
 
     /// <summary>
@@ -184,19 +197,19 @@ public class BootAssets
     }
 
     /// <summary>
-    /// A hero prefab with its unit components, id, name and two synergies, added to Heroes.
+    /// A hero prefab with its unit components, id, name and synergies, added to Heroes.
     /// </summary>
-    public HeroDataRework Hero(string id, SynergyData first, SynergyData second)
+    public HeroDataRework Hero(string id, params SynergyData[] synergies)
     {
         GameObject go = Prefab(id);
-        go.AddComponent<EntityController>().Tags.AddRange(new[] { "hero", first.ID, second.ID, id });
+        go.AddComponent<EntityController>().Tags.AddRange(synergies.Select(x => x.ID).Prepend("hero").Append(id));
         Inspector.Deserialize(go.AddComponent<AttributeController>());
         go.AddComponent<SkinController>().HeroSkinID = id;
         Inspector.Deserialize(go.AddComponent<TooltipAttributeOperator>());
         HeroDataRework hero = Inspector.Deserialize(go.AddComponent<HeroDataRework>());
         hero.ID = id;
         hero.Name = id;
-        hero.HeroSynergies = new List<SynergyData> { first, second };
+        hero.HeroSynergies = synergies.ToList();
         hero.HeroPrefab = Unit(id + " unit");
         if (id == "king")
         {
@@ -308,6 +321,79 @@ public class BootAssets
         ItemData candy = Add("Candy", "consumable", 1, ("hp", 5, ItemGroupType.Solo));
         candy.IsConsumable = candy.Removed = true;
         EventItems.Add(candy);
+
+        // The items whose work is done in a fight, by their skill (an inactive child): a piggy bank paying out after the
+        // fight, a glass shiv breaking after its first fight, orbs circling their hero and shooting, a wormhole on hit.
+        GameObject Skill(ItemData item)
+        {
+            item.Skill = Boot.Child(item.gameObject, "Skill", false);
+            item.Skill.AddComponent<ItemMeta>();
+            return item.Skill;
+        }
+        Skill(Add("Piggy Bank", "unique", 4)).AddComponent<ItemMetaPigbank>().Set("piggybankSfx", Clip("Piggy Bank"));
+        ItemData shiv = Add("Glass Shiv", "unique", 6, ("ad", 20, ItemGroupType.Solo));
+        var shivAttributes = shiv.gameObject.AddComponent<AttributeController>();
+        var broken = new List<ItemAux> { new ItemAux { Attribute = new AttKeyValue("ad", new AttributeValue(1, 0)), Group = ItemGroupType.Solo } };
+        var breaker = Skill(shiv).AddComponent<ItemMetaTransformEndCombat>().Set("itemAtt", shivAttributes).Set("itemData", shiv)
+            .Set("newSprite", Sprite("BrokenShiv")).Set("newStats", broken).Set("effect", Fx());
+        shiv.gameObject.AddComponent<GlassShivSaveCheck>().Set("itemAtt", shivAttributes).Set("glassShiv", breaker);
+        GameObject orb = Prefab("Orb");
+        orb.AddComponent<EntityController>().Type = EntityType.Projectile;
+        orb.AddComponent<AttributeController>();
+        orb.AddComponent<OnHitController>();
+        orb.AddComponent<Rigidbody2D>();
+        var orbCollider = orb.AddComponent<CircleCollider2D>();
+        orbCollider.isTrigger = true;
+        orbCollider.radius = 0.2f;
+        var orbHit = Inspector.Deserialize(orb.AddComponent<DamageManualEffect>()).Set("mutableBaseDamage", 5f).Set("scales", new List<string>());
+        Inspector.Deserialize(orb.AddComponent<SmartProjectile>()).Set("effects", new List<EffectBase> { orbHit, orb.AddComponent<OnHitPointEffect>() });
+        GameObject rune = Prefab("Arcane Rune");
+        rune.AddComponent<ArcaneRuneProjectileSpawner>().Set("orbProjectile", orb.AddComponent<SmartAutoLaucher>());
+        GameObject orbs = Skill(Add("Orbs", "unique", 5));
+        orbs.AddComponent<ItemOrbs>().Set("arcaneSpawnerPrefab", rune.GetComponent<ArcaneRuneProjectileSpawner>()).Set("positionsPivot", orbs.transform);
+        GameObject wormhole = Skill(Add("Wormhole", "unique", 5));
+        var exit = wormhole.AddComponent<ItemWormHole>().Set("exitPointReference", Prefab("Wormhole Exit"));
+        wormhole.AddComponent<OnHitRegisterer>().Set("effectList", new List<EffectBase> { exit });
+    }
+
+    /// <summary>
+    /// The English phrases the code reads with no fallback, for the keys the boot's own data leads to: the synergies'
+    /// texts and tiers, the basic items' stat tooltips (an empty "_Ext" phrase means the plain one), the items'
+    /// descriptions, the Maw's and the classic shop's texts and tooltips (a tooltip key and its lines 1 to 3).
+    /// </summary>
+    private void Phrases()
+    {
+        var phrases = new Dictionary<string, string>
+        {
+            ["Tier"] = "Tier", ["Tier Locked"] = "Tier Locked", ["max tier"] = "max tier", ["hero"] = "hero", ["synergyHeroes"] = "heroes",
+            ["for next tier"] = "for next tier", ["holdShiftForMoreInfo"] = "Hold Shift for more info", ["itemDesc_BrokenShiv"] = "A broken shiv.",
+            ["maw_no_cost"] = "no cost", ["gold"] = "gold", ["Synergies"] = "Synergies", ["Tokens"] = "Tokens", ["Continue"] = "Continue",
+            ["mawtooltip"] = "The Maw", ["mawtooltip1"] = "Drop a hero or an item here to sell it.", ["mawtooltip2"] = "", ["mawtooltip3"] = "",
+            ["synergiesfasttooltip"] = "Synergies", ["synergiesfasttooltip1"] = "Heroes sharing a synergy grow stronger together.",
+            ["synergiesfasttooltip2"] = "", ["synergiesfasttooltip3"] = "", ["tokensfasttooltip"] = "Tokens",
+            ["tokensfasttooltip1"] = "Spend a synergy's tokens to level up its heroes.", ["tokensfasttooltip2"] = "", ["tokensfasttooltip3"] = ""
+        };
+        foreach (SynergyData synergy in Synergies)
+        {
+            phrases["synergyName_" + synergy.Name] = synergy.Name;
+            phrases["synergyDesc_" + synergy.Name] = phrases["synergyDescExt_" + synergy.Name] = synergy.Name + " heroes grow stronger together.";
+            phrases["synergyFlavor_" + synergy.Name] = "";
+        }
+        foreach (ItemData item in Items)
+        {
+            phrases["itemDesc_" + item.Name] = item.Name + ".";
+        }
+        foreach (string stat in Items.Where(x => x.IsBasic).SelectMany(x => x.itemEffects).Select(x => x.Attribute.Key))
+        {
+            string key = "AttributeBasicTooltip_" + stat;
+            phrases["skillTitle_" + key] = "Basic item";
+            phrases["skillDesc_" + key] = "Raises its hero's " + stat + ".";
+            phrases["skillCd_" + key] = phrases["skillTitle_" + key + "_Ext"] = phrases["skillCd_" + key + "_Ext"] = phrases["skillDesc_" + key + "_Ext"] = "";
+        }
+        foreach (var (key, text) in phrases)
+        {
+            LeanLocalization.AddPhrase("EN", key, text);
+        }
     }
 
     private static FXEffect Fx() => Inspector.Deserialize(Prefab("Fx").AddComponent<FXEffect>());

@@ -125,8 +125,8 @@ namespace Tests.Run
                     Assert.InRange(ShopData.Instance.Gold - gold, 5, 10);
                     break;
                 case "HeroGetTokens":
-                    // The king's two synergies, two tokens each at level 1.
-                    Assert.Equal((2, 2), (Tokens("hothands"), Tokens("tough")));
+                    // Tokens of the king's synergies: the king has none.
+                    Assert.Empty(ShopData.Instance.GetTokens().Where(t => t.Item2 > 0));
                     break;
                 case "HeroDuplicate":
                     Assert.Equal(new[] { "archer", "archer", null, null, "king" }, party);

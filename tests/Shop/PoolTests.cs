@@ -11,7 +11,7 @@ namespace Tests.Shop
         {
             OpenShop(0);
             var (heroes, items) = Shop.OpenPools();
-            Assert.Equal(HeroIds.Length, heroes.cells.Count);
+            Assert.Equal(13, heroes.cells.Count);
             Assert.Equal(new[] { "Sword", "Shield", "Lance", "Bow", "Staff", "Crown" }, items.cells.Select(x => x.data.Name));
 
             items.cells.First(x => x.data.Name == "Staff").Toggle();
@@ -23,13 +23,16 @@ namespace Tests.Shop
             Assert.True(ItemManager.IsItemPlayerRemoved(Item("Shield")));
             Assert.All(Enumerable.Range(0, 20), _ => Assert.Equal("Sword", ItemManager.Instance.GetRandomOfTier("common").Name));
 
-            HeroCellPool knight = heroes.cells.First(x => x.data.ID == "knight");
-            knight.Toggle();
-            Assert.False(HeroDataManager.IsHeroInPool(knight.data));
+            HeroCellPool doctor = heroes.cells.First(x => x.data.ID == "plaguedoctor");
+            doctor.Toggle();
+            Assert.False(HeroDataManager.IsHeroInPool(doctor.data));
             Assert.Equal(12, HeroDataManager.GetHeroPool().Count);
-            Assert.All(Shop.Heroes, x => Assert.NotEqual("knight", x.HeroDataL.ID));
+            Assert.All(Shop.Heroes, x => Assert.NotEqual("plaguedoctor", x.HeroDataL.ID));
             heroes.cells.First(x => x.data.ID == "archer").Toggle();
             Assert.Equal(12, HeroDataManager.GetHeroPool().Count);
+            doctor.Toggle();
+            Assert.True(HeroDataManager.IsHeroInPool(doctor.data));
+            Assert.Equal(13, HeroDataManager.GetHeroPool().Count);
 
             heroes.RandomizePool();
             Assert.Equal(12, HeroDataManager.GetHeroPool().Count);

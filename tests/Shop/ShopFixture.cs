@@ -17,8 +17,8 @@ using Object = UnityEngine.Object;
 namespace Tests.Shop
 {
     /// <summary>
-    /// A booted game with a new campaign run: the boot's heroes dressed as hero prefabs are, the item prefabs of
-    /// ItemManager, and the "Shop Rework" scene as its scene file would hold it, built whenever it is loaded.
+    /// A booted game with a new campaign run and the "Shop Rework" scene as its scene file would hold it, built whenever
+    /// it is loaded.
     /// </summary>
     public abstract class ShopTest : GameTest
     {
@@ -89,10 +89,7 @@ namespace Tests.Shop
         /// </summary>
         private void StartGame()
         {
-            HeroDataManager.HeroIDOrder = new List<string> { "king" }.Concat(HeroIds).ToList();
-            var assets = new BootAssets();
-            Dress(assets);
-            BootScene game = Boot.BuildBootScene(assets);
+            BootScene game = Boot.BuildBootScene();
             SceneManager.sceneLoaded += BuildScene;
             Engine.RunUntil(() => game.Get<WickedSaveManager>().DoneLoading, 600);
             Engine.RunFrames(2);
@@ -185,50 +182,6 @@ namespace Tests.Shop
             if (scene.name == "Shop Rework")
             {
                 Shop = ShopScene.Build();
-            }
-        }
-
-        // The run's heroes and their synergies (first from the list, second "tough" / "rusher" in turn); the king has none.
-        protected static readonly string[] HeroIds = { "archer", "artificer", "captain", "champ", "cleric", "cupid", "hoplite", "imp", "paladin", "ranger", "thesun", "wizard", "knight" };
-        private static readonly string[] FirstSynergies = { "hothands", "strategist", "protagonist", "heavenly", "shadybusiness", "frenzy", "woodlander", "cold", "deep", "yokai", "mythic", "mythic", "cold" };
-
-        /// <summary>
-        /// Hero prefabs carry their synergies' tags and a skin with a sprite, as the project's prefabs do.
-        /// </summary>
-        private static void Dress(BootAssets assets)
-        {
-            assets.DefaultHeroes.Add(assets.Hero("knight", assets.Synergies[0], assets.Synergies[0]));
-            foreach (HeroDataRework hero in assets.Heroes)
-            {
-                int i = Array.IndexOf(HeroIds, hero.ID);
-                hero.HeroSynergies = i < 0 ? new List<SynergyData>() : new List<SynergyData> { assets.Synergies.First(x => x.ID == FirstSynergies[i]), assets.Synergies.First(x => x.ID == (i % 2 == 0 ? "tough" : "rusher")) };
-                hero.GetComponent<EntityController>().Tags = hero.HeroSynergies.Select(x => x.ID).Prepend("hero").Append(hero.ID).ToList();
-            }
-            // Synergies tier at 2, 4 and 6 heroes; their bonus object is levelled by tier. Their phrases as the localization asset holds them.
-            foreach (SynergyData synergy in assets.Synergies)
-            {
-                var bonus = BootAssets.Prefab(synergy.ID + " bonus");
-                bonus.AddComponent<AttributeController>();
-                synergy.gameObject.AddComponent<SynergyBonusBase>().Set("bonusPrefab", bonus);
-                foreach (string key in new[] { "synergyName_", "synergyDesc_", "synergyDescExt_", "synergyFlavor_" })
-                {
-                    Lean.Localization.LeanLocalization.AddPhrase("EN", key + synergy.Name, synergy.Name);
-                }
-            }
-            foreach (string key in new[] { "Tier", "Tier Locked", "max tier", "hero", "synergyHeroes", "for next tier", "holdShiftForMoreInfo" })
-            {
-                Lean.Localization.LeanLocalization.AddPhrase("EN", key, key);
-            }
-            // The phrases a basic item's tooltip reads.
-            foreach (string key in new[] { "skillTitle_", "skillCd_", "skillDesc_" })
-            {
-                Lean.Localization.LeanLocalization.AddPhrase("EN", key + "AttributeBasicTooltip_ad", key);
-                Lean.Localization.LeanLocalization.AddPhrase("EN", key + "AttributeBasicTooltip_ad_Ext", "");
-            }
-            Lean.Localization.LeanLocalization.AddPhrase("EN", "holdShiftForMoreInfoSkill", "");
-            foreach (var (id, skins) in assets.HeroSkins)
-            {
-                skins.ForEach(x => x.LoadData(id, new SkinPair { Sprite = Sprite.Create(null, new Rect(), Vector2.zero) }, Color.white, new List<Sprite>(), new Dictionary<string, SkinPair>(), true));
             }
         }
 

@@ -6,27 +6,11 @@ using Xunit;
 namespace Tests.Shop
 {
     /// <summary>
-    /// Items whose effect plays in a fight, on the combat fixture's fight.
+    /// The boot's items whose effect plays in a fight, on the combat fixture's fight.
     /// </summary>
     public class SpecialItemTests : Tests.Combat.CombatTest
     {
-        /// <summary>
-        /// An item prefab of ItemManager's list with its skill as an inactive child, as the item prefabs hold them.
-        /// </summary>
-        private ItemData Item(string name, int cost, params (string key, float flat)[] stats)
-        {
-            var go = Child(Prefabs, name);
-            var item = go.AddComponent<ItemData>();
-            item.Name = name;
-            item.Cost = cost;
-            item.itemEffects = stats.Select(s => new ItemAux { Attribute = new AttKeyValue(s.key, new AttributeValue(s.flat, 0)) }).ToList();
-            item.Skill = Child(go.transform, "Skill");
-            item.Skill.SetActive(false);
-            item.Skill.AddComponent<ItemMeta>();
-            item.ID = ItemManager.Instance.itemList.Count.ToString();
-            ItemManager.Instance.itemList.Add(item);
-            return item;
-        }
+        private static ItemData Item(string name) => ItemManager.Instance.itemList.First(x => x.Name == name);
 
         private static ItemData Equip(HeroDataRework hero, ItemData prefab)
         {
@@ -48,13 +32,8 @@ namespace Tests.Shop
         [Fact]
         public void APiggyBankPaysOutAndAGlassShivBreaksAfterAFight()
         {
-            ItemData pig = Item("Piggy", 4);
-            pig.Skill.AddComponent<ItemMetaPigbank>();
-            ItemData shiv = Item("GlassShiv", 6, ("ad", 20));
-            var shivAttributes = shiv.gameObject.AddComponent<AttributeController>();
-            var breaker = shiv.Skill.AddComponent<ItemMetaTransformEndCombat>().Set("itemAtt", shivAttributes).Set("itemData", shiv)
-                .Set("newStats", new List<ItemAux> { new ItemAux { Attribute = new AttKeyValue("ad", new AttributeValue(1, 0)) } }).Set("effect", Part<FXEffect>(shiv));
-            shiv.gameObject.AddComponent<GlassShivSaveCheck>().Set("itemAtt", shivAttributes).Set("glassShiv", breaker);
+            ItemData pig = Item("Piggy Bank");
+            ItemData shiv = Item("Glass Shiv");
             SetParty(KingUnit(1000), Hero("champ", Fighter()), Hero("archer", Fighter()));
             HeroDataRework champ = PartyData.Instance.GetHeroInPosition(0), archer = PartyData.Instance.GetHeroInPosition(1);
             Equip(champ, pig);
@@ -77,19 +56,12 @@ namespace Tests.Shop
             Assert.Empty(Exceptions);
         }
 
+        // Orbs and a wormhole do their work; the two rusher heroes' units get their synergy's bonus (job 32).
         [Fact]
         public void OrbsCircleTheirHeroAndAWormholeThrowsItsTargetOut()
         {
-            var spawner = Child(Prefabs, "Rune");
-            var orb = SmartArrow(5);
-            orb.gameObject.AddComponent<SmartAutoLaucher>();
-            spawner.AddComponent<ArcaneRuneProjectileSpawner>().Set("orbProjectile", orb.GetComponent<SmartAutoLaucher>());
-            ItemData orbs = Item("Orbs", 5);
-            orbs.Skill.AddComponent<ItemOrbs>().Set("arcaneSpawnerPrefab", spawner.GetComponent<ArcaneRuneProjectileSpawner>()).Set("positionsPivot", orbs.Skill.transform);
-            ItemData wormhole = Item("Wormhole", 5);
-            var exit = Child(Prefabs, "Exit");
-            var effect = wormhole.Skill.AddComponent<ItemWormHole>().Set("exitPointReference", exit);
-            wormhole.Skill.AddComponent<OnHitRegisterer>().Set("effectList", new List<EffectBase> { effect });
+            ItemData orbs = Item("Orbs");
+            ItemData wormhole = Item("Wormhole");
             Health mage = Unit("Mage", 50, "hero");
             SmartShooter(mage, SmartArrow(1), recovery: 1f);
             SetParty(KingUnit(1000), Hero("wizard", Fighter(0)), Hero("ranger", mage));
@@ -104,9 +76,10 @@ namespace Tests.Shop
 
             StartFight(CombatDifficulties.Normal1);
             Assert.True(Engine.RunUntil(() => Units(2).Any(x => x.GetComponent<BuffController>().TryGetBuff("Disarm", out _)), 600));
-            Assert.Contains(Object.FindObjectsOfType<Transform>(), x => x.name == "Exit(Clone)" && x.gameObject.activeSelf);
+            Assert.Contains(Object.FindObjectsOfType<Transform>(), x => x.name == "Wormhole Exit(Clone)" && x.gameObject.activeSelf);
 
             EntityController unit = Units(Teams.Party).First(x => x.GetComponent<HeroDataRef>()?.HeroData == wizard);
+            Assert.Contains(unit.GetComponentsInChildren<AttributeController>(true), x => x.name == "rusher bonus(Clone)");
             Assert.Equal(6, unit.GetComponent<AttributeController>().GetAttribute("arcaneRune").Value);
             Assert.Equal(6, Object.FindObjectsOfType<ArcaneRuneProjectileSpawner>().Length);
             Assert.Single(Object.FindObjectsOfType<ItemOrbs>());

@@ -32,7 +32,7 @@ namespace Tests.Shop
             Engine.RunFrames(2);
             Assert.Contains("tough", Shop.SynergyList.GetChild(0).GetComponent<UI.SynergyDisplay>().GetComponentsInChildren<TMPro.TextMeshProUGUI>().Single().text);
 
-            Assert.Equal("Tier 1\n(+2 synergyHeroes for next tier)", TooltipTextFormatting.SetUpSynergy(Synergy("tough"), 2)[1].Item1);
+            Assert.Equal("Tier 1\n(+2 heroes for next tier)", TooltipTextFormatting.SetUpSynergy(Synergy("tough"), 2)[1].Item1);
             var unit = new GameObject("Unit").AddComponent<EntityController>();
             unit.SetTeam(Teams.Party);
             SynergyManager.Instance.ReceiveSynergies(unit);
