@@ -146,7 +146,8 @@ public static class Boot
         scene.Add<AudioMenuOpener>(settings).Set("audioMenu", Child(settings, "Audio Menu", false)).Set("inputMenu", Child(settings, "Input Menu", false))
             .Set("buttonsPanel", Child(settings, "Buttons Panel", false)).Set("heroPanel", Child(settings, "Hero Panel", false));
         var resolution = scene.Add<ScreenResolution>(settings);
-        resolution.gameResolutions = new[] { new ScreenResolution.Resolutions { width = 1920, height = 1080 } };
+        resolution.gameResolutions = new (int Width, int Height)[] { (1920, 1080), (1280, 720), (1600, 900), (2560, 1440) }
+            .Select(size => new ScreenResolution.Resolutions { width = size.Width, height = size.Height }).ToArray();
         resolution.resolutionText = Ui<TextMeshProUGUI>(settings, "Resolution");
         resolution.ToggleFullScreen = Ui<Toggle>(settings, "Fullscreen");
         scene.Add<VsyncFpsType>(settings).Set("display", Ui<TextMeshProUGUI>(settings, "Vsync"));
@@ -223,6 +224,8 @@ public static class Boot
         scene.Get<SoundManager>().Set("sounds", assets.Sounds.ToArray());
         scene.Get<AudioMenuOpener>().Set("sounds", assets.Sounds.ToArray());
         scene.Get<MusicManager>().Set("music", BootAssets.Clip("Music"));
+        scene.Get<WickedAudio>().Set("audioKeyClips", new[] { "buyBig", "consume" }
+            .Select(key => new WickedAudioAux { key = key, clips = new List<AudioClip> { BootAssets.Clip(key) } }).ToList());
         scene.Add<AudioVolumes>(settings);
 
         // The settings canvas's options page: the volumes, the screen, input and language choices, the display options.
@@ -265,21 +268,23 @@ public static class Boot
         achievements.Set("prefabNotification", assets.AchievementNotification).Set("achievementSpawn", Child(achievements.gameObject, "Spawn").transform)
             .Set("achievementList", Child(achievements.gameObject, "List", false));
 
-        // The pause menu's party panel with a slot per party place; the move scheme's name; each device's hotkey icons;
-        // the cursor's images.
+        // The pause menu's party panel with a slot per party place, each with its three item cells; the move scheme's name;
+        // each device's hotkey icons; the cursor's images under the child that follows the pointer.
         var heroPanel = settings.transform.Find("Hero Panel").gameObject;
-        heroPanel.AddComponent<PauseMenuHeroPanel>().heroList = Enumerable.Range(0, 5).Select(i => Ui<Image>(heroPanel, "Slot " + i).gameObject).ToList();
+        heroPanel.AddComponent<PauseMenuHeroPanel>().heroList = Enumerable.Range(0, 5).Select(i => HeroSlot(heroPanel, "Slot " + i)).ToList();
         scene.Get<InputTypeManager>().Set("inputDisplay", Ui<TextMeshProUGUI>(scene.Get<InputTypeManager>().gameObject, "Scheme"));
         scene.Get<InputManager>().Set("hotkeyDeviceDictionary", Enum.GetValues<DeviceType>().ToDictionary(device => device,
             device => Enum.GetValues<HotkeyType>().ToDictionary(key => key, key => BootAssets.Sprite(device + " " + key))));
         var cursor = scene.Get<GlobalCursor>();
-        cursor.Set("ParentImage", cursor.gameObject.AddComponent<RectTransform>()).Set("cursorImage", Ui<Image>(cursor.gameObject, "Cursor"))
-            .Set("bigCursorImage", Ui<Image>(cursor.gameObject, "Big Cursor"));
+        var cursorImages = Ui<RectTransform>(cursor.gameObject, "Images");
+        cursor.Set("ParentImage", cursorImages).Set("cursorImage", Ui<Image>(cursorImages.gameObject, "Cursor"))
+            .Set("bigCursorImage", Ui<Image>(cursorImages.gameObject, "Big Cursor"));
 
-        // The duels' week variants; the profile's icons and borders.
+        // The duels' week variants; the profile's icons and borders; Dreek's gods.
         scene.Get<DuelProgressManager>().Set("duelVariants", new List<DuelVariantCard>(assets.DuelVariants));
         skins.Icons = new List<IconData>(assets.Icons);
         skins.Borders = new List<IconData>(assets.Borders);
+        scene.Get<DreekProgressController>().Set("redBlesses", new List<DreekBlessData>(assets.RedGods)).Set("blueBlesses", new List<DreekBlessData>(assets.BlueGods));
 
         var savables = new List<Component>();
         foreach (Type type in Savables)
@@ -303,6 +308,21 @@ public static class Boot
         child.SetActive(active);
         child.transform.SetParent(parent.transform);
         return child;
+    }
+
+    /// <summary>
+    /// A pause party panel's slot: the hero's image and its three item cells, each an item on its rarity border.
+    /// </summary>
+    private static GameObject HeroSlot(GameObject panel, string name)
+    {
+        GameObject slot = Ui<Image>(panel, name).gameObject;
+        for (int i = 0; i < 3; i++)
+        {
+            var cell = Ui<EndCombatHudHeroItem>(slot, "Item " + i);
+            cell.Set("itemBg", Ui<Image>(cell.gameObject, "Border")).Set("itemImage", Ui<Image>(cell.gameObject, "Icon"))
+                .Set("defaultItemSprite", BootAssets.Sprite("Locked Item"));
+        }
+        return slot;
     }
 
     /// <summary>

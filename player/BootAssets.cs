@@ -33,6 +33,8 @@ public class BootAssets
     public readonly AchievementNotification AchievementNotification;
     public readonly List<IconData> Icons = new List<IconData>();
     public readonly List<IconData> Borders = new List<IconData>();
+    public readonly List<DreekBlessData> RedGods = new List<DreekBlessData>();
+    public readonly List<DreekBlessData> BlueGods = new List<DreekBlessData>();
     public readonly List<DuelVariantCard> DuelVariants = new List<DuelVariantCard>();
     public readonly List<EliteHeroInfo> ThemedLevels = new List<EliteHeroInfo>();
     public readonly List<ItemData> MerchantItems = new List<ItemData>();
@@ -111,6 +113,13 @@ public class BootAssets
             }
             Zones.Add(zone);
         }
+        // Each zone's own heroes, which its tooltip shows and its second crown needs: the roster shared out in order.
+        for (int i = 0; i < DefaultHeroes.Count; i++)
+        {
+            ZoneData zone = Zones[i * Zones.Count / DefaultHeroes.Count];
+            zone.BelongingHeroes.Add(DefaultHeroes[i]);
+            zone.Heroes.Add(DefaultHeroes[i]);
+        }
 
         foreach (AchievementCodes code in Enum.GetValues(typeof(AchievementCodes)))
         {
@@ -131,7 +140,7 @@ public class BootAssets
             Achievements[(int)bosses[i]].AchievementTrigger = new AchievementTriggerLevelComplete { BossZone = Zones[i] };
         }
 
-        // The sounds: one clip for each sound type. The achievement popup. The profile's first icon and border.
+        // The sounds: one clip for each sound type. The achievement popup.
         foreach (SoundType type in Enum.GetValues(typeof(SoundType)))
         {
             SFXData sound = Asset<SFXData>(type.ToString());
@@ -144,11 +153,30 @@ public class BootAssets
         AchievementNotification = Inspector.Deserialize(popup.AddComponent<AchievementNotification>()).Set("iconL", Boot.Ui<Image>(popup, "IconL"))
             .Set("iconR", Boot.Ui<Image>(popup, "IconR")).Set("canvas", popup.AddComponent<Canvas>()).Set("title", Boot.Ui<TextMeshProUGUI>(popup, "Title"))
             .Set("subTitle", Boot.Ui<TextMeshProUGUI>(popup, "SubTitle")).Set("sfx", Clip("Achievement"));
+        // The profile's icons and borders: the first open, one at the next level, one five levels on, one an event's.
         foreach (List<IconData> icons in new[] { Icons, Borders })
         {
-            IconData icon = Asset<IconData>(icons == Icons ? "Icon" : "Border");
-            icon.Image = Sprite(icon.name);
-            icons.Add(icon);
+            for (int i = 0; i < 4; i++)
+            {
+                IconData icon = Asset<IconData>((icons == Icons ? "Icon " : "Border ") + i);
+                icon.Image = Sprite(icon.name);
+                icon.LevelsToUnlock = i == 2 ? 5 : 1;
+                icon.EventUnlock = i == 3;
+                icons.Add(icon);
+            }
+        }
+        // Dreek's gods, three a side: each blesses with one combat object and curses with another.
+        foreach (List<DreekBlessData> gods in new[] { RedGods, BlueGods })
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                DreekBlessData god = Asset<DreekBlessData>((gods == RedGods ? "Red God " : "Blue God ") + i);
+                god.Icon = Sprite(god.name);
+                god.TooltipKey = god.name.Replace(" ", "");
+                god.BlessSkill = Prefab(god.name + " bless");
+                god.CurseSkill = Prefab(god.name + " curse");
+                gods.Add(god);
+            }
         }
 
         // The duels: the week variants, each with the object its fights show; each hero's duel unit; each zone's creeps

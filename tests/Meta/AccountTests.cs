@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,25 +8,6 @@ namespace Tests.Meta
 {
     public class AccountTests : MetaTest
     {
-        /// <summary>
-        /// Four icons and four frames: 0 open, 1 at the next level, 2 five levels on, 3 an event's.
-        /// </summary>
-        private void StartWithIcons() => Start(setup: s =>
-        {
-            var skins = s.Get<SkinManager>();
-            skins.Icons = Enumerable.Range(0, 4).Select(i => Icon("icon" + i, i)).ToList();
-            skins.Borders = Enumerable.Range(0, 4).Select(i => Icon("frame" + i, i)).ToList();
-        });
-
-        private static IconData Icon(string name, int i)
-        {
-            var icon = BootAssets.Asset<IconData>(name);
-            icon.Image = BootAssets.Sprite(name);
-            icon.LevelsToUnlock = i == 2 ? 5 : 1;
-            icon.EventUnlock = i == 3;
-            return icon;
-        }
-
         /// <summary>
         /// The menu's profile panel (level, XP) behind its button, and the icon picker inside it behind another.
         /// </summary>
@@ -59,7 +39,7 @@ namespace Tests.Meta
         [Fact]
         public void ProfileShowsTheLevelAndEquipsAnIcon()
         {
-            StartWithIcons();
+            Start();
             Lean.Localization.LeanLocalization.AddPhrase("EN", "iconSelect_lockedLevel", "Level");
             (Button open, GameObject panel, Button openIcons, GameObject picker) = ProfileScreen();
 
@@ -81,7 +61,7 @@ namespace Tests.Meta
             Click(iconButtons[1]);
             Click(iconButtons[2]);
             Click(frameButtons[3]);
-            Assert.Equal(("icon2", "frame3"), (SpriteOf(picker, "Icon"), SpriteOf(picker, "Frame")));
+            Assert.Equal(("Icon 2", "Border 3"), (SpriteOf(picker, "Icon"), SpriteOf(picker, "Frame")));
             string info = Text(picker, "Info");
             Assert.Contains("Level 6", info);
             Assert.Contains("Unlocked by event", info);

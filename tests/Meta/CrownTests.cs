@@ -10,13 +10,11 @@ namespace Tests.Meta
     {
         private static readonly DifficultyOptions Normal = DifficultyOptions.Normal;
 
-        private void StartWithForestHeroes() => Start(a => a.Zones[0].BelongingHeroes = a.Heroes.Skip(1).Take(2).ToList());
-
         // Job 44: a boss win crowns each hero of the party once; the hero's crown row lights that zone, kept across restarts.
         [Fact]
         public void BossWinCrownsThePartysHeroes()
         {
-            StartWithForestHeroes();
+            Start();
             ZonesManager.Instance.CompleteZoneWithHero(ZoneId.Frost, Normal, new List<string> { "king", "champ", "champ" });
             Restart();
 
@@ -33,11 +31,14 @@ namespace Tests.Meta
         [Fact]
         public void CrownTiersUpToFifteen()
         {
-            StartWithForestHeroes();
+            Start();
             var zones = ZonesManager.Instance;
+            List<string> forest = zones.GetZone(ZoneId.Forest).BelongingHeroes.Select(hero => hero.ID).ToList();
+            Assert.Equal("champ", forest[0]);
             zones.CompleteZoneWithHero(ZoneId.Forest, DifficultyOptions.Hard, "champ");
+            zones.CompleteZoneWithHero(ZoneId.Forest, DifficultyOptions.Easy, forest.SkipLast(1).ToList());
             Assert.Equal(1, ZonesManager.GetZoneCrowns(ZoneId.Forest));
-            zones.CompleteZoneWithHero(ZoneId.Forest, DifficultyOptions.Easy, new List<string> { "archer", "champ" });
+            zones.CompleteZoneWithHero(ZoneId.Forest, DifficultyOptions.Easy, forest.Last());
             Assert.Equal(2, ZonesManager.GetZoneCrowns(ZoneId.Forest));
             CrownDataPoint champ = ZonesManager.GetHeroCrowns("champ")[0];
             Assert.Equal((2, DifficultyOptions.Hard), (champ.Quantity, champ.HighestDifficulty));

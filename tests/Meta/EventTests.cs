@@ -139,24 +139,9 @@ namespace Tests.Meta
             AssertRanClean();
         }
 
-        /// <summary>
-        /// Two gods a side, each blessing with one combat object and cursing with another.
-        /// </summary>
         private void StartInDreek()
         {
-            Start(setup: s =>
-            {
-                List<DreekBlessData> Gods(string side) => Enumerable.Range(0, 2).Select(i =>
-                {
-                    var god = BootAssets.Asset<DreekBlessData>(side + i);
-                    god.Icon = BootAssets.Sprite(side + i);
-                    god.TooltipKey = side + i;
-                    god.BlessSkill = Prefab(side + i + " bless");
-                    god.CurseSkill = Prefab(side + i + " curse");
-                    return god;
-                }).ToList();
-                s.Get<DreekProgressController>().Set("redBlesses", Gods("red")).Set("blueBlesses", Gods("blue"));
-            });
+            Start();
             ZonesManager.Instance.SetCurrentZone(ZoneId.Dreek);
         }
 

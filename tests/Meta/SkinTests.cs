@@ -69,6 +69,7 @@ namespace Tests.Meta
             AccountManager.AddXP(500);
             page.BuyButton();
             Assert.Equal(0, SkinManager.CurrentCurrency);
+            Assert.DoesNotContain(Log, line => line.Contains("Clip not found"));
             Assert.Equal(1, SkinManager.GetHeroEquippedSkinIndex("champ"));
             Assert.True(Shown(page, "unequipOption"));
 

@@ -412,7 +412,9 @@ namespace Tests.Run
                 UnityEventTools.AddPersistentListener(go.AddComponent<Button>().onClick, zone.SelectZone);
                 ZoneButtons.Add(zone);
             }
-            Auto(world.Set("zones", ZoneButtons).Set("button", ZoneConfirm).Set("tooltip", Auto(tooltip.AddComponent<ZoneTooltip>())));
+            var pedestal = Auto(BootAssets.Prefab("Hero Pedestal").AddComponent<HeroPedestal>());
+            Auto(world.Set("zones", ZoneButtons).Set("button", ZoneConfirm)
+                .Set("tooltip", Auto(tooltip.AddComponent<ZoneTooltip>()).Set("heroesDisplayPrefab", pedestal)));
         }
 
         private void BuildShop(GameObject root)

@@ -96,6 +96,9 @@ namespace Tests.Run
             Assert.Equal(forest.Data, ZonesManager.Instance.CurrentZone);
             Assert.Equal(forest.Data, CombatManager.Instance.Zone);
             Assert.Equal(forest.Data.Stage1, CombatManager.Instance.Stage1);
+            // The zone's tooltip shows its heroes.
+            Assert.Equal(forest.Data.Heroes.Select(hero => hero.Sprite),
+                Object.FindFirstObjectByType<ZoneTooltip>().GetComponentsInChildren<HeroPedestal>().Select(pedestal => pedestal.GetComponentInChildren<Image>().sprite));
             Assert.True(ZoneConfirm.interactable);
             Click(forest);
             RunToScene("Shop Rework First");

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine.SceneManagement;
 using UnityEngine;
@@ -169,6 +170,12 @@ namespace Tests.Settings
 
             Press(pad.buttonSouth);
             Assert.Equal(DeviceType.GamepadGeneric, InputManager.LastDeviceUsed);
+            // The cursor hides while the pad leads; the bigger cursor, switched on meanwhile, shows when the mouse is back.
+            var bigCursor = (Image)Inspector.Get(GlobalCursor.Instance, "bigCursorImage");
+            pad.leftStick.Set(Vector2.up);
+            Engine.Step();
+            Assert.False(bigCursor.transform.parent.gameObject.activeSelf);
+            GlobalCursor.Instance.SetBigCursor(true);
             Assert.False(label.enabled);
             Assert.Same(padSubmit, label.GetComponentInChildren<Image>(true).sprite);
             mouse.position.Set(mouse.position.ReadValue() + new Vector2(20f, 0f));
@@ -176,6 +183,8 @@ namespace Tests.Settings
             mouse.position.Set(mouse.position.ReadValue() + new Vector2(100f, 0f));
             Assert.Equal(DeviceType.Mouse, InputManager.LastDeviceUsed);
             Assert.True(label.enabled);
+            Engine.Step();
+            Assert.True(bigCursor.gameObject.activeInHierarchy);
 
             // A key leaves the mouse in charge, except a move key of the shop.
             Press(Keys.cKey);
@@ -234,7 +243,7 @@ namespace Tests.Settings
             Engine.RunFrames(2);
             Assert.Equal((MenuState.closed, 1f), (PauseMenu.Instance.GetMyState(), Time.timeScale));
 
-            // In a run the king's slot shows its body.
+            // In a run the king's slot shows its body, a hero's slot the hero and its items: one open below level 2.
             var king = new GameObject("King");
             king.SetActive(false);
             king.AddComponent<KingController>();
@@ -244,13 +253,19 @@ namespace Tests.Settings
             body.sprite = BootAssets.Sprite("King Body");
             Inspector.Deserialize(king.AddComponent<GraphicsContainer>()).BodySpriteRenderer = body;
             king.SetActive(true);
-            PartyData.Instance.HeroesRework = new List<HeroDataRework> { null, null, null, null };
+            HeroDataRework archer = Object.Instantiate(HeroDataManager.Instance.GetHeroByID("archer"));
+            ItemData item = ItemManager.Instance.itemList[0];
+            archer.AddItem(item);
+            PartyData.Instance.HeroesRework = new List<HeroDataRework> { null, archer, null, null };
             Press(pad.startButton);
             Engine.RunFrames(2);
             Click(party);
             Assert.True(heroPanel.activeSelf);
-            Assert.Equal(new[] { false, false, false, false, true }, slots.ConvertAll(slot => slot.activeSelf));
+            Assert.Equal(new[] { false, true, false, false, true }, slots.ConvertAll(slot => slot.activeSelf));
             Assert.Same(body.sprite, slots[4].GetComponent<Image>().sprite);
+            Assert.Same(archer.Sprite, slots[1].GetComponent<Image>().sprite);
+            Assert.Equal(new[] { item.Sprite.name, "Locked Item", "Locked Item" },
+                slots[1].GetComponentsInChildren<EndCombatHudHeroItem>().Select(cell => cell.transform.Find("Icon").GetComponent<Image>().sprite.name));
 
             Click(compendiumButton);
             Assert.Equal((MenuState.compendiumItems, false, true, false), (PauseMenu.Instance.GetMyState(), AudioMenuOpener.IsOpen, compendium.activeSelf, heroPanel.activeSelf));

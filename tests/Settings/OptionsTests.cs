@@ -40,17 +40,11 @@ namespace Tests.Settings
             AssertRanClean();
         }
 
-        private static void ThreeResolutions(BootScene scene) => scene.Get<ScreenResolution>().gameResolutions = new[]
-        {
-            new ScreenResolution.Resolutions { width = 1920, height = 1080 }, new ScreenResolution.Resolutions { width = 1280, height = 720 },
-            new ScreenResolution.Resolutions { width = 2560, height = 1440 }
-        };
-
         [Fact]
         public void ResolutionFullscreenAndVsyncApplyToTheScreenAndAreKeptAfterARestart()
         {
             Phrases("EN", ("60 fps", "60 FPS"), ("Default", "Uncapped"));
-            Start(ThreeResolutions);
+            Start();
             Options options = OpenOptions();
             var resolution = Scene.Get<ScreenResolution>();
             Assert.Equal("1920x1080", resolution.resolutionText.text);
@@ -69,7 +63,7 @@ namespace Tests.Settings
             Assert.Equal((0, 60), (QualitySettings.vSyncCount, Application.targetFrameRate));
             Assert.Equal("60 FPS", ((TMPro.TMP_Text)Inspector.Get(Scene.Get<VsyncFpsType>(), "display")).text);
 
-            Restart(ThreeResolutions);
+            Restart();
             Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
             Assert.Equal((0, 60), (QualitySettings.vSyncCount, Application.targetFrameRate));
             options = OpenOptions();

@@ -71,6 +71,7 @@ namespace Tests.Shop
             Assert.Null(BagData.Instance.GetItemInIndex(0));
             Assert.Null(archer.GetItems()[0]);
             Assert.Equal(10, Stat(archer, "hp"));
+            Assert.DoesNotContain(Log, line => line.Contains("Clip not found"));
 
             ItemData shield = BagData.Instance.GetItemInIndex(1);
             ItemData sword = BagData.Instance.GetItemInIndex(2);
