@@ -42,6 +42,7 @@ public class BootAssets
     public readonly GameObject TooltipCell = TooltipCellPrefab<TooltipCell>("Tooltip Cell");
     public readonly GameObject TooltipHeroCell = TooltipCellPrefab<TooltipCellHero>("Tooltip Hero Cell");
     public readonly GameObject CompendiumCell = CompendiumCellPrefab();
+    public readonly BuffIcon BuffIcon = BuffIconPrefab();
 
     private static GameObject holder;
 
@@ -71,7 +72,7 @@ public class BootAssets
             {
                 DefaultHeroes.Add(hero);
                 // Each hero's themed fights: the stages of its Elite, Elite2 and Elite3 nodes.
-                ThemedLevels.Add(new EliteHeroInfo { heroID = hero.ID, stages = Enumerable.Range(1, 3).Select(n => Stage(hero.ID + " Elite" + n)).ToList() });
+                ThemedLevels.Add(new EliteHeroInfo { heroID = hero.ID, stages = Enumerable.Range(1, 3).Select(n => Stage(hero.ID + " Elite" + n, "1 @")).ToList() });
             }
         }
 
@@ -98,7 +99,7 @@ public class BootAssets
             zone.CombatSceneName = scenes[(int)id - 1];
             foreach (FieldInfo field in typeof(ZoneData).GetFields().Where(f => f.FieldType == typeof(StageData)))
             {
-                field.SetValue(zone, Stage(id + " " + field.Name));
+                field.SetValue(zone, Stage(id + " " + field.Name, field.Name == nameof(ZoneData.StageBoss) ? "1 boss" : "2 mn"));
             }
             if (id == ZoneId.Halloween)
             {
@@ -151,8 +152,8 @@ public class BootAssets
             icons.Add(icon);
         }
 
-        // The duels: the week variants, each with the object its fights show; each hero's duel unit; each zone's creeps
-        // for the Nana rounds, by the keys the duel spawner reads (minion, ranged, caster, tank).
+        // The duels: the week variants, each with the object its fights show; each hero's duel unit; each zone's creeps,
+        // which serve the duels' Nana rounds too, by the keys the duel spawner reads (minion, ranged, caster, tank), and its boss.
         for (int i = 0; i < 2; i++)
         {
             DuelVariantCard variant = Asset<DuelVariantCard>("Variant " + i);
@@ -169,8 +170,13 @@ public class BootAssets
         {
             foreach (string key in new[] { "mn", "rn", "cn", "tn" })
             {
-                zone.EnemySheet.Add(new EnemyKeyPair { Enemy = DuelUnit(zone.Name + " " + key).GetComponent<Health>(), Keys = new List<string> { key } });
+                zone.EnemySheet.Add(new EnemyKeyPair { Enemy = Foe(zone.Name + " " + key, 3, key == "rn"), Keys = new List<string> { key } });
             }
+            Health boss = Foe(zone.Name + " boss", 10).Set("max", 300f);
+            boss.GetComponent<EntityController>().Tags.Add("boss");
+            boss.gameObject.AddComponent<HealthBarBoss>();
+            boss.gameObject.AddComponent<BossSoftDamageCap>();
+            zone.EnemySheet.Add(new EnemyKeyPair { Enemy = boss, Keys = new List<string> { "boss" } });
         }
         Catalogue();
     }
@@ -184,7 +190,9 @@ public class BootAssets
     }
 
     /// <summary>
-    /// A hero prefab with its unit components, id, name and two synergies, added to Heroes.
+    /// A hero prefab with its unit components, id, name and two synergies, added to Heroes. Its combat unit keeps its
+    /// formation place and hits what comes in reach, and its shadow is the foe of its themed fights; the king's unit
+    /// is steered by the player, guarded by each living hero, and takes the bag's stats in king-only runs.
     /// </summary>
     public HeroDataRework Hero(string id, SynergyData first, SynergyData second)
     {
@@ -197,10 +205,20 @@ public class BootAssets
         hero.ID = id;
         hero.Name = id;
         hero.HeroSynergies = new List<SynergyData> { first, second };
-        hero.HeroPrefab = Unit(id + " unit");
+        hero.HeroPrefab = Unit(id + " unit").Set("max", 100f);
+        GameObject unit = hero.HeroPrefab.gameObject;
         if (id == "king")
         {
-            hero.HeroPrefab.gameObject.AddComponent<KingController>();
+            unit.AddComponent<KingController>();
+            unit.AddComponent<PlayerInputMovement>().Set("bolinhas", Boot.Child(unit, "Dots")).Set("setinha", Boot.Child(unit, "Arrow"));
+            unit.AddComponent<KingDamageReduction>();
+            Boot.Child(unit, "King Only").AddComponent<JKJKBuff>();
+        }
+        else
+        {
+            Melee(hero.HeroPrefab, 15, 1, 2);
+            Part<PointFollowerMovement>(hero.HeroPrefab);
+            hero.ShadowHeroPrefab = Foe(id + " shadow", 15).Set("max", 100f);
         }
         Heroes.Add(hero);
         return hero;
@@ -209,7 +227,7 @@ public class BootAssets
     /// <summary>
     /// A duel fighter (a hero's duel unit, a zone's creep): a combat unit with its starting health.
     /// </summary>
-    private static EntityController DuelUnit(string name)
+    private EntityController DuelUnit(string name)
     {
         Health unit = Unit(name);
         unit.GetComponent<AttributeController>().Set("startingKeyValues", new List<AttKeyValue> { new AttKeyValue { Key = "hp", Value = new AttributeValue(50) } });
@@ -217,9 +235,29 @@ public class BootAssets
     }
 
     /// <summary>
-    /// A combat unit prefab: identity, stats, looks and health.
+    /// A zone's foe (a creep, a hero's shadow, a boss): a duel fighter that goes for the closest foe and hits it, or
+    /// shoots it.
     /// </summary>
-    private static Health Unit(string name)
+    private Health Foe(string name, float damage, bool ranged = false)
+    {
+        Health unit = DuelUnit(name).GetComponent<Health>();
+        if (ranged)
+        {
+            Shooter(unit, damage, 1, 6);
+        }
+        else
+        {
+            Melee(unit, damage, 1, 1.5f);
+        }
+        Part<PetKitingMovement>(unit);
+        return unit;
+    }
+
+    /// <summary>
+    /// A combat unit prefab: identity, stats, looks, health, buffs, skills, a body that moves and a collider that
+    /// projectiles hit.
+    /// </summary>
+    public Health Unit(string name)
     {
         GameObject go = Prefab(name);
         go.AddComponent<EntityController>();
@@ -229,16 +267,71 @@ public class BootAssets
         looks.BodySpriteRenderer = Boot.Child(graphics, "Body").AddComponent<SpriteRenderer>();
         looks.handSpriteRenderer = Boot.Child(graphics, "Hand").AddComponent<SpriteRenderer>();
         looks.WeaponSpriteRenderer = Boot.Child(graphics, "Weapon").AddComponent<SpriteRenderer>();
+        go.AddComponent<Rigidbody2D>();
+        go.AddComponent<CircleCollider2D>().radius = 0.4f;
+        Inspector.Deserialize(go.AddComponent<BuffController>()).Set("buffIconPrefab", BuffIcon)
+            .Set("rectTransform", Boot.Child(go, "Buffs").AddComponent<RectTransform>());
+        Inspector.Deserialize(go.AddComponent<SkillController>());
+        Inspector.Deserialize(go.AddComponent<MovementController>());
         return Inspector.Deserialize(go.AddComponent<Health>());
     }
 
     /// <summary>
-    /// A stage of one wave of the zone's minion Nana.
+    /// A component (skill, effect, mover) on its own child of the unit, as the prefabs hold them.
     /// </summary>
-    private static StageData Stage(string name)
+    public static T Part<T>(Component unit, string name = null) where T : Component
+    {
+        return Inspector.Deserialize(Boot.Child(unit.gameObject, name ?? typeof(T).Name).AddComponent<T>());
+    }
+
+    public static MeleeSkill Melee(Health unit, float damage, float cooldown, float range)
+    {
+        return Part<MeleeSkill>(unit).Set("damage", damage).Set("damagePerLevel", 0f).Set("cooldown", cooldown).Set("range", range);
+    }
+
+    /// <summary>
+    /// A ranged skill whose arrows hit enemies only, carrying a hit of the given damage.
+    /// </summary>
+    public static ProjectileSkill Shooter(Health unit, float damage, float cooldown, float range)
+    {
+        ProjectileSkill skill = Part<ProjectileSkill>(unit).Set("Cooldown", cooldown).Set("Range", range).Set("DummyProjectilePrefab", Projectile());
+        skill.gameObject.AddComponent<SingleTargeterInjector>();
+        DamageManualEffect hit = Inspector.Deserialize(skill.gameObject.AddComponent<DamageManualEffect>()).Set("mutableBaseDamage", damage);
+        return skill.Set("ProjectileEffects", new List<EffectBase> { hit.Set("scales", new List<string> { "dmg" }) });
+    }
+
+    /// <summary>
+    /// A projectile prefab: a trigger circle on a body that its move drives.
+    /// </summary>
+    public static DummyProjectile Projectile()
+    {
+        GameObject go = Prefab("Arrow");
+        go.AddComponent<EntityController>().Type = EntityType.Projectile;
+        go.AddComponent<Rigidbody2D>();
+        CircleCollider2D collider = go.AddComponent<CircleCollider2D>();
+        collider.isTrigger = true;
+        collider.radius = 0.2f;
+        go.AddComponent<SpriteRenderer>();
+        return Inspector.Deserialize(go.AddComponent<DummyProjectile>());
+    }
+
+    /// <summary>
+    /// The icon a unit's buffs show: its stack counter and image.
+    /// </summary>
+    private static BuffIcon BuffIconPrefab()
+    {
+        GameObject go = Prefab("BuffIcon");
+        go.AddComponent<RectTransform>();
+        return Inspector.Deserialize(go.AddComponent<BuffIcon>()).Set("counter", Boot.Ui<TextMeshProUGUI>(go, "Counter")).Set("image", Boot.Ui<Image>(go, "Image"));
+    }
+
+    /// <summary>
+    /// A stage of one wave of the given enemies: the zone's minion Nana, its boss, or "@", the themed hero's shadow.
+    /// </summary>
+    private static StageData Stage(string name, string enemies)
     {
         StageData stage = Asset<StageData>(name);
-        stage.ForcedWavesEnd.Add(new TextAsset("a: 2 mn\n-/a/-") { name = name + " wave" });
+        stage.ForcedWavesEnd.Add(new TextAsset("a: " + enemies + "\n-/a/-") { name = name + " wave" });
         return stage;
     }
 

@@ -13,14 +13,14 @@ namespace Tests.Combat
         public void TheBossBarFollowsTheBossAndItsFallEndsTheFight()
         {
             Health ogre = Unit("Ogre", 300, "boss");
-            Melee(ogre, 1);
+            BootAssets.Melee(ogre, 1, 1f, 1.5f);
             ogre.gameObject.AddComponent<HealthBarBoss>().Set("bossName", "Ogre");
             ogre.gameObject.AddComponent<BossSoftDamageCap>();
             Enemy(ogre, "ogre");
             Enemy(Unit("Imp", 10), "imp");
             Stage(Zone.StageBoss, 0, new TextAsset[0], null, new[] { Wave("a: 1 ogre\nb: 2 imp\n-/-/b\n-/a/-\n-/-/-") });
             EnterZone();
-            SetParty(KingUnit(1000), Hero("champ", Fighter(50)));
+            SetParty(1000, Hero("champ", Fighter(50)));
 
             CombatManager.Instance.LoadBossSpawn();
             GoToCombat();
@@ -55,7 +55,7 @@ namespace Tests.Combat
             Enemy(owl, "owl");
             Stage(Zone.StageBoss, 0, new TextAsset[0], null, new[] { Wave("a: 1 owl\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
-            SetParty(KingUnit(1000), Hero("champ", Fighter(1)));
+            SetParty(1000, Hero("champ", Fighter(1)));
             var bonfires = new List<BonfireBehaviour>();
             OnSceneBuilt = scene =>
             {
@@ -176,7 +176,7 @@ namespace Tests.Combat
             Enemy(owl, "owl");
             Stage(Zone.Stage1, 0, new[] { Wave("a: 1 owl\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
-            SetParty(KingUnit(1000), Hero("champ", Fighter(1, 0.5f)));
+            SetParty(1000, Hero("champ", Fighter(1, 0.5f)));
             StartFight(CombatDifficulties.Normal1);
             Assert.True(Engine.RunUntil(() => Units(2).Count == 1, 600));
             EntityController champ = Units(1).Single(u => u.name.StartsWith("Fighter"));

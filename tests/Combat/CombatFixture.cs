@@ -51,27 +51,13 @@ namespace Tests.Combat
         // ---- prefabs -------------------------------------------------------------------------------------------
 
         /// <summary>
-        /// A fighting unit as the game's prefabs are made: identity, stats, health, looks, buffs, skills, a body
-        /// that moves and a collider that projectiles hit.
+        /// A fighting unit of the boot's make, with its own health and tags.
         /// </summary>
         protected Health Unit(string name, float hp, params string[] tags)
         {
-            var go = Child(Prefabs, name);
-            var entity = go.AddComponent<EntityController>();
-            entity.Tags.AddRange(tags);
-            go.AddComponent<AttributeController>();
-            var graphics = Child(go.transform, "Graphics");
-            var looks = go.AddComponent<GraphicsContainer>()
-                .Set("graphics", graphics.transform).Set("rankStars", new Sprite[0]).Set("rankWeapons", new Sprite[0]);
-            looks.BodySpriteRenderer = Child(graphics.transform, "Body").AddComponent<SpriteRenderer>();
-            looks.handSpriteRenderer = Child(graphics.transform, "Hand").AddComponent<SpriteRenderer>();
-            looks.WeaponSpriteRenderer = Child(graphics.transform, "Weapon").AddComponent<SpriteRenderer>();
-            go.AddComponent<Rigidbody2D>();
-            go.AddComponent<CircleCollider2D>().radius = 0.4f;
-            go.AddComponent<BuffController>().Set("buffIconPrefab", BuffIcon()).Set("rectTransform", Child(go.transform, "Buffs").AddComponent<RectTransform>());
-            go.AddComponent<SkillController>();
-            go.AddComponent<MovementController>();
-            return go.AddComponent<Health>().Set("max", hp).Set("hpPerLevel", 0f).Set("screenShakeOnDeath", false);
+            Health unit = Game.Assets.Unit(name);
+            unit.GetComponent<EntityController>().Tags.AddRange(tags);
+            return unit.Set("max", hp).Set("hpPerLevel", 0f).Set("screenShakeOnDeath", false);
         }
 
         /// <summary>
@@ -80,7 +66,7 @@ namespace Tests.Combat
         protected Health Goblin(float hp = 10, float damage = 1)
         {
             var goblin = Unit("Goblin", hp);
-            Melee(goblin, damage);
+            BootAssets.Melee(goblin, damage, 1f, 1.5f);
             Part<PetKitingMovement>(goblin);
             return goblin;
         }
@@ -91,7 +77,7 @@ namespace Tests.Combat
         protected Health Fighter(float damage = 100, float range = 2f)
         {
             var fighter = Unit("Fighter", 50, "hero");
-            Melee(fighter, damage, 0.5f, range);
+            BootAssets.Melee(fighter, damage, 0.5f, range);
             return fighter;
         }
 
@@ -118,46 +104,7 @@ namespace Tests.Combat
         protected static List<EntityController> Units(int team) =>
             UnityEngine.Object.FindObjectsOfType<EntityController>().Where(e => e.Type == EntityType.Unit && e.Team == team && !e.GetComponent<HeroDataRework>()).ToList();
 
-        /// <summary>
-        /// A component (skill, effect, mover) on its own child of the unit, as the prefabs hold them.
-        /// </summary>
-        protected static T Part<T>(Component unit, string name = null) where T : Component
-        {
-            return Child(unit.transform, name ?? typeof(T).Name).AddComponent<T>();
-        }
-
-        protected MeleeSkill Melee(Health unit, float damage, float cooldown = 1f, float range = 1.5f)
-        {
-            return Part<MeleeSkill>(unit).Set("damage", damage).Set("damagePerLevel", 0f).Set("cooldown", cooldown)
-                .Set("range", range).Set("HitEffects", new List<EffectBase>());
-        }
-
-        /// <summary>
-        /// A ranged skill whose arrows hit enemies only, carrying a hit of the given damage.
-        /// </summary>
-        protected ProjectileSkill Shooter(Health unit, float damage, float cooldown = 1f, float range = 8f)
-        {
-            var skill = Part<ProjectileSkill>(unit).Set("Cooldown", cooldown).Set("Range", range)
-                .Set("DummyProjectilePrefab", Projectile()).Set("ProjectileSprites", new Sprite[0]);
-            skill.gameObject.AddComponent<SingleTargeterInjector>();
-            skill.Set("ProjectileEffects", new List<EffectBase> { skill.gameObject.AddComponent<DamageManualEffect>().Set("mutableBaseDamage", damage).Set("scales", new List<string> { "dmg" }) });
-            return skill;
-        }
-
-        /// <summary>
-        /// A projectile prefab: a trigger circle on a body that its move drives.
-        /// </summary>
-        protected DummyProjectile Projectile()
-        {
-            var go = Child(Prefabs, "Arrow");
-            go.AddComponent<EntityController>().Type = EntityType.Projectile;
-            go.AddComponent<Rigidbody2D>();
-            var collider = go.AddComponent<CircleCollider2D>();
-            collider.isTrigger = true;
-            collider.radius = 0.2f;
-            go.AddComponent<SpriteRenderer>();
-            return go.AddComponent<DummyProjectile>();
-        }
+        protected static T Part<T>(Component unit, string name = null) where T : Component => BootAssets.Part<T>(unit, name);
 
         /// <summary>
         /// A lego projectile: it reads its shooter's stats and carries the shooter's on-hit effects besides its own hit.
@@ -208,23 +155,12 @@ namespace Tests.Combat
         }
 
         /// <summary>
-        /// The king's unit: steered by the player's input, losing the fight when it dies.
+        /// A new run's party: the boot's king with the health a case gives it, then heroes by slot, as the first shop
+        /// leaves it.
         /// </summary>
-        protected Health KingUnit(float hp)
+        protected void SetParty(float kingHp, params HeroDataRework[] heroes)
         {
-            var king = Unit("King", hp, "hero", "king");
-            king.gameObject.AddComponent<KingController>();
-            king.gameObject.AddComponent<PlayerInputMovement>()
-                .Set("bolinhas", Child(king.transform, "Dots")).Set("setinha", Child(king.transform, "Arrow"));
-            return king;
-        }
-
-        /// <summary>
-        /// A new run's party: the king, then heroes by slot, as the first shop leaves it.
-        /// </summary>
-        protected void SetParty(Health king, params HeroDataRework[] heroes)
-        {
-            PartyData.Instance.Set("kingPrefab", Hero("king", king));
+            Game.Assets.Heroes.First(h => h.ID == "king").HeroPrefab.Set("max", kingHp).Set("hpPerLevel", 0f);
             PartyData.Instance.SetUp();
             for (int i = 0; i < heroes.Length; i++)
             {
@@ -398,18 +334,6 @@ namespace Tests.Combat
                     .Set("continueButton", continueButton)
                     .Set("loopButton", Child(canvas.transform, "Loop").AddComponent<Button>());
             }
-        }
-
-        private BuffIcon buffIcon;
-
-        private BuffIcon BuffIcon()
-        {
-            if (buffIcon) return buffIcon;
-            var go = Child(Prefabs, "BuffIcon");
-            go.AddComponent<RectTransform>();
-            return buffIcon = go.AddComponent<BuffIcon>()
-                .Set("counter", Child(go.transform, "Counter").AddComponent<TextMeshProUGUI>())
-                .Set("image", Child(go.transform, "Image").AddComponent<Image>());
         }
 
         /// <summary>

@@ -21,11 +21,9 @@ namespace Tests.Combat
             Enemy(Goblin(1000, 4), "goblin");
             Stage(Zone.Stage1, 0, new[] { Wave("a: 1 goblin\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
-            Health king = KingUnit(40);
-            king.gameObject.AddComponent<KingDamageReduction>();
             Health cleric = Unit("Cleric", 30, "hero");
             Part<HealSkill>(cleric).Set("cooldown", 1f).Set("cooldownReductionPerLevel", 0f).Set("healAmount", 3f).Set("range", 8f);
-            SetParty(king, Hero("cleric", cleric));
+            SetParty(40, Hero("cleric", cleric));
             // Party items, bought in the shop, give every hero their stats.
             ItemManager.Instance.RegisterPartyAttributeItem("armor", new AttributeValue(5));
             ItemManager.Instance.RegisterPartyAttributeItem("hp", new AttributeValue(20));

@@ -45,7 +45,7 @@ namespace Tests.Combat
             Part<LichOrbCastCheck>(lich).Set("nextSkill", burst).Priority = 2;
             var drain = Part<LichTargetAllyHealthSkill>(lich);
             drain.Set("effects", new List<EffectBase> { drain.gameObject.AddComponent<LichHPLossEffect>().Set("onDrainEffects", new List<EffectBase>()) });
-            SetParty(KingUnit(1000), Hero("lich", lich));
+            SetParty(1000, Hero("lich", lich));
             StartFight(CombatDifficulties.Normal1);
             Assert.True(Engine.RunUntil(() => Units(2).Count == 1, 600));
             Health enemy = Units(2)[0].GetComponent<Health>();
@@ -147,7 +147,7 @@ namespace Tests.Combat
             Health sun = Unit("TheSun", 30, "hero");
             sun.gameObject.AddComponent<SkinController>().HeroSkinID = "thesun";
             sun.gameObject.AddComponent<SunClockSpriteChanger>();
-            SetParty(KingUnit(1000), Hero("thesun", sun));
+            SetParty(1000, Hero("thesun", sun));
             SkinData announced = null;
             OnSceneBuilt = scene => SunClockManager.Instance.OnSkinChange += s => announced = s;
             StartFight(CombatDifficulties.Normal1);

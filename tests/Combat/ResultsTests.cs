@@ -12,6 +12,23 @@ namespace Tests.Combat
 
         private static Button Continue(EndCombatHudController screen) => (Button)Inspector.Get(screen, "continueButton");
 
+        // The boot's own first stage of its first zone, its creeps and heroes as the boot holds them: a hero at the
+        // king's side wins it, the king alone, who has no attack, falls.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void TheBootsOwnStageIsWonWithAHeroAndLostByTheKingAlone(bool withHero)
+        {
+            EnterZone();
+            SetParty(100, Game.Assets.DefaultHeroes.Take(withHero ? 1 : 0).ToArray());
+
+            StartFight(CombatDifficulties.Normal1);
+            Assert.True(Engine.RunUntil(() => ResultsScreen, 3600));
+            // Won with the king standing, or lost by his death.
+            Assert.Equal(withHero, (bool)KingController.Instance);
+            Assert.Empty(Exceptions);
+        }
+
         [Fact]
         public void AWonFightPaysGoldAndTheMvpTokenThenContinuesToTheShop()
         {
@@ -19,9 +36,7 @@ namespace Tests.Combat
             Stage(Zone.Stage1, 0, new[] { Wave("a: 2 goblin\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
             HeroDataRework champ = Hero("champ", Fighter());
-            Health king = KingUnit(1000);
-            king.gameObject.AddComponent<KingDamageReduction>();
-            SetParty(king, champ);
+            SetParty(1000, champ);
             int gold = ShopData.Instance.Gold;
             Lean.Localization.LeanLocalization.AddPhrase("EN", "Victory", "Victory!");
 
@@ -45,7 +60,7 @@ namespace Tests.Combat
             Enemy(Goblin(1000, 10), "goblin");
             Stage(Zone.Stage1, 0, new[] { Wave("a: 1 goblin\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
-            SetParty(KingUnit(5), Hero("champ", Unit("Squire", 5, "hero")));
+            SetParty(5, Hero("champ", Unit("Squire", 5, "hero")));
             RunStateManager.SetRunReset(false);
             HeroDataRework runKing = PartyData.Instance.GetHeroInPosition(4);
             int gold = ShopData.Instance.Gold;
@@ -70,7 +85,7 @@ namespace Tests.Combat
             Enemy(Goblin(5), "goblin");
             Stage(Zone.StageBoss, 0, new TextAsset[0], null, new[] { Wave("a: 1 goblin\n-/a/-\n-/-/-\n-/-/-") });
             EnterZone();
-            SetParty(KingUnit(1000), Hero("champ", Fighter()));
+            SetParty(1000, Hero("champ", Fighter()));
             int xp = AccountManager.GetCurrentXP();
 
             CombatManager.Instance.LoadBossSpawn();

@@ -14,8 +14,8 @@ namespace Tests.Combat
             Stage(Zone.Stage1, 0, new[] { Wave("a: 1 goblin\n-/-/a\n-/-/-\n-/-/-") });
             EnterZone();
             Health archer = Unit("Archer", 30, "hero");
-            Shooter(archer, 3, cooldown: 1f, range: 6f);
-            SetParty(KingUnit(1000), Hero("archer", archer));
+            BootAssets.Shooter(archer, 3, cooldown: 1f, range: 6f);
+            SetParty(1000, Hero("archer", archer));
             StartFight(CombatDifficulties.Normal1);
             Assert.True(Engine.RunUntil(() => Units(2).Count == 1, 600));
             Health goblin = Units(2)[0].GetComponent<Health>();
@@ -74,7 +74,7 @@ namespace Tests.Combat
             var strike = Part<TargetClosestLegoSkill>(caster).Set("range", 1f).Set("recovery", new AttributeValue(2f));
             strike.Set("effects", new List<EffectBase> { strike.gameObject.AddComponent<DamageManualEffect>().Set("mutableBaseDamage", 5f).Set("scales", new List<string>()) });
             strike.Priority = 2;
-            Melee(caster, 1, cooldown: 0.5f, range: 5f).Priority = 1;
+            BootAssets.Melee(caster, 1, cooldown: 0.5f, range: 5f).Priority = 1;
             caster.gameObject.GetComponent<AttributeController>().Set("startingKeyValues", new List<AttKeyValue> { new AttKeyValue("cdr", new AttributeValue(0, 100)) });
             Health target = Spawn(Unit("Target", 1000), new Vector2(3, 0), 2);
             Spawn(caster, Vector2.zero, 1);

@@ -12,9 +12,7 @@ namespace Tests.Combat
         {
             Stage(Zone.Stage1, 0, new TextAsset[0]);
             EnterZone();
-            Health fighter = Fighter();
-            Part<PointFollowerMovement>(fighter);
-            SetParty(KingUnit(100), Hero("champ", fighter));
+            SetParty(100, Game.Assets.DefaultHeroes[0]);
             StartFight(CombatDifficulties.Normal1);
             Engine.RunFrames(2);
             Transform king = KingController.Instance.transform;

@@ -16,7 +16,7 @@ namespace Tests.Combat
             Enemy(Goblin(), "goblin", "g");
             Stage(Zone.Stage1, 0, new[] { Wave("a: 2 goblin\n-/a/-\n-/-/-\n-/-/-"), Wave("b: 1 g\nb/-/-\n-/-/-\n-/-/-") });
             EnterZone();
-            SetParty(KingUnit(1000), Hero("champ", Fighter()));
+            SetParty(1000, Hero("champ", Fighter()));
 
             StartFight(CombatDifficulties.Normal1);
 

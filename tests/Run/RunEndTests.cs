@@ -88,11 +88,6 @@ namespace Tests.Run
 
     public class KingOnlyRunTests : RunTest
     {
-        // The king's unit carries the king-only buff, which removes itself in any other mode.
-        public KingOnlyRunTests() : base(assets => Boot.Child(assets.Heroes.First(h => h.ID == "king").HeroPrefab.gameObject, "King Only").AddComponent<JKJKBuff>())
-        {
-        }
-
         [Fact]
         public void AKingOnlyRunNeedsNoHeroGivesTheKingTheBagAndWinsItsSkin()
         {

@@ -64,13 +64,14 @@ namespace Tests.Run
             Object.DontDestroyOnLoad(holder);
             Prefabs = holder.transform;
 
-            // Every fight ends by the spawner's own win path as soon as it starts: the zones' sheets hold no enemy for
-            // the stages' waves to name (the fights themselves are job 35's).
+            // Every fight ends by the spawner's own win path as soon as it starts: the zones' sheets hold no enemy and
+            // the heroes no shadow for the stages' waves to name (the fights themselves are job 35's).
             var data = new BootAssets();
             foreach (ZoneData zone in data.Zones.Append(data.EventZone))
             {
                 zone.EnemySheet.Clear();
             }
+            data.Heroes.ForEach(hero => hero.ShadowHeroPrefab = null);
             extraAssets?.Invoke(data);
             Game = Boot.BuildBootScene(data);
             LeanLocalization.AddPhrase("EN", "Level", "Level");
@@ -464,6 +465,7 @@ namespace Tests.Run
         private void BuildCombat(GameObject root)
         {
             Boot.Child(root, "Party").AddComponent<PartyController>();
+            Boot.Child(root, "Death Triggers").AddComponent<DeathTriggerManager>();
             Boot.Child(root, "Token").AddComponent<EndCombatToken>();
             var screen = Boot.Child(Prefabs.gameObject, "End Combat Hud");
             Boot.Child(screen, "Canvas").AddComponent<Canvas>();

@@ -55,7 +55,7 @@ namespace Tests.Shop
             var breaker = shiv.Skill.AddComponent<ItemMetaTransformEndCombat>().Set("itemAtt", shivAttributes).Set("itemData", shiv)
                 .Set("newStats", new List<ItemAux> { new ItemAux { Attribute = new AttKeyValue("ad", new AttributeValue(1, 0)) } }).Set("effect", Part<FXEffect>(shiv));
             shiv.gameObject.AddComponent<GlassShivSaveCheck>().Set("itemAtt", shivAttributes).Set("glassShiv", breaker);
-            SetParty(KingUnit(1000), Hero("champ", Fighter()), Hero("archer", Fighter()));
+            SetParty(1000, Hero("champ", Fighter()), Hero("archer", Fighter()));
             HeroDataRework champ = PartyData.Instance.GetHeroInPosition(0), archer = PartyData.Instance.GetHeroInPosition(1);
             Equip(champ, pig);
             ItemData archerShiv = Equip(archer, shiv);
@@ -92,7 +92,7 @@ namespace Tests.Shop
             wormhole.Skill.AddComponent<OnHitRegisterer>().Set("effectList", new List<EffectBase> { effect });
             Health mage = Unit("Mage", 50, "hero");
             SmartShooter(mage, SmartArrow(1), recovery: 1f);
-            SetParty(KingUnit(1000), Hero("wizard", Fighter(0)), Hero("ranger", mage));
+            SetParty(1000, Hero("wizard", Fighter(0)), Hero("ranger", mage));
             HeroDataRework wizard = PartyData.Instance.GetHeroInPosition(0);
             wizard.Level = 2;
             Equip(wizard, orbs);
