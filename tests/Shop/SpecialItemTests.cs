@@ -34,7 +34,7 @@ namespace Tests.Shop
         {
             ItemData pig = Item("Piggy Bank");
             ItemData shiv = Item("Glass Shiv");
-            SetParty(KingUnit(1000), Hero("champ", Fighter()), Hero("archer", Fighter()));
+            SetParty(1000, Hero("champ", Fighter()), Hero("archer", Fighter()));
             HeroDataRework champ = PartyData.Instance.GetHeroInPosition(0), archer = PartyData.Instance.GetHeroInPosition(1);
             Equip(champ, pig);
             ItemData archerShiv = Equip(archer, shiv);
@@ -64,7 +64,7 @@ namespace Tests.Shop
             ItemData wormhole = Item("Wormhole");
             Health mage = Unit("Mage", 50, "hero");
             SmartShooter(mage, SmartArrow(1), recovery: 1f);
-            SetParty(KingUnit(1000), Hero("wizard", Fighter(0)), Hero("ranger", mage));
+            SetParty(1000, Hero("wizard", Fighter(0)), Hero("ranger", mage));
             HeroDataRework wizard = PartyData.Instance.GetHeroInPosition(0);
             wizard.Level = 2;
             Equip(wizard, orbs);
