@@ -192,7 +192,7 @@ public class BootAssets
             }
         }
 
-        // The duels: the week variants, each with the object its fights show; each hero's duel unit; each zone's creeps,
+        // The duels: the week variants, each with the object its fights show; each hero's duel unit, fighting as a foe does; each zone's creeps,
         // which serve the duels' Nana rounds too, by the keys the duel spawner reads (minion, ranged, caster, tank), and its boss.
         for (int i = 0; i < 2; i++)
         {
@@ -203,7 +203,7 @@ public class BootAssets
         }
         foreach (HeroDataRework hero in Heroes)
         {
-            hero.DuelPrefab = DuelUnit(hero.ID + " (Duel)");
+            hero.DuelPrefab = Foe(hero.ID + " (Duel)", 15).GetComponent<EntityController>();
             hero.DuelPrefab.gameObject.AddComponent<SkinController>().HeroSkinID = hero.ID;
         }
         foreach (ZoneData zone in Zones.Append(EventZone))
@@ -357,6 +357,23 @@ public class BootAssets
     }
 
     /// <summary>
+    /// A lego projectile: it reads its shooter's stats and carries the shooter's on-hit effects besides its own hit.
+    /// </summary>
+    public static SmartProjectile SmartArrow(string name, float damage)
+    {
+        GameObject go = Prefab(name);
+        go.AddComponent<EntityController>().Type = EntityType.Projectile;
+        go.AddComponent<AttributeController>();
+        go.AddComponent<OnHitController>();
+        go.AddComponent<Rigidbody2D>();
+        CircleCollider2D collider = go.AddComponent<CircleCollider2D>();
+        collider.isTrigger = true;
+        collider.radius = 0.2f;
+        DamageManualEffect hit = Inspector.Deserialize(go.AddComponent<DamageManualEffect>()).Set("mutableBaseDamage", damage).Set("scales", new List<string>());
+        return Inspector.Deserialize(go.AddComponent<SmartProjectile>()).Set("effects", new List<EffectBase> { hit, go.AddComponent<OnHitPointEffect>() });
+    }
+
+    /// <summary>
     /// The icon a unit's buffs show: its stack counter and image.
     /// </summary>
     private static BuffIcon BuffIconPrefab()
@@ -458,16 +475,7 @@ public class BootAssets
         var breaker = Skill(shiv).AddComponent<ItemMetaTransformEndCombat>().Set("itemAtt", shivAttributes).Set("itemData", shiv)
             .Set("newSprite", Sprite("BrokenShiv")).Set("newStats", broken).Set("effect", Fx());
         shiv.gameObject.AddComponent<GlassShivSaveCheck>().Set("itemAtt", shivAttributes).Set("glassShiv", breaker);
-        GameObject orb = Prefab("Orb");
-        orb.AddComponent<EntityController>().Type = EntityType.Projectile;
-        orb.AddComponent<AttributeController>();
-        orb.AddComponent<OnHitController>();
-        orb.AddComponent<Rigidbody2D>();
-        var orbCollider = orb.AddComponent<CircleCollider2D>();
-        orbCollider.isTrigger = true;
-        orbCollider.radius = 0.2f;
-        var orbHit = Inspector.Deserialize(orb.AddComponent<DamageManualEffect>()).Set("mutableBaseDamage", 5f).Set("scales", new List<string>());
-        Inspector.Deserialize(orb.AddComponent<SmartProjectile>()).Set("effects", new List<EffectBase> { orbHit, orb.AddComponent<OnHitPointEffect>() });
+        GameObject orb = SmartArrow("Orb", 5).gameObject;
         GameObject rune = Prefab("Arcane Rune");
         rune.AddComponent<ArcaneRuneProjectileSpawner>().Set("orbProjectile", orb.AddComponent<SmartAutoLaucher>());
         GameObject orbs = Skill(Add("Orbs", "unique", 5));

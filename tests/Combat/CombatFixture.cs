@@ -106,22 +106,7 @@ namespace Tests.Combat
 
         protected static T Part<T>(Component unit, string name = null) where T : Component => BootAssets.Part<T>(unit, name);
 
-        /// <summary>
-        /// A lego projectile: it reads its shooter's stats and carries the shooter's on-hit effects besides its own hit.
-        /// </summary>
-        protected SmartProjectile SmartArrow(float damage)
-        {
-            var go = Child(Prefabs, "SmartArrow");
-            go.AddComponent<EntityController>().Type = EntityType.Projectile;
-            go.AddComponent<AttributeController>();
-            go.AddComponent<OnHitController>();
-            go.AddComponent<Rigidbody2D>();
-            var collider = go.AddComponent<CircleCollider2D>();
-            collider.isTrigger = true;
-            collider.radius = 0.2f;
-            var hit = go.AddComponent<DamageManualEffect>().Set("mutableBaseDamage", damage).Set("scales", new List<string>());
-            return go.AddComponent<SmartProjectile>().Set("effects", new List<EffectBase> { hit, go.AddComponent<OnHitPointEffect>() });
-        }
+        protected static SmartProjectile SmartArrow(float damage) => BootAssets.SmartArrow("SmartArrow", damage);
 
         /// <summary>
         /// The lego way to shoot: the closest enemy in range gets a smart arrow, every recovery seconds.
