@@ -97,7 +97,7 @@ namespace Tests.Run
         [InlineData("Well", "archer", null, 0, "Gold")]
         [InlineData("Well", "imp", null, 1, "GoldLoss")]
         [InlineData("Well", "archer", null, 1, "GoldPool")]
-        [InlineData("Shrine", "archer", null, 0, "HeroGetTokens")]
+        [InlineData("Shrine", "imp", null, 1, "HeroGetTokens")]
         [InlineData("Shrine", "archer", null, 1, "HeroDuplicate")]
         [InlineData("Shrine", "archer", "imp", 3, "HeroRemove")]
         public void EachInteractionOptionPaysItsReward(string interaction, string front, string back, int slot, string reward)
@@ -125,8 +125,8 @@ namespace Tests.Run
                     Assert.InRange(ShopData.Instance.Gold - gold, 5, 10);
                     break;
                 case "HeroGetTokens":
-                    // Tokens of the king's synergies: the king has none.
-                    Assert.Empty(ShopData.Instance.GetTokens().Where(t => t.Item2 > 0));
+                    // The front hero's two synergies, two tokens each at level 1.
+                    Assert.Equal((2, 2), (Tokens("cold"), Tokens("rusher")));
                     break;
                 case "HeroDuplicate":
                     Assert.Equal(new[] { "archer", "archer", null, null, "king" }, party);
