@@ -342,16 +342,11 @@ public class BootAssets
     }
 
     /// <summary>
-    /// A projectile prefab: a trigger circle on a body that its move drives.
+    /// A plain projectile prefab, seen as it flies.
     /// </summary>
     public static DummyProjectile Projectile()
     {
-        GameObject go = Prefab("Arrow");
-        go.AddComponent<EntityController>().Type = EntityType.Projectile;
-        go.AddComponent<Rigidbody2D>();
-        CircleCollider2D collider = go.AddComponent<CircleCollider2D>();
-        collider.isTrigger = true;
-        collider.radius = 0.2f;
+        GameObject go = ProjectileBody("Arrow");
         go.AddComponent<SpriteRenderer>();
         return Inspector.Deserialize(go.AddComponent<DummyProjectile>());
     }
@@ -361,16 +356,25 @@ public class BootAssets
     /// </summary>
     public static SmartProjectile SmartArrow(string name, float damage)
     {
-        GameObject go = Prefab(name);
-        go.AddComponent<EntityController>().Type = EntityType.Projectile;
+        GameObject go = ProjectileBody(name);
         go.AddComponent<AttributeController>();
         go.AddComponent<OnHitController>();
+        DamageManualEffect hit = Inspector.Deserialize(go.AddComponent<DamageManualEffect>()).Set("mutableBaseDamage", damage).Set("scales", new List<string>());
+        return Inspector.Deserialize(go.AddComponent<SmartProjectile>()).Set("effects", new List<EffectBase> { hit, go.AddComponent<OnHitPointEffect>() });
+    }
+
+    /// <summary>
+    /// A projectile's prefab root: a trigger circle on a body that its move drives.
+    /// </summary>
+    private static GameObject ProjectileBody(string name)
+    {
+        GameObject go = Prefab(name);
+        go.AddComponent<EntityController>().Type = EntityType.Projectile;
         go.AddComponent<Rigidbody2D>();
         CircleCollider2D collider = go.AddComponent<CircleCollider2D>();
         collider.isTrigger = true;
         collider.radius = 0.2f;
-        DamageManualEffect hit = Inspector.Deserialize(go.AddComponent<DamageManualEffect>()).Set("mutableBaseDamage", damage).Set("scales", new List<string>());
-        return Inspector.Deserialize(go.AddComponent<SmartProjectile>()).Set("effects", new List<EffectBase> { hit, go.AddComponent<OnHitPointEffect>() });
+        return go;
     }
 
     /// <summary>
