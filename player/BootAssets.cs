@@ -251,6 +251,7 @@ public class BootAssets
         if (id == "king")
         {
             unit.AddComponent<KingController>();
+            unit.AddComponent<SkinController>().HeroSkinID = id;
             unit.AddComponent<PlayerInputMovement>().Set("bolinhas", Boot.Child(unit, "Dots")).Set("setinha", Boot.Child(unit, "Arrow"));
             unit.AddComponent<KingDamageReduction>();
             Boot.Child(unit, "King Only").AddComponent<JKJKBuff>();
@@ -295,8 +296,8 @@ public class BootAssets
     }
 
     /// <summary>
-    /// A combat unit prefab: identity, stats, looks, health, buffs, skills, a body that moves and a collider that
-    /// projectiles hit.
+    /// A combat unit prefab: identity, stats, looks, health, buffs, skills, on-hit effects, a body that moves and a
+    /// collider that projectiles hit.
     /// </summary>
     public Health Unit(string name)
     {
@@ -310,6 +311,7 @@ public class BootAssets
         looks.WeaponSpriteRenderer = Boot.Child(graphics, "Weapon").AddComponent<SpriteRenderer>();
         go.AddComponent<Rigidbody2D>();
         go.AddComponent<CircleCollider2D>().radius = 0.4f;
+        go.AddComponent<OnHitController>();
         Inspector.Deserialize(go.AddComponent<BuffController>()).Set("buffIconPrefab", BuffIcon)
             .Set("rectTransform", Boot.Child(go, "Buffs").AddComponent<RectTransform>());
         Inspector.Deserialize(go.AddComponent<SkillController>());

@@ -337,7 +337,7 @@ public class CookerController : ShopkeeperBase, ISelectHandler, IDeselectHandler
             return;
         }
 
-        (SynergyData, int)? result = HeroFastLevelUp.GetLowestPriorityTokenGlobal();
+        (SynergyData, int)? result = tokensList.Count + 1 < numberOfItemsToTrigger ? HeroFastLevelUp.GetAndRemoveLowestPriorityTokenGlobal() : HeroFastLevelUp.GetLowestPriorityTokenGlobal();
         if (result == null) {
             autoTokenFlag = false;
             return;

@@ -113,7 +113,6 @@ namespace Tests.Combat
         /// </summary>
         protected TargetClosestLegoSkill SmartShooter(Health unit, SmartProjectile arrow, float recovery, float range = 6f)
         {
-            unit.gameObject.AddComponent<OnHitController>();
             var skill = Part<TargetClosestLegoSkill>(unit).Set("range", range).Set("recovery", new AttributeValue(recovery));
             return skill.Set("effects", new List<EffectBase> { skill.gameObject.AddComponent<SmartShootEffect>().Set("smartProjectileRef", arrow) });
         }

@@ -23,6 +23,10 @@ namespace Tests.Combat
             SetParty(100, Game.Assets.DefaultHeroes.Take(withHero ? 1 : 0).ToArray());
 
             StartFight(CombatDifficulties.Normal1);
+            // The king's unit wears his skin, which the pause menu's party panel shows.
+            Assert.True(Engine.RunUntil(() => KingController.Instance, 600));
+            Engine.Step();
+            Assert.Equal("king skin 0", KingController.Instance.GetComponent<GraphicsContainer>().BodySpriteRenderer.sprite?.name);
             Assert.True(Engine.RunUntil(() => ResultsScreen, 3600));
             // Won with the king standing, or lost by his death.
             Assert.Equal(withHero, (bool)KingController.Instance);

@@ -56,6 +56,28 @@ namespace Tests.Shop
             AssertClean();
         }
     
+        // The Cooker's Auto puts one token a press in a pot of three, and the third cooks: each token is taken from the
+        // shop once, and one taken back returns to it.
+        [Fact]
+        public void TheCookersAutoTakesEachTokenOfThePotOnce()
+        {
+            OpenSecondActShop();
+            Shop.Cooker.Set("numberOfItemsToTrigger", 3);
+            GiveTokens(Synergy("tough"), 5);
+            Engine.RunFrames(2);
+
+            Shop.Cooker.autoBtn.onClick.Invoke();
+            Shop.Cooker.autoBtn.onClick.Invoke();
+            Assert.Equal(3, Tokens(Synergy("tough")));
+            Shop.Cooker.GiveBackTokenIndex(1);
+            Assert.Equal(4, Tokens(Synergy("tough")));
+            Shop.Cooker.autoBtn.onClick.Invoke();
+            Shop.Cooker.autoBtn.onClick.Invoke();
+            Assert.Equal("Pie", BagData.Instance.CookItem.Name);
+            Assert.Equal(2, Tokens(Synergy("tough")));
+            AssertClean();
+        }
+
         [Fact]
         public void ShopkeepersServeFromTheSecondActAndRefuseWhatTheyCannotUse()
         {
