@@ -111,9 +111,12 @@ public class BootAssets
             zone.Name = id.ToString();
             zone.zoneId = id;
             zone.CombatSceneName = scenes[(int)id - 1];
+            // Dreek's stages mix the followers of its two gods, by turns more of the red god's minions or of the blue god's tanks.
+            int stages = 0;
             foreach (FieldInfo field in typeof(ZoneData).GetFields().Where(f => f.FieldType == typeof(StageData)))
             {
-                field.SetValue(zone, Stage(id + " " + field.Name, field.Name == nameof(ZoneData.StageBoss) ? "1 boss" : "2 mn"));
+                string enemies = id != ZoneId.Dreek ? "2 mn" : stages++ % 2 == 0 ? "2 mn & 1 tn" : "1 mn & 2 tn";
+                field.SetValue(zone, Stage(id + " " + field.Name, field.Name == nameof(ZoneData.StageBoss) ? "1 boss" : enemies));
             }
             if (id == ZoneId.Halloween)
             {
@@ -210,7 +213,13 @@ public class BootAssets
         {
             foreach (string key in new[] { "mn", "rn", "cn", "tn" })
             {
-                zone.EnemySheet.Add(new EnemyKeyPair { Enemy = Foe(zone.Name + " " + key, 3, key == "rn"), Keys = new List<string> { key } });
+                Health creep = Foe(zone.Name + " " + key, 3, key == "rn");
+                if (zone.zoneId == ZoneId.Dreek)
+                {
+                    // Dreek's creeps follow one god or the other: the minions and casters the red, the ranged and tanks the blue.
+                    creep.GetComponent<EntityController>().Tags.Add(key == "mn" || key == "cn" ? "redGod" : "blueGod");
+                }
+                zone.EnemySheet.Add(new EnemyKeyPair { Enemy = creep, Keys = new List<string> { key } });
             }
             Health boss = Foe(zone.Name + " boss", 10).Set("max", 300f);
             boss.GetComponent<EntityController>().Tags.Add("boss");

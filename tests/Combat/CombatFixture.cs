@@ -308,13 +308,16 @@ namespace Tests.Combat
                 var item = Child(prefabs, "ItemRow");
                 item.AddComponent<EndCombatHudItemIncome>().Set("itemName", Boot.Ui<TextMeshProUGUI>(item, "Name"))
                     .Set("itemImage", Boot.Ui<Image>(item, "Image")).Set("itemImageBg", Boot.Ui<Image>(item, "Bg"));
+                var trophy = Child(prefabs, "TrophyRow");
+                trophy.AddComponent<EndCombatHudTrophyIncome>().Set("trophyName", Boot.Ui<TextMeshProUGUI>(trophy, "Name"))
+                    .Set("trophyImage", Boot.Ui<Image>(trophy, "Image"));
                 var screen = go.AddComponent<EndCombatHudController>();
                 var continueButton = Child(canvas.transform, "Continue").AddComponent<Button>();
                 UnityEditor.Events.UnityEventTools.AddPersistentListener(continueButton.onClick, screen.EndLevel);
                 return screen
                     .Set("mainText", Child(canvas.transform, "Title").AddComponent<TextMeshProUGUI>())
                     .Set("characterDisplays", cards).Set("incomeList", income).Set("goldPrefab", gold).Set("itemPrefab", item)
-                    .Set("tokenPrefab", gold).Set("trophyPrefab", gold)
+                    .Set("tokenPrefab", gold).Set("trophyPrefab", trophy)
                     .Set("continueButton", continueButton)
                     .Set("loopButton", Child(canvas.transform, "Loop").AddComponent<Button>());
             }

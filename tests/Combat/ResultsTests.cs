@@ -33,6 +33,21 @@ namespace Tests.Combat
             Assert.Empty(Exceptions);
         }
 
+        // Job 53: the boot's Dreek stages mix the two gods' followers; a won fight scores the round for the god whose
+        // followers fell most, here the red god's two minions against the blue god's one tank.
+        [Fact]
+        public void AWonDreekFightScoresTheRoundForTheGodWhoseFollowersFellMost()
+        {
+            ZonesManager.Instance.SetCurrentZone(ZoneId.Dreek);
+            SetParty(100, Game.Assets.DefaultHeroes.Take(2).ToArray());
+            OnSceneBuilt = scene => new GameObject("Dreek Gods").AddComponent<DreekGodScore>();
+
+            StartFight(CombatDifficulties.Normal1);
+            Assert.True(Engine.RunUntil(() => ResultsScreen, 3600));
+            Assert.Equal((1, 0, 0), (DreekProgressController.RedScore, DreekProgressController.BlueScore, ProgressManager.Instance.lastTrophyTo));
+            Assert.Empty(Exceptions);
+        }
+
         [Fact]
         public void AWonFightPaysGoldAndTheMvpTokenThenContinuesToTheShop()
         {
