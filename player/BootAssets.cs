@@ -194,12 +194,9 @@ public class BootAssets
 
         // The duels: the week variants, each with the object its fights show; each hero's duel unit, fighting as a foe does; each zone's creeps,
         // which serve the duels' Nana rounds too, by the keys the duel spawner reads (minion, ranged, caster, tank), and its boss.
-        for (int i = 0; i < 2; i++)
+        foreach (string id in new[] { "protagonist", "hothands", "frenzy", "deep", "heavenly", "strategist" })
         {
-            DuelVariantCard variant = Asset<DuelVariantCard>("Variant " + i);
-            variant.Icon = Sprite(variant.name);
-            variant.VariantObject = Prefab("Variant Object " + i);
-            DuelVariants.Add(variant);
+            DuelVariants.Add(Variant(id));
         }
         foreach (HeroDataRework hero in Heroes)
         {
@@ -274,6 +271,88 @@ public class BootAssets
         Health unit = Unit(name);
         unit.GetComponent<AttributeController>().Set("startingKeyValues", new List<AttKeyValue> { new AttKeyValue { Key = "hp", Value = new AttributeValue(50) } });
         return unit.GetComponent<EntityController>();
+    }
+
+    /// <summary>
+    /// A duel week variant, named for its synergy: its card and the object its fights show. Protagonist, hot hands and
+    /// heavenly give each spawned unit its modifier; frenzy also keeps the arena's frenzy level on a meter, deep also
+    /// heals each blow's side by a quarter of it, strategist is a capture point at the arena's centre.
+    /// </summary>
+    private static DuelVariantCard Variant(string id)
+    {
+        DuelVariantCard variant = Asset<DuelVariantCard>("Variant " + id);
+        variant.Icon = Sprite(variant.name);
+        variant.ColorID = id;
+        variant.TextId = "duelVariant_" + id;
+        GameObject arena = variant.VariantObject = Prefab("Variant Object " + id);
+        switch (id)
+        {
+            case "protagonist":
+                Inspector.Deserialize(Modifier(arena, id).AddComponent<DuelProtagonistVariant>()).Set("buffIcon", Sprite(id));
+                break;
+            case "hothands":
+                GameObject hands = Modifier(arena, id);
+                DuelHotHandsVariant haste = Inspector.Deserialize(hands.AddComponent<DuelHotHandsVariant>()).Set("buffIcon", Sprite(id));
+                hands.AddComponent<OnHitRegisterer>().Set("effectList", new List<EffectBase> { haste });
+                break;
+            case "frenzy":
+                Inspector.Deserialize(Modifier(arena, id).AddComponent<DuelFrenzyVariantOnHero>());
+                FrenzyMeter meter = Boot.Ui<FrenzyMeter>(arena, "Frenzy Meter").Set("scoreText", Boot.Ui<TextMeshProUGUI>(arena, "Frenzy Level"));
+                Inspector.Deserialize(arena.AddComponent<DuelFrenzyVariantController>()).Set("frenzyMeter", meter);
+                break;
+            case "deep":
+                GameObject depths = Modifier(arena, id);
+                SpriteRenderer hook = Boot.Child(depths, "Hook").AddComponent<SpriteRenderer>();
+                hook.sprite = Sprite("Hook");
+                hook.color = new Color(1f, 1f, 1f, 0f);
+                Inspector.Deserialize(depths.AddComponent<DuelVariantDeepExecute>()).Set("hookSprite", hook);
+                Arena(arena);
+                HealManualEffect heal = Inspector.Deserialize(arena.AddComponent<HealManualEffect>());
+                AoEEffect side = Inspector.Deserialize(arena.AddComponent<AoEEffect>()).Set("radius", 60f).Set("targetType", TargetType.Ally)
+                    .Set("ignoreTarget", true).Set("isGlobal", true).Set("effects", new List<EffectBase> { heal });
+                var skill = Inspector.Deserialize(arena.AddComponent<SelfTargetSkill>()).Set("autoCast", false).Set("effects", new List<EffectBase> { side });
+                Inspector.Deserialize(arena.AddComponent<DuelVariantDeepLifesteal>()).Set("healEffect", heal).Set("baseSkill", skill);
+                break;
+            case "heavenly":
+                GameObject halo = Modifier(arena, id);
+                DamageManualEffect smite = Inspector.Deserialize(halo.AddComponent<DamageManualEffect>()).Set("scales", new List<string>());
+                AoEEffect around = Inspector.Deserialize(halo.AddComponent<AoEEffect>()).Set("radius", 1.5f).Set("createOnTarget", true)
+                    .Set("effects", new List<EffectBase> { smite });
+                Inspector.Deserialize(halo.AddComponent<DuelVariantHeavenlyHealTrigger>()).Set("effects", new List<EffectBase> { around })
+                    .Set("damageManualEffect", smite).Set("canvasGroup", Boot.Ui<CanvasGroup>(halo, "Flash"));
+                break;
+            case "strategist":
+                Arena(arena);
+                GameObject contested = Boot.Child(arena, "Contested", false);
+                contested.AddComponent<TextMeshProUGUI>().text = "Contested";
+                var show = Inspector.Deserialize(arena.AddComponent<ToogleGameObjectsSkill>()).Set("autoCast", false).Set("duration", 0.5f)
+                    .Set("enableObjects", new List<GameObject> { contested });
+                var capture = Inspector.Deserialize(arena.AddComponent<DuelVariantStrategistCapture>()).Set("circleBase", Boot.Ui<Image>(arena, "Base"))
+                    .Set("circleFill", Boot.Ui<Image>(arena, "Fill")).Set("fader", Inspector.Deserialize(arena.AddComponent<FadeAndDieImage>()))
+                    .Set("audioClip", Clip("Capture")).Set("contestedSkill", show);
+                capture.Effects.Add(Inspector.Deserialize(arena.AddComponent<StrategistEffect>()).Set("buffIcon", Sprite("Strategist")));
+                break;
+        }
+        return variant;
+    }
+
+    /// <summary>
+    /// A variant's part for each unit: the prefab that the variant object's disperser copies onto every spawned unit.
+    /// </summary>
+    private static GameObject Modifier(GameObject arena, string id)
+    {
+        GameObject modifier = Prefab("Variant Modifier " + id);
+        arena.AddComponent<DuelVariantHeroDisperser>().Set("variantModifier", modifier);
+        return modifier;
+    }
+
+    /// <summary>
+    /// A variant object that acts in the fight itself: its team and stats, and no unit for anyone to target.
+    /// </summary>
+    private static void Arena(GameObject arena)
+    {
+        arena.AddComponent<EntityController>().Type = EntityType.NoType;
+        Inspector.Deserialize(arena.AddComponent<AttributeController>());
     }
 
     /// <summary>
@@ -494,7 +573,8 @@ public class BootAssets
     /// <summary>
     /// The English phrases the code reads with no fallback, for the keys the boot's own data leads to: the synergies'
     /// texts and tiers, the basic items' stat tooltips (an empty "_Ext" phrase means the plain one), the items'
-    /// descriptions, the Maw's and the classic shop's texts and tooltips (a tooltip key and its lines 1 to 3).
+    /// descriptions, the Maw's and the classic shop's texts and tooltips and the duel variants' tooltips (a tooltip key and
+    /// its lines 1 to 3).
     /// </summary>
     private void Phrases()
     {
@@ -517,6 +597,12 @@ public class BootAssets
         foreach (ItemData item in Items)
         {
             phrases["itemDesc_" + item.Name] = item.Name + ".";
+        }
+        foreach (DuelVariantCard variant in DuelVariants)
+        {
+            phrases[variant.TextId] = variant.name;
+            phrases[variant.TextId + "1"] = "This week's duels play under the " + variant.ColorID + " variant.";
+            phrases[variant.TextId + "2"] = phrases[variant.TextId + "3"] = "";
         }
         foreach (string stat in Items.Where(x => x.IsBasic).SelectMany(x => x.itemEffects).Select(x => x.Attribute.Key))
         {

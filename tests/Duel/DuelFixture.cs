@@ -217,11 +217,11 @@ namespace Tests.Duel
 
         /// <summary>
         /// The duel fight: the hub with a spawner per team, the loading curtain, the fight's spawner with its results
-        /// screen, and the MVP token.
+        /// screen, the MVP token and the death triggers.
         /// </summary>
         private static void DuelCombat()
         {
-            var roots = new[] { "Duel", "Loading", "Combat Spawner", "End Combat Token" }.Select(n => new GameObject(n)).ToList();
+            var roots = new[] { "Duel", "Loading", "Combat Spawner", "End Combat Token", "Death Triggers" }.Select(n => new GameObject(n)).ToList();
             roots.ForEach(r => r.SetActive(false));
             roots[0].AddComponent<AttributeController>();
             DuelSpawner Side(int team) => Boot.Child(roots[0], "Team " + team).AddComponent<DuelSpawner>().Set("team", team);
@@ -242,6 +242,7 @@ namespace Tests.Duel
                 .Set("incomeList", Boot.Child(results, "Income").AddComponent<EndCombatHudIncomeControl>()).Set("continueButton", Boot.LabelledButton(results, "Continue")));
 
             roots[3].AddComponent<EndCombatToken>();
+            roots[4].AddComponent<DeathTriggerManager>();
             roots.ForEach(r => r.SetActive(true));
         }
 

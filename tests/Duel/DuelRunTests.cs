@@ -21,7 +21,7 @@ namespace Tests.Duel
             GoToFight();
             Assert.Single(DuelDatabase.GetPlayerCurrentRun().Turns);
             Assert.Equal("archer", DuelDatabase.GetPlayerCurrentRun().Turns[0].Front.ID);
-            Assert.Equal("Variant Object 1(Clone)", Object.FindObjectsOfType<Transform>().Single(t => t.name.StartsWith("Variant Object")).name);
+            Assert.Equal("Variant Object hothands(Clone)", Object.FindObjectsOfType<Transform>().Single(t => t.name.StartsWith("Variant Object")).name);
             Engine.RunSeconds(2.9f);
             Assert.Null(DuelSpawnerHub.GetDuelSpawner(true).GetSpawnedHeroAtPosition(0));
             Engine.RunSeconds(0.2f);
@@ -36,6 +36,30 @@ namespace Tests.Duel
             Assert.Equal(3, DuelProgressManager.CurrentTurn);
             Assert.True(ShopData.Instance.Gold > gold);
             Assert.Empty(DuelHistoryManager.GetFullRunHistory());
+            AssertRanClean();
+        }
+
+        // Job 55, the week's variant changes the round: under protagonist (the server's variant 0) the variant object
+        // gives each unit the round spawns its modifier, whose haste counts the other heroes in the arena, twice those
+        // within two units. The front heroes spawn three units apart, then close in to fight.
+        [Fact]
+        public void UnderTheProtagonistVariantEachUnitIsHastenedByTheHeroesAroundIt()
+        {
+            Play(new DuelServerSettings { Variant = 0, Seed = Seed(Rival("76561198000000002", "Rival", "Bronze", 1, "archer", "imp")) });
+            WaitForBracket();
+            EnterDuels();
+            Recruit("archer", 0);
+            DuelProgressManager.Instance.TurnVictory();
+
+            GoToFight();
+            Engine.RunSeconds(3.3f);
+            EntityController mine = DuelSpawnerHub.GetDuelSpawner(true).GetSpawnedHeroAtPosition(0);
+            EntityController theirs = DuelSpawnerHub.GetDuelSpawner(false).GetSpawnedHeroAtPosition(0);
+            float Haste(EntityController unit) => unit.GetComponent<AttributeController>().GetAttribute("cdr").Mult;
+            Assert.Equal((10f, 10f), (Haste(mine), Haste(theirs)));
+            Engine.RunSeconds(1f);
+            Assert.True(Vector2.Distance(mine.transform.position, theirs.transform.position) < 2);
+            Assert.Equal((20f, 20f), (Haste(mine), Haste(theirs)));
             AssertRanClean();
         }
 
