@@ -63,10 +63,8 @@ public class BootAssets
             SynergyData synergy = Prefab(id).AddComponent<SynergyData>();
             synergy.ID = id;
             synergy.Name = id == "mythic" ? "Mythic" : id;
-            // Tiers at 2, 4 and 6 heroes; the bonus object each party unit gets in combat, levelled by tier.
-            GameObject bonus = Prefab(id + " bonus");
-            bonus.AddComponent<AttributeController>();
-            synergy.gameObject.AddComponent<SynergyBonusBase>().Set("bonusPrefab", bonus);
+            // Tiers at 2, 4 and 6 heroes; the bonus object each party unit gets in combat.
+            synergy.gameObject.AddComponent<SynergyBonusBase>().Set("bonusPrefab", SynergyBonus(id));
             Synergies.Add(synergy);
         }
 
@@ -231,6 +229,89 @@ public class BootAssets
     }
 
     /// <summary>
+    /// A synergy's bonus prefab. The five synergies with a behaviour of their own carry it on a bare root, so that the
+    /// unit, stats and buffs it looks up (GetComponentPlugged) are the party unit's; the others carry stats levelled by
+    /// tier.
+    /// </summary>
+    private static GameObject SynergyBonus(string id)
+    {
+        GameObject bonus = Prefab(id + " bonus");
+        switch (id)
+        {
+            case "protagonist":
+                Inspector.Deserialize(bonus.AddComponent<ProtagonistBonus>()).Set("buffIcon", Sprite("Protagonist")).Set("radius", 3f);
+                break;
+            case "shadybusiness":
+                Inspector.Deserialize(bonus.AddComponent<ShadyBusinessBonus>());
+                break;
+            case "strategist":
+                var damageUp = Inspector.Deserialize(bonus.AddComponent<StrategistEffect>()).Set("buffIcon", Sprite("Strategist"));
+                Inspector.Deserialize(bonus.AddComponent<StrategistBonus>()).Set("spawner", StrategistSpawnerPrefab()).Set("effects", new List<EffectBase> { damageUp });
+                break;
+            case "hothands":
+                var haste = Inspector.Deserialize(bonus.AddComponent<HotHandEffect>()).Set("buffIcon", Sprite("HotHand"));
+                Inspector.Deserialize(bonus.AddComponent<HotHandSpawner>()).Set("hotHandPrefab", Projectile("Hot Hand"))
+                    .Set("entity", PartySide(Boot.Child(bonus, "Owner"))).Set("hotHandEffect", haste);
+                break;
+            case "woodlander":
+                Inspector.Deserialize(bonus.AddComponent<WoodlandsSynergyManager>()).Set("cluePickUp", Projectile("Clue")).Set("woodlandsTreeStump", TreeStumpPrefab())
+                    .Set("pickUpEffects", new List<EffectBase> { bonus.AddComponent<WoodlandsEffect>() });
+                break;
+            default:
+                bonus.AddComponent<AttributeController>();
+                break;
+        }
+        return bonus;
+    }
+
+    /// <summary>
+    /// The party's side for what a synergy puts on the field: an entity of the party's team that no search takes for a
+    /// unit.
+    /// </summary>
+    private static EntityController PartySide(GameObject go)
+    {
+        EntityController entity = go.AddComponent<EntityController>().Set("team", Teams.Party).Set("originalTeam", Teams.Party);
+        entity.Type = EntityType.NoType;
+        return entity;
+    }
+
+    /// <summary>
+    /// The strategist's spawner, put at the root by the bonus: one capture zone at a time in a corner of the field,
+    /// whose capture gives the party the bonus's effects, and its aura between zones.
+    /// </summary>
+    private static StrategistSpawner StrategistSpawnerPrefab()
+    {
+        GameObject go = Prefab("Strategist Spawner");
+        EntityController side = PartySide(go);
+        AuraEmitter aura = Inspector.Deserialize(go.AddComponent<AuraEmitter>()).Set("startsOn", false);
+        GameObject zone = Prefab("Strategist Capture");
+        PartySide(zone);
+        StrategistCapture capture = Inspector.Deserialize(zone.AddComponent<StrategistCapture>()).Set("circleBase", Boot.Ui<Image>(zone, "Base"))
+            .Set("circleFill", Boot.Ui<Image>(zone, "Fill")).Set("fader", zone.AddComponent<FadeAndDieImage>()).Set("audioClip", Clip("Strategist"));
+        return Inspector.Deserialize(go.AddComponent<StrategistSpawner>()).Set("StrategistPrefab", capture).Set("entity", side).Set("auraEmitter", aura);
+    }
+
+    /// <summary>
+    /// The woodlanders' tree stump: each clue found grows it a stage; the last heals the whole party and leaves a
+    /// healing ground around it.
+    /// </summary>
+    private static WoodlandsTreeStump TreeStumpPrefab()
+    {
+        GameObject go = Prefab("Woodlands Tree Stump");
+        List<Sprite> stages = Enumerable.Range(0, 7).Select(i => Sprite("Tree Stump " + i)).ToList();
+        go.AddComponent<SpriteRenderer>().sprite = stages[0];
+        PartySide(go);
+        Inspector.Deserialize(go.AddComponent<AttributeController>());
+        Inspector.Deserialize(go.AddComponent<GraphicsContainer>());
+        var heal = Inspector.Deserialize(go.AddComponent<MassBuffSkill>()).Set("range", 60f).Set("isGlobal", true)
+            .Set("effects", new List<EffectBase> { Inspector.Deserialize(go.AddComponent<PercentageHealEffect>()) });
+        GameObject ground = Boot.Child(go, "Healing Ground", false);
+        Inspector.Deserialize(ground.AddComponent<AuraEmitter>()).Set("radius", 3f).Set("refreshRate", 1f).Set("targetsEnemies", false).Set("targetsAllies", true)
+            .Set("auraEffects", new List<EffectBase> { Inspector.Deserialize(ground.AddComponent<HealEffect>()).Set("HealAmount", 5f) });
+        return Inspector.Deserialize(go.AddComponent<WoodlandsTreeStump>()).Set("healInitial", heal).Set("healAfter", ground).Set("stages", stages);
+    }
+
+    /// <summary>
     /// A hero prefab with its unit components, id, name and synergies, added to Heroes. Its combat unit keeps its
     /// formation place and hits what comes in reach, and its shadow is the foe of its themed fights; the king's unit
     /// is steered by the player, guarded by each living hero, and takes the bag's stats in king-only runs.
@@ -344,11 +425,11 @@ public class BootAssets
     }
 
     /// <summary>
-    /// A plain projectile prefab, seen as it flies.
+    /// A plain projectile prefab, seen as it flies (or, launched still, where it waits to be picked up).
     /// </summary>
-    public static DummyProjectile Projectile()
+    public static DummyProjectile Projectile(string name = "Arrow")
     {
-        GameObject go = ProjectileBody("Arrow");
+        GameObject go = ProjectileBody(name);
         go.AddComponent<SpriteRenderer>();
         return Inspector.Deserialize(go.AddComponent<DummyProjectile>());
     }
@@ -493,8 +574,9 @@ public class BootAssets
 
     /// <summary>
     /// The English phrases the code reads with no fallback, for the keys the boot's own data leads to: the synergies'
-    /// texts and tiers, the basic items' stat tooltips (an empty "_Ext" phrase means the plain one), the items'
-    /// descriptions, the Maw's and the classic shop's texts and tooltips (a tooltip key and its lines 1 to 3).
+    /// texts, tiers and texts in a fight, the basic items' stat tooltips (an empty "_Ext" phrase means the plain
+    /// one), the items' descriptions, the Maw's and the classic shop's texts and tooltips (a tooltip key and its lines
+    /// 1 to 3).
     /// </summary>
     private void Phrases()
     {
@@ -506,7 +588,8 @@ public class BootAssets
             ["mawtooltip"] = "The Maw", ["mawtooltip1"] = "Drop a hero or an item here to sell it.", ["mawtooltip2"] = "", ["mawtooltip3"] = "",
             ["synergiesfasttooltip"] = "Synergies", ["synergiesfasttooltip1"] = "Heroes sharing a synergy grow stronger together.",
             ["synergiesfasttooltip2"] = "", ["synergiesfasttooltip3"] = "", ["tokensfasttooltip"] = "Tokens",
-            ["tokensfasttooltip1"] = "Spend a synergy's tokens to level up its heroes.", ["tokensfasttooltip2"] = "", ["tokensfasttooltip3"] = ""
+            ["tokensfasttooltip1"] = "Spend a synergy's tokens to level up its heroes.", ["tokensfasttooltip2"] = "", ["tokensfasttooltip3"] = "",
+            ["Suspicious Bag"] = "Suspicious Bag", ["Woodlander_x_of_y"] = "of", ["Woodlander_Sanctuary_Done"] = "The sanctuary stands!"
         };
         foreach (SynergyData synergy in Synergies)
         {
