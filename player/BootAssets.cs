@@ -677,7 +677,9 @@ public class BootAssets
             ["synergiesfasttooltip"] = "Synergies", ["synergiesfasttooltip1"] = "Heroes sharing a synergy grow stronger together.",
             ["synergiesfasttooltip2"] = "", ["synergiesfasttooltip3"] = "", ["tokensfasttooltip"] = "Tokens",
             ["tokensfasttooltip1"] = "Spend a synergy's tokens to level up its heroes.", ["tokensfasttooltip2"] = "", ["tokensfasttooltip3"] = "",
-            ["Suspicious Bag"] = "Suspicious Bag", ["Woodlander_x_of_y"] = "of", ["Woodlander_Sanctuary_Done"] = "The sanctuary stands!"
+            ["Suspicious Bag"] = "Suspicious Bag", ["Woodlander_x_of_y"] = "of", ["Woodlander_Sanctuary_Done"] = "The sanctuary stands!",
+            ["duelVariantLoading"] = "Variant", ["duelVariantLoading1"] = "This week's variant is on its way.", ["duelVariantLoading2"] = "",
+            ["duelVariantLoading3"] = ""
         };
         foreach (SynergyData synergy in Synergies)
         {
