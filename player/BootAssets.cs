@@ -292,9 +292,18 @@ public class BootAssets
         AuraEmitter aura = Inspector.Deserialize(go.AddComponent<AuraEmitter>()).Set("startsOn", false);
         GameObject zone = Prefab("Strategist Capture");
         PartySide(zone);
-        StrategistCapture capture = Inspector.Deserialize(zone.AddComponent<StrategistCapture>()).Set("circleBase", Boot.Ui<Image>(zone, "Base"))
-            .Set("circleFill", Boot.Ui<Image>(zone, "Fill")).Set("fader", zone.AddComponent<FadeAndDieImage>()).Set("audioClip", Clip("Strategist"));
-        return Inspector.Deserialize(go.AddComponent<StrategistSpawner>()).Set("StrategistPrefab", capture).Set("entity", side).Set("auraEmitter", aura);
+        return Inspector.Deserialize(go.AddComponent<StrategistSpawner>()).Set("StrategistPrefab", CaptureZone<StrategistCapture>(zone)).Set("entity", side)
+            .Set("auraEmitter", aura);
+    }
+
+    /// <summary>
+    /// A capture zone (the strategists' or the strategist duel variant's): its circle, the fill its capture shows, the
+    /// fade when taken and its sound.
+    /// </summary>
+    private static T CaptureZone<T>(GameObject go) where T : StrategistCapture
+    {
+        return Inspector.Deserialize(go.AddComponent<T>()).Set("circleBase", Boot.Ui<Image>(go, "Base")).Set("circleFill", Boot.Ui<Image>(go, "Fill"))
+            .Set("fader", Inspector.Deserialize(go.AddComponent<FadeAndDieImage>())).Set("audioClip", Clip("Capture"));
     }
 
     /// <summary>
@@ -417,9 +426,7 @@ public class BootAssets
                 contested.AddComponent<TextMeshProUGUI>().text = "Contested";
                 var show = Inspector.Deserialize(arena.AddComponent<ToogleGameObjectsSkill>()).Set("autoCast", false).Set("duration", 0.5f)
                     .Set("enableObjects", new List<GameObject> { contested });
-                var capture = Inspector.Deserialize(arena.AddComponent<DuelVariantStrategistCapture>()).Set("circleBase", Boot.Ui<Image>(arena, "Base"))
-                    .Set("circleFill", Boot.Ui<Image>(arena, "Fill")).Set("fader", Inspector.Deserialize(arena.AddComponent<FadeAndDieImage>()))
-                    .Set("audioClip", Clip("Capture")).Set("contestedSkill", show);
+                var capture = CaptureZone<DuelVariantStrategistCapture>(arena).Set("contestedSkill", show);
                 capture.Effects.Add(Inspector.Deserialize(arena.AddComponent<StrategistEffect>()).Set("buffIcon", Sprite("Strategist")));
                 break;
         }
