@@ -201,14 +201,14 @@ public class BootAssets
         }
         foreach (HeroDataRework hero in Heroes)
         {
-            hero.DuelPrefab = Foe(hero.ID + " (Duel)", 15).GetComponent<EntityController>();
+            hero.DuelPrefab = Foe(hero.ID + " (Duel)", 15, "hero").GetComponent<EntityController>();
             hero.DuelPrefab.gameObject.AddComponent<SkinController>().HeroSkinID = hero.ID;
         }
         foreach (ZoneData zone in Zones.Append(EventZone))
         {
             foreach (string key in new[] { "mn", "rn", "cn", "tn" })
             {
-                Health creep = Foe(zone.Name + " " + key, 3, key == "rn");
+                Health creep = ZoneFoe(zone.Name + " " + key, 3, "nana", key == "rn");
                 if (zone.zoneId == ZoneId.Dreek)
                 {
                     // Dreek's creeps follow one god or the other: the minions and casters the red, the ranged and tanks the blue.
@@ -216,8 +216,7 @@ public class BootAssets
                 }
                 zone.EnemySheet.Add(new EnemyKeyPair { Enemy = creep, Keys = new List<string> { key } });
             }
-            Health boss = Foe(zone.Name + " boss", 10).Set("max", 300f);
-            boss.GetComponent<EntityController>().Tags.Add("boss");
+            Health boss = ZoneFoe(zone.Name + " boss", 10, "boss").Set("max", 300f);
             boss.gameObject.AddComponent<HealthBarBoss>();
             boss.gameObject.AddComponent<BossSoftDamageCap>();
             zone.EnemySheet.Add(new EnemyKeyPair { Enemy = boss, Keys = new List<string> { "boss" } });
@@ -356,7 +355,7 @@ public class BootAssets
         {
             Melee(hero.HeroPrefab, 15, 1, 2);
             Part<PointFollowerMovement>(hero.HeroPrefab);
-            hero.ShadowHeroPrefab = Foe(id + " shadow", 15).Set("max", 100f);
+            hero.ShadowHeroPrefab = ZoneFoe(id + " shadow", 15, "hero").Set("max", 100f);
         }
         Heroes.Add(hero);
         return hero;
@@ -375,7 +374,7 @@ public class BootAssets
     /// <summary>
     /// A duel week variant, named for its synergy: its card and the object its fights show. Protagonist, hot hands and
     /// heavenly give each spawned unit its modifier; frenzy also keeps the arena's frenzy level on a meter, deep also
-    /// heals each blow's side by a quarter of it, strategist is a capture point at the arena's centre.
+    /// heals one unit of each blow's side by a quarter of it, strategist is a capture point at the arena's centre.
     /// </summary>
     private static DuelVariantCard Variant(string id)
     {
@@ -407,8 +406,10 @@ public class BootAssets
                 Inspector.Deserialize(depths.AddComponent<DuelVariantDeepExecute>()).Set("hookSprite", hook);
                 Arena(arena);
                 HealManualEffect heal = Inspector.Deserialize(arena.AddComponent<HealManualEffect>());
+                // One heal a frame: the blow's side gets a quarter of it in all, on the first of its units.
+                var once = Inspector.Deserialize(arena.AddComponent<ActivationsCapEffect>()).Set("effects", new List<EffectBase> { heal });
                 AoEEffect side = Inspector.Deserialize(arena.AddComponent<AoEEffect>()).Set("radius", 60f).Set("targetType", TargetType.Ally)
-                    .Set("ignoreTarget", true).Set("isGlobal", true).Set("effects", new List<EffectBase> { heal });
+                    .Set("ignoreTarget", true).Set("isGlobal", true).Set("effects", new List<EffectBase> { once });
                 var skill = Inspector.Deserialize(arena.AddComponent<SelfTargetSkill>()).Set("autoCast", false).Set("effects", new List<EffectBase> { side });
                 Inspector.Deserialize(arena.AddComponent<DuelVariantDeepLifesteal>()).Set("healEffect", heal).Set("baseSkill", skill);
                 break;
@@ -453,12 +454,13 @@ public class BootAssets
     }
 
     /// <summary>
-    /// A zone's foe (a creep, a hero's shadow, a boss): a duel fighter that goes for the closest foe and hits it, or
-    /// shoots it.
+    /// A foe of its kind (a creep "nana", a hero's shadow or duel unit "hero", a boss): a duel fighter that goes for the
+    /// closest foe and hits it, or shoots it.
     /// </summary>
-    private Health Foe(string name, float damage, bool ranged = false)
+    private Health Foe(string name, float damage, string kind, bool ranged = false)
     {
         Health unit = DuelUnit(name).GetComponent<Health>();
+        unit.GetComponent<EntityController>().Tags.Add(kind);
         if (ranged)
         {
             Shooter(unit, damage, 1, 6);
@@ -468,6 +470,16 @@ public class BootAssets
             Melee(unit, damage, 1, 1.5f);
         }
         Part<PetKitingMovement>(unit);
+        return unit;
+    }
+
+    /// <summary>
+    /// A zone's foe (a creep, a hero's shadow, a boss), stronger with each endless loop.
+    /// </summary>
+    private Health ZoneFoe(string name, float damage, string kind, bool ranged = false)
+    {
+        Health unit = Foe(name, damage, kind, ranged);
+        Inspector.Deserialize(unit.gameObject.AddComponent<SpawnerScale>());
         return unit;
     }
 
@@ -503,20 +515,24 @@ public class BootAssets
         return Inspector.Deserialize(Boot.Child(unit.gameObject, name ?? typeof(T).Name).AddComponent<T>());
     }
 
+    /// <summary>
+    /// A hit on the closest enemy in range, carrying the unit's on-hit effects.
+    /// </summary>
     public static MeleeSkill Melee(Health unit, float damage, float cooldown, float range)
     {
-        return Part<MeleeSkill>(unit).Set("damage", damage).Set("damagePerLevel", 0f).Set("cooldown", cooldown).Set("range", range);
+        MeleeSkill skill = Part<MeleeSkill>(unit).Set("damage", damage).Set("damagePerLevel", 0f).Set("cooldown", cooldown).Set("range", range);
+        return skill.Set("HitEffects", new List<EffectBase> { skill.gameObject.AddComponent<OnHitPointEffect>() });
     }
 
     /// <summary>
-    /// A ranged skill whose arrows hit enemies only, carrying a hit of the given damage.
+    /// A ranged skill whose arrows hit enemies only, carrying a hit of the given damage and the unit's on-hit effects.
     /// </summary>
     public static ProjectileSkill Shooter(Health unit, float damage, float cooldown, float range)
     {
         ProjectileSkill skill = Part<ProjectileSkill>(unit).Set("Cooldown", cooldown).Set("Range", range).Set("DummyProjectilePrefab", Projectile());
         skill.gameObject.AddComponent<SingleTargeterInjector>();
         DamageManualEffect hit = Inspector.Deserialize(skill.gameObject.AddComponent<DamageManualEffect>()).Set("mutableBaseDamage", damage);
-        return skill.Set("ProjectileEffects", new List<EffectBase> { hit.Set("scales", new List<string> { "dmg" }) });
+        return skill.Set("ProjectileEffects", new List<EffectBase> { hit.Set("scales", new List<string> { "dmg" }), skill.gameObject.AddComponent<OnHitPointEffect>() });
     }
 
     /// <summary>
@@ -663,8 +679,23 @@ public class BootAssets
         GameObject orbs = Skill(Add("Orbs", "unique", 5));
         orbs.AddComponent<ItemOrbs>().Set("arcaneSpawnerPrefab", rune.GetComponent<ArcaneRuneProjectileSpawner>()).Set("positionsPivot", orbs.transform);
         GameObject wormhole = Skill(Add("Wormhole", "unique", 5));
-        var exit = wormhole.AddComponent<ItemWormHole>().Set("exitPointReference", Prefab("Wormhole Exit"));
+        var exit = wormhole.AddComponent<ItemWormHole>().Set("exitPointReference", WormholeExit());
         wormhole.AddComponent<OnHitRegisterer>().Set("effectList", new List<EffectBase> { exit });
+    }
+
+    /// <summary>
+    /// The wormhole's exit, open for half a second: it swallows the target the wormhole sends it and drops it beside
+    /// itself.
+    /// </summary>
+    private static GameObject WormholeExit()
+    {
+        GameObject go = Prefab("Wormhole Exit");
+        go.AddComponent<EntityController>().Type = EntityType.NoType;
+        Inspector.Deserialize(go.AddComponent<SkillController>());
+        ChompEffect swallow = Inspector.Deserialize(go.AddComponent<ChompEffect>()).Set("duration", 0.5f);
+        Inspector.Deserialize(go.AddComponent<PredifinedTargeterSkill>()).Set("effects", new List<EffectBase> { swallow });
+        go.AddComponent<Utility.DestroyAfterSeconds>().Seconds = 0.5f;
+        return go;
     }
 
     /// <summary>

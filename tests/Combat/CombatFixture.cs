@@ -252,7 +252,7 @@ namespace Tests.Combat
                     .Set("endLevelScreen", endScreen).Set("endLevelScreenDuel", endScreen).Set("alertDuration", 0.5f)
                     .Set("spawnColor", Color.red).Set("spawnFX", SpawnMarker(test.Prefabs)).Set("stageDisplay", display)
                     .Set("attributeControllerNana", Stats("Nana")).Set("attributeControllerHero", Stats("Hero"))
-                    .Set("attributeControllerMiniboss", Stats("Miniboss"));
+                    .Set("attributeControllerMiniboss", Stats("Miniboss")).Set("lootboxReference", test.Game.Assets.Items.First(x => x.Name == "Lootbox"));
             }
 
             private GameObject Root(string name)

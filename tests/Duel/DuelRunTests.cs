@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -60,6 +62,43 @@ namespace Tests.Duel
             Engine.RunSeconds(1f);
             Assert.True(Vector2.Distance(mine.transform.position, theirs.transform.position) < 2);
             Assert.Equal((20f, 20f), (Haste(mine), Haste(theirs)));
+            AssertRanClean();
+        }
+
+        // Job 55 under deep (the server's variant 3): a blow heals one unit of the other side by a quarter of it, so a
+        // round of four heroes against four ends by itself.
+        [Fact]
+        public void UnderTheDeepVariantABlowHealsItsSideByAQuarterAndTheRoundEnds()
+        {
+            string[] heroes = { "archer", "imp", "wizard", "champ" };
+            JObject rival = Rival("76561198000000002", "Rival", "Bronze", 1, "archer", "archer");
+            foreach (var (slot, id) in new[] { "left", "back", "right" }.Zip(heroes.Skip(1)))
+            {
+                rival["runs"][0]["turns"][1][slot] = new JObject { ["id"] = id, ["level"] = 2, ["xp"] = 0, ["items"] = new JArray() };
+            }
+            Play(new DuelServerSettings { Variant = 3, Seed = Seed(rival) });
+            WaitForBracket();
+            EnterDuels();
+            for (int slot = 0; slot < heroes.Length; slot++)
+            {
+                Recruit(heroes[slot], slot);
+            }
+            DuelProgressManager.Instance.TurnVictory();
+
+            GoToFight();
+            Engine.RunSeconds(3.1f);
+            List<Health> mine = DuelSpawnerHub.GetDuelSpawner(true).GetRegisteredEntities(), theirs = DuelSpawnerHub.GetDuelSpawner(false).GetRegisteredEntities();
+            Assert.Equal((4, 4), (mine.Count, theirs.Count));
+            // The fight held still while each of their units takes a blow, then one of mine does.
+            Time.timeScale = 0;
+            theirs.ForEach(h => h.TakeDamage(new DamagePayload(40, mine[0].GetComponent<EntityController>())));
+            Engine.Step();
+            float hurt = mine[0].GetCurrent(), healthy = theirs.Sum(h => h.GetCurrent());
+            mine[0].TakeDamage(new DamagePayload(40, theirs[0].GetComponent<EntityController>()));
+            Assert.Equal((hurt - mine[0].GetCurrent()) / 4, theirs.Sum(h => h.GetCurrent()) - healthy, 3);
+
+            Time.timeScale = 1;
+            Assert.True(Engine.RunUntil(() => DuelProgressManager.CurrentLives == 1 || DuelProgressManager.CurrentTurn == 3, 60 * 120));
             AssertRanClean();
         }
 

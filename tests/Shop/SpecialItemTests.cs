@@ -56,6 +56,26 @@ namespace Tests.Shop
             Assert.Empty(Exceptions);
         }
 
+        // Job 30 with the boot's own hero and stage: the Wormhole on a hero's hit sends the creep it hits to the exit, which
+        // swallows it for half a second and drops it beside itself.
+        [Fact]
+        public void AHeroWithTheWormholeSendsTheCreepItHitsToTheExit()
+        {
+            EnterZone();
+            SetParty(1000, Game.Assets.DefaultHeroes[0]);
+            Equip(PartyData.Instance.GetHeroInPosition(0), Item("Wormhole"));
+
+            StartFight(CombatDifficulties.Normal1);
+            ChompEffect exit = null;
+            EntityController creep = null;
+            Assert.True(Engine.RunUntil(() => (exit = Object.FindFirstObjectByType<ChompEffect>()) && (creep = (EntityController)Inspector.Get(exit, "chompedEntity")), 1800));
+            Vector3 at = exit.transform.position;
+            Assert.True(creep.IsOfTag("nana") && creep.GetComponent<BuffController>().TryGetBuff("Hide", out _));
+            Assert.True(Engine.RunUntil(() => !exit, 60));
+            Assert.InRange(Vector2.Distance(creep.transform.position, at), 0f, 2.1f);
+            Assert.Empty(Exceptions);
+        }
+
         // Orbs and a wormhole do their work; the two rusher heroes' units get their synergy's bonus (job 32).
         [Fact]
         public void OrbsCircleTheirHeroAndAWormholeThrowsItsTargetOut()
