@@ -362,16 +362,6 @@ public class BootAssets
     }
 
     /// <summary>
-    /// A duel fighter (a hero's duel unit, a zone's creep): a combat unit with its starting health.
-    /// </summary>
-    private EntityController DuelUnit(string name)
-    {
-        Health unit = Unit(name);
-        unit.GetComponent<AttributeController>().Set("startingKeyValues", new List<AttKeyValue> { new AttKeyValue { Key = "hp", Value = new AttributeValue(50) } });
-        return unit.GetComponent<EntityController>();
-    }
-
-    /// <summary>
     /// A duel week variant, named for its synergy: its card and the object its fights show. Protagonist, hot hands and
     /// heavenly give each spawned unit its modifier; frenzy also keeps the arena's frenzy level on a meter, deep also
     /// heals one unit of each blow's side by a quarter of it, strategist is a capture point at the arena's centre.
@@ -454,12 +444,13 @@ public class BootAssets
     }
 
     /// <summary>
-    /// A foe of its kind (a creep "nana", a hero's shadow or duel unit "hero", a boss): a duel fighter that goes for the
-    /// closest foe and hits it, or shoots it.
+    /// A foe of its kind (a creep "nana", a hero's shadow or duel unit "hero", a boss): a combat unit with its starting
+    /// health that goes for the closest foe and hits it, or shoots it.
     /// </summary>
     private Health Foe(string name, float damage, string kind, bool ranged = false)
     {
-        Health unit = DuelUnit(name).GetComponent<Health>();
+        Health unit = Unit(name);
+        unit.GetComponent<AttributeController>().Set("startingKeyValues", new List<AttKeyValue> { new AttKeyValue { Key = "hp", Value = new AttributeValue(50) } });
         unit.GetComponent<EntityController>().Tags.Add(kind);
         if (ranged)
         {

@@ -14,13 +14,7 @@ namespace Tests.Duel
         [Fact]
         public void AFightSpawnsBothPartiesAndAWinMovesTheRunOn()
         {
-            Play(new DuelServerSettings { Variant = 1, Seed = Seed(Rival("76561198000000002", "Rival", "Bronze", 1, "archer", "imp", "wizard")) });
-            WaitForBracket();
-            EnterDuels();
-            Recruit("archer", 0);
-            DuelProgressManager.Instance.TurnVictory();
-
-            GoToFight();
+            FightSecondTurn(1, Rival("76561198000000002", "Rival", "Bronze", 1, "archer", "imp", "wizard"), "archer");
             Assert.Single(DuelDatabase.GetPlayerCurrentRun().Turns);
             Assert.Equal("archer", DuelDatabase.GetPlayerCurrentRun().Turns[0].Front.ID);
             Assert.Equal("Variant Object hothands(Clone)", Object.FindObjectsOfType<Transform>().Single(t => t.name.StartsWith("Variant Object")).name);
@@ -47,13 +41,7 @@ namespace Tests.Duel
         [Fact]
         public void UnderTheProtagonistVariantEachUnitIsHastenedByTheHeroesAroundIt()
         {
-            Play(new DuelServerSettings { Variant = 0, Seed = Seed(Rival("76561198000000002", "Rival", "Bronze", 1, "archer", "imp")) });
-            WaitForBracket();
-            EnterDuels();
-            Recruit("archer", 0);
-            DuelProgressManager.Instance.TurnVictory();
-
-            GoToFight();
+            FightSecondTurn(0, Rival("76561198000000002", "Rival", "Bronze", 1, "archer", "imp"), "archer");
             Engine.RunSeconds(3.3f);
             EntityController mine = DuelSpawnerHub.GetDuelSpawner(true).GetSpawnedHeroAtPosition(0);
             EntityController theirs = DuelSpawnerHub.GetDuelSpawner(false).GetSpawnedHeroAtPosition(0);
@@ -76,16 +64,7 @@ namespace Tests.Duel
             {
                 rival["runs"][0]["turns"][1][slot] = new JObject { ["id"] = id, ["level"] = 2, ["xp"] = 0, ["items"] = new JArray() };
             }
-            Play(new DuelServerSettings { Variant = 3, Seed = Seed(rival) });
-            WaitForBracket();
-            EnterDuels();
-            for (int slot = 0; slot < heroes.Length; slot++)
-            {
-                Recruit(heroes[slot], slot);
-            }
-            DuelProgressManager.Instance.TurnVictory();
-
-            GoToFight();
+            FightSecondTurn(3, rival, heroes);
             Engine.RunSeconds(3.1f);
             List<Health> mine = DuelSpawnerHub.GetDuelSpawner(true).GetRegisteredEntities(), theirs = DuelSpawnerHub.GetDuelSpawner(false).GetRegisteredEntities();
             Assert.Equal((4, 4), (mine.Count, theirs.Count));
@@ -134,6 +113,23 @@ namespace Tests.Duel
             Assert.Equal(new[] { (10, true), (10, false), (2, false) }, DuelHistoryManager.GetFullRunHistory().Select(m => (m.Round, m.Victory)));
             Assert.Equal(50, DuelRankManager.CurrentPoints);
             AssertRanClean();
+        }
+
+        /// <summary>
+        /// Plays under the server's variant against the rival, the heroes in the party's slots in order, up to the second
+        /// turn's fight.
+        /// </summary>
+        private void FightSecondTurn(int variant, JObject rival, params string[] heroes)
+        {
+            Play(new DuelServerSettings { Variant = variant, Seed = Seed(rival) });
+            WaitForBracket();
+            EnterDuels();
+            for (int slot = 0; slot < heroes.Length; slot++)
+            {
+                Recruit(heroes[slot], slot);
+            }
+            DuelProgressManager.Instance.TurnVictory();
+            GoToFight();
         }
 
         private void Fight(bool win)
