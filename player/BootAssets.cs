@@ -465,12 +465,17 @@ public class BootAssets
     }
 
     /// <summary>
-    /// A zone's foe (a creep, a hero's shadow, a boss), stronger with each endless loop.
+    /// A zone's foe (a creep, a hero's shadow, a boss), stronger with each endless loop; creeps and shadows take the
+    /// combat spawner's stats for their kind.
     /// </summary>
     private Health ZoneFoe(string name, float damage, string kind, bool ranged = false)
     {
         Health unit = Foe(name, damage, kind, ranged);
         Inspector.Deserialize(unit.gameObject.AddComponent<SpawnerScale>());
+        if (kind != "boss")
+        {
+            Inspector.Deserialize(unit.gameObject.AddComponent<LoopAttributeScaler>()).Set("getNanaStats", true);
+        }
         return unit;
     }
 

@@ -14,13 +14,13 @@ public class LoopAttributeScaler : MonoBehaviour
     {
         attributeController = gameObject.GetComponentPlugged<AttributeController>();
 
-        // This mode copies stats from the spawner instead and skips loop scaling, even in duel
-        // mode.
+        // This mode copies the spawner's stats for the unit's kind instead and skips loop scaling,
+        // even in duel mode.
         if(getNanaStats)
         {
             if (CombatSpawner.Instance)
             { 
-                attributeController.AddFullAttributes(CombatSpawner.Instance.GetAttributeController(false), scale);
+                attributeController.AddFullAttributes(CombatSpawner.Instance.GetAttributeController(GetComponent<EntityController>().IsOfTag("hero")), scale);
             }
             return;
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using BRAVETOR.Levels;
 using UnityEngine;
@@ -48,6 +49,36 @@ namespace Tests.Combat
 
             AttributeController stats = creep.GetComponent<AttributeController>();
             Assert.Equal(new[] { 2f, 20f, 6f, 6f }, new[] { "armor", "hp", "ap", "ad" }.Select(x => stats.GetAttribute(x).Value - (x == "hp" ? 50 : 0)));
+            Assert.Empty(Exceptions);
+        }
+
+        // Jobs 15 and 35: on Hard each foe spawns with the spawner's stats for its kind, the first shadow of a "+"
+        // cluster with the miniboss's.
+        [Fact]
+        public void OnHardFoesTakeTheSpawnersStatsForTheirKindAndAPlusClusterMakesAMiniboss()
+        {
+            DifficultyManager.SetDifficultyEnum(DifficultyOptions.Hard);
+            OnSceneBuilt = scene =>
+            {
+                ((AttributeController)Inspector.Get(scene.Spawner, "attributeControllerNana")).AddAttributeValue("armor", 1);
+                ((AttributeController)Inspector.Get(scene.Spawner, "attributeControllerHero")).AddAttributeValue("armor", 2);
+                ((AttributeController)Inspector.Get(scene.Spawner, "attributeControllerMiniboss")).AddAttributeValue("armor", 4);
+            };
+            var spawned = new List<(int, float)>();
+            CombatSpawner.OnEnemySpawn += unit =>
+            {
+                AttributeController stats = unit.GetComponent<AttributeController>();
+                spawned.Add((stats.GetLevel(), stats.GetAttribute("armor").Value));
+            };
+            EnterZone();
+            SetParty(1000);
+            string themed = Game.Assets.DefaultHeroes[5].ID;
+            Stage(CombatManager.Instance.heroThemedLevels.First(x => x.heroID == themed).stages[0], 0, new[] { Wave("+a: 1 mn & 1 @ & 1 @\na/-/-") });
+
+            CombatManager.Instance.LoadThemedSpawn(new MapNodeData { Layer = 3, HeroTheme = themed });
+            GoToCombat();
+            Assert.True(Engine.RunUntil(() => spawned.Count == 3, 600));
+            Assert.Equal(new[] { (1, 1f), (2, 4f), (1, 2f) }, spawned);
             Assert.Empty(Exceptions);
         }
     }

@@ -239,7 +239,10 @@ namespace Tests.Duel
             cards.ForEach(c => c.AddComponent<EndCombatHudHero>().Set("heroImage", Boot.Ui<Image>(c, "Portrait")));
             roots[2].AddComponent<CombatSpawner>().Set("endLevelScreenDuel", Inspector.Deserialize(results.AddComponent<EndCombatHudController>())
                 .Set("mainText", Boot.Ui<TextMeshProUGUI>(results, "Title")).Set("characterDisplays", cards)
-                .Set("incomeList", Boot.Child(results, "Income").AddComponent<EndCombatHudIncomeControl>()).Set("continueButton", Boot.LabelledButton(results, "Continue")));
+                .Set("incomeList", Boot.Child(results, "Income").AddComponent<EndCombatHudIncomeControl>()).Set("continueButton", Boot.LabelledButton(results, "Continue")))
+                .Set("attributeControllerNana", Boot.Child(roots[2], "Nana").AddComponent<AttributeController>())
+                .Set("attributeControllerHero", Boot.Child(roots[2], "Hero").AddComponent<AttributeController>())
+                .Set("attributeControllerMiniboss", Boot.Child(roots[2], "Miniboss").AddComponent<AttributeController>());
 
             roots[3].AddComponent<EndCombatToken>();
             roots[4].AddComponent<DeathTriggerManager>();
