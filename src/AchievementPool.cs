@@ -34,6 +34,7 @@ public class AchievementPool : MonoBehaviour
     }
     private void OnDisable()
     {
+        PartyHero.OnAnyHeroBuy -= UnregisterTabs;
         UnregisterTabs();
     }
     void RegisterTabs()
