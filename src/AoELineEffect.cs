@@ -57,9 +57,8 @@ public class AoELineEffect : EffectBase
     private BoxCollider2D CreateArea(Vector3 direction, EntityController owner, GameObject activator = null)
     {
         Transform transform = activator?.transform ?? owner.transform;
-        // With flexibleRange the length is the distance from the origin to the direction vector's
-        // point, not to the target.
-        float distance = this.flexibleRange ? Vector3.Distance(direction, transform.position) : this.shape.x;
+        // With flexibleRange the length is the distance from the origin to the target.
+        float distance = this.flexibleRange ? Vector3.Distance(owner.transform.position + direction, transform.position) : this.shape.x;
         Ray ray = new Ray(transform.position, direction);
         GameObject areaInstance = new GameObject("AoELine");
         BoxCollider2D boxCollider2D = areaInstance.AddComponent<BoxCollider2D>();
