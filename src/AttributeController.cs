@@ -86,6 +86,11 @@ public class AttributeController : MonoBehaviour
         if (ownerAttributeController)
         {
             ownerAttributeController.OnAttributeChange += TriggerAttributeChange;
+            if (isSnapshot)
+            {
+                ownerAttributeController.OnDeath -= OnParentDeath;
+                ownerAttributeController.OnDeath += OnParentDeath;
+            }
         }
     }
 
