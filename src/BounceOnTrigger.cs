@@ -20,10 +20,13 @@ public class BounceOnTrigger : MonoBehaviour
 
     private void OnEnable()
     {
-        // The scale is read again on every enable, so an object disabled mid-bounce takes its
-        // current scale as its base.
-        commonScale = transform.localScale.x;
-        largeScale = commonScale * growFactor;
+        // The scale is read again on every enable, except mid-bounce, where the current scale is
+        // not the base one.
+        if (animationSequence == null)
+        {
+            commonScale = transform.localScale.x;
+            largeScale = commonScale * growFactor;
+        }
         if (playOnEnable)
         {
             AnimateBounce();
@@ -43,7 +46,7 @@ public class BounceOnTrigger : MonoBehaviour
 
             animationSequence
                 .Append(transform.DOScale(largeScale, AnimationTime / 2))
-                .Append(transform.DOScale(1, AnimationTime / 2).SetEase(Ease.OutBounce))
+                .Append(transform.DOScale(commonScale, AnimationTime / 2).SetEase(Ease.OutBounce))
                 .OnComplete(AnimationKill);
         }
 
