@@ -33,6 +33,19 @@ public class ButtonCooldownManager : MonoBehaviour
         }
     }
 
+    private void OnDisable()
+    {
+        // Disabling stops the running cooldown coroutine, so restore the buttons here.
+        if (!isCooldown) return;
+
+        foreach (Button btn in buttons)
+        {
+            btn.interactable = true;
+        }
+
+        isCooldown = false;
+    }
+
     private IEnumerator ApplyCooldown()
     {
         isCooldown = true;
