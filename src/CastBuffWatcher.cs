@@ -14,9 +14,12 @@ public class CastBuffWatcher : MonoBehaviour
     [SerializeField] private BaseSkill skillStack;
     [SerializeField] private BaseSkill skillRemove;
     private BuffController buffController;
-    private void Awake()
+    private void OnEnable()
     {
-        buffController = gameObject.GetComponentPlugged<BuffController>();
+        if(buffController == null)
+        {
+            buffController = gameObject.GetComponentPlugged<BuffController>();
+        }
         if(skillReceive)
         {
             buffController.OnBuffReceive += OnReceive;
@@ -32,8 +35,8 @@ public class CastBuffWatcher : MonoBehaviour
     }
 
     /// <summary>
-    /// Unsubscribes with the same null checks as Awake. A re-enabled component is not subscribed
-    /// again, because that only happens in Awake.
+    /// Unsubscribes with the same null checks as OnEnable. A re-enabled component is subscribed
+    /// again in OnEnable.
     /// </summary>
     void OnDisable()
     {
