@@ -14,11 +14,13 @@ public class CastFirstSequence : BaseSkill
         foreach (BaseSkill skill in castList)
         {
             if (skill.TrySkill(out cooldown))
+            {
+                OnSkillActivated?.Invoke();
                 return true;
+            }
         }
 
         cooldown = 0f;
-        OnSkillActivated?.Invoke();
         return false;
     }
 }
