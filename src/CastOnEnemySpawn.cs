@@ -10,6 +10,7 @@ public class CastOnEnemySpawn : MonoBehaviour
     private List<EffectBase> effects = new List<EffectBase>();
     private EntityController entityController;
     private AttributeController attributeController;
+    private DuelSpawner duelSpawner;
 
     private void Awake()
     {
@@ -19,7 +20,7 @@ public class CastOnEnemySpawn : MonoBehaviour
 
     /// <summary>
     /// In duel mode the hookup happens in Start, covering heroes already spawned before subscribing
-    /// to later spawns; it is never unsubscribed.
+    /// to later spawns; it is unsubscribed in OnDestroy.
     /// </summary>
     private void Start()
     {
@@ -29,6 +30,15 @@ public class CastOnEnemySpawn : MonoBehaviour
         DuelSpawner duelSpawner = DuelSpawnerHub.GetDuelSpawner(this.entityController.OriginalTeam != 1);
         duelSpawner.GetSpawnedHeroList().ForEach((System.Action<EntityController>) (x => this.Cast(x)));
         duelSpawner.OnUnitSpawn += new System.Action<EntityController>(this.Cast);
+        this.duelSpawner = duelSpawner;
+    }
+
+    private void OnDestroy()
+    {
+        if (this.duelSpawner == null)
+            return;
+        this.duelSpawner.OnUnitSpawn -= new System.Action<EntityController>(this.Cast);
+        this.duelSpawner = null;
     }
 
     /// <summary>
