@@ -18,9 +18,14 @@ public class CastOnHeroSpawn : MonoBehaviour
 
     void Start()
     {
-        // The handler is only added here, so this object keeps listening as long as the event
-        // exists.
+        // The handler is added here and removed when this object is destroyed.
         PartyController.Instance.OnHeroSpawn += Cast;
+    }
+
+    private void OnDestroy()
+    {
+        if (PartyController.Instance != null)
+            PartyController.Instance.OnHeroSpawn -= Cast;
     }
 
     private void Cast(EntityController target)
