@@ -25,10 +25,18 @@ public class CastOnTeamDeath : MonoBehaviour
         attributeController = gameObject.GetComponentPlugged<AttributeController>();
     }
 
+    private bool started;
+
     private void Start()
     {
-        // Subscribed in Start but removed in OnDisable, so re-enabling does not subscribe again.
+        // Subscribed in Start for the first enable; OnEnable subscribes again after a later re-enable.
         DeathTriggerManager.Instance.OnEntityDie+=Activate;
+        started = true;
+    }
+    private void OnEnable()
+    {
+        if (started)
+            DeathTriggerManager.Instance.OnEntityDie += Activate;
     }
     private void OnDisable()
     {
