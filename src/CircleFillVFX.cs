@@ -20,6 +20,7 @@ public class CircleFillVFX : MonoBehaviour, IDelayedActivation {
     private float maxSizeX, maxSizeY;
 
     private Coroutine coroutine;
+    private AudioSource runningAudioSource;
     private EntityController entityController;
 
     private void Awake() {
@@ -35,12 +36,15 @@ public class CircleFillVFX : MonoBehaviour, IDelayedActivation {
     }
 
     /// <summary>
-    /// A negative duration uses autoDuration; restarting stops the running fill first, and its
-    /// audio object is then never destroyed.
+    /// A negative duration uses autoDuration; restarting stops the running fill first and
+    /// destroys its audio object.
     /// </summary>
     public void Activate(float duration = -1) {
         if (coroutine != null) {
             StopCoroutine(coroutine);
+            if (runningAudioSource) {
+                Destroy(runningAudioSource.gameObject);
+            }
         }
         coroutine = StartCoroutine(FillerRoutine(duration < 0 ? autoDuration : duration));
     }
@@ -51,6 +55,7 @@ public class CircleFillVFX : MonoBehaviour, IDelayedActivation {
         // One temporary audio object serves both the charging and the ending clip.
         if (chargingSFX || endingSFX) {
             audioSource = new GameObject("OwlBossAudioClip", typeof(AudioSource)).GetComponent<AudioSource>();
+            runningAudioSource = audioSource;
         }
         if (chargingSFX) {
             audioSource.loop = chargingSFXLoop;
@@ -90,6 +95,7 @@ public class CircleFillVFX : MonoBehaviour, IDelayedActivation {
 
             // Four seconds gives the ending clip time to play.
             Destroy(audioSource.gameObject, 4f);
+            runningAudioSource = null;
         }
 
         // The effects run only after the fill completes, with this entity as both target and
