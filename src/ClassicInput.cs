@@ -52,6 +52,12 @@ public static class ClassicInput
         // Calling Init again replaces the old map, so earlier callbacks are not kept.
         if (map != null)
         {
+            if (map.enabled)
+            {
+                InputAction stickPress = InputManager.PlayerControls.ShopActions.SetShopKeeper_King;
+                int bindingIndex = stickPress.GetBindingIndex(null, KingStickPath);
+                if (bindingIndex >= 0) stickPress.RemoveBindingOverride(bindingIndex);
+            }
             map.Disable();
             map.Dispose();
         }
