@@ -123,6 +123,7 @@ public class ClassicLeaderboardList : MonoBehaviour
         EndDrag();
         HideTooltip();
         SetProxiesShown(false);
+        RestoreEntrance();
     }
 
     private void LateUpdate()
