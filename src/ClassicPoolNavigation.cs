@@ -63,6 +63,7 @@ public class ClassicPoolNavigation : MonoBehaviour {
             // Every cell with nothing below it, the whole last row and the end of a short row
             // above it, leads down.
             if (i + Columns >= count) Set(grid[i], down: First(continueButton, items ? banAllItems : null));
+            else Set(grid[i], down: grid[i + Columns]);
             // Items only: left from the first column reaches Ban All.
             if (items && i % Columns == 0) Set(grid[i], left: First(banAllItems));
         }
@@ -117,8 +118,12 @@ public class ClassicPoolNavigation : MonoBehaviour {
         if (left && navigation.selectOnLeft != left) { navigation.selectOnLeft = left; changed = true; }
         if (right && navigation.selectOnRight != right) { navigation.selectOnRight = right; changed = true; }
         // Explicit mode is forced so the links written above take effect instead of automatic
-        // navigation.
+        // navigation; directions not given keep the neighbour automatic navigation would pick.
         if (navigation.mode != Navigation.Mode.Explicit) {
+            if (!up) navigation.selectOnUp = selectable.FindSelectableOnUp();
+            if (!down) navigation.selectOnDown = selectable.FindSelectableOnDown();
+            if (!left) navigation.selectOnLeft = selectable.FindSelectableOnLeft();
+            if (!right) navigation.selectOnRight = selectable.FindSelectableOnRight();
             navigation.mode = Navigation.Mode.Explicit;
             changed = true;
         }
