@@ -249,7 +249,7 @@ public class ClassicSwapSlot : MonoBehaviour
     private void Refresh()
     {
         ShopMenuTabSwapper swapper = ShopMenuTabSwapper.Instance;
-        if (!swapper) return;
+        if (!swapper || Instance != this) return;
 
         available.Clear();
         foreach (EntryData data in entries)
@@ -436,7 +436,7 @@ public class ClassicSwapSlot : MonoBehaviour
             float height = item.rect.height * Mathf.Abs(item.lossyScale.y);
             // Example: gap 2 at scale 1 with a 10-high item pivoted at 0.5 gives 2 + 5 = 7 above
             // the top edge.
-            float offset = AboveFrameGap * scale + (1 - item.pivot.y) * height;
+            float offset = AboveFrameGap * scale + item.pivot.y * height;
             item.position = new Vector3(top.x, top.y + offset, item.position.z);
         }
     }
