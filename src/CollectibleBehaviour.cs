@@ -20,6 +20,7 @@ public class CollectibleBehaviour : MonoBehaviour
     private List<EffectBase> effects = new List<EffectBase>();
     private EntityController entityController;
     private AttributeController attributeController;
+    private bool collected;
     private void Awake()
     {
         entityController = gameObject.GetComponentPlugged<EntityController>();
@@ -75,13 +76,16 @@ public class CollectibleBehaviour : MonoBehaviour
     }
     private void TriggerEffects(EntityController target)
     {
+        if (collected)
+            return;
+        collected = true;
         foreach (EffectBase effect in effects) {
             // Attributes are reloaded before each activation so the effect uses current owner
             // values.
             effect.LoadAttributes(attributeController);
             effect.Activate(target, entityController, gameObject);
         }
-        // Destroying right away keeps a second collider from triggering the effects again.
+        // The collected flag keeps a second collider from triggering the effects again before the deferred destroy.
         Destroy(gameObject);
     }
     private void ForceActivation(bool isVictory)
