@@ -31,7 +31,7 @@ public class ConsumeBiomassSkill : BaseSkill
         // failed cast costs nothing.
         if (!biomassController.HasEnoughBiomass(biomassCost))
             return false;
-        if (!nextSkill.TrySkill(out _))
+        if (!nextSkill.TrySkill(out cooldown))
             return false;
 
         biomassController.TryConsumeBiomass(biomassCost);
