@@ -227,12 +227,14 @@ public class CookerController : ShopkeeperBase, ISelectHandler, IDeselectHandler
         if (eventData.pointerDrag) {
             var tokenDisplay = eventData.pointerDrag.GetComponent<ShopTokenDisplay>();
             if (tokenDisplay) {
-                // If no recipe matches the token, recipe is null and reading recipe.Food throws.
+                // A token with no matching recipe shows no item tooltip.
                 SynergyFood recipe = synergyFoodList.FirstOrDefault(x => x.Synergy == tokenDisplay.Data);
-                TooltipManager.Instance?.SetUpTooltipItem(recipe.Food,
-                    $"{LeanLocalization.GetTranslationText("itemTitle_" +
-                        recipe.Food.Name)}", "", "",
-                    LeanLocalization.GetTranslationText("ShopkeepersHotkeyInfo"));
+                if (recipe != null) {
+                    TooltipManager.Instance?.SetUpTooltipItem(recipe.Food,
+                        $"{LeanLocalization.GetTranslationText("itemTitle_" +
+                            recipe.Food.Name)}", "", "",
+                        LeanLocalization.GetTranslationText("ShopkeepersHotkeyInfo"));
+                }
             }
 
 
@@ -270,11 +272,17 @@ public class CookerController : ShopkeeperBase, ISelectHandler, IDeselectHandler
         }
 
 
-        // Only the token that completes the set is taken in; with a trigger of 3 and 2 held, the
+        // Earlier tokens are held and taken from the shop; with a trigger of 3 and 2 held, the
         // third token cooks.
         if (tokensList.Count + 1 == numberOfItemsToTrigger) {
             SynergyFood recipe = synergyFoodList.FirstOrDefault(x => x.Synergy == incomingToken.Data);
+            if (recipe == null) {
+                return false;
+            }
             CookNewItem(recipe.Food, incomingToken.Data);
+        } else {
+            tokensList.Add(incomingToken.Data);
+            ShopData.Instance.RemoveTokens(new ValueTuple<SynergyData, int>(incomingToken.Data, 1));
         }
 
         // Ends the drag on the token display whether or not a cook happened.

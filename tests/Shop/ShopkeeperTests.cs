@@ -56,6 +56,24 @@ namespace Tests.Shop
             AssertClean();
         }
     
+        // Tokens dragged into a pot of three are held and taken from the shop, and the third cooks.
+        [Fact]
+        public void TheCookersPotHoldsDraggedTokensUntilTheThirdCooks()
+        {
+            OpenSecondActShop();
+            Shop.Cooker.Set("numberOfItemsToTrigger", 3);
+            GiveTokens(Synergy("tough"), 5);
+            Engine.RunFrames(2);
+
+            Drag(TokenDisplay("tough"), Shop.Cooker);
+            Drag(TokenDisplay("tough"), Shop.Cooker);
+            Assert.Equal((3, null), (Tokens(Synergy("tough")), BagData.Instance.CookItem));
+            Drag(TokenDisplay("tough"), Shop.Cooker);
+            Assert.Equal("Pie", BagData.Instance.CookItem.Name);
+            Assert.Equal(2, Tokens(Synergy("tough")));
+            AssertClean();
+        }
+
         // The Cooker's Auto puts one token a press in a pot of three, and the third cooks: each token is taken from the
         // shop once, and one taken back returns to it.
         [Fact]
