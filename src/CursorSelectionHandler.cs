@@ -51,7 +51,7 @@ public class CursorSelectionHandler : MonoBehaviour, ISelectHandler, IDeselectHa
     /// </summary>
     private void OnDisable()
     {
-        if (activeCursor != null)
+        if (activeCursor != null && EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject)
         {
             ControllerCursorSelector.DismissCursor(activeCursor);
             activeCursor = null;
