@@ -86,7 +86,7 @@ public class CyclopsBoulderController : MonoBehaviour
     public void Trigger()
     {
         // Durable boulders stay marked as grabbed, so no loader will pick them up again.
-        IsGrabbed = IsFragile; // Fragile rocks can be grabbed again after they hit an enemy or the ground. Durable rocks never can :/
+        IsGrabbed = !IsFragile; // Fragile rocks can be grabbed again after they hit an enemy or the ground. Durable rocks never can :/
         endingSkill?.TrySkill(out var _);
     }
 }
