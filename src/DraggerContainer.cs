@@ -56,7 +56,7 @@ public class DraggerContainer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows heroImage directly; the HeroDataRework overload turns on heroFrame instead.
+	/// Shows heroImage directly; the HeroDataRework overload also turns on heroFrame.
 	/// </summary>
 	public void SetUp(Heroes.Hero hero)
 	{
@@ -87,6 +87,8 @@ public class DraggerContainer : MonoBehaviour
 		this.heroImage.sprite = hero.Sprite;
 
 		this.heroFrame.SetActive(true);
+
+		this.heroImage.gameObject.SetActive(true);
 
 		this.FollowMouse();
 	}
@@ -128,6 +130,8 @@ public class DraggerContainer : MonoBehaviour
 		this.tokenImage.color = Color.white;
 
 		this.heroFrame.SetActive(false);
+
+		this.heroImage.gameObject.SetActive(false);
 		
 		this.itemFrame.gameObject.SetActive(false);
 		
