@@ -43,6 +43,10 @@ public class DuelClericReviveAuxiliar : MonoBehaviour
 
     private void OnEnable() 
     {
+        if (instance != this)
+        {
+            return;
+        }
         CombatSpawner.OnBeforeCombatEnd += Clear;
         playerSpawner.OnUnitDeath += HeroDeath;
         enemySpawner.OnUnitDeath += HeroDeath;
