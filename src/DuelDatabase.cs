@@ -28,7 +28,8 @@ public class DuelDatabase : MonoBehaviour, IWickedSaveable
 
     /// <summary>
     /// These flags are true only once a bracket file matching the stored file name has been
-    /// downloaded and merged. LoadFromFile refuses to load while its flag is false.
+    /// downloaded and merged. LoadFromFile refuses a bracket file on disk while its flag is false;
+    /// with no file it falls back to the offline data.
     /// </summary>
     private static bool UpToDateRanked = false;
     private static bool UpToDateUnranked = false;
@@ -255,12 +256,12 @@ public class DuelDatabase : MonoBehaviour, IWickedSaveable
 
             var fileName = GetLocalFilePath(GetFileName(typeToLoad));
 
-            // This returns false even when a file exists, if the bracket has not been confirmed as
+            // This returns false when a file exists but the bracket has not been confirmed as
             // up to date.
-            if (typeToLoad == BracketType.Ranked && !UpToDateRanked)
+            if (typeToLoad == BracketType.Ranked && !UpToDateRanked && File.Exists(fileName))
                 return false;
 
-            if (typeToLoad == BracketType.Unranked && !UpToDateUnranked)
+            if (typeToLoad == BracketType.Unranked && !UpToDateUnranked && File.Exists(fileName))
                 return false;
 
             IEnumerable<string> lines;
