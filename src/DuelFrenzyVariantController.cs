@@ -50,8 +50,8 @@ public class DuelFrenzyVariantController : MonoBehaviour
 
         decayerRef = StartCoroutine(Decayer());
 
-        // The check comes before the increment, so the level can reach maxLevel + 1, which is 7.
-        if (CurrentLevel > maxLevel)
+        // The check comes before the increment, so the level stops at maxLevel.
+        if (CurrentLevel >= maxLevel)
             return;
 
         CurrentLevel++;
