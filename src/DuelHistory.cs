@@ -112,7 +112,10 @@ public class MatchSlotController : MonoBehaviour
         for (int i = 0; i < duelPartyCard.EnemyHeroes.Count; i++)
         {
             DuelHeroCard heroCard = duelPartyCard.EnemyHeroes[i];
-            SlotEnemyHeroes[i].SetHeroDuel(heroCard);
+            if (i < SlotEnemyHeroes.Count)
+            {
+                SlotEnemyHeroes[i].SetHeroDuel(heroCard);
+            }
         }
     }
 }
