@@ -112,7 +112,14 @@ public class DuelPartyCardConverter : JsonConverter<DuelPartyCard> {
     }
         
     public override DuelPartyCard ReadJson (JsonReader reader, Type objectType, DuelPartyCard existingValue, bool hasExistingValue, JsonSerializer serializer) {
-        return serializer.Deserialize<DuelPartyCard>(reader);
+        var tuple = serializer.Deserialize<(DuelHeroCard, DuelHeroCard, DuelHeroCard, DuelHeroCard, JObject)>(reader);
+        return new DuelPartyCard {
+            Front = tuple.Item1,
+            Left = tuple.Item2,
+            Right = tuple.Item3,
+            Back = tuple.Item4,
+            Meta = tuple.Item5
+        };
     }
 }
 
