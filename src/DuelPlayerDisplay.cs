@@ -65,6 +65,7 @@ public class DuelPlayerDisplay : MonoBehaviour
             playerName.text = kingName;
             playerIconRaw.texture = kingFace;
             playerIconRaw.gameObject.SetActive(true);
+            playerIcon.gameObject.SetActive(false);
             return;
         }
 
