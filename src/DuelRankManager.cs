@@ -300,7 +300,7 @@ public class DuelRankManager : MonoBehaviour, IWickedSaveable
                 }
 
                 CurrentBracket = 1;
-                CurrentRank = rankOrder.SafeIndex(index - 1);
+                CurrentRank = rankOrder.SafeIndex(--index);
             }
         } while (seasonDifference > 0);
 

@@ -76,5 +76,23 @@ namespace Tests.Duel
             Assert.Equal(1, DuelRankManager.Trophies[DuelRanks.Silver]);
             AssertRanClean();
         }
+
+        // Seasons missed past a whole rank go on down the next one: Gold I, eleven seasons later, is Bronze II.
+        [Fact]
+        public void MissedSeasonsGoOnDownPastAWholeRank()
+        {
+            Play();
+            EnterDuels();
+            DuelRankManager.Instance.DebugRankGold();
+            WickedSaveManager.Instance.SaveAll();
+
+            for (int i = 0; i < 11; i++)
+            {
+                Server.NextSeason();
+            }
+            Restart();
+            Until(() => DuelRankManager.LastPlayedSeason == 12);
+            Assert.Equal((DuelRanks.Bronze, 2), (DuelRankManager.CurrentRank, DuelRankManager.CurrentBracket));
+        }
     }
 }
