@@ -188,6 +188,10 @@ public class DuelServerComs : MonoBehaviour, IWickedSaveable {
         string rankedData = JsonConvert.SerializeObject(jobj, Formatting.None, settings);
         using UnityWebRequest data = UnityWebRequest.Post(uri, rankedData, "application/json");
         yield return data.SendWebRequest();
+        if (data.result != UnityWebRequest.Result.Success) {
+            LogFailed(uriServerData, data.result + ": " + data.error);
+            yield break;
+        }
         JObject obj = JObject.Parse(data.downloadHandler.text);
         DuelRankManager.UpdateServerData(obj);
         DuelDatabase.UpdateServerData(obj);
@@ -229,6 +233,10 @@ public class DuelServerComs : MonoBehaviour, IWickedSaveable {
         string rankedData = JsonConvert.SerializeObject(jobj, Formatting.None, settings);
         using UnityWebRequest data = UnityWebRequest.Post(uri, rankedData, "application/json");
         yield return data.SendWebRequest();
+        if (data.result != UnityWebRequest.Result.Success) {
+            LogFailed(uriServerData, data.result + ": " + data.error);
+            yield break;
+        }
         JObject ranked = JObject.Parse(data.downloadHandler.text);
         DuelLeaderboardManager.UpdateServerData(ranked);
     }
@@ -645,6 +653,10 @@ public class DuelServerComs : MonoBehaviour, IWickedSaveable {
         
         using UnityWebRequest data = UnityWebRequest.Post(uri, serverRequestJSON, "application/json");
         yield return data.SendWebRequest();
+        if (data.result != UnityWebRequest.Result.Success) {
+            LogFailed(uriReport, data.result + ": " + data.error);
+            yield break;
+        }
         JObject obj = JObject.Parse(data.downloadHandler.text);
         print(JToken.FromObject(obj).ToString());
     }

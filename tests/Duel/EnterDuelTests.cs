@@ -29,6 +29,21 @@ namespace Tests.Duel
             AssertRanClean();
         }
 
+        // With the server out of reach at the start, its failed public data is logged and the login still waits for the terms.
+        [Fact]
+        public void WithNoServerAtTheStartTheTermsStillLetThePlayerIn()
+        {
+            Play();
+            Server.Dispose();
+            Server = null;
+            Restart();
+            Modes.SelectGameMode("Duel");
+            Until(() => ActiveScene == "Duel First");
+            SignTerms();
+            Assert.True(ContinueButton.interactable);
+            AssertRanClean();
+        }
+
         // A run recorded but never sent makes the next start log in. Each refusal resets what its code names; a
         // login that does not succeed within 15 s leaves duels playable offline; 504 asks for the terms again.
         [Theory]
