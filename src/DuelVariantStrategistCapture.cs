@@ -229,7 +229,7 @@ internal class CaptureReverse : ICaptureState
             return;
         }
 
-        if (team == enemyTeam)
+        if (team == enemyTeam && team > 0)
         {
             context.SetState(new CaptureContested(isPlayerTeam));
             return;
