@@ -333,14 +333,6 @@ public class EndCombatHudController : MonoBehaviour
                         itemSlotAux.SetItemNoone();
                         itemSlotAux.SetItemBg(ItemManager.Instance.rarityBorders[0]);
                     }
-                } else {
-                    // Only runs when itemSlotAux is null, so the calls on it would throw here.
-                    if (j >= heroAtI.Level) {
-                        itemSlotAux.SetItemDefault();
-                    } else {
-                        itemSlotAux.SetItemNoone();
-                    }
-                    itemSlotAux.SetItemBg(ItemManager.Instance.rarityBorders[0]);
                 }
             }
 
