@@ -25,7 +25,8 @@ public class FloatyOnTrigger : MonoBehaviour
 
     public void StopAnimation()
     {
-        // The looping sequence is not killed here.
+        // The looping sequence is killed here.
+        mySequence?.Kill();
         transform.DOMoveY(startPoint.position.y, 0.01f);
     }
 }
