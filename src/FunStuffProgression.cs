@@ -71,11 +71,11 @@ public class FunStuffProgression : MonoBehaviour, IWickedSaveable
 
     public JObject GetSavableDataGlobal()
     {
-        // GlobalGameModeData is read on load but not written here, so it keeps whatever the loaded
-        // save held.
+        // GlobalGameModeData is written here and read back on load.
         return new JObject(){
             {"JustKingRunVictory", JustKingRunVictory},
-            {"counterData", JObject.FromObject(counterData)}
+            {"counterData", JObject.FromObject(counterData)},
+            {"GlobalGameModeData", GlobalGameModeData}
         };
     }
 
