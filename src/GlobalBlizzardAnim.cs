@@ -93,7 +93,7 @@ public class GlobalBlizzardAnim : MonoBehaviour, IDelayedActivation {
         int clusterSize = (spawnAmount / barrageClusters);
         int totalFiredCount = 0;
         while (spawnAmount > totalFiredCount && !spawnPoints.IsEmpty()) {
-            for (int i = 0; i < clusterSize; i++) {
+            for (int i = 0; i < clusterSize && !spawnPoints.IsEmpty(); i++) {
                 int randomIndex = Random.Range(0, spawnPoints.Count);
                 Vector2 randomPosition = spawnPoints[randomIndex] + (Vector2)transform.position;
                 // Each point is removed once used, so no two projectiles share a spot.
