@@ -21,11 +21,11 @@ public class GravityBounce : MonoBehaviour
     {
         // startPos is stored but not read by any code here.
         startPos = gameObject.transform.position;
+        rectTransform = GetComponent<RectTransform>();
     }
     void OnEnable()
     {
-        // On first enable this runs before Start has set rectTransform, so it works only on later
-        // enables.
+        // On first enable this runs before Start; rectTransform is already set in Awake.
         if (DoOnEnable)
             SimulateBounce();
     }
