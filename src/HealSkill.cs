@@ -25,9 +25,9 @@ public class HealSkill : BaseSkill, IHeal
 
     public void MultiplyHeal(float modifier)
     {
-        // Only the serialized field changes; healAttribute was built in Awake, so the heal already
-        // in use stays the same.
+        // The serialized field changes and healAttribute is rebuilt from it, so heals use the new amount.
         healAmount *= modifier;
+        healAttribute = new AttributeValue(healAmount);
     }
 
     void Awake()
