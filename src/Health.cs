@@ -148,9 +148,9 @@ public class Health : MonoBehaviour
         SpawnFloatingText(payload.Value);
 
         float oldValue = current;
-        // Non-lethal damage that exceeds current health leaves the unit at exactly 1, so it cannot
-        // die from this hit.
-        if (!payload.IsLethal && payload.Value > current)
+        // Non-lethal damage that reaches or exceeds current health leaves the unit at exactly 1, so
+        // it cannot die from this hit.
+        if (!payload.IsLethal && payload.Value >= current)
         {
             current = 1;
         }

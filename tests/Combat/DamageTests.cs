@@ -75,6 +75,9 @@ namespace Tests.Combat
             armored.TakeDamage(new DamagePayload(1000) { IsLethal = false });
             Assert.Equal(1f, armored.GetCurrent());
             Assert.False(armored.IsDead);
+            // Also when it takes exactly what is left: 2, halved by 5 armor.
+            armored.TakeDamage(new DamagePayload(2) { IsLethal = false });
+            Assert.Equal((1f, false), (armored.GetCurrent(), armored.IsDead));
 
             // The heal power of the healed unit adds to heals that come from no one; a heal never passes the max.
             healer.TakeDamage(new DamagePayload(20));
