@@ -116,6 +116,7 @@ public class HeroCellPool : MonoBehaviour, ISelectHandler, IDeselectHandler, IPo
         }
 
         // Resets hints to select plus tooltip, since the cell may be reused after being locked.
+        lockedHero = false;
         if (InputState != null && !disableCursor)
             ((PointerStateBase)InputState).RedrawOptions(new List<(Sprite, string)>
             {
@@ -139,7 +140,7 @@ public class HeroCellPool : MonoBehaviour, ISelectHandler, IDeselectHandler, IPo
         }
         selectedButton.color = hiddenColor;
 
-        // Locking is one-way here; Setup does not clear lockedHero.
+        // Setup clears lockedHero when the cell is reused.
         lockedHero = true;
 
         if (InputState != null && !disableCursor)
@@ -178,7 +179,8 @@ public class HeroCellPool : MonoBehaviour, ISelectHandler, IDeselectHandler, IPo
     public void Select(bool isLoading = false)
     {
         selected = true;
-        selectedPointer.enabled = true;
+        if (selectedPointer != null)
+            selectedPointer.enabled = true;
         selectedButton.color = Color.white;
         bg.color = Color.white;
         icon.color = Color.white;
@@ -193,7 +195,8 @@ public class HeroCellPool : MonoBehaviour, ISelectHandler, IDeselectHandler, IPo
     public void Deselect(bool isLoading = false)
     {
         selected = false;
-        selectedPointer.enabled = false;
+        if (selectedPointer != null)
+            selectedPointer.enabled = false;
         selectedButton.color = hiddenColor;
         bg.color = Color.gray;
         icon.color = Color.gray;
