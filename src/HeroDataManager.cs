@@ -249,9 +249,9 @@ public class HeroDataManager : MonoBehaviour, IWickedSaveable
         
         List<HeroDataRework> removedHeroes = new List<HeroDataRework>();
         // Each pick adds every available hero sharing the random hero's first synergy, so the pool
-        // can overshoot 12. Random on an empty auxList, for example when all available heroes are
-        // already pooled but fewer than 12, would be reached repeatedly.
-        while (Instance.heroPool.Count < MinimumHeroesInThePool)
+        // can overshoot 12. The loop also stops once auxList is empty, for example when all available
+        // heroes are already pooled but fewer than 12.
+        while (Instance.heroPool.Count < MinimumHeroesInThePool && auxList.Count > 0)
         {
             HeroDataRework randomHero = auxList.Random();
 
