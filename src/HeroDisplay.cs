@@ -106,8 +106,7 @@ public class HeroDisplay : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     public void SetSold()
     {
-        // Fully transparent hides the icon; the next Initialize does not restore the colour, so
-        // Fade and DeFade set it back.
+        // Fully transparent hides the icon; the next Initialize restores the colour.
         icon.color = new Color(0, 0, 0, 0);
         costText.text = "Sold!";
         nameText.text = "";
@@ -120,6 +119,7 @@ public class HeroDisplay : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         this.shop = shop;
         costText.text = $"{hero.Cost}<sprite=0>";
         icon.sprite = hero.Sprite;
+        icon.color = startingColor;
         nameText.text = hero.Name;
         this.MyHero = hero;
     }
