@@ -321,14 +321,14 @@ public class HeroPool : MonoBehaviour
         {
             TagButtonDynamicNavigationManager.Instance.RegisterNewTagConnection(new TagButtonEntry(tag)
             {
-                RightNavigation = new List<string>(TARRight)
+                RightNavigation = new List<string>(TARLeft)
             });
         }
         foreach (string tag in navigationTagsOut.RightNavigation)
         {
             TagButtonDynamicNavigationManager.Instance.RegisterNewTagConnection(new TagButtonEntry(tag)
             {
-                LeftNavigation = new List<string>(TARLeft)
+                LeftNavigation = new List<string>(TARRight)
             });
         }
     }
