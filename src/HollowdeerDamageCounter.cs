@@ -157,8 +157,9 @@ public class HollowdeerDamageCounter : MonoBehaviour
         castingBar.SetValue(1);
         finished = true;
         entityController.Type = EntityType.NoType;
-        // Forces the top tier so the reward matches a full meter.
-        currentTier = maxTiers + 1;
+        // Forces the top tier when the meter is full so the reward matches a full meter.
+        if (totalDamageTaken >= maxRewardDamage)
+            currentTier = maxTiers + 1;
         currentTierColor = ColorManager.Instance.GetKeyColor("unique");
         var floatingTextInfo = new FloatingTextInfo()
         {
