@@ -86,11 +86,13 @@ public class InteractionNodeData : MonoBehaviour, IWickedSaveable
             filteredNodes = nodesToPick.Where(x => x.OnlyInZone == ZoneId.Noone || x.OnlyInZone == MapGlobalInfo.zone);
         }
 
-        // The unbiased path removes and returns the node without setting currentNode or saving.
+        // The unbiased path removes the node, keeps it as currentNode and saves, like the biased path.
         if (UnityEngine.Random.Range(0, 100) >= ForcedHeroChance)
         {
             var random = filteredNodes.Random();
             nodesToPick.Remove(random);
+            currentNode = random;
+            WickedSaveManager.Instance.SaveAll();
             return random;
         }
 
