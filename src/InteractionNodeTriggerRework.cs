@@ -45,7 +45,7 @@ public class InteractionNodeReward
     }
     
     /// <summary>
-    /// ItemRarity is not copied, and ValueRange and ItemDataRange are shared by reference, so
+    /// ValueRange and ItemDataRange are shared by reference, so
     /// editing them affects both objects.
     /// </summary>
     public InteractionNodeReward(InteractionNodeReward toCopy)
@@ -56,6 +56,7 @@ public class InteractionNodeReward
         TokenType = toCopy.TokenType;
         ItemData = toCopy.ItemData;
         ItemDataRange = toCopy.ItemDataRange;
+        ItemRarity = toCopy.ItemRarity;
         Target = toCopy.Target;
     }
 }
