@@ -35,9 +35,8 @@ public class InteractionNodeValues : MonoBehaviour
             if (line.StartsWith("nodeColor:"))
             {
                 var n = InteractionNodeData.Instance.GetOtherPartOfCommand(line, "nodeColor:", nodeColor);
-                // Cuts the last character, the trailing '\r', before the colour lookup; a line
-                // with nothing after the prefix would make Substring throw.
-                nodeColor = ColorManager.Instance.GetKeyHex(n.Substring(0, n.Length - 1));
+                // Removes any trailing '\r' before the colour lookup.
+                nodeColor = ColorManager.Instance.GetKeyHex(n.TrimEnd('\r'));
             }
             if (line.StartsWith("onlyInZone:"))
             {
