@@ -36,12 +36,11 @@ public class KrakenTroopSummon : BaseSkill
 
         // Summon always on the enemy side.
         Vector2 position = posSummon;
-        // Example: posSummon (5, 2) with the king at x > 0 becomes (-5, 2); multiplying by
-        // Vector2.left flips x and zeroes nothing else only when y is 0, so a nonzero y ends up as
-        // 0.
+        // Example: posSummon (5, 2) with the king at x > 0 becomes (-5, 2); only x is flipped and
+        // y is kept.
         if (kingPos.x > 0)
         {
-            position *= Vector2.left;
+            position.x = -position.x;
         }
 
         foreach (var summonPos in troopPositions)
