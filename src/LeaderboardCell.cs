@@ -71,8 +71,7 @@ public class LeaderboardCell : MonoBehaviour
     }
 
     /// <summary>
-    /// Fills the cell from prepared info, but unlike the string overload it does not start
-    /// LoadPlayerData, so the name stays "Loading..." until a points update arrives.
+    /// Fills the cell from prepared info and, like the string overload, starts LoadPlayerData.
     /// </summary>
     public void SetUp(LeaderboardCellInfo cellInfo)
     {
@@ -118,6 +117,8 @@ public class LeaderboardCell : MonoBehaviour
         {
             StopCoroutine(nameIconCoroutine);
         }
+
+        nameIconCoroutine = StartCoroutine(LoadPlayerData());
     }
 
     /// <summary>
