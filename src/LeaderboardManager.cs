@@ -70,7 +70,7 @@ public class DuelLeaderboardManager : MonoBehaviour, IWickedSaveable
         {
             // Null entries are skipped so one empty slot does not stop the rest of the board
             // loading.
-            if (item.Value == null)
+            if (item.Value == null || item.Value.Type == JTokenType.Null)
             {
                 continue;
             }
@@ -130,7 +130,7 @@ public class DuelLeaderboardManager : MonoBehaviour, IWickedSaveable
         }
 
         List<LeaderboardPlayerCard> auxList = playerLeaderboard
-            .Where((x) => x.ID != playerCard.ID && whiteList.Contains(x.ID))
+            .Where((x) => (playerCard == null || x.ID != playerCard.ID) && whiteList.Contains(x.ID))
             .ToList();
         // With fewer than three candidates there is no window to build, so an empty list comes
         // back.
@@ -143,7 +143,7 @@ public class DuelLeaderboardManager : MonoBehaviour, IWickedSaveable
         // Scanning starts at index 2 so the window can begin two places above the match point.
         for (i = 2; i < auxList.Count() - 3; i++)
         {
-            if (auxList[i].Points <= playerCard.Points)
+            if (playerCard != null && auxList[i].Points <= playerCard.Points)
             {
                 break;
             }
