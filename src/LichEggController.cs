@@ -255,7 +255,7 @@ public class LichEggController : MonoBehaviour
 
     /// <summary>
     /// Spreads the liches evenly around a circle, 360 / count degrees apart. Each offset is the
-    /// normalized direction of a world point, scaled to lichOffsetDistance.
+    /// normalized direction of a point on the circle, scaled to lichOffsetDistance.
     /// </summary>
     private void UpdateLichPositions()
     {
@@ -268,7 +268,7 @@ public class LichEggController : MonoBehaviour
             float x = 5 * Mathf.Cos(posAngle * Mathf.Deg2Rad);  // X coordinate
             float y = 5 * Mathf.Sin(posAngle * Mathf.Deg2Rad);  // Y coordinate
 
-            Vector3 aux = new Vector3(x + transform.position.x, y + transform.position.y);
+            Vector3 aux = new Vector3(x, y);
             liches[i].Movement.SetOffset(aux.normalized * lichOffsetDistance);
         }
     }
