@@ -18,6 +18,7 @@ public class LichTargetAllyHealthSkill : BaseSkill
     private void Awake()
     {
         entityController = gameObject.GetComponentPlugged<EntityController>();
+        attributeController = gameObject.GetComponentPlugged<AttributeController>();
     }
 
     public override bool TrySkill(out float cooldown)
