@@ -50,7 +50,8 @@ public class LinkFXEffect : EffectBase
         // Copied so that later pruning of null entries does not change the caller's list.
         targetTransforms = new List<Transform>(targets);
         
-        // Clearing drops only the references; markers from an earlier link are not faded here.
+        // Any earlier link is ended first so its line is removed and its markers fade.
+        EndLink();
         pointEnders.Clear();
 
         if (pointEnderFX)
