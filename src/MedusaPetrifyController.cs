@@ -51,6 +51,8 @@ public class MedusaPetrifyController : MonoBehaviour
             // Hides the cone only when a coroutine had been started.
             coneBase.SetActive(false);
         }
+
+        targetEntity = null;
     }
     
     private void OnRemoveStun(bool a)
