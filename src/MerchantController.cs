@@ -78,6 +78,7 @@ public class MerchantController : ShopkeeperBase, ISelectHandler, IDropHandler, 
         // Listeners are cleared first so the button never calls AutoConsumeToken twice.
         autoBtn.onClick.RemoveAllListeners();
         autoBtn.onClick.AddListener(AutoConsumeToken);
+        autoBtn.interactable = HeroFastLevelUp.GetLowestPriorityTokenGlobal().HasValue && !BagData.Instance.MerchantRevealed;
     }
 
     protected override void OnEnable()
