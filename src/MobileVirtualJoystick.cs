@@ -77,7 +77,8 @@ public class MobileVirtualJoystick : MonoBehaviour
             return;
         }
 
-        if (InputTypeManager.Instance.inputType == InputType.Touch &&
+        // Only the mobile schemes have the sticks; on desktop, scheme 0 is arrows and controller.
+        if (InputTypeManager.MobileInputs && InputTypeManager.Instance.inputType == InputType.Touch &&
             PauseMenu.Instance.GetMyState() != MenuState.main)
         {
             canvas.enabled = true;
@@ -87,9 +88,14 @@ public class MobileVirtualJoystick : MonoBehaviour
             canvas.enabled = false;
         }
 
-        // This unconditional line overrides the branch above, so the canvas ends up disabled every
-        // frame.
-        canvas.enabled = false;
+        if (Touchscreen.current != null)
+        {
+            HandleTouchInput();
+        }
+        else
+        {
+            HandleMouseInput();
+        }
     }
 
     private void HandleTouchInput()
