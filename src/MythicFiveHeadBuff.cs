@@ -50,6 +50,14 @@ public class MythicFiveHeadBuff : BuffBase
     public override void Deactivate()
     {
         MythicFiveHeadController.Remove(this);
+        ChangeAttribute(new AttributeValue());
+
+        if (currentStarPupil && Sprite)
+        {
+            controller.RemoveBuffIcon(Id);
+        }
+
+        currentStarPupil = false;
     }
 
     public override void Stack(BuffBase newInstance)
