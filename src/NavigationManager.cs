@@ -184,7 +184,7 @@ public class NavigationManager : MonoBehaviour {
 
         // Back first drops a held token, hero or item, each press dropping one; only when nothing
         // is held does it close the top screen.
-        if (InputManager.EscapePressed() || (Gamepad.current != null && Gamepad.current.buttonEast.IsPressed(0))) {
+        if (InputManager.EscapePressed() || (Gamepad.current != null && Gamepad.current.buttonEast.wasPressedThisFrame)) {
             if (HasPickedTokenItem()) return;
             if (HasPickedHeroShopHero()) return;
             if (HasPickedHero()) return;
