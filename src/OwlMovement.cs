@@ -109,6 +109,7 @@ public class OwlMovement : MonoBehaviour
             SoundManager.Play(flyUpSFX, soundFXVolume * AudioVolumes.EffectVolume);
 
         flyingFlag = true;
+        flyDownRoutine = null;
         animator.SetTrigger(secondPhaseStart ? "WingsDown" : "RiseFromBonfire");
         skillController.Stop();
         skillController.Locked = true;
@@ -319,11 +320,12 @@ public class OwlMovement : MonoBehaviour
     public void RemoveChick()
     {
         chickCounter--;
-        // Dives early only when the last chick is gone during an ordinary flight. It skips this
-        // during a special fly-up and during the transition.
-        if (chickCounter > 0 || SpecialFlyUpFlag || !flyingFlag || midTransformationFlag)
+        // Dives early only when the last chick is gone during an ordinary flight whose dive is
+        // still waiting. It skips this during a special fly-up and during the transition.
+        if (chickCounter > 0 || SpecialFlyUpFlag || !flyingFlag || midTransformationFlag || flyDownRoutine == null)
             return;
         StopRoutine(flyDownRoutine);
+        flyDownRoutine = null;
         StartCoroutine(FlyDown(0f));
     }
 
