@@ -339,6 +339,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
             this.animationFeedback.AnimateBounce(false);
             this.CheckIfCanReceiveItems();
             // The sell shortcut is removed again in SetSold and OnDestroy.
+            InputManager.PlayerControls.ShopActions.Sell.performed -= this.SellHeroShortcut;
             InputManager.PlayerControls.ShopActions.Sell.performed += this.SellHeroShortcut;
         }
     }
