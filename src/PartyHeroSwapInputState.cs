@@ -72,7 +72,7 @@ public class PartyHeroSwapInputState : InputStateBase
 
     public override bool ReceiveInput(InputAction inputAction)
     {
-        if (partyHero == null && partyHero.myPositionSlot != MyPositionSlot.TEAM)
+        if (partyHero == null)
             return false;
         // Cancel and action both just drop the pick.
         if (inputAction == InputManager.PlayerControls.ShopActions.Cancel ||
