@@ -32,7 +32,14 @@ public class PetAttributeOperator : MonoBehaviour, IEnterParty
         if (!isLoad)
             ItemManager.Instance.ReceivePartyItems(attributeController, GetFactor());
         
+        ItemManager.Instance.OnPartyAttributeChange -= OnPartyAttributeChange;
         ItemManager.Instance.OnPartyAttributeChange += OnPartyAttributeChange;
+    }
+
+    private void OnDestroy()
+    {
+        if (ItemManager.Instance != null)
+            ItemManager.Instance.OnPartyAttributeChange -= OnPartyAttributeChange;
     }
     
     private void OnPartyAttributeChange(string key, AttributeValue value, bool removing)
