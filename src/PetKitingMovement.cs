@@ -211,7 +211,7 @@ public class PetKitingMovement : MovementOperator
         for (int i = 0; i < 4; i++)
         {
             Ray2D ray = new(transform.position, newDirection);
-            runTarget = ray.GetPoint(stopRadius * 0.75f);
+            runTarget = ray.GetPoint(dangerRadius);
 
             if (CombatSpawner.Instance.IsOnScreen(runTarget))
             {
