@@ -32,7 +32,7 @@ public class PriorityConverter<T>
 
         foreach ((int, Func<T, T>) item in addList)
         {
-            funcList.Add(item);
+            Add(item);
         }
         addList.Clear();
 
