@@ -101,7 +101,7 @@ public class QuestManager : SerializedMonoBehaviour, IWickedSaveable
 			return;
 
 		forRemoval.ForEach(x => ActiveQuests.Remove(x));
-		int remainingQuests = bypass ? DailyCap : Mathf.CeilToInt(Mathf.Abs(GetDailyTimeRemaining) / (float) (TimeToSeconds.Days));
+		int remainingQuests = bypass ? DailyCap : Mathf.FloorToInt(Mathf.Abs(GetDailyTimeRemaining) / (float) (TimeToSeconds.Days)) + 1;
 		for (int i = currForeverCount; i < DailyCap && remainingQuests >= 1; remainingQuests--, i++)
 			ActiveQuests.Add(QuestFactory.CreateDaily(ActiveQuests.Select(x => x.ID).ToList()));
 		nextDailyTimestamp = GetNextTimeBreakpoint();
