@@ -10,9 +10,20 @@ public class QuestPopUpManager : MonoBehaviour
 	private Coroutine popUpRoutine;
 	private QuestPopUp questPopUp;
 
-	private void OnEnable() => QuestManager.OnQuestComplete += OnQuestComplete;
+	private void OnEnable()
+	{
+		QuestManager.OnQuestComplete += OnQuestComplete;
+		if (popUpRoutine == null && popUpsToShow.Count > 0)
+			popUpRoutine = StartCoroutine(ShowQuests());
+	}
 
-	private void OnDisable() => QuestManager.OnQuestComplete -= OnQuestComplete;
+	private void OnDisable()
+	{
+		QuestManager.OnQuestComplete -= OnQuestComplete;
+		if (popUpRoutine != null)
+			StopCoroutine(popUpRoutine);
+		popUpRoutine = null;
+	}
 
 	private void Start() => questPopUp = Instantiate(questPopUpRef, transform);
 
