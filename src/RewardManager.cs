@@ -216,8 +216,9 @@ public class RewardManager : MonoBehaviour
     
     public void OpenRewardOverlay()
     {
-        // The selection is saved even when the queue is empty, to restore it on close.
-        currentSelected = EventSystem.current.currentSelectedGameObject;
+        // While the panel is hidden, the selection is saved even when the queue is empty, to restore it on close.
+        if (!panel.activeInHierarchy)
+            currentSelected = EventSystem.current.currentSelectedGameObject;
         
         
         if (rewards.Count <= 0)
