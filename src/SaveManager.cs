@@ -107,7 +107,7 @@ public class SaveManager : MonoBehaviour
         {
             using (StreamReader reader = new StreamReader(file))
             {
-                return JsonConvert.DeserializeObject<CampaignSaveData>(reader.ReadToEnd());
+                return JsonConvert.DeserializeObject<CampaignSaveData>(reader.ReadToEnd()) ?? new CampaignSaveData();
             }
         }
         catch (System.Exception e)
