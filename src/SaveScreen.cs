@@ -54,7 +54,7 @@ public class SaveScreen : MonoBehaviour
 
     private IEnumerator Start()
     {
-        ProfileScreen.OnOpenProfileScreen += () => HideTextAction(true);
+        ProfileScreen.OnOpenProfileScreen += OnOpenProfileScreen;
         hideTextButton.onClick.AddListener(HideTextAction);
         // UI is filled only after the save manager reports it has finished loading.
         yield return new WaitForEndOfFrame();
@@ -69,6 +69,12 @@ public class SaveScreen : MonoBehaviour
     private void OnDestroy()
     {
         SceneManager.activeSceneChanged -= OnSceneChanged;
+        ProfileScreen.OnOpenProfileScreen -= OnOpenProfileScreen;
+    }
+
+    private void OnOpenProfileScreen()
+    {
+        HideTextAction(true);
     }
 
     private void OnSceneChanged(Scene arg0, Scene arg1)
