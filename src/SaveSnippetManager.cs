@@ -109,10 +109,10 @@ public class SaveSnippetManager : MonoBehaviour, IWickedSaveable
         saveSnippets = new();
         if (WickedSaveManager.GetGlobalData(GetKey()).TryGetValue("GlobalSnippets", out var tok))
         {
-            // A null entry still becomes a snippet object with default fields.
+            // A null entry stays null so the slot remains empty.
             foreach (JToken item in (JArray)tok)
             {
-                saveSnippets.Add(new SaveSnippetData(item));
+                saveSnippets.Add(item == null || item.Type == JTokenType.Null ? null : new SaveSnippetData(item));
             }
         }
 
