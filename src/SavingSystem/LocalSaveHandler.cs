@@ -9,6 +9,7 @@ namespace SavingSystem
     {
         public void Write(Dictionary<string, object> data, string fileName)
         {
+            Directory.CreateDirectory(Path.GetDirectoryName(GetFullPath(fileName)));
             using (FileStream fileStream = File.Open(GetFullPath(fileName), FileMode.Create))
             {
                 new BinaryFormatter().Serialize(fileStream, data);
