@@ -113,13 +113,13 @@ public class ScavangerConverter : MonoBehaviour
         // and ap gain.
         if (value.Flat < conversionRate)
         {
-            counterRef.SetValue((int)value.Flat);
+            counterRef?.SetValue((int)value.Flat);
             return;
         }
 
         value.Flat -= conversionRate;
 
-        counterRef.SetValue((int)value.Flat, true);
+        counterRef?.SetValue((int)value.Flat, true);
 
         triggersThisRound++;
 
