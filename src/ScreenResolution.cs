@@ -80,7 +80,9 @@ using Steamworks;
         {
             actualW = _w;
             actualH = _h;
-            UpdateScreenRes();
+            Screen.SetResolution(actualW, actualH, fullscreen);
+            resolutionText.text =  actualW + "x" + actualH;
+            SaveRes();
         }
         public void NextResolution()
         {
