@@ -31,8 +31,9 @@ public class SelfTargetSkill : BaseSkill
 
         foreach (var effect in effects)
         {
-            // Attributes are reloaded before every activation so level changes apply at once.
-            effect.LoadAttributes(attributeController);
+            // When a controller exists, attributes are reloaded before every activation so level changes apply at once.
+            if (attributeController)
+                effect.LoadAttributes(attributeController);
             // The user is both target and owner of each effect.
             effect.Activate(entity, entity, gameObject);
         }
