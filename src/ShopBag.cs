@@ -33,6 +33,11 @@ public class ShopBag : ShopBaseCellOwner, IHotkeyObject
     private void OnEnable()
     {
         BagData.Instance.OnBagItemsChange += RefreshOnBuy;
+        if (refreshFlag)
+        {
+            refreshFlag = false;
+            RefreshOnBuy();
+        }
     }
 
     private void OnDisable()
