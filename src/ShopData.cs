@@ -418,6 +418,11 @@ public class ShopData : MonoBehaviour, IWickedSaveable
             foreach (var item in ((JArray)item2))
             {
                 var synergyData = SynergyManager.Instance.GetSynergyByName((string)item["SynergyName"]);
+                if (synergyData == null)
+                {
+                    continue;
+                }
+
                 tokens.Add((synergyData, (int)item["Quantity"]));
             }
         }
