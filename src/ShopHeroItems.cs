@@ -183,8 +183,8 @@ public class ShopHeroItems : ShopBaseCellOwner,
         if (!cellsParent.gameObject.activeSelf) return;
         ShowItens(false);
         Fader(false);
-        if (myCurrentHero)
-            EventSystem.current.SetSelectedGameObject(myCurrentHero.gameObject);
+        if (myCurrentPartyHero)
+            EventSystem.current.SetSelectedGameObject(myCurrentPartyHero.gameObject);
     }
 
     /// <summary>
