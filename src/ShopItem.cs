@@ -73,13 +73,18 @@ public class ShopItem : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDes
     {
         ShopData.Instance.OnGoldChange += cellCost.HardSetTagBasedOnActualValue;
         originalNavigation = Selectable.navigation;
+        // OnDisable drops the sell shortcut; a slot that still holds an item takes it back.
+        if (ItemDataL != null)
+        {
+            InputManager.PlayerControls.ShopActions.Sell.performed -= SellItemShortcut;
+            InputManager.PlayerControls.ShopActions.Sell.performed += SellItemShortcut;
+        }
     }
 
     private void OnDisable()
     {
         ShopData.Instance.OnGoldChange -= cellCost.HardSetTagBasedOnActualValue;
-        // SetItem adds this handler each time it is called, and removing it here drops only one of
-        // those subscriptions.
+        // SetItem keeps at most one subscription of this handler, so removing it here drops it.
         InputManager.PlayerControls.ShopActions.Sell.performed -= SellItemShortcut;
     }
 
@@ -104,8 +109,8 @@ public class ShopItem : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDes
         UpdatePriceTag(itemData);
 
 
-        // This adds one more subscription on every call, so calling SetItem twice without a
-        // disable in between registers the shortcut twice.
+        // Any earlier subscription is removed first, so the shortcut is registered only once.
+        InputManager.PlayerControls.ShopActions.Sell.performed -= SellItemShortcut;
         InputManager.PlayerControls.ShopActions.Sell.performed += SellItemShortcut;
     }
 
