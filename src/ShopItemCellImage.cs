@@ -48,6 +48,9 @@ public class ShopItemCellImage : MonoBehaviour {
 
         if (itemImage != null)
             itemImage.color = Color.clear;
+
+        if (miniatureImage)
+            miniatureImage.gameObject.SetActive(false);
     }
     #endregion
 
