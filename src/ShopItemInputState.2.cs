@@ -11,6 +11,7 @@ public class ShopItemOptionsInputState : InputStateBase
 	public ShopItem ShopItem;
 	public CursorController Cursor;
 	Navigation navigationOriginal;
+	bool originalSaved;
 	List<(Sprite, string)> optionsOriginal = new List<(Sprite, string)>();
 
 	public ShopItemOptionsInputState(GameObject gameObject) : base(gameObject)
@@ -40,6 +41,7 @@ public class ShopItemOptionsInputState : InputStateBase
 		// Navigation is disabled while options are shown so directional input reaches the hero
 		// slot mapping instead of moving the UI selection; Exit restores the saved value.
 		navigationOriginal = ShopItem.Selectable.navigation;
+		originalSaved = true;
 		ShopItem.Selectable.navigation = new Navigation
 		{
 			mode = Navigation.Mode.None
@@ -92,6 +94,10 @@ public class ShopItemOptionsInputState : InputStateBase
 
 		HotkeyManager.HideHotkeyObjects();
 		ShopItem.Unpick();
+		if (!originalSaved)
+		{
+			return;
+		}
 		// Navigation is restored one frame later so the same directional press that closed this
 		// state does not also move the selection off the item.
 		InputManager.Instance.StartCoroutine(WickedExtensions.WaitEndFrame(() =>
