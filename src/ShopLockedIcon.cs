@@ -37,7 +37,7 @@ public class ShopLockedIcon : MonoBehaviour {
     #region EventsTrigger
     void LockUpdate(bool value) {
         if (IgnoreFlag) return;
-        lockImage.enabled = value;
+        lockImage.enabled = value && (!cell || cell.ShopData != null);
     }
 
     /// <summary>
@@ -49,7 +49,7 @@ public class ShopLockedIcon : MonoBehaviour {
             return;
         }
 
-        lockImage.enabled = ShopData.Instance.Locked;
+        lockImage.enabled = !IgnoreFlag && ShopData.Instance.Locked;
     }
     #endregion
 
