@@ -285,6 +285,10 @@ public class ShopMenuTabSwapper : SerializedMonoBehaviour
 
         aux.ScreenRef?.SetActive(false);
         tabMenu.SetActive(true);
+        if (previousOpened == type && !IsTermsLocked)
+        {
+            previousOpened = ShopMenuTabSwapperType.None;
+        }
         NotifyTabsChanged();
     }
 
