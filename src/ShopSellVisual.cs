@@ -95,7 +95,7 @@ public class ShopSellVisual :  MonoBehaviour, IHotkeyObject, IDropHandler, IPoin
         bounceOnTrigger = GetComponent<BounceOnTrigger>();
         brightOnTrigger = GetComponent<BrightOnTrigger>();
 
-        startPos = rect.position;
+        startPos = rect.localPosition;
         // Only read once, here, so toggling classicMaw at runtime does not re-enable or stop the
         // slide animation.
         disableMawAnim = classicMaw;
@@ -191,7 +191,7 @@ public class ShopSellVisual :  MonoBehaviour, IHotkeyObject, IDropHandler, IPoin
     {
         insideMaw = false;
 
-        if(classicMaw)
+        if(classicMaw || !eventData.pointerDrag)
             TooltipManager.Instance.End();
     }
 
@@ -386,6 +386,8 @@ public class ShopSellVisual :  MonoBehaviour, IHotkeyObject, IDropHandler, IPoin
         }
 
         ParentTokens.gameObject.SetActive(true);
+        TokenGain2.gameObject.SetActive(false);
+        TokenGainQuantity2.gameObject.SetActive(false);
 
         var tokenCount = 0;
         // Only two token slots exist. The first synergy fills slot 1, and every later one
@@ -413,6 +415,8 @@ public class ShopSellVisual :  MonoBehaviour, IHotkeyObject, IDropHandler, IPoin
                 TokenGain2.sprite = syn[0].Item1.Sprite;
                 TokenGain2.color = syn[0].Item1.Color;
                 TokenGainQuantity2.text = syn[0].Item2.ToString();
+                TokenGain2.gameObject.SetActive(true);
+                TokenGainQuantity2.gameObject.SetActive(true);
             }
         }
     }
