@@ -32,7 +32,7 @@ public class ShopSellerHeroesOrderSellector : MonoBehaviour {
         int numberOfItems = reversedShopHeroes.Count;
         // Despite its name, this is the vertical step, so up and down move by this many items.
         // With 7 heroes and 3 columns it is 3, so index 1 goes down to 4.
-        int numberOfRows = Mathf.CeilToInt(numberOfItems / columns);
+        int numberOfRows = Mathf.RoundToInt(columns);
 
         Selectable first = reversedShopHeroes[0].GetComponent<Selectable>();
         Selectable last = reversedShopHeroes.Last().GetComponent<Selectable>();
