@@ -44,7 +44,7 @@ public class ShopSellerItems : ShopBaseCellOwner {
             return;
         }
 
-        ShopData.Instance.ChangeGold(-itemCost, true);
+        ShopData.Instance.ChangeGold(-(itemCost - getWithSell), true);
 
         targetCell.SetData(itemData);
         myCell.SetData(null);
