@@ -138,7 +138,7 @@ public class ShopkeeperController : MonoBehaviour
             return false;
 
         // Minimal checks if currently holding an item
-        if (!targetPartyItem.ItemDataL && !targetPartyItem && !targetPartyItem.ItemDataL.IsBasic)
+        if (!targetPartyItem || !targetPartyItem.ItemDataL)
             return false;
 
         // Either opens shopkeepers tab and switches to Selling Items shopkeeper (if disabled) or sends item to shopkeeper nextTurn (if currently open)
