@@ -12,6 +12,7 @@ public class ShrineVisual : MonoBehaviour, IDropHandler, IPointerClickHandler, I
     [SerializeField] private ParticleBoxControl particleBoxControl;
 
     MythicInputState inputState;
+    private bool inputStateAdded;
 
     private bool classic;
 
@@ -120,20 +121,22 @@ public class ShrineVisual : MonoBehaviour, IDropHandler, IPointerClickHandler, I
     }
 
     /// <summary>
-    /// The input state is pushed only for non-mouse navigation, and deselect removes it under the
-    /// same check.
+    /// The input state is pushed only for non-mouse navigation, and deselect removes it only if it
+    /// was pushed.
     /// </summary>
     public void OnSelect(BaseEventData eventData) {
         AudioMenuOpener.Play(Data.SoundType.MOUSE_HOVER);
 
-        if (!InputManager.IsLastDeviceMouse) {
+        if (!InputManager.IsLastDeviceMouse && !inputStateAdded) {
             InputManager.AddState(inputState);
+            inputStateAdded = true;
         }
     }
 
     public void OnDeselect(BaseEventData eventData) {
-        if (!InputManager.IsLastDeviceMouse) {
+        if (inputStateAdded) {
             InputManager.RemoveState(inputState);
+            inputStateAdded = false;
         }
     }
 }
