@@ -24,8 +24,9 @@ public class SidetooltipPartyItem : PartyItem
             if (!onlyBasicItems || (onlyBasicItems && otherPartyItem.ItemDataL.IsBasic && !otherPartyItem.ItemDataL.IsConsumable))
             {
                 var status = SwapItem(otherPartyItem);
-                // The hero's item index is written whether or not the swap succeeded.
-                SideToolTipManager.Instance.currentHero.SetItemInIndex(otherPartyItem.ItemDataL, IndexValue);
+                // The hero's item index is written only when the swap succeeded.
+                if (status)
+                    SideToolTipManager.Instance.currentHero.SetItemInIndex(otherPartyItem.ItemDataL, IndexValue);
                 return status;
             }
             else
@@ -40,7 +41,9 @@ public class SidetooltipPartyItem : PartyItem
             if (!onlyBasicItems || (onlyBasicItems && shopItem.ItemDataL.IsBasic && !shopItem.ItemDataL.IsConsumable))
             {
                 var status = BuyItem(shopItem);
-                SideToolTipManager.Instance.currentHero.SetItemInIndex(shopItem.ItemDataL, IndexValue);
+                // The bought item now stands in this slot; the shop item was emptied as sold.
+                if (status)
+                    SideToolTipManager.Instance.currentHero.SetItemInIndex(ItemDataL, IndexValue);
                 return status;
             }
             else
