@@ -85,7 +85,7 @@ public class SkillController : MonoBehaviour
 	}
 
 	public void RemoveSkill(BaseSkill skill) {
-		if (this.runningCoroutine != null) {
+		if (this.runningCoroutine != null && !this.Locked) {
 			this.StopCoroutine(this.runningCoroutine);
 		}
 
@@ -95,7 +95,7 @@ public class SkillController : MonoBehaviour
 	}
 
 	public void RemoveAllSkills() {
-		if (this.runningCoroutine != null) {
+		if (this.runningCoroutine != null && !this.Locked) {
 			this.StopCoroutine(this.runningCoroutine);
 		}
 
