@@ -492,7 +492,7 @@ public class SkinManager : SerializedMonoBehaviour, IWickedSaveable
             // every hero present for lookups.
             if (getDic.Count > 0)
             {
-                equippedSkins = getDic;
+                foreach (var (savedHeroID, savedIndex) in getDic) equippedSkins[savedHeroID] = savedIndex;
             }
         }
 
