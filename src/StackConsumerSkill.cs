@@ -51,6 +51,7 @@ public class StackConsumerSkill : BaseSkill {
             var consumeBuff = (GenericCounterBuff)currentBuff;
             if (consumeBuff.counter >= activationCounter) {
                 if (activeSkill.TrySkill(out var temp)) {
+                    cooldown = temp;
                     // Stacks are spent only after activeSkill succeeds; a failed active attempt
                     // returns false without trying standardSkill.
                     consumeBuff.counter -= activationCounter;
@@ -85,7 +86,7 @@ public class StackConsumerSkill : BaseSkill {
             return false;
         }
 
-        // The cooldown from standardSkill is dropped; this method always reports 0.
-        return standardSkill.TrySkill(out var cd);
+        // The cooldown from standardSkill is passed through to the caller.
+        return standardSkill.TrySkill(out cooldown);
     }
 }
