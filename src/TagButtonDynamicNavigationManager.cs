@@ -38,6 +38,12 @@ public class TagButtonDynamicNavigationManager : SerializedMonoBehaviour
         Instance = null;
     }
 
+    private void OnDisable()
+    {
+        // Unity stops coroutines on disable, so a pending notification will not clear the field.
+        updateListsCoroutine = null;
+    }
+
 
     public TagButtonEntry GetEntryData(string key)
     {
@@ -144,10 +150,16 @@ public class TagButtonDynamicNavigationManager : SerializedMonoBehaviour
                 WickedExtensions.WaitEndFrame(
                     () =>
                     {
-                        OnTagChanges?.Invoke();
-                        // Cleared after invoking, so a handler that changes tags during the
-                        // callback does not schedule another notification.
-                        updateListsCoroutine = null;
+                        try
+                        {
+                            OnTagChanges?.Invoke();
+                        }
+                        finally
+                        {
+                            // Cleared after invoking, so a handler that changes tags during the
+                            // callback does not schedule another notification.
+                            updateListsCoroutine = null;
+                        }
                     }
                 )
             );
@@ -244,8 +256,8 @@ public class TagButtonDynamicNavigationManager : SerializedMonoBehaviour
 
         foreach (var selectable in set)
         {
-            // SubscribeNewSelectable returns null for a destroyed selectable, which would throw
-            // here.
+            // Null and destroyed selectables were left out by FindAllConnections, so each one
+            // here gets an entry.
             transformDict[selectable] = SubscribeNewSelectable(selectable).TagKey;
         }
 
@@ -302,6 +314,10 @@ public class TagButtonDynamicNavigationManager : SerializedMonoBehaviour
                      FindObjectsSortMode.None).OfType<DynamicNavigationSetter>())
         {
             var (selectable, navigationItems, navigationDirection) = dynamicNavigationSetter.GetData();
+
+            // A setter with no target selectable is skipped; its options come without nulls.
+            if (!selectable)
+                continue;
 
             // Several setters on one selectable merge into a single aux object.
             if (!currentConnections.TryGetValue(selectable, out DynamicSelectionAux dynamicSelectionAux))
@@ -365,8 +381,7 @@ public class TagButtonDynamicNavigationManager : SerializedMonoBehaviour
                         dynamicSelectionAux.RightNavigation.AddRange(navigationItems);
                         break;
                 }
-                // Drops null targets for multi-setter entries only; single setters' targets are
-                // added without filtering.
+                // Drops null targets, as is done for single setters.
                 dynamicSelectionAux.CleanUp();
             }
         }
