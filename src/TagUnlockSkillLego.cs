@@ -23,7 +23,7 @@ public class TagUnlockSkillLego : MonoBehaviour
     private void Start ()
     {
         // If any listed tag is present, the skills are enabled; when inverted, a match ends the
-        // method. With no tags, nothing is ever enabled.
+        // method. With no tags, nothing is enabled unless inverted.
         bool hasTags = true;
         foreach (string tag in unlockTags)
         {
@@ -36,7 +36,7 @@ public class TagUnlockSkillLego : MonoBehaviour
             }
         }
 
-        if (hasTags)
+        if (hasTags && !invertConditional)
         {
             return;
         }
