@@ -16,8 +16,7 @@ public class TooltipColumnController : MonoBehaviour
     public void AddCell(TooltipCell _cell)
     {
         Cells.Add(_cell);
-        // Every add resets all cells, so shift-only cells hide again even while shift is held,
-        // until the key is pressed again.
+        // Every add resets all cells, so shift-only cells follow the last applied shift state.
         UpdateCellsState();
     }
 
@@ -27,7 +26,7 @@ public class TooltipColumnController : MonoBehaviour
         {
             if (cell.Preset.OnlyVisibleWithShift)
             {
-                cell.gameObject.SetActive(false);
+                cell.gameObject.SetActive(shiftActive);
             }
             else
             {
