@@ -577,7 +577,6 @@ public class TutorialFlow : MonoBehaviour
                 autoLevelButton.onClick.AddListener(levelUpPressed);
                 ActiveInstance.autoFinish = false;
                 ActiveInstance.canUseInputsAfterText = true;
-                ActiveInstance.autoFinish = true;
                 ActiveInstance.OnFinish = () =>
                 {
                     if (SideToolTipManager.Instance.currentSlotHero)
