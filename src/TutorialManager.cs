@@ -196,7 +196,7 @@ public class TutorialManager : MonoBehaviour
         }
         else
         {
-            if (canUseInputsAfterText)
+            if (canUseInputsAfterText && !canUseInputsWhileTutorial)
             {
                 Instance = null;
                 canUseInputsWhileTutorial = true;
@@ -238,9 +238,8 @@ public class TutorialManager : MonoBehaviour
         if (typingCoroutine != null)
             StopCoroutine(typingCoroutine);
 
-        // Uses the same key as TypeLine; unlike TypeLine, no fallback to the raw line is passed,
-        // so an untranslated key may show different text here.
-        balloonText.text = LeanLocalization.GetTranslationText(tutorialLines[currentLineIndex]);
+        // Uses the same key and the same fallback to the raw line as TypeLine.
+        balloonText.text = LeanLocalization.GetTranslationText(tutorialLines[currentLineIndex], "", tutorialLines[currentLineIndex]);
         isTyping = false;
     }
 
@@ -329,9 +328,9 @@ public class TutorialManager : MonoBehaviour
 
         // Move o objeto original para o tutorialParent
         obj.SetParent(tutorialParent, true);
-        // Returns when no hand was requested; if a hand was requested but handTutorialPrefab is
-        // unset, handInstance is null from here on.
-        if (!instantiateHand) return;
+        // Returns when no hand was created, either because none was requested or because
+        // handTutorialPrefab is unset.
+        if (handInstance == null) return;
         handInstance.transform.SetParent(obj, true);
         handInstance.transform.localPosition = new Vector3(0, 0, 0);
 
