@@ -63,12 +63,9 @@ public class WickedSaveManager : MonoBehaviour
 
     void Awake()
     {
-        // Runs before the duplicate check, so a second copy also empties the shared static data
-        // before it destroys itself.
+        // Runs before the duplicate check; the shared static data is only emptied by the first
+        // instance.
         DoneLoading = false;
-
-        GlobalData = new JObject();
-        SlotData = new JObject();
 
         if (Instance)
         {
@@ -77,6 +74,9 @@ public class WickedSaveManager : MonoBehaviour
         }
 
         Instance = this;
+
+        GlobalData = new JObject();
+        SlotData = new JObject();
 
         DontDestroyOnLoad(gameObject);
         DuelProgressManager.OnGameModeChange += _ => ChangeGameMode();
@@ -480,6 +480,7 @@ public class WickedSaveManager : MonoBehaviour
 
     void OnApplicationQuit()
     {
+        if (IsLoading) return;
         SavePlaytime();
         SaveData(DateTime.Now.ToString("yyyyMMddHHmmssffff"));
     }
