@@ -87,6 +87,7 @@ public class ZoneBehaviour : MonoBehaviour
     {
         InputManager.PlayerControls.UI.NavigateZoneRight.performed -= NavigateToRightZone;
         InputManager.PlayerControls.UI.NavigateZoneLeft.performed -= NavigateToLeftZone;
+        canNavigate = true;
     }
 
     private void NavigateToLeftZone(InputAction.CallbackContext context)
