@@ -368,7 +368,7 @@ public class ZonesManager : MonoBehaviour, IWickedSaveable
         if (gm_data.TryGetValue("CurrentZone", out var current_zone))
         {
             var zoneId = current_zone.ToObject<ZoneId>();
-            var load = zones.Where(x => x.zoneId == zoneId).FirstOrDefault();
+            var load = GetZone(zoneId);
             SetCurrentZone(load);
             loadedZone = load;
         }
