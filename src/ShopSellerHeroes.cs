@@ -53,8 +53,7 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 			return;
 		}
 		HeroDataRework val = (HeroDataRework)myCell.ShopData;
-		// Heroes cost 3 gold. Dropping on the sell point lowers the needed gold by 1, yet 3 is
-		// still deducted, so with 2 gold the check passes and gold goes to -1.
+		// Heroes cost 3 gold. Dropping on the sell point credits 1, so 2 is deducted.
 		int num = 3;
 		int num2 = 0;
 		if (targetCell == sellPointRef)
@@ -67,7 +66,7 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 			return;
 		}
 		AudioMenuOpener.Play(SoundType.BUY_1);
-		ShopData.Instance.ChangeGold(-num, true);
+		ShopData.Instance.ChangeGold(-(num - num2), true);
 		targetCell.SetData(val);
 		myCell.SetData(null);
 		// The bought hero leaves heroesRef so a locked or saved shop does not offer it again.
