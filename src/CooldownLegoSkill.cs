@@ -61,7 +61,8 @@ public class CooldownLegoSkill : BaseSkill
 
         foreach (var effect in effects)
         {
-            effect.LoadAttributes(attributeController);
+            if (attributeController)
+                effect.LoadAttributes(attributeController);
             effect.Activate(entity, entity, gameObject);
         }
 

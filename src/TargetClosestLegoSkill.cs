@@ -47,7 +47,8 @@ public class TargetClosestLegoSkill : BaseSkill
 
         foreach (var effect in effects)
         {
-            effect.LoadAttributes(attributeController);
+            if (attributeController)
+                effect.LoadAttributes(attributeController);
             effect.Activate(target, entity, gameObject);
         }
 
