@@ -52,13 +52,19 @@ public class PartyItemOptionsInputState : PointerStateBase
             partyItem.Selectable.navigation = new Navigation() {mode = Navigation.Mode.None};
         }
 
-        if(!Cursor || !partyItem.ItemDataL)
+        if(!Cursor)
         {
             return;
         }
 
-        // The father state's prompts are kept so Exit can redraw them on the shared cursor.
+        // The father state's prompts are kept so Exit can redraw them on the shared cursor, also
+        // for an empty slot.
         optionsOriginal = Cursor.CurrentOptions;
+
+        if(!partyItem.ItemDataL)
+        {
+            return;
+        }
 
 
         CursorOptions = new List<(Sprite, string)>()
