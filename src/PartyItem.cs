@@ -600,9 +600,8 @@ public class PartyItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, 
     public void OnDeselect(BaseEventData eventData)
     {
         IsSelected = false;
-        if (!InputManager.IsLastDeviceMouse) {
-            InputManager.RemoveState(inputState);
-        }
+        // Removed whatever the device now, as the device may have changed since the select.
+        InputManager.RemoveState(inputState);
     }
     public void OnPointerExit(PointerEventData eventData)
     {

@@ -116,13 +116,8 @@ public class ShopTokenDisplay : MonoBehaviour, ISelectHandler, IDeselectHandler,
 
     public void OnDeselect(BaseEventData eventData)
     {
-
-        if (!InputManager.IsLastDeviceMouse)
-        {
-
-            InputManager.RemoveState(InputState);
-            return;
-        }
+        // Removed whatever the device now, as the device may have changed since the select.
+        InputManager.RemoveState(InputState);
     }
 
     public void OnBeginDrag(PointerEventData eventData)

@@ -99,9 +99,7 @@ public class SimpleButtonSelector : MonoBehaviour, ISelectHandler, IDeselectHand
 
     public virtual void OnDeselect(BaseEventData eventData)
     {
-        if (!InputManager.IsLastDeviceMouse)
-        {
-            InputManager.RemoveState(InputState);
-        }
+        // Removed whatever the device now, as the device may have changed since the select.
+        InputManager.RemoveState(InputState);
     }
 }
