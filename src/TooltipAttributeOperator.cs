@@ -92,6 +92,7 @@ public class TooltipAttributeOperator : MonoBehaviour, IEnterParty
             ItemManager.Instance.ReceivePartyItems(entityController, 1f);
         }
 
+        ItemManager.Instance.OnPartyAttributeChange -= OnPartyAttributeChange;
         ItemManager.Instance.OnPartyAttributeChange += OnPartyAttributeChange;
 
         foreach (IEnterParty child in tooltipChildren)
@@ -100,6 +101,12 @@ public class TooltipAttributeOperator : MonoBehaviour, IEnterParty
         }
 
         OnEnterParty?.Invoke(isLoad);
+    }
+
+    private void OnDestroy()
+    {
+        if (ItemManager.Instance != null)
+            ItemManager.Instance.OnPartyAttributeChange -= OnPartyAttributeChange;
     }
 
     public void SetShop(ShopHero shopHero)
