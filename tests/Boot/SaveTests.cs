@@ -46,6 +46,24 @@ namespace Tests.BootSave
             AssertRanClean();
         }
 
+        // Quitting while the splash screen still loads writes nothing over the saves.
+        [Fact]
+        public void QuittingWhileLoadingKeepsTheSaves()
+        {
+            Start();
+            SkinManager.SkinCurrency = 4;
+            WickedSaveManager.Instance.SaveAll();
+
+            Engine.Reset();
+            Boot.SetBuildScenes();
+            Boot.ReloadDomain();
+            Scene = Boot.BuildBootScene();
+            Engine.Step();
+            Application.Quit();
+            Restart();
+            Assert.Equal(4, SkinManager.SkinCurrency);
+        }
+
         [Theory]
         [InlineData("cloud newer", 9)]
         [InlineData("same time", 4)]
@@ -107,6 +125,28 @@ namespace Tests.BootSave
 
             Assert.Equal(written.OrderBy(n => n).TakeLast(3), GlobalFiles.Select(Path.GetFileName));
             Assert.Equal(GlobalFiles.Select(f => Path.GetFileName(f).Replace("GlobalSave_", "LocalSave_1_")), SlotFiles(1).Select(Path.GetFileName));
+        }
+
+        // Saves that another version wrote: a run left in the event zone with tokens of a synergy the game no longer has,
+        // and equipped skins for only some heroes. They load into the menu, keep the other heroes' default skins and save again.
+        [Fact]
+        public void SavesFromAnotherVersionLoadAndSaveAgain()
+        {
+            Start();
+            string slotFile = SlotFiles(1).Last(), globalFile = GlobalFiles.Last();
+            JObject slot = Read(slotFile), global = Read(globalFile);
+            slot["Campaign"]["ZonesManager"]["CurrentZone"] = (int)ZoneId.Halloween;
+            slot["Campaign"]["ShopData"]["Tokens"] = new JArray(new JObject { ["SynergyName"] = "gone", ["Quantity"] = 2 });
+            global["SkinManager"]["equippedSkins"] = new JObject { ["king"] = 1 };
+            Write(slotFile, slot);
+            Write(globalFile, global);
+
+            Restart();
+            Assert.Equal(ZonesManager.Instance.EventZone, ZonesManager.Instance.CurrentZone);
+            Assert.Empty(ShopData.Instance.GetTokens());
+            Assert.Equal((1, 0), (SkinManager.GetHeroEquippedSkinIndex("king"), SkinManager.GetHeroEquippedSkinIndex(HeroDataManager.HeroIDOrder[1])));
+            WickedSaveManager.Instance.SaveAll();
+            AssertRanClean();
         }
     }
 }
