@@ -30,9 +30,9 @@ public class ShopSellerHeroesOrderSellector : MonoBehaviour {
         var reversedShopHeroes = heroes.AsEnumerable().Reverse().ToList();
 
         int numberOfItems = reversedShopHeroes.Count;
-        // Despite its name, this is the vertical step, so up and down move by this many items.
+        // Up and down move by the column count.
         // With 7 heroes and 3 columns it is 3, so index 1 goes down to 4.
-        int numberOfRows = Mathf.RoundToInt(columns);
+        int verticalStep = Mathf.RoundToInt(columns);
 
         Selectable first = reversedShopHeroes[0].GetComponent<Selectable>();
         Selectable last = reversedShopHeroes.Last().GetComponent<Selectable>();
@@ -48,8 +48,8 @@ public class ShopSellerHeroesOrderSellector : MonoBehaviour {
             navigation.selectOnRight = i < numberOfItems - 1 ? reversedShopHeroes[i + 1].GetComponent<Selectable>() : first;
 
             // Vertical navigation
-            navigation.selectOnUp = i - numberOfRows >= 0 ? reversedShopHeroes[i - numberOfRows].GetComponent<Selectable>() : null;
-            navigation.selectOnDown = i + numberOfRows < numberOfItems ? reversedShopHeroes[i + numberOfRows].GetComponent<Selectable>() : downSelectable;
+            navigation.selectOnUp = i - verticalStep >= 0 ? reversedShopHeroes[i - verticalStep].GetComponent<Selectable>() : null;
+            navigation.selectOnDown = i + verticalStep < numberOfItems ? reversedShopHeroes[i + verticalStep].GetComponent<Selectable>() : downSelectable;
 
             item.navigation = navigation;
         }
