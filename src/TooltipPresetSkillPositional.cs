@@ -63,8 +63,7 @@ public class TooltipPresetSkillPositional : MonoBehaviour
 	private void OnPartyHeroChange(PartyHero partyHero)
 	{
 		// A missing hero or index -1 leaves the tooltip text as it was.
-		bool flag = !partyHero || partyHero.Index == -1;
-		if (!flag)
+		if (partyHero && partyHero.Index != -1)
 		{
 			int index = partyHero.Index;
 			// Index 2 maps to the Back texts, not Right; any index of 3 or more falls to Right.

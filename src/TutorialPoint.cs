@@ -13,8 +13,7 @@ public class TutorialPoint : MonoBehaviour
 
 	private IEnumerator Start()
 	{
-		bool flag = !this.CallAtStart || WickedSaveManager.CurrentGameMode != "Tutorial";
-		if (!flag)
+		if (this.CallAtStart && WickedSaveManager.CurrentGameMode == "Tutorial")
 		{
 			// A short delay lets other Start methods run before the tutorial spawns.
 			yield return new WaitForSeconds(0.01f);
@@ -25,8 +24,7 @@ public class TutorialPoint : MonoBehaviour
 
 	private void CallTutorial()
 	{
-		bool flag = WickedSaveManager.CurrentGameMode != "Tutorial";
-		if (!flag)
+		if (WickedSaveManager.CurrentGameMode == "Tutorial")
 		{
 			switch (this.MyType)
 			{

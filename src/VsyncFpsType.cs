@@ -9,8 +9,7 @@ public class VsyncFpsType : MonoBehaviour
 {
 	public void Awake()
 	{
-		bool flag = VsyncFpsType.Instance && VsyncFpsType.Instance != this;
-		if (flag)
+		if (VsyncFpsType.Instance && VsyncFpsType.Instance != this)
 		{
 			Object.Destroy(base.gameObject);
 		}
@@ -27,8 +26,7 @@ public class VsyncFpsType : MonoBehaviour
 	{
 		// Steps wrap around: 4 goes to 0 going forward, 0 to 4 going back.
 		this.vsyncOption++;
-		bool flag = this.vsyncOption >= this.totalOptions;
-		if (flag)
+		if (this.vsyncOption >= this.totalOptions)
 		{
 			this.vsyncOption = 0;
 		}
@@ -39,8 +37,7 @@ public class VsyncFpsType : MonoBehaviour
 	public void PrevVsyncOption()
 	{
 		this.vsyncOption--;
-		bool flag = this.vsyncOption < 0;
-		if (flag)
+		if (this.vsyncOption < 0)
 		{
 			this.vsyncOption = this.totalOptions - 1;
 		}
@@ -92,8 +89,7 @@ public class VsyncFpsType : MonoBehaviour
 
 	public void LoadVsyncOption()
 	{
-		bool flag = PlayerPrefs.HasKey("vsyncOption");
-		if (flag)
+		if (PlayerPrefs.HasKey("vsyncOption"))
 		{
 			this.vsyncOption = PlayerPrefs.GetInt("vsyncOption", this.vsyncOption);
 		}
