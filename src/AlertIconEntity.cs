@@ -254,18 +254,18 @@ public class AlertIconEntity : MonoBehaviour
         // A parent is cleared only when none of its children is still active.
         foreach (AlertIconEntity parentAlert in ParentAlerts)
         {
-            bool flag = false;
+            bool anyChildActive = false;
 
             foreach (AlertIconEntity childAlert in parentAlert.ChildAlerts)
             {
                 if (childAlert != null && childAlert.isAlertActive)
                 {
-                    flag = true;
+                    anyChildActive = true;
                     break;
                 }
             }
 
-            if (!flag)
+            if (!anyChildActive)
             {
                 parentAlert.AlertRemover();
 

@@ -36,10 +36,10 @@ public class CopyAttributesEffect : EffectBase
     private void CopyStuff(AttributeController targetAtt)
     {
         // An empty key list means every attribute is copied.
-        bool flag = this.attributesToCopy.IsEmpty<string>();
+        bool copyAll = this.attributesToCopy.IsEmpty<string>();
         foreach (KeyValuePair<string, AttributeValue> current in this.attributeControllerRef.GetAttributeValues())
         {
-            if (flag || this.attributesToCopy.Contains(current.Key))
+            if (copyAll || this.attributesToCopy.Contains(current.Key))
             {
                 AttributeValue attributeValue = new AttributeValue(current.Value);
                 // Only one part is scaled: flat if non-zero, otherwise mult; Flat 10 and scale 0.5

@@ -73,17 +73,17 @@ public class RandomEyeSpawner : MonoBehaviour
         for (int i = 0; i < 50; i++)
         {
             pos = new Vector2(Random.Range(-boundsAux.x, boundsAux.x), Random.Range(-boundsAux.y, boundsAux.y));
-            bool flag = true;
+            bool farFromAll = true;
             foreach (var item in positions)
             {
                 if (Vector2.Distance(pos, item) <= minDist)
                 {
-                    flag = false;
+                    farFromAll = false;
                     break;
                 }
             }
 
-            if (flag)
+            if (farFromAll)
             {
                 spawn = true;
                 break;
