@@ -21,21 +21,18 @@ public class xmasTreeController : MonoBehaviour, IDropHandler, IEventSystemHandl
 	private void Start()
 	{
 		// The tree is off outside the event and in Duel mode, and the shop tab is hidden with it.
-		bool flag = !DifficultyManager.GetModifierStatus(DifficultyModifierOptions.XmasEvent) || WickedSaveManager.CurrentGameMode == "Duel";
-		ShopMenuTabSwapper.SetEnabledIfTabs(ShopMenuTabSwapper.ShopMenuTabSwapperType.Nanatal, !flag);
-		if (!flag)
+		bool treeDisabled = !DifficultyManager.GetModifierStatus(DifficultyModifierOptions.XmasEvent) || WickedSaveManager.CurrentGameMode == "Duel";
+		ShopMenuTabSwapper.SetEnabledIfTabs(ShopMenuTabSwapper.ShopMenuTabSwapperType.Nanatal, !treeDisabled);
+		if (!treeDisabled)
 		{
-			bool flag2 = this.treeDescription;
-			if (flag2)
+			if (this.treeDescription)
 			{
 				// Shows how many layers remain before gifts; at layer 5 the text starts with 6.
 				this.treeDescription.text = (12 - MapGlobalInfo.actualLayer - 1).ToString() + LeanLocalization.GetTranslationText("XmasTree_Default", "", null, true);
 			}
-			bool flag3 = this.itemSlot.IsEmpty<PartyItem>();
-			if (!flag3)
+			if (!this.itemSlot.IsEmpty<PartyItem>())
 			{
-				bool flag4 = !BagData.Instance.XmasItems.IsEmpty<ItemData>();
-				if (flag4)
+				if (!BagData.Instance.XmasItems.IsEmpty<ItemData>())
 				{
 					// Restores the gifts kept from an earlier scene; this needs XmasItems to hold
 					// at least three entries.
@@ -48,14 +45,11 @@ public class xmasTreeController : MonoBehaviour, IDropHandler, IEventSystemHandl
 				this.itemSlot[2].OnSetSold += this.AuxSell2;
 				// On the last layer, before sleeping, the serialized Next-button handlers are
 				// muted and swapped for the sleep actions.
-				bool flag5 = MapGlobalInfo.IsLayerLast(1);
-				if (flag5)
+				if (MapGlobalInfo.IsLayerLast(1))
 				{
-					bool modifierStatus = DifficultyManager.GetModifierStatus(DifficultyModifierOptions.XmasEvent);
-					if (modifierStatus)
+					if (DifficultyManager.GetModifierStatus(DifficultyModifierOptions.XmasEvent))
 					{
-						bool hasSlept = XmasPermanence.HasSlept;
-						if (hasSlept)
+						if (XmasPermanence.HasSlept)
 						{
 							this.RemoveSleepFunc();
 						}
@@ -66,9 +60,9 @@ public class xmasTreeController : MonoBehaviour, IDropHandler, IEventSystemHandl
 							{
 								this.nextButton.onClick.SetPersistentListenerState(i, UnityEventCallState.Off);
 							}
-							foreach (UnityAction unityAction in this.sleepActions)
+							foreach (UnityAction sleepAction in this.sleepActions)
 							{
-								this.nextButton.onClick.AddListener(unityAction);
+								this.nextButton.onClick.AddListener(sleepAction);
 							}
 							this.sleepVisualBtn.gameObject.SetActive(true);
 							this.continueBtnText.gameObject.SetActive(false);
@@ -126,27 +120,25 @@ public class xmasTreeController : MonoBehaviour, IDropHandler, IEventSystemHandl
 	public bool ReceiveDecoration(PartyItem incomingDecoration)
 	{
 		// Anything that is not a decoration is turned away and left with the player.
-		bool flag = !incomingDecoration || !incomingDecoration.ItemDataL || !incomingDecoration.ItemDataL.IsDecoration;
-		bool flag2;
-		if (flag)
+		bool received;
+		if (!incomingDecoration || !incomingDecoration.ItemDataL || !incomingDecoration.ItemDataL.IsDecoration)
 		{
-			flag2 = false;
+			received = false;
 		}
 		else
 		{
 			string rarity = incomingDecoration.ItemDataL.Rarity;
-			string text = rarity;
 			// Points grow by rarity: common 1, rare 2, epic 3, legendary 4, unique 5; any other
 			// rarity is taken for 0.
-			if (!(text == "common"))
+			if (!(rarity == "common"))
 			{
-				if (!(text == "rare"))
+				if (!(rarity == "rare"))
 				{
-					if (!(text == "epic"))
+					if (!(rarity == "epic"))
 					{
-						if (!(text == "legendary"))
+						if (!(rarity == "legendary"))
 						{
-							if (text == "unique")
+							if (rarity == "unique")
 							{
 								XmasPermanence.ActualPoints += 5;
 							}
@@ -171,15 +163,15 @@ public class xmasTreeController : MonoBehaviour, IDropHandler, IEventSystemHandl
 				XmasPermanence.ActualPoints++;
 			}
 			AudioMenuOpener.PlayDirect(this.audioDecoration);
-			ParticleSystem.MainModule main = Object.Instantiate<ParticleSystem>(this.particleEffect, this.pivot.transform.position, Quaternion.identity, base.transform).main;
-			main.startColor = ItemManager.Instance.RarityStringToColor(incomingDecoration.ItemDataL.Rarity);
+			ParticleSystem.MainModule decorationParticles = Object.Instantiate<ParticleSystem>(this.particleEffect, this.pivot.transform.position, Quaternion.identity, base.transform).main;
+			decorationParticles.startColor = ItemManager.Instance.RarityStringToColor(incomingDecoration.ItemDataL.Rarity);
 			// The decoration is used up, just as if it were sold.
 			incomingDecoration.SetSold(false);
 			this.UpdateTreeArt();
 			incomingDecoration.OnPointerUp(null);
-			flag2 = true;
+			received = true;
 		}
-		return flag2;
+		return received;
 	}
 
 	private void UpdateTreeArt()
@@ -192,14 +184,12 @@ public class xmasTreeController : MonoBehaviour, IDropHandler, IEventSystemHandl
 
 	private void OnEnable()
 	{
-		bool flag = this.treeDescription;
-		if (flag)
+		if (this.treeDescription)
 		{
 			this.treeDescription.text = (12 - MapGlobalInfo.actualLayer - 1).ToString() + LeanLocalization.GetTranslationText("XmasTree_Default", "", null, true);
 		}
 		// Layer 1 starts a new season: points and sleep state are reset.
-		bool flag2 = MapGlobalInfo.GetCurrentLayer() == 1;
-		if (flag2)
+		if (MapGlobalInfo.GetCurrentLayer() == 1)
 		{
 			XmasPermanence.ActualPoints = 0;
 			XmasPermanence.HasSlept = false;
@@ -213,12 +203,10 @@ public class xmasTreeController : MonoBehaviour, IDropHandler, IEventSystemHandl
 
 	public void SleepToGetGifts()
 	{
-		bool hasSlept = XmasPermanence.HasSlept;
 		// Guards against sleeping twice, for example from a double click.
-		if (!hasSlept)
+		if (!XmasPermanence.HasSlept)
 		{
-			bool flag = this.openXmasTree;
-			if (flag)
+			if (this.openXmasTree)
 			{
 				this.openXmasTree.onClick.Invoke();
 			}
@@ -237,23 +225,21 @@ public class xmasTreeController : MonoBehaviour, IDropHandler, IEventSystemHandl
 		// Next stays unclickable for 5 seconds while the gifts play out.
 		base.StartCoroutine(this.EnableNext());
 		// With no points, every slot gets coal.
-		bool flag = XmasPermanence.ActualPoints == 0;
-		if (flag)
+		if (XmasPermanence.ActualPoints == 0)
 		{
 			for (int i = 0; i < this.itemImage.Count; i++)
 			{
-				ItemData itemData = Object.Instantiate<ItemData>(this.itemCoalRef, BagData.Instance.ItemHolder);
-				this.itemImage[i].SetItem(itemData);
-				this.itemSlot[i].SetItem(itemData, false);
-				BagData.Instance.XmasItems[i] = itemData;
+				ItemData coal = Object.Instantiate<ItemData>(this.itemCoalRef, BagData.Instance.ItemHolder);
+				this.itemImage[i].SetItem(coal);
+				this.itemSlot[i].SetItem(coal, false);
+				BagData.Instance.XmasItems[i] = coal;
 			}
 			yield return new WaitForSeconds(1f);
 			AudioMenuOpener.PlayDirect(this.audioCoal);
 			yield break;
 		}
 		AudioMenuOpener.PlayDirect(this.audioSleep);
-		bool flag2 = XmasPermanence.ActualPoints >= this.maxPoints;
-		if (flag2)
+		if (XmasPermanence.ActualPoints >= this.maxPoints)
 		{
 			QuestManager.OnGeneric?.Invoke(new QuestGenericPayload
 			{
@@ -264,49 +250,47 @@ public class xmasTreeController : MonoBehaviour, IDropHandler, IEventSystemHandl
 		{
 			// Each slot spends up to 10 points in order. With 25 points: 10 (tier 3, present), 10
 			// (present), 5 (tier 1, rare). 2 points gives tier 0 (common).
-			int num = Mathf.Min(XmasPermanence.ActualPoints, 10);
-			XmasPermanence.ActualPoints -= num;
-			int num2 = Mathf.FloorToInt(num / 3f);
-			ItemData itemData2;
-			switch (num2)
+			int slotPoints = Mathf.Min(XmasPermanence.ActualPoints, 10);
+			XmasPermanence.ActualPoints -= slotPoints;
+			ItemData giftTemplate;
+			switch (Mathf.FloorToInt(slotPoints / 3f))
 			{
 			case 0:
-				itemData2 = ItemManager.Instance.GetRandomOfTier("common");
+				giftTemplate = ItemManager.Instance.GetRandomOfTier("common");
 				break;
 			case 1:
-				itemData2 = ItemManager.Instance.GetRandomOfTier("rare");
+				giftTemplate = ItemManager.Instance.GetRandomOfTier("rare");
 				break;
 			case 2:
-				itemData2 = this.itemLootboxRef;
+				giftTemplate = this.itemLootboxRef;
 				break;
 			case 3:
-				itemData2 = this.itemDuelPresentRef;
+				giftTemplate = this.itemDuelPresentRef;
 				break;
 			default:
-				itemData2 = this.itemDuelPresentRef;
+				giftTemplate = this.itemDuelPresentRef;
 				break;
 			}
-			ItemData itemData3 = Object.Instantiate<ItemData>(itemData2, BagData.Instance.ItemHolder);
-			AttributeController component = itemData3.GetComponent<AttributeController>();
-			bool flag3 = component;
-			if (flag3)
+			ItemData gift = Object.Instantiate<ItemData>(giftTemplate, BagData.Instance.ItemHolder);
+			AttributeController giftAttributes = gift.GetComponent<AttributeController>();
+			if (giftAttributes)
 			{
 				// Items with attributes are raised to tier 5.
-				component.AddAttributeValue("tier", 5f);
+				giftAttributes.AddAttributeValue("tier", 5f);
 			}
-			this.itemImage[i].SetItem(itemData3);
-			this.itemSlot[i].SetItem(itemData3, false);
-			BagData.Instance.XmasItems[i] = itemData3;
-			ParticleSystem.MainModule main = Object.Instantiate<ParticleSystem>(this.particleEffect, this.itemImage[i].transform.position, Quaternion.identity, this.itemImage[i].transform).main;
-			main.startColor = ItemManager.Instance.RarityStringToColor(this.itemSlot[i].ItemDataL.Rarity);
+			this.itemImage[i].SetItem(gift);
+			this.itemSlot[i].SetItem(gift, false);
+			BagData.Instance.XmasItems[i] = gift;
+			ParticleSystem.MainModule giftParticles = Object.Instantiate<ParticleSystem>(this.particleEffect, this.itemImage[i].transform.position, Quaternion.identity, this.itemImage[i].transform).main;
+			giftParticles.startColor = ItemManager.Instance.RarityStringToColor(this.itemSlot[i].ItemDataL.Rarity);
 		}
 		this.treeImage.sprite = this.treeArtProgress[this.treeArtProgress.Count - 1];
 		// Points left after the three slots are thrown away.
 		XmasPermanence.ActualPoints = 0;
 		AudioMenuOpener.PlayDirect(this.audioHohoho);
 		yield return new WaitForSeconds(0.5f);
-		ParticleSystem.MainModule main2 = Object.Instantiate<ParticleSystem>(this.particleEffect, this.pivot.transform.position, Quaternion.identity, base.transform).main;
-		main2.startColor = ItemManager.Instance.RarityStringToColor("legendary");
+		ParticleSystem.MainModule treeParticles = Object.Instantiate<ParticleSystem>(this.particleEffect, this.pivot.transform.position, Quaternion.identity, base.transform).main;
+		treeParticles.startColor = ItemManager.Instance.RarityStringToColor("legendary");
 		yield break;
 	}
 
@@ -334,11 +318,9 @@ public class xmasTreeController : MonoBehaviour, IDropHandler, IEventSystemHandl
 	public void OnPointerEnter(PointerEventData eventData)
 	{
 		AudioMenuOpener.PlayDirect(this.audioHover);
-		bool flag = ClassicTooltips.Enabled;
-		if (flag)
+		if (ClassicTooltips.Enabled)
 		{
-			bool flag2 = !eventData.pointerDrag;
-			if (flag2)
+			if (!eventData.pointerDrag)
 			{
 				this.ShowTreeTooltip();
 			}
@@ -351,8 +333,7 @@ public class xmasTreeController : MonoBehaviour, IDropHandler, IEventSystemHandl
 				}
 				else
 				{
-					bool flag3 = eventData.pointerDrag.GetComponent<ShopItem>() || eventData.pointerDrag.GetComponent<PartyHero>() || eventData.pointerDrag.GetComponent<ShopHero>() || eventData.pointerDrag.GetComponent<ShopTokenDisplay>();
-					if (flag3)
+					if (eventData.pointerDrag.GetComponent<ShopItem>() || eventData.pointerDrag.GetComponent<PartyHero>() || eventData.pointerDrag.GetComponent<ShopHero>() || eventData.pointerDrag.GetComponent<ShopTokenDisplay>())
 					{
 						this.ShowTreeTooltip("XmasTree_Drag_NotDecor");
 					}
@@ -368,8 +349,8 @@ public class xmasTreeController : MonoBehaviour, IDropHandler, IEventSystemHandl
 
 	public bool HotkeyCanReceive(GameObject selectedObject)
 	{
-		PartyItem component = selectedObject.GetComponent<PartyItem>();
-		return component && component.ItemDataL && component.ItemDataL.IsDecoration;
+		PartyItem partyItem = selectedObject.GetComponent<PartyItem>();
+		return partyItem && partyItem.ItemDataL && partyItem.ItemDataL.IsDecoration;
 	}
 
 	public void ShowTooltip()
@@ -382,8 +363,7 @@ public class xmasTreeController : MonoBehaviour, IDropHandler, IEventSystemHandl
 	{
 		// Before the last layer the tooltip counts layers left; after that it tells the player to
 		// sleep or that the event is over.
-		bool flag = 12 - MapGlobalInfo.actualLayer > 1;
-		if (flag)
+		if (12 - MapGlobalInfo.actualLayer > 1)
 		{
 			TooltipManager.Instance?.SetUp(LeanLocalization.GetTranslationText("XmasTree", "", null, true), (12 - MapGlobalInfo.actualLayer - 1).ToString() + LeanLocalization.GetTranslationText("XmasTree_Default", "", null, true), "", "", 0f);
 		}
@@ -414,19 +394,18 @@ public class xmasTreeController : MonoBehaviour, IDropHandler, IEventSystemHandl
 	/// </summary>
 	public static bool QuickAction(PartyItem incomingDecoration)
 	{
-		bool flag = ShopMenuTabSwapper.IsOpenOrNoTabs(ShopMenuTabSwapper.ShopMenuTabSwapperType.Nanatal);
-		bool flag2;
-		if (flag)
+		bool sentToTree;
+		if (ShopMenuTabSwapper.IsOpenOrNoTabs(ShopMenuTabSwapper.ShopMenuTabSwapperType.Nanatal))
 		{
 			xmasTreeController.Instance.ReceiveDecoration(incomingDecoration);
-			flag2 = true;
+			sentToTree = true;
 		}
 		else
 		{
 			ShopMenuTabSwapper.SwapIfTabs(ShopMenuTabSwapper.ShopMenuTabSwapperType.Nanatal);
-			flag2 = false;
+			sentToTree = false;
 		}
-		return flag2;
+		return sentToTree;
 	}
 
 	[SerializeField]
