@@ -22,8 +22,8 @@ public class VikingArt : MonoBehaviour
         while (true)
         {
             // The search waits for each channel to finish before the next one-second pause.
-            yield return (object) new WaitForSeconds(1f);
-            yield return (object) this.TryFind();
+            yield return new WaitForSeconds(1f);
+            yield return this.TryFind();
         }
     }
 
@@ -39,25 +39,25 @@ public class VikingArt : MonoBehaviour
                     return x.Type == EntityType.Projectile;
                 return true;
             }).Where(x => x.IsOfTag("boulder")).Select(x => x.GetComponent<CyclopsBoulderController>()).Where(x => !x.IsFragile).Where(x => !x.IsPerfect).Where(x => !x.IsGrabbed).OrderBy(x => Vector2.Distance((Vector2) x.transform.position, (Vector2) vikingArt.transform.position)).FirstOrDefault();
-            if ((bool) (Object) cyclopsBoulderController)
+            if (cyclopsBoulderController)
             {
                 float timer = Time.time + 2f;
-                while ((double) Time.time < (double) timer)
+                while (Time.time < timer)
                 {
                     // The channel is cancelled if the boulder is destroyed, grabbed or perfected
                     // by something else meanwhile.
-                    if (!(bool) (Object) cyclopsBoulderController || cyclopsBoulderController.IsGrabbed || cyclopsBoulderController.IsPerfect)
+                    if (!cyclopsBoulderController || cyclopsBoulderController.IsGrabbed || cyclopsBoulderController.IsPerfect)
                     {
                         vikingArt.castingBar.SetValue(0.0f);
                         yield break;
                     }
                     // Bar fill rises from 0 to 1 over the two seconds; one second left gives 0.5.
                     vikingArt.castingBar.SetValue((float) (1.0 - ((double) timer - (double) Time.time) / 2.0));
-                    yield return (object) null;
+                    yield return null;
                 }
-                float num;
+                float cooldown;
                 // The follow-up skill fires before the boulder is marked perfect.
-                vikingArt.nextSkill?.TrySkill(out num);
+                vikingArt.nextSkill?.TrySkill(out cooldown);
                 cyclopsBoulderController.SpriteRenderer.sprite = vikingArt.statueSprite;
                 cyclopsBoulderController.IsPerfect = true;
                 vikingArt.castingBar.SetValue(0.0f);
