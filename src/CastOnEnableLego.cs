@@ -10,7 +10,7 @@ public class CastOnEnableLego : MonoBehaviour
 
     private void OnEnable()
     {
-        float num;
-        this.nextSkill?.TrySkill(out num);
+        float cooldown;
+        this.nextSkill?.TrySkill(out cooldown);
     }
 }
