@@ -30,7 +30,7 @@ public class AoELineEffect : EffectBase
 
     public override void Activate(EntityController target, EntityController owner, GameObject activator = null)
     {
-        if (!(bool) (Object) target || !(bool) (Object) owner)
+        if (!target || !owner)
             return;
         // The direction is taken from owner to target even when an activator supplies the origin.
         BoxCollider2D boxCollider = this.CreateArea((Vector2) (target.transform.position - owner.transform.position), owner, activator);
@@ -41,7 +41,7 @@ public class AoELineEffect : EffectBase
     {
         // Only positive delays are scaled by cooldown; zero or negative becomes -1, meaning next
         // frame.
-        this.currentActivationDelay = (double) this.activationDelay > 0.0 ? attributeController.CalculateCooldown(this.activationDelay) : -1f;
+        this.currentActivationDelay = this.activationDelay > 0.0 ? attributeController.CalculateCooldown(this.activationDelay) : -1f;
         foreach (EffectBase effect in this.effects)
             effect.LoadAttributes(attributeController);
     }
@@ -50,20 +50,20 @@ public class AoELineEffect : EffectBase
     {
         // A non-positive delay still waits one frame, giving the new collider time to exist before
         // the overlap query.
-        yield return (double) delay > 0.0 ? (object) new WaitForSeconds(delay) : (object) null;
+        yield return delay > 0.0 ? new WaitForSeconds(delay) : null;
         this.AffectOnArea(boxCollider, owner, activator);
     }
 
     private BoxCollider2D CreateArea(Vector3 direction, EntityController owner, GameObject activator = null)
     {
-        Transform transform = activator?.transform ?? owner.transform;
+        Transform origin = activator?.transform ?? owner.transform;
         // With flexibleRange the length is the distance from the origin to the target.
-        float distance = this.flexibleRange ? Vector3.Distance(owner.transform.position + direction, transform.position) : this.shape.x;
-        Ray ray = new Ray(transform.position, direction);
+        float distance = this.flexibleRange ? Vector3.Distance(owner.transform.position + direction, origin.position) : this.shape.x;
+        Ray ray = new Ray(origin.position, direction);
         GameObject areaInstance = new GameObject("AoELine");
         BoxCollider2D boxCollider2D = areaInstance.AddComponent<BoxCollider2D>();
         boxCollider2D.isTrigger = true;
-        if ((bool) (Object) this.visualAuxiliar)
+        if (this.visualAuxiliar)
         {
             AoELineVisualPlugin aoeLineVisualPlugin = UnityEngine.Object.Instantiate<AoELineVisualPlugin>(this.visualAuxiliar, areaInstance.transform.position, Quaternion.identity, areaInstance.transform);
             // The visual lasts at least 0.1 seconds, so the -1 "no delay" value does not give a
@@ -72,12 +72,12 @@ public class AoELineEffect : EffectBase
             aoeLineVisualPlugin.gameObject.SetActive(true);
         }
         // Radians to degrees so the box is rotated along the direction.
-        float f = Mathf.Atan2(direction.y, direction.x) * 57.29578f;
+        float angle = Mathf.Atan2(direction.y, direction.x) * 57.29578f;
         if (this.attachToActivator)
-            areaInstance.transform.parent = transform;
+            areaInstance.transform.parent = origin;
         // The box is centred half its length along the ray so it starts at the origin.
         areaInstance.transform.position = ray.GetPoint(distance / 2f);
-        areaInstance.transform.eulerAngles = new Vector3(0.0f, 0.0f, f);
+        areaInstance.transform.eulerAngles = new Vector3(0.0f, 0.0f, angle);
         areaInstance.transform.gameObject.SetActive(true);
         // Scale is set last; the box collider keeps its unit size and the transform stretches it
         // to length by width.
@@ -92,14 +92,14 @@ public class AoELineEffect : EffectBase
         Physics2D.OverlapCollider(boxCollider, contactFilter, results);
         // Only units on a team different from the owner's take the effects; hits are not
         // de-duplicated per entity.
-        foreach (EntityController entityController in results.Select(x => x.GetComponent<EntityController>()).Where(x => (UnityEngine.Object) x != (UnityEngine.Object) null).Where(x => x.Type == EntityType.Unit).Where(x => x.Team != owner.Team))
+        foreach (EntityController entityController in results.Select(x => x.GetComponent<EntityController>()).Where(x => x != null).Where(x => x.Type == EntityType.Unit).Where(x => x.Team != owner.Team))
         {
             foreach (EffectBase effect in this.effects)
                 effect.Activate(entityController, owner, activator);
         }
         // The temporary area is always destroyed after one check, taking the visual child along
         // unless it detached.
-        UnityEngine.Object.Destroy((UnityEngine.Object) boxCollider.gameObject);
+        UnityEngine.Object.Destroy(boxCollider.gameObject);
     }
 
     public float GetDelay() => this.currentActivationDelay;
