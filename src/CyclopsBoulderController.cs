@@ -40,7 +40,7 @@ public class CyclopsBoulderController : MonoBehaviour
             return; // The CyclopsBoulder does not have a Skin Controller
         }
 
-        EntityController.OnChangeTeam += (num, boolean) => { SpriteRenderer.sprite = skinController.GetSprite(); };
+        EntityController.OnChangeTeam += (newTeam, overrideOriginal) => { SpriteRenderer.sprite = skinController.GetSprite(); };
     }
 
     private void Start()
