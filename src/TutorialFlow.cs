@@ -47,11 +47,11 @@ public class TutorialFlow : MonoBehaviour
 
     public static HashSet<GameObject> CursorWhitelist;
 
-    public static bool IsCursorAllowed(GameObject obj)
+    public static bool IsCursorAllowed(GameObject cursorOwner)
     {
         // A null whitelist means no restriction, and every object may take the cursor. An empty
         // set blocks every object.
-        return CursorWhitelist == null || CursorWhitelist.Contains(obj);
+        return CursorWhitelist == null || CursorWhitelist.Contains(cursorOwner);
     }
 
     // Flags to control events
@@ -133,11 +133,11 @@ public class TutorialFlow : MonoBehaviour
         // The manager is looked up before the null check, but the instance is still reparented
         // under TutorialPoint and scaled to 1. A scale of 1 undoes any scaling taken on by the
         // prefab while reparenting.
-        var go = Instantiate(tutorialPrefab);
+        var tutorialObject = Instantiate(tutorialPrefab);
         tutorialType = _tutorialType;
-        ActiveInstance = go.GetComponentInChildren<TutorialManager>();
-        go.transform.SetParent(TutorialPoint.Instance.gameObject.transform);
-        go.transform.localScale = new Vector3(1,1,1);
+        ActiveInstance = tutorialObject.GetComponentInChildren<TutorialManager>();
+        tutorialObject.transform.SetParent(TutorialPoint.Instance.gameObject.transform);
+        tutorialObject.transform.localScale = new Vector3(1,1,1);
         if (ActiveInstance == null)
         {
             Debug.LogError("TutorialFlow: O prefab não contém um TutorialManager!");
@@ -187,16 +187,16 @@ public class TutorialFlow : MonoBehaviour
                 // The handler removes itself after the first click, so later presses of the shop
                 // button do not start the hero-buying step again. The local has to be declared
                 // before the lambda is assigned so the lambda can refer to itself.
-                UnityAction func = null;
-                func = () =>
+                UnityAction shopButtonPressed = null;
+                shopButtonPressed = () =>
                 {
                     // BUY_HERO starts from a coroutine on this persistent object, not directly
                     // inside the click, to give the shop panel time to appear.
                     StartCoroutine(StartBuyHeroDelay());
-                    shopButton.onClick.RemoveListener(func);
+                    shopButton.onClick.RemoveListener(shopButtonPressed);
                 };
                 
-                shopButton.onClick.AddListener(func);
+                shopButton.onClick.AddListener(shopButtonPressed);
                 break;
             
             case TutorialType.BUY_HERO:
@@ -206,15 +206,15 @@ public class TutorialFlow : MonoBehaviour
                 });
                 // Every seller cell is highlighted, but only empty party slots are, so the player
                 // is pointed at where a bought hero can go.
-                foreach (var hr in ShopSellerHeroes.Instance.cells)
+                foreach (var sellerHero in ShopSellerHeroes.Instance.cells)
                 {
-                    ActiveInstance.AddToTutorial(hr.transform as RectTransform, false);
+                    ActiveInstance.AddToTutorial(sellerHero.transform as RectTransform, false);
                 }
-                foreach (var ps in ShopPartyCellOwner.Instance.HeroSlots)
+                foreach (var partySlot in ShopPartyCellOwner.Instance.HeroSlots)
                 {
-                    if (!ps.HeroDataL)
+                    if (!partySlot.HeroDataL)
                     {
-                        ActiveInstance.AddToTutorial(ps.transform as RectTransform);
+                        ActiveInstance.AddToTutorial(partySlot.transform as RectTransform);
                     }
                 }
                 
@@ -459,13 +459,13 @@ public class TutorialFlow : MonoBehaviour
                 BackButtonManager.Locked = true;
                 // The token button listener removes itself after the first press, so a later press
                 // does not end some other step.
-                UnityAction func2 = null;
-                func2 = () =>
+                UnityAction tokenButtonPressed = null;
+                tokenButtonPressed = () =>
                 {
                     ForceEnd();
-                    BagAutoSwitch.Instance.TokenButton.onClick.RemoveListener(func2);
+                    BagAutoSwitch.Instance.TokenButton.onClick.RemoveListener(tokenButtonPressed);
                 };
-                BagAutoSwitch.Instance.TokenButton.onClick.AddListener(func2);
+                BagAutoSwitch.Instance.TokenButton.onClick.AddListener(tokenButtonPressed);
                 LockHeroes(true);
                 LockShopHeroes(true);
                 LockShopItens(true);
@@ -603,9 +603,9 @@ public class TutorialFlow : MonoBehaviour
             
             case TutorialType.FOURTH_SHOP_2:
                 BackButtonManager.Locked = true;
-                var rerollButton2 = RerollTooltipSelector.Instance.Button;
-                rerollButton2.gameObject.SetActive(true);
-                ActiveInstance.AddToTutorial(rerollButton2.transform as RectTransform, true);
+                var rerollButton = RerollTooltipSelector.Instance.Button;
+                rerollButton.gameObject.SetActive(true);
+                ActiveInstance.AddToTutorial(rerollButton.transform as RectTransform, true);
                 ActiveInstance.tutorialLines.AddRange(new List<string>
                 {
                     "Tutorial_FourthShop_2",
@@ -619,19 +619,19 @@ public class TutorialFlow : MonoBehaviour
                 // Lifts the reroll block so the highlighted reroll button works. Pressing it ends
                 // the step and releases every lock set here.
                 ShopSellerController.Instance.BlockReroll(false);
-                UnityAction func4 = null;
-                func4 = () =>
+                UnityAction rerollPressed = null;
+                rerollPressed = () =>
                 {
                     CursorWhitelist = null;
                     ForceEnd();
-                    rerollButton2.onClick.RemoveListener(func4);
+                    rerollButton.onClick.RemoveListener(rerollPressed);
                     LoadSceneOnTrigger.BlockSceneChange = false;
                     ShopSellerController.Instance.CloseUI.interactable = true;
                     LockHeroes(false);
                     LockShopItens(false);
                     LockShopHeroes(false);
                 };
-                rerollButton2.onClick.AddListener(func4);
+                rerollButton.onClick.AddListener(rerollPressed);
                 ActiveInstance.autoFinish = false;
                 ActiveInstance.canUseInputsAfterText = true;
                 ActiveInstance.OnFinish = () =>
@@ -692,9 +692,9 @@ public class TutorialFlow : MonoBehaviour
     /// Only a synergy change with a second argument of exactly 2 moves on to OPEN_SYNERGY. Other
     /// values leave the OPEN_TOOLTIP step waiting.
     /// </summary>
-    private void OnSynergyChanged(SynergyData data, int arg2)
+    private void OnSynergyChanged(SynergyData data, int amount)
     {
-        if (arg2 != 2)
+        if (amount != 2)
         {
             return;
         }
