@@ -29,15 +29,15 @@ public class SunConverter : MonoBehaviour
 
     private void UpdateAttributes()
     {
-        AttributeValue attribute1 = new AttributeValue(this.attributeController.GetAttribute("cdr"));
-        AttributeValue attribute2 = new AttributeValue(this.attributeController.GetAttribute("ap"));
+        AttributeValue sunAdFromCdr = new AttributeValue(this.attributeController.GetAttribute("cdr"));
+        AttributeValue ap = new AttributeValue(this.attributeController.GetAttribute("ap"));
         // cdr's multiplier becomes a flat value at a tenth of its size, so Mult 0.3 gives Flat
         // 0.03, then scaled by adScale percent.
-        attribute1.Flat = attribute1.Mult / 10f;
-        attribute1.Mult = 0.0f;
+        sunAdFromCdr.Flat = sunAdFromCdr.Mult / 10f;
+        sunAdFromCdr.Mult = 0.0f;
         // moonCDR gets a multiplier of ten times the total ap, so ap 0.05 gives Mult 0.5.
-        AttributeValue attributeValue = new AttributeValue(0.0f, attribute2.Value * 10f);
-        this.attributeController.SetAttribute("sunAD", attribute1 * this.adScale / 100f);
-        this.attributeController.SetAttribute("moonCDR", attributeValue);
+        AttributeValue moonCdr = new AttributeValue(0.0f, ap.Value * 10f);
+        this.attributeController.SetAttribute("sunAD", sunAdFromCdr * this.adScale / 100f);
+        this.attributeController.SetAttribute("moonCDR", moonCdr);
     }
 }
