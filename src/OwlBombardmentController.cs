@@ -120,7 +120,7 @@ public class OwlBombardmentController : MonoBehaviour
     {
       // Cleared by the tween's completion callback; the loop below waits on it so passes never
       // overlap.
-      var flagComplete = true;
+      var passInProgress = true;
       owlShadow.SetActive(true);
       owlShadow.transform.right = tragectory.endPoint - tragectory.startPoint;
       owlShadow.transform.DOMove(tragectory.endPoint, betweenDelay).From(tragectory.startPoint).OnComplete
@@ -128,12 +128,12 @@ public class OwlBombardmentController : MonoBehaviour
         delegate
         {
           owlShadow.SetActive(false);
-          flagComplete = false;
+          passInProgress = false;
         });
 
       SoundManager.Play(swooshSFX, AudioVolumes.EffectVolume);
       StartCoroutine(CalculateBombardmentPoints(tragectory, betweenDelay));
-      while (flagComplete)
+      while (passInProgress)
       {
         yield return null;
       }
