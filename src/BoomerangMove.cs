@@ -27,15 +27,15 @@ public class BoomerangMove : ProjectileMove
 
     public override void Move(Vector3 target, IProjectileEntity projectile)
     {
-        var trans = projectile.transform;
-        var panto = target - trans.position;
+        var projectileTransform = projectile.transform;
+        var toTarget = target - projectileTransform.position;
         
         // Saved once at launch, so the basic return direction is always the reverse of the throw.
-        reverseDir = trans.position - target;
+        reverseDir = projectileTransform.position - target;
 
-        trans.right = panto;
+        projectileTransform.right = toTarget;
 
-        projectile.RigidBody.linearVelocity = panto.normalized * speed;
+        projectile.RigidBody.linearVelocity = toTarget.normalized * speed;
         this.rb = projectile.RigidBody;
         this.projectileMonoRef = projectile as MonoBehaviour;
 
@@ -68,31 +68,31 @@ public class BoomerangMove : ProjectileMove
 
     private void ReverseAct()
     {
-        var final = reverseDir;
+        var returnDir = reverseDir;
 
         if (boomerangOwner)
         {
-            var botPosition = rb.transform.position;
+            var boomerangPosition = rb.transform.position;
             var ownerPosition = boomerangOwner.transform.position;
 
-            var secondaryPosition = new Ray2D((Vector2)botPosition, ((Vector2)reverseDir).normalized).GetPoint(1f);
+            var secondaryPosition = new Ray2D((Vector2)boomerangPosition, ((Vector2)reverseDir).normalized).GetPoint(1f);
 
-            var angle1 = Mathf.Atan2(ownerPosition.y - botPosition.y, ownerPosition.x - botPosition.x) * Mathf.Rad2Deg;
+            var ownerAngle = Mathf.Atan2(ownerPosition.y - boomerangPosition.y, ownerPosition.x - boomerangPosition.x) * Mathf.Rad2Deg;
             // Both angles are brought into the (-180, 180] range so they can be compared.
-            angle1 = (angle1 + 360) % 360;
+            ownerAngle = (ownerAngle + 360) % 360;
 
-            if (angle1 > 180)
-                angle1 -= 360;
+            if (ownerAngle > 180)
+                ownerAngle -= 360;
 
-            var angle2 = Mathf.Atan2(secondaryPosition.y - botPosition.y, secondaryPosition.x - botPosition.x) * Mathf.Rad2Deg;
-            angle2 = (angle2 + 360) % 360;
+            var returnAngle = Mathf.Atan2(secondaryPosition.y - boomerangPosition.y, secondaryPosition.x - boomerangPosition.x) * Mathf.Rad2Deg;
+            returnAngle = (returnAngle + 360) % 360;
 
-            if (angle2 > 180)
-                angle2 -= 360;
+            if (returnAngle > 180)
+                returnAngle -= 360;
             
             // For example, owner at 170 and return at -170 gives -340. After wrapping this becomes
             // 20, then ×1.5 = 30, which is exactly at the clamp limit.
-            var difference = angle1 - angle2;
+            var difference = ownerAngle - returnAngle;
 
             if (difference > 180f) // to get the shortest path
                 difference -= 360f;
@@ -102,12 +102,12 @@ public class BoomerangMove : ProjectileMove
             difference *= 1.5f;
             difference = Mathf.Clamp(difference, -30f, 30f);
 
-            final = Quaternion.AngleAxis(difference, Vector3.forward) * reverseDir;
+            returnDir = Quaternion.AngleAxis(difference, Vector3.forward) * reverseDir;
         }
 
-        rb.transform.right = final;
+        rb.transform.right = returnDir;
         // The return speed is speed × speedReturnFactor. With 6 and 0.5 that is 3.
-        rb.linearVelocity = final.normalized * speed * speedReturnFactor;
+        rb.linearVelocity = returnDir.normalized * speed * speedReturnFactor;
 
         OnReverse?.Invoke();
     }
@@ -126,13 +126,13 @@ public class BoomerangMove : ProjectileMove
         ReverseAct();
     }
 
-    private float ModularClamp(float val, float min, float max)
+    private float ModularClamp(float angle, float min, float max)
     {
-        while (val > 360)
-            val -= 360;
-        while (val < -360)
-            val += 360;
+        while (angle > 360)
+            angle -= 360;
+        while (angle < -360)
+            angle += 360;
 
-        return Mathf.Clamp(val, min, max);
+        return Mathf.Clamp(angle, min, max);
     }
 }
