@@ -35,17 +35,17 @@ public class DuelVariantStrategistCapture : StrategistCapture, ICapturePoint
             yield return new WaitForSeconds(0.1f);
             // Team -1 is passed so units of both teams are collected and split by OriginalTeam
             // below.
-            TargetSelectionHelper.GetAllUnitsInRadius(transform.position, captureRadius, out List<EntityController> enemies, -1, false, false);
+            TargetSelectionHelper.GetAllUnitsInRadius(transform.position, captureRadius, out List<EntityController> unitsInRange, -1, false, false);
 
             float team1 = 0;
             float team2 = 0;
-            enemies.ForEach(x =>
+            unitsInRange.ForEach(x =>
             {
                 // Weights: pets count as half a unit, "nana" units as a quarter, everything else
                 // as one.
-                float add = x.IsOfTag("pet") ? 0.5f : x.IsOfTag("nana") ? 0.25f : 1f;
-                if (x.OriginalTeam == 1) team1 += add;
-                else if (x.OriginalTeam == 2) team2 += add;
+                float weight = x.IsOfTag("pet") ? 0.5f : x.IsOfTag("nana") ? 0.25f : 1f;
+                if (x.OriginalTeam == 1) team1 += weight;
+                else if (x.OriginalTeam == 2) team2 += weight;
             });
 
             currentState.ControlUpdate(this, team1, team2);
