@@ -39,7 +39,7 @@ public class DruidBossSpecial : MonoBehaviour
 	private GraphicsContainer graphicsContainer;
     private EntityController entityController;
 
-	private bool flag = false;
+	private bool hasTransformed = false;
 
     #endregion
 
@@ -67,9 +67,9 @@ public class DruidBossSpecial : MonoBehaviour
 	private DamagePayload TriggerTransformation(DamagePayload payload)
     {
         // Runs only once, and only when this hit would bring health to half of max or lower.
-        if (this.flag || this.bossHealth.GetCurrent() - payload.Value > this.bossHealth.GetMax() / 2) return payload;
+        if (this.hasTransformed || this.bossHealth.GetCurrent() - payload.Value > this.bossHealth.GetMax() / 2) return payload;
         
-		this.flag = true;
+		this.hasTransformed = true;
 
         this.entityController.Tags.Add("phase2");
 
