@@ -20,13 +20,13 @@ public class ShopSellerCost : MonoBehaviour
 
 	private void Awake()
 	{
-		if ((bool)cell)
+		if (cell)
 		{
 			cell.OnCellChanged += ChangeText;
 		}
 	}
 
-	public void ChangeText(ShopBaseCell a)
+	public void ChangeText(ShopBaseCell changedCell)
 	{
 		if (cell != null)
 		{
@@ -47,7 +47,7 @@ public class ShopSellerCost : MonoBehaviour
 		SetSold();
 	}
 
-	public void HardSetTagBasedOnActualValue(int a = -1)
+	public void HardSetTagBasedOnActualValue(int gold = -1)
 	{
 		if (!sold)
 		{
@@ -76,15 +76,15 @@ public class ShopSellerCost : MonoBehaviour
 	private void Refresh()
 	{
 		// With no ShopData the gold counts as int.MaxValue, so the label shows uncolored.
-		int num = (ShopData.Instance ? ShopData.Instance.Gold : int.MaxValue);
+		int gold = (ShopData.Instance ? ShopData.Instance.Gold : int.MaxValue);
 		// Red means even with gold_difference counted the player is short; orange means short only
 		// by the difference. Example: cost 5, diff 2, gold 2 is red, gold 3 or 4 is orange, gold 5
 		// is plain.
-		if (num < cost - gold_difference)
+		if (gold < cost - gold_difference)
 		{
 			costText.text = $"<color=red>{cost}¢</color>";
 		}
-		else if (num < cost)
+		else if (gold < cost)
 		{
 			costText.text = $"<color=orange>{cost}¢</color>";
 		}
