@@ -44,8 +44,8 @@ public class SellPoint : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPoi
             return;
         }
 
-        IHeroHolder item = eventData.pointerDrag.GetComponent<IHeroHolder>();
-        if (item == null)
+        IHeroHolder holder = eventData.pointerDrag.GetComponent<IHeroHolder>();
+        if (holder == null)
         {
             TooltipManager.Instance.SetUp(new ColoredText("X", Color.red), "Can't sell that");
             AudioMenuOpener.Play(Data.SoundType.Error);
@@ -54,8 +54,8 @@ public class SellPoint : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPoi
 
         // A HeroDisplay comes from the shop, so it costs gold instead of giving any; other holders
         // refund 1 gold.
-        bool fromShop = item is HeroDisplay;
-        Heroes.Hero hero = item.GetHero();
+        bool fromShop = holder is HeroDisplay;
+        Heroes.Hero hero = holder.GetHero();
 
         string line1 = fromShop ? $"Costs {new ColoredText("2 gold", Color.yellow)}" : $"Get rid of the hero!"; //Title (center content)
         string line2 = "You will get:"; //Body left
