@@ -52,25 +52,25 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 			AudioMenuOpener.Play(SoundType.ERROR_03);
 			return;
 		}
-		HeroDataRework val = (HeroDataRework)myCell.ShopData;
+		HeroDataRework hero = (HeroDataRework)myCell.ShopData;
 		// Heroes cost 3 gold. Dropping on the sell point credits 1, so 2 is deducted.
-		int num = 3;
-		int num2 = 0;
+		int heroCost = 3;
+		int sellPointCredit = 0;
 		if (targetCell == sellPointRef)
 		{
-			num2 = 1;
+			sellPointCredit = 1;
 		}
-		if (ShopData.Instance.Gold < num - num2)
+		if (ShopData.Instance.Gold < heroCost - sellPointCredit)
 		{
 			AudioMenuOpener.Play(SoundType.ERROR_03);
 			return;
 		}
 		AudioMenuOpener.Play(SoundType.BUY_1);
-		ShopData.Instance.ChangeGold(-(num - num2), true);
-		targetCell.SetData(val);
+		ShopData.Instance.ChangeGold(-(heroCost - sellPointCredit), true);
+		targetCell.SetData(hero);
 		myCell.SetData(null);
 		// The bought hero leaves heroesRef so a locked or saved shop does not offer it again.
-		heroesRef.Remove(val);
+		heroesRef.Remove(hero);
 		// Synergies only change when the hero joins the party, not when it goes to the sell point.
 		if (targetCell != sellPointRef)
 		{
@@ -97,14 +97,14 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 			StartingShopMethod();
 			return;
 		}
-		int num = 0;
+		int cellIndex = 0;
 		// A saved, locked or non-refreshable shop refills cells from the kept heroes in order;
 		// leftover cells become new heroes or sold.
 		if (ShopData.Instance.ShopSave || ShopData.Instance.Locked || !ShopData.Instance.CanRefreshShop)
 		{
-			for (; num < heroesRef.Count && num < cells.Count; num++)
+			for (; cellIndex < heroesRef.Count && cellIndex < cells.Count; cellIndex++)
 			{
-				cells[num].SetHero(heroesRef[num]);
+				cells[cellIndex].SetHero(heroesRef[cellIndex]);
 			}
 		}
 		else
@@ -117,24 +117,24 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 			});
 			heroesRef.Clear();
 		}
-		for (; num < cells.Count; num++)
+		for (; cellIndex < cells.Count; cellIndex++)
 		{
 			// Without a save and a refreshable shop, the remaining cells are rolled; otherwise
 			// they show sold.
 			if (!ShopData.Instance.ShopSave && ShopData.Instance.CanRefreshShop)
 			{
-				HeroDataRework val = UnityEngine.Object.Instantiate(HeroDataManager.GetRandomPoolHero(), ShopData.Instance.transform);
-				val.SetMaxLoopLevel();
-				heroesRef.Add(val);
-				cells[num].SetHero(val);
+				HeroDataRework hero = UnityEngine.Object.Instantiate(HeroDataManager.GetRandomPoolHero(), ShopData.Instance.transform);
+				hero.SetMaxLoopLevel();
+				heroesRef.Add(hero);
+				cells[cellIndex].SetHero(hero);
 			}
 			else
 			{
-				cells[num].SetSold();
+				cells[cellIndex].SetSold();
 			}
 		}
 		OrderHeroPool();
-		if ((bool)shopSellerHeroesOrder)
+		if (shopSellerHeroesOrder)
 		{
 			shopSellerHeroesOrder.SetupNavigationV2(cells, grid.constraintCount);
 		}
@@ -169,7 +169,7 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 
 	private void TutorialStartingShop()
 	{
-		if ((bool)grid)
+		if (grid)
 		{
 			grid.constraintCount = 1;
 		}
@@ -190,41 +190,41 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 
 	private void TutorialSecondShop()
 	{
-		List<string> list = (from x in PartyData.Instance.GetAllHeroes()
+		List<string> partyHeroIDs = (from x in PartyData.Instance.GetAllHeroes()
 			where x != null
 			select x.ID).ToList();
-		List<string> list2 = new List<string>();
+		List<string> heroIDs = new List<string>();
 		// The second tutorial shop offers two of a partner hero around a copy of the starter the
 		// player picked.
-		if (list.Contains("berserker"))
+		if (partyHeroIDs.Contains("berserker"))
 		{
-			list2 = new List<string> { "knight", "berserker", "knight" };
+			heroIDs = new List<string> { "knight", "berserker", "knight" };
 		}
-		else if (list.Contains("hoplite"))
+		else if (partyHeroIDs.Contains("hoplite"))
 		{
-			list2 = new List<string> { "ranger", "hoplite", "ranger" };
+			heroIDs = new List<string> { "ranger", "hoplite", "ranger" };
 		}
 		else
 		{
-			list2 = new List<string> { "imp", "archer", "imp" };
+			heroIDs = new List<string> { "imp", "archer", "imp" };
 		}
-		TutorialInstantiateHeroes(list2);
+		TutorialInstantiateHeroes(heroIDs);
 	}
 
 	private void TutorialThirdShop()
 	{
 		// The third tutorial shop offers a copy of the first party hero that is not the king,
 		// falling back to a random default hero.
-		string text = (from x in PartyData.Instance.GetAllHeroes()
+		string copiedHeroID = (from x in PartyData.Instance.GetAllHeroes()
 			where x != null && x.ID != "king"
 			select x.ID).FirstOrDefault();
-		if (string.IsNullOrEmpty(text))
+		if (string.IsNullOrEmpty(copiedHeroID))
 		{
-			text = HeroDataManager.GetDefaultHeroes().Random().ID;
+			copiedHeroID = HeroDataManager.GetDefaultHeroes().Random().ID;
 		}
 		List<string> heroIDs = new List<string>
 		{
-			text,
+			copiedHeroID,
 			HeroDataManager.GetDefaultHeroes().Random().ID,
 			HeroDataManager.GetDefaultHeroes().Random().ID
 		};
@@ -250,12 +250,12 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 
 	private void TutorialInstantiateHeroes(List<string> heroIDs)
 	{
-		List<HeroDataRework> list = new List<HeroDataRework>();
+		List<HeroDataRework> heroes = new List<HeroDataRework>();
 		foreach (string heroID in heroIDs)
 		{
-			list.Add(HeroDataManager.Instance.GetHeroByID(heroID));
+			heroes.Add(HeroDataManager.Instance.GetHeroByID(heroID));
 		}
-		TutorialInstantiateHeroes(list);
+		TutorialInstantiateHeroes(heroes);
 	}
 
 	private void TutorialInstantiateHeroes(List<HeroDataRework> heroes)
@@ -264,9 +264,9 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 		// left as they were.
 		for (int i = 0; i < heroes.Count; i++)
 		{
-			HeroDataRework val = UnityEngine.Object.Instantiate(heroes[i], ShopData.Instance.transform);
-			heroesRef.Add(val);
-			cells[i].SetHero(val);
+			HeroDataRework hero = UnityEngine.Object.Instantiate(heroes[i], ShopData.Instance.transform);
+			heroesRef.Add(hero);
+			cells[i].SetHero(hero);
 		}
 	}
 
@@ -286,12 +286,12 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 			StartingShopMethod();
 			return;
 		}
-		int num = 0;
+		int cellIndex = 0;
 		if (ShopData.Instance.ShopSave || ShopData.Instance.Locked || !ShopData.Instance.CanRefreshShop)
 		{
-			for (; num < heroesRef.Count && num < cells.Count; num++)
+			for (; cellIndex < heroesRef.Count && cellIndex < cells.Count; cellIndex++)
 			{
-				cells[num].SetHero(heroesRef[num]);
+				cells[cellIndex].SetHero(heroesRef[cellIndex]);
 			}
 		}
 		else
@@ -302,18 +302,18 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 			});
 			heroesRef.Clear();
 		}
-		for (; num < cells.Count; num++)
+		for (; cellIndex < cells.Count; cellIndex++)
 		{
 			if (!ShopData.Instance.ShopSave && ShopData.Instance.CanRefreshShop)
 			{
-				HeroDataRework val = UnityEngine.Object.Instantiate(HeroDataManager.GetRandomPoolHero(), ShopData.Instance.transform);
-				val.SetMaxLoopLevel();
-				heroesRef.Add(val);
-				cells[num].SetHero(val);
+				HeroDataRework hero = UnityEngine.Object.Instantiate(HeroDataManager.GetRandomPoolHero(), ShopData.Instance.transform);
+				hero.SetMaxLoopLevel();
+				heroesRef.Add(hero);
+				cells[cellIndex].SetHero(hero);
 			}
 			else
 			{
-				cells[num].SetSold();
+				cells[cellIndex].SetSold();
 			}
 		}
 		OrderHeroPool();
@@ -335,51 +335,49 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 			ShopData.Instance.ClearData(true);
 			for (int i = 0; i < heroPool.Count; i++)
 			{
-				HeroDataRework val = UnityEngine.Object.Instantiate(heroPool[i], ShopData.Instance.transform);
-				heroesRef.Add(val);
+				HeroDataRework hero = UnityEngine.Object.Instantiate(heroPool[i], ShopData.Instance.transform);
+				heroesRef.Add(hero);
 				ShopHero shopHero = UnityEngine.Object.Instantiate(shopHeroRef, base.transform);
 				shopHero.gameObject.SetActive(value: true);
 				cells.Add(shopHero);
-				cells[i].SetHero(val);
+				cells[i].SetHero(hero);
 			}
 			List<ShopHero> heroes = OrderHeroPool();
-			if (base.gameObject.activeSelf && (bool)shopSellerHeroesOrder)
+			if (base.gameObject.activeSelf && shopSellerHeroesOrder)
 			{
 				ConnectStartingShopNavigation(heroes);
 			}
 			return;
 		}
-		List<int> list = new List<int>();
+		List<int> poolIndexes = new List<int>();
 		int count = heroPool.Count;
-		if ((bool)grid)
+		if (grid)
 		{
 			grid.constraintCount = 1;
 		}
 		// Picks 3 distinct pool indexes; after 100 tries duplicates are allowed so a pool under 3
 		// heroes cannot loop forever. An empty pool still loops.
-		int num = 100;
-		while (list.Count < 3)
+		int triesLeft = 100;
+		while (poolIndexes.Count < 3)
 		{
-			num--;
-			int item = UnityEngine.Random.Range(0, count);
-			if (!list.Contains(item) || num < 0)
+			triesLeft--;
+			int poolIndex = UnityEngine.Random.Range(0, count);
+			if (!poolIndexes.Contains(poolIndex) || triesLeft < 0)
 			{
-				list.Add(item);
+				poolIndexes.Add(poolIndex);
 			}
 		}
-		for (int j = 0; j < list.Count; j++)
+		for (int j = 0; j < poolIndexes.Count; j++)
 		{
-			int index = list[j];
-			HeroDataRework val2 = UnityEngine.Object.Instantiate(heroPool[index], ShopData.Instance.transform);
-			heroesRef.Add(val2);
-			ShopHero shopHero2 = UnityEngine.Object.Instantiate(shopHeroRef, base.transform);
-			shopHero2.gameObject.SetActive(value: true);
-			cells.Add(shopHero2);
+			HeroDataRework hero = UnityEngine.Object.Instantiate(heroPool[poolIndexes[j]], ShopData.Instance.transform);
+			heroesRef.Add(hero);
+			ShopHero shopHero = UnityEngine.Object.Instantiate(shopHeroRef, base.transform);
+			shopHero.gameObject.SetActive(value: true);
+			cells.Add(shopHero);
 			cells[j].GetComponent<Image>().enabled = true;
-			cells[j].SetHero(val2);
+			cells[j].SetHero(hero);
 		}
-		List<ShopHero> heroes2 = OrderHeroPool();
-		ConnectStartingShopNavigation(heroes2);
+		ConnectStartingShopNavigation(OrderHeroPool());
 	}
 
 	private void ConnectStartingShopNavigation(List<ShopHero> heroes)
@@ -405,10 +403,10 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 		// children of ShopData.
 		for (int i = 0; i < cells.Count; i++)
 		{
-			HeroDataRework val = UnityEngine.Object.Instantiate(HeroDataManager.GetRandomPoolHero(), ShopData.Instance.transform);
-			val.SetMaxLoopLevel();
-			heroesRef.Add(val);
-			cells[i].SetHero(val);
+			HeroDataRework hero = UnityEngine.Object.Instantiate(HeroDataManager.GetRandomPoolHero(), ShopData.Instance.transform);
+			hero.SetMaxLoopLevel();
+			heroesRef.Add(hero);
+			cells[i].SetHero(hero);
 		}
 	}
 
@@ -417,14 +415,14 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 		// Same as Reroll but each hero goes up four levels; it has no tutorial branch.
 		for (int i = 0; i < cells.Count; i++)
 		{
-			HeroDataRework val = UnityEngine.Object.Instantiate(HeroDataManager.GetRandomPoolHero(), ShopData.Instance.transform);
-			val.SetMaxLoopLevel();
-			val.AvanceNextLevel();
-			val.AvanceNextLevel();
-			val.AvanceNextLevel();
-			val.AvanceNextLevel();
-			heroesRef.Add(val);
-			cells[i].SetHero(val);
+			HeroDataRework hero = UnityEngine.Object.Instantiate(HeroDataManager.GetRandomPoolHero(), ShopData.Instance.transform);
+			hero.SetMaxLoopLevel();
+			hero.AvanceNextLevel();
+			hero.AvanceNextLevel();
+			hero.AvanceNextLevel();
+			hero.AvanceNextLevel();
+			heroesRef.Add(hero);
+			cells[i].SetHero(hero);
 		}
 	}
 
@@ -437,7 +435,7 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 		}
 		// OrderBy puts false before true, so heroes with the earlier tags go last in the list.
 		// Needs each hero to have at least two synergies.
-		List<ShopHero> list = cells
+		List<ShopHero> orderedHeroes = cells
 			.OrderBy((ShopHero _hero) => _hero.HeroDataL.GetComponent<EntityController>().Tags.Contains("hothands"))
 			.ThenBy((ShopHero _hero) => _hero.HeroDataL.GetComponent<EntityController>().Tags.Contains("strategist"))
 			.ThenBy((ShopHero _hero) => _hero.HeroDataL.GetComponent<EntityController>().Tags.Contains("protagonist"))
@@ -454,12 +452,12 @@ public class ShopSellerHeroes : ShopBaseCellOwner
 			.ThenBy((ShopHero _hero) => _hero.HeroDataL.HeroSynergies[1].Name.ToLower().Replace(" ", "")
 				.StartsWith("rusher"))
 			.ToList();
-		// Each item moves to first sibling, so the last in the list ends up first on screen and
+		// Each hero moves to first sibling, so the last in the list ends up first on screen and
 		// the tagged heroes appear at the top.
-		foreach (ShopHero item in list)
+		foreach (ShopHero shopHero in orderedHeroes)
 		{
-			item.gameObject.transform.SetAsFirstSibling();
+			shopHero.gameObject.transform.SetAsFirstSibling();
 		}
-		return list;
+		return orderedHeroes;
 	}
 }
