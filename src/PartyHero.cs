@@ -139,7 +139,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         this.RefreshCell();
         // Only the hero with ID "king" gets its loop level maxed. This waits one frame first, then
         // redraws the cell.
-        if (!(bool)this.HeroDataL || !(this.HeroDataL.ID == "king"))
+        if (!this.HeroDataL || !(this.HeroDataL.ID == "king"))
             yield break;
 
         yield return null;
@@ -151,35 +151,35 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     {
         // The ObjectToTrigger chain cancels the drag for locked shop items and for shop heroes
         // over an occupied slot. Anything else goes to FilterDragInteraction.
-        if ((bool)(UnityEngine.Object)ShopPartyCellOwner.Instance.ObjectToTrigger && (bool)(UnityEngine.Object)ShopPartyCellOwner.Instance.ObjectToTrigger.GetComponent<PartyItem>() && (UnityEngine.Object)this.HeroDataL == (UnityEngine.Object)null)
+        if (ShopPartyCellOwner.Instance.ObjectToTrigger && ShopPartyCellOwner.Instance.ObjectToTrigger.GetComponent<PartyItem>() && this.HeroDataL == null)
         {
             Debug.Log("SET ITEM TO HERO");
-            if ((UnityEngine.Object)this.HeroDataL == (UnityEngine.Object)null)
+            if (this.HeroDataL == null)
                 return;
             ShopPartyCellOwner.Instance.ObjectToTrigger.gameObject.GetComponent<PartyItem>().Unpick();
             DraggerContainer.Instance.End();
             this.StartCoroutine(this.SelectRoutine(ShopPartyCellOwner.Instance.ObjectToTrigger.gameObject));
         }
-        else if ((bool)(UnityEngine.Object)ShopPartyCellOwner.Instance.ObjectToTrigger && (bool)(UnityEngine.Object)ShopPartyCellOwner.Instance.ObjectToTrigger.GetComponent<ShopItem>() && (UnityEngine.Object)this.HeroDataL == (UnityEngine.Object)null)
+        else if (ShopPartyCellOwner.Instance.ObjectToTrigger && ShopPartyCellOwner.Instance.ObjectToTrigger.GetComponent<ShopItem>() && this.HeroDataL == null)
         {
-            if ((UnityEngine.Object)this.HeroDataL == (UnityEngine.Object)null)
+            if (this.HeroDataL == null)
                 return;
             ShopPartyCellOwner.Instance.ObjectToTrigger.gameObject.GetComponent<ShopItem>().Unpick();
             DraggerContainer.Instance.End();
         }
-        else if ((bool)(UnityEngine.Object)ShopPartyCellOwner.Instance.ObjectToTrigger && (bool)(UnityEngine.Object)ShopPartyCellOwner.Instance.ObjectToTrigger.GetComponent<ShopItem>() && ShopPartyCellOwner.Instance.ObjectToTrigger.GetComponent<ShopItem>().Locked)
+        else if (ShopPartyCellOwner.Instance.ObjectToTrigger && ShopPartyCellOwner.Instance.ObjectToTrigger.GetComponent<ShopItem>() && ShopPartyCellOwner.Instance.ObjectToTrigger.GetComponent<ShopItem>().Locked)
         {
             ShopPartyCellOwner.Instance.ObjectToTrigger.gameObject.GetComponent<ShopItem>().Unpick();
             DraggerContainer.Instance.End();
         }
-        else if ((bool)(UnityEngine.Object)ShopPartyCellOwner.Instance.ObjectToTrigger && (bool)(UnityEngine.Object)ShopPartyCellOwner.Instance.ObjectToTrigger.GetComponent<ShopHero>() && (UnityEngine.Object)this.HeroDataL != (UnityEngine.Object)null)
+        else if (ShopPartyCellOwner.Instance.ObjectToTrigger && ShopPartyCellOwner.Instance.ObjectToTrigger.GetComponent<ShopHero>() && this.HeroDataL != null)
         {
             ShopPartyCellOwner.Instance.ObjectToTrigger.gameObject.GetComponent<ShopHero>().Unpick();
             DraggerContainer.Instance.End();
         }
         else
         {
-            if (!(bool)(UnityEngine.Object)ShopPartyCellOwner.Instance.ObjectToTrigger)
+            if (!ShopPartyCellOwner.Instance.ObjectToTrigger)
                 return;
             this.FilterDragInteraction(ShopPartyCellOwner.Instance.ObjectToTrigger.gameObject);
         }
@@ -187,7 +187,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
 
     public void OnSelect(BaseEventData eventData)
     {
-        if ((bool)(UnityEngine.Object)TutorialManager.Instance && !TutorialManager.canUseInputsWhileTutorial)
+        if (TutorialManager.Instance && !TutorialManager.canUseInputsWhileTutorial)
             return;
         
         AudioMenuOpener.Play(SoundType.toggle_etched);
@@ -196,7 +196,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
 
     private IEnumerator SelectRoutine(GameObject toSelect)
     {
-        yield return (object)new WaitForEndOfFrame();
+        yield return new WaitForEndOfFrame();
         EventSystem.current.SetSelectedGameObject(toSelect);
     }
 
@@ -252,43 +252,43 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     public bool HotkeyCanReceive(GameObject selectedObject)
     {
         ShopTokenDisplay component1 = selectedObject.GetComponent<ShopTokenDisplay>();
-        if ((bool)(UnityEngine.Object)component1)
+        if (component1)
             return this.CanReceiveToken(component1);
         
         PartyItem component2 = selectedObject.GetComponent<PartyItem>();
-        if ((bool)(UnityEngine.Object)component2)
+        if (component2)
         {
-            if ((bool)(UnityEngine.Object)this.HeroDataL)
+            if (this.HeroDataL)
             {
-                if (!(bool)(UnityEngine.Object)component2.heroController)
+                if (!component2.heroController)
                     return true;
                 
-                return (UnityEngine.Object)component2.heroController.HeroDataL != (UnityEngine.Object)this.HeroDataL;
+                return component2.heroController.HeroDataL != this.HeroDataL;
             }
             return false;
         }
         
-        if ((bool)(UnityEngine.Object)selectedObject.GetComponent<ShopItem>())
-            return (bool)(UnityEngine.Object)this.HeroDataL;
+        if (selectedObject.GetComponent<ShopItem>())
+            return (bool)this.HeroDataL;
         
         if (this.Locked)
             return false;
         
         PartyHero component3 = selectedObject.GetComponent<PartyHero>();
-        if ((bool)(UnityEngine.Object)component3)
-            return (UnityEngine.Object)component3 != (UnityEngine.Object)this;
+        if (component3)
+            return component3 != this;
         
         ShopHero component4 = selectedObject.GetComponent<ShopHero>();
-        return !((UnityEngine.Object)component4)
+        return !component4
             ? false
-            : !(bool)(UnityEngine.Object)HeroDataL
+            : !HeroDataL
                 ? true
                 : this.CanConsumeShopHero(component4);
     }
 
     public void SetHero(HeroDataRework heroData)
     {
-        if (!(bool)(UnityEngine.Object)heroData)
+        if (!heroData)
         {
             this.particleBox.SetIfIsOccupied(false);
             this.SetSold();
@@ -297,7 +297,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         {
             // When a hero has any synergy, at least two are read here. A single-synergy hero would
             // throw at index 1.
-            if ((UnityEngine.Object)leftSinergyIcon != (UnityEngine.Object)null && heroData.HeroSynergies.Count > 0)
+            if (leftSinergyIcon != null && heroData.HeroSynergies.Count > 0)
             {
                 this.leftSinergyIcon.color = heroData.HeroSynergies[0].Color;
                 this.rightSinergyIcon.color = heroData.HeroSynergies[1].Color;
@@ -321,21 +321,21 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
                     PartyData.Instance.HeroesRework[3] = this.HeroDataL;
                     break;
             }
-            TooltipAttributeOperator component = ((Component)HeroDataL).GetComponent<TooltipAttributeOperator>();
+            TooltipAttributeOperator component = HeroDataL.GetComponent<TooltipAttributeOperator>();
             component.SetPosition(this);
             // The hero data object is reparented under the party holder only once. EnterParty runs
             // only on that first move, not when the hero is re-set into a slot.
-            if ((UnityEngine.Object)((Component)heroData).transform.parent != (UnityEngine.Object)PartyData.Instance.HeroHolder)
+            if (heroData.transform.parent != PartyData.Instance.HeroHolder)
             {
-                ((Component)heroData).transform.SetParent(PartyData.Instance.HeroHolder);
+                heroData.transform.SetParent(PartyData.Instance.HeroHolder);
                 component.EnterParty(false);
             }
             this.RefreshImage();
             this.heroTier.SetUp(heroData.GetTotalLevel(), heroData.GetTotalMaxLevel(), heroData.TokensForNextLevel, heroData.Tokens);
             this.heroItems.SetUp(this);
             this.CanLevelUpCheck();
-            if ((UnityEngine.Object)this.animationFeedback == (UnityEngine.Object)null)
-                Debug.Log((object)(((UnityEngine.Object)base.gameObject).name + "missing"));
+            if (this.animationFeedback == null)
+                Debug.Log(base.gameObject.name + "missing");
             this.animationFeedback.AnimateBounce(false);
             this.CheckIfCanReceiveItems();
             // The sell shortcut is removed again in SetSold and OnDestroy.
@@ -349,7 +349,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     private void OnDestroy()
     {
         InputManager.PlayerControls.ShopActions.Sell.performed -= this.SellHeroShortcut;
-        if ((UnityEngine.Object)this.HeroDataL != (UnityEngine.Object)null)
+        if (this.HeroDataL != null)
         {
             this.HeroDataL.OnItemChange -= new System.Action<ItemData, ItemData>(this.OnItemChange);
             this.HeroDataL.OnLevelChange -= new Action<int>(this.LevelUpAux);
@@ -363,10 +363,10 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     /// </summary>
     private void SetHeroDataL(HeroDataRework newHero)
     {
-        if ((UnityEngine.Object)this.HeroDataL != (UnityEngine.Object)null)
+        if (this.HeroDataL != null)
             this.HeroDataL.OnItemChange -= new System.Action<ItemData, ItemData>(this.OnItemChange);
         this.HeroDataL = newHero;
-        if ((UnityEngine.Object)this.HeroDataL == (UnityEngine.Object)null)
+        if (this.HeroDataL == null)
             return;
         this.HeroDataL.OnItemChange += new System.Action<ItemData, ItemData>(this.OnItemChange);
     }
@@ -375,7 +375,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     {
         // This uses Unity's null check, because the hero can raise the event after this cell or
         // its item view has been destroyed.
-        if (!(bool)(UnityEngine.Object)this || !(bool)(UnityEngine.Object)this.heroItems)
+        if (!this || !this.heroItems)
             return;
 
         this.heroItems.SetUp(this);
@@ -383,7 +383,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
 
     public void RefreshImage()
     {
-        if ((bool)(UnityEngine.Object)this.HeroDataL)
+        if (this.HeroDataL)
         {
             this.cellImage.SetHero(this.HeroDataL);
         }
@@ -405,13 +405,13 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
             {
                 SynergyData _syn = enumerator.Current;
                 foreach (PartyHero partyHero in UnityEngine.Object.FindObjectsByType<PartyHero>(FindObjectsSortMode.None)) {
-                    if (!((UnityEngine.Object)partyHero.HeroDataL == (UnityEngine.Object)null) && partyHero.HeroDataL.HeroSynergies.Exists((Predicate<SynergyData>)(_syn2 => _syn2.Name == _syn.Name)))
+                    if (!(partyHero.HeroDataL == null) && partyHero.HeroDataL.HeroSynergies.Exists(_syn2 => _syn2.Name == _syn.Name))
                     {
                         // One particle is spawned on every party slot that shares each of this
                         // hero's synergies, this one included. A hero sharing two synergies gets
                         // two.
                         ParticleSystem.MainModule main = UnityEngine.Object.Instantiate<ParticleSystem>(this.synergyParticleEffect, partyHero.transform.position, Quaternion.identity, partyHero.transform).main;
-                        main.startColor = (ParticleSystem.MinMaxGradient)_syn.Color;
+                        main.startColor = _syn.Color;
                     }
                 }
             }
@@ -426,11 +426,11 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         
         // The tooltip operator is told before HeroDataL is dropped, while the reference still
         // exists.
-        if ((bool)(UnityEngine.Object)this.HeroDataL)
-            ((Component)this.HeroDataL).GetComponent<TooltipAttributeOperator>().SetSold(this);
+        if (this.HeroDataL)
+            this.HeroDataL.GetComponent<TooltipAttributeOperator>().SetSold(this);
             
-        this.SetHeroDataL((HeroDataRework)null);
-        if ((UnityEngine.Object)this.leftSinergyIcon != (UnityEngine.Object)null)
+        this.SetHeroDataL(null);
+        if (this.leftSinergyIcon != null)
         {
             this.leftSinergyIcon.color = UnityEngine.Color.white;
             this.rightSinergyIcon.color = UnityEngine.Color.white;
@@ -438,18 +438,18 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         this.cellImage.SetSold();
         this.heroTier.Clear();
         this.heroItems.Clear();
-        if ((UnityEngine.Object)this.CanEvolveIcon != (UnityEngine.Object)null)
-            ((Component)this.CanEvolveIcon).gameObject.SetActive(false);
+        if (this.CanEvolveIcon != null)
+            this.CanEvolveIcon.gameObject.SetActive(false);
         InputManager.PlayerControls.ShopActions.Sell.performed -= this.SellHeroShortcut;
         this.CheckIfCanReceiveItems();
         
-        if ((UnityEngine.Object)ShopSellPoint.Instance != (UnityEngine.Object)null && ((Component)ShopSellPoint.Instance).gameObject.activeSelf)
+        if (ShopSellPoint.Instance != null && ShopSellPoint.Instance.gameObject.activeSelf)
             ShopSellPoint.Instance.MoveDown();
     }
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        if (this.HeroDataL == (UnityEngine.Object)null)
+        if (this.HeroDataL == null)
             return;
 
         if (eventData.button == PointerEventData.InputButton.Right || InputManager.PlayerControls.UI.RightClick.triggered)
@@ -468,7 +468,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
 
     private void LeftClick()
     {
-        if ((UnityEngine.Object)lastClickedHero != (UnityEngine.Object)this)
+        if (lastClickedHero != this)
         {
             lastClickedAmount = 0;
             lastClickedHero = this;
@@ -489,7 +489,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     {
         // The shortcut sells only when a party hero is being carried, this slot holds an unlocked
         // hero, and this slot is the selected UI object.
-        if (TutorialFlow.Instance.tutorialType == TutorialFlow.TutorialType.USE_AUTO_LEVEL || this.Locked || !(bool)(UnityEngine.Object)ShopPartyCellOwner.Instance.ObjectToTrigger || !(bool)(UnityEngine.Object)ShopPartyCellOwner.Instance.ObjectToTrigger.GetComponent<PartyHero>() || (UnityEngine.Object)this.HeroDataL == (UnityEngine.Object)null || (UnityEngine.Object)EventSystem.current.currentSelectedGameObject != (UnityEngine.Object)base.gameObject)
+        if (TutorialFlow.Instance.tutorialType == TutorialFlow.TutorialType.USE_AUTO_LEVEL || this.Locked || !ShopPartyCellOwner.Instance.ObjectToTrigger || !ShopPartyCellOwner.Instance.ObjectToTrigger.GetComponent<PartyHero>() || this.HeroDataL == null || EventSystem.current.currentSelectedGameObject != base.gameObject)
             return;
         ShopPartyCellOwner.Instance.ObjectToTrigger.gameObject.GetComponent<PartyHero>().Unpick();
         DraggerContainer.Instance.End();
@@ -536,10 +536,10 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         if (this.Locked && this.myPositionSlot != 0)
             return;
         this.Unpick();
-        if ((bool)(UnityEngine.Object)ShopSellPoint.Instance)
+        if (ShopSellPoint.Instance)
         {
-            ShopSellPoint.Instance.DragSellContainer = (GameObject)null;
-            if (((Component)ShopSellPoint.Instance).gameObject.activeSelf)
+            ShopSellPoint.Instance.DragSellContainer = null;
+            if (ShopSellPoint.Instance.gameObject.activeSelf)
                 ShopSellPoint.Instance.MoveDown();
         }
         if (InputManager.IsLastDeviceMouse)
@@ -554,7 +554,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
 
     private void BasePick()
     {
-        if (this.Locked || (UnityEngine.Object)this.HeroDataL == (UnityEngine.Object)null)
+        if (this.Locked || this.HeroDataL == null)
             return;
         DraggerContainer.Instance.SetUpContex(this.HeroDataL);
         ShopPartyCellOwner.Instance.SetObjectToWASDTrigger(base.gameObject);
@@ -564,12 +564,12 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     {
         // This reads as: tutorial blocks input, OR the slot is (locked or empty) and is not KING.
         // A KING slot passes even when locked or empty, and only opens its tooltip below.
-        if ((bool)(UnityEngine.Object)TutorialManager.Instance && !TutorialManager.canUseInputsWhileTutorial || (this.Locked || this.HeroDataL == (UnityEngine.Object)null) && this.myPositionSlot != PartyHero.SlotPosition.KING) {
+        if (TutorialManager.Instance && !TutorialManager.canUseInputsWhileTutorial || (this.Locked || this.HeroDataL == null) && this.myPositionSlot != PartyHero.SlotPosition.KING) {
             return;
         }
         // A second FullPick on the already picked hero runs HasPickedHero instead of picking
         // again. Reselect resets `selected` a few frames later.
-        if ((UnityEngine.Object)PartyHero.currentPicked == (UnityEngine.Object)this && this.selected)
+        if (PartyHero.currentPicked == this && this.selected)
         {
             this.HasPickedHero();
         }
@@ -584,7 +584,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
                 this.selected = true;
                 HotkeyManager.ShowHotkeyObjects(base.gameObject);
                 this.BasePick();
-                if ((UnityEngine.Object)this.particleTrigger != (UnityEngine.Object)null)
+                if (this.particleTrigger != null)
                     this.particleTrigger.TriggerApply();
                 DraggerContainer.Instance.SetUpContex(this.HeroDataL);
                 Action onFullPick = this.OnFullPick;
@@ -604,7 +604,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
 
     public bool HasPickedHero()
     {
-        if ((UnityEngine.Object)PartyHero.currentPicked == (UnityEngine.Object)null)
+        if (PartyHero.currentPicked == null)
             return false;
         PartyHero currentPicked = PartyHero.currentPicked;
         PartyHero.currentPicked.Unpick();
@@ -619,30 +619,30 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     {
         // Three frames pass before the state is re-added, and one more before `selected` clears.
         // During that window a repeat FullPick on this hero still counts as a second click.
-        yield return (object)new WaitForEndOfFrame();
-        yield return (object)new WaitForEndOfFrame();
-        yield return (object)new WaitForEndOfFrame();
+        yield return new WaitForEndOfFrame();
+        yield return new WaitForEndOfFrame();
+        yield return new WaitForEndOfFrame();
         InputManager.AddState(selc);
-        yield return (object)new WaitForEndOfFrame();
+        yield return new WaitForEndOfFrame();
         this.selected = false;
     }
 
     public void Unpick()
     {
-        if ((bool)(UnityEngine.Object)ShopSellPoint.Instance && ((Component)ShopSellPoint.Instance).gameObject.activeSelf)
+        if (ShopSellPoint.Instance && ShopSellPoint.Instance.gameObject.activeSelf)
             ShopSellPoint.Instance.MoveDown();
 
         HotkeyManager.HideHotkeyObjects();
-        ShopPartyCellOwner.Instance.SetObjectToWASDTrigger((GameObject)null);
+        ShopPartyCellOwner.Instance.SetObjectToWASDTrigger(null);
         DraggerContainer.Instance.End();
 
-        if ((bool)(UnityEngine.Object)this.particleTrigger)
+        if (this.particleTrigger)
             this.particleTrigger.TriggerRemove();
 
-        if ((bool)(UnityEngine.Object)this.HeroDataL)
+        if (this.HeroDataL)
             this.cellImage.DeFade();
 
-        PartyHero.currentPicked = (PartyHero)null;
+        PartyHero.currentPicked = null;
     }
 
     public void OnDrop(PointerEventData eventData)
@@ -655,11 +655,11 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     private bool TokenDragged(GameObject draggedPointer)
     {
         ShopTokenDisplay component = draggedPointer.GetComponent<ShopTokenDisplay>();
-        if (!(bool)(UnityEngine.Object)component || !(bool)(UnityEngine.Object)this.HeroDataL)
+        if (!component || !this.HeroDataL)
             return false;
         this.animationFeedback.AnimateBounce(false);
         this.ReceiveToken(component);
-        if ((UnityEngine.Object)this.HeroDataL == (UnityEngine.Object)SideToolTipManager.Instance.currentHero)
+        if (this.HeroDataL == SideToolTipManager.Instance.currentHero)
             SideToolTipManager.Instance.PartyHeroShowTooltip(this.HeroDataL);
         return true;
     }
@@ -667,9 +667,9 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     private bool ItemDragged(GameObject draggedPointer)
     {
         PartyItem component = draggedPointer.GetComponent<PartyItem>();
-        if (!(bool)(UnityEngine.Object)component || !(bool)(UnityEngine.Object)this.HeroDataL)
+        if (!component || !this.HeroDataL)
             return false;
-        component.OnPointerUp((PointerEventData)null);
+        component.OnPointerUp(null);
         this.ReceiveItem(component);
         return true;
     }
@@ -677,11 +677,11 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     private bool ShopItemDragged(GameObject draggedPointer)
     {
         ShopItem component = draggedPointer.GetComponent<ShopItem>();
-        if ((bool)(UnityEngine.Object)component && component.Locked)
+        if (component && component.Locked)
             return false;
-        if (!(bool)(UnityEngine.Object)component || !(bool)(UnityEngine.Object)this.HeroDataL)
+        if (!component || !this.HeroDataL)
             return false;
-        component.OnPointerUp((PointerEventData)null);
+        component.OnPointerUp(null);
         this.ReceiveBoughtItem(component);
         return true;
     }
@@ -689,9 +689,9 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     private bool BuyHeroDragged(GameObject draggedPointer)
     {
         ShopHero component = draggedPointer.GetComponent<ShopHero>();
-        if (!(bool)(UnityEngine.Object)component)
+        if (!component)
             return false;
-        component.OnPointerUp((PointerEventData)null);
+        component.OnPointerUp(null);
         this.BuyHero(component);
         return true;
     }
@@ -699,9 +699,9 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     private bool PartyHeroDragged(GameObject draggedPointer)
     {
         PartyHero component = draggedPointer.GetComponent<PartyHero>();
-        if (!(bool)(UnityEngine.Object)component)
+        if (!component)
             return false;
-        ((Component)this.heroItems.GetBagParent()).gameObject.SetActive(false);
+        this.heroItems.GetBagParent().gameObject.SetActive(false);
         this.SwapHero(component);
         SideToolTipManager.Instance.CloseSideTooltip();
         return true;
@@ -710,7 +710,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     public void FilterDragInteraction(GameObject pointerDrag, bool rightClick = false)
     {
         // The keyboard carry target is cleared before any outcome, including refusals.
-        ShopPartyCellOwner.Instance.SetObjectToWASDTrigger((GameObject)null);
+        ShopPartyCellOwner.Instance.SetObjectToWASDTrigger(null);
 
         if (TokenDragged(pointerDrag))
             return;
@@ -754,11 +754,11 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     public void OnBeginDrag(PointerEventData eventData)
     {
         lastClickedAmount = 0;
-        if ((UnityEngine.Object)this.HeroDataL == (UnityEngine.Object)null || this.Locked)
+        if (this.HeroDataL == null || this.Locked)
         {
             // Clearing pointerDrag cancels the drag for an empty or locked slot, so OnDrop never
             // sees it.
-            eventData.pointerDrag = (GameObject)null;
+            eventData.pointerDrag = null;
         }
         else
         {
@@ -777,7 +777,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        if ((UnityEngine.Object)this.HeroDataL == (UnityEngine.Object)null)
+        if (this.HeroDataL == null)
         {
             if (!ClassicTooltips.Enabled)
                 return;
@@ -799,7 +799,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
             if (eventData.dragging)
             {
                 TutorialMaw objectOfType = UnityEngine.Object.FindAnyObjectByType<TutorialMaw>();
-                if ((bool)(UnityEngine.Object)objectOfType)
+                if (objectOfType)
                     objectOfType.Hide();
                 this.DraggerContext(eventData);
             }
@@ -818,15 +818,15 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     {
         // One pending timer at a time: an item drag that is already being timed is not timed
         // again.
-        if (eventData == null || (UnityEngine.Object)eventData.pointerDrag == (UnityEngine.Object)null || this.canOpenTooltipOnHovering)
+        if (eventData == null || eventData.pointerDrag == null || this.canOpenTooltipOnHovering)
             return;
         ShopItem incomingShopItem = null;
         PartyItem incomingPartyItem = null;
-        if ((bool)(UnityEngine.Object)eventData.pointerDrag.GetComponent<ShopItem>())
+        if (eventData.pointerDrag.GetComponent<ShopItem>())
             incomingShopItem = eventData.pointerDrag.GetComponent<ShopItem>();
-        if ((bool)(UnityEngine.Object)eventData.pointerDrag.GetComponent<PartyItem>())
+        if (eventData.pointerDrag.GetComponent<PartyItem>())
             incomingPartyItem = eventData.pointerDrag.GetComponent<PartyItem>();
-        this.canOpenTooltipOnHovering = (bool)(UnityEngine.Object)incomingShopItem || (bool)(UnityEngine.Object)incomingPartyItem;
+        this.canOpenTooltipOnHovering = incomingShopItem || incomingPartyItem;
         if (!this.canOpenTooltipOnHovering)
             return;
         this.StartCoroutine(this.CooldownToOpenTooltipOnHovering());
@@ -836,7 +836,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     {
         // The tooltip opens only if the pointer stayed 0.5 s. OnPointerExit clears the flag and
         // cancels the opening.
-        yield return (object)new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(0.5f);
         
         if (this.canOpenTooltipOnHovering)
             this.ShowTooltip();
@@ -854,7 +854,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
 
     private void ShowItemsOnHover(bool show)
     {
-        if (!(bool)(UnityEngine.Object)this.HeroDataL || (UnityEngine.Object)this.heroItems == (UnityEngine.Object)null || !InputManager.IsLastDeviceMouse)
+        if (!this.HeroDataL || this.heroItems == null || !InputManager.IsLastDeviceMouse)
             return;
         this.heroItems.Fader(show);
     }
@@ -889,7 +889,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
             // The dragged hero's array entry is cleared first. If this slot was empty,
             // partyHero.SetHero(null) goes through SetSold and never writes the array, so without
             // this the same hero would sit in two entries.
-            PartyData.Instance.HeroesRework[index] = (HeroDataRework)null;
+            PartyData.Instance.HeroesRework[index] = null;
             // The old hero is kept before SetHero overwrites HeroDataL, so the other slot can
             // receive it.
             HeroDataRework heroDataL = this.HeroDataL;
@@ -911,9 +911,9 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     {
         // The game-mode string comparison blocks buying outside duels. The drag tooltip checks the
         // same condition.
-        if (!(bool)(UnityEngine.Object)shopHero || !(bool)(UnityEngine.Object)shopHero.HeroDataL || WickedSaveManager.CurrentGameMode == "JKJK" && !DuelProgressManager.IsGameModeDuel)
+        if (!shopHero || !shopHero.HeroDataL || WickedSaveManager.CurrentGameMode == "JKJK" && !DuelProgressManager.IsGameModeDuel)
             return;
-        if ((bool)(UnityEngine.Object)this.HeroDataL && !this.CanConsumeShopHero(shopHero))
+        if (this.HeroDataL && !this.CanConsumeShopHero(shopHero))
         {
             AudioMenuOpener.Play(SoundType.WrongAction);
         }
@@ -922,7 +922,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
             // Buying onto a hero that shares a synergy costs buy price minus sell price. For
             // example, cost 5 and sell value 2 takes 3 gold. An empty slot pays the full cost.
             int num = ShopSellPoint.HeroGoldCost(shopHero.HeroDataL);
-            if ((bool)(UnityEngine.Object)this.HeroDataL && this.HeroesShareSynergy(this.HeroDataL, shopHero.HeroDataL))
+            if (this.HeroDataL && this.HeroesShareSynergy(this.HeroDataL, shopHero.HeroDataL))
                 num = ShopSellPoint.HeroGoldCost(shopHero.HeroDataL) - ShopSellPoint.HeroGoldOnSell(shopHero.HeroDataL);
             
             // Gold is checked before anything changes, so a refused buy leaves the slot and the
@@ -939,7 +939,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
                 // An empty slot or a slot with no shared synergy places the hero. A shared synergy
                 // consumes it into tokens instead. CanConsumeShopHero above already turned away
                 // occupied slots without a shared synergy.
-                if (!(bool)(UnityEngine.Object)this.HeroDataL || !this.HeroesShareSynergy(this.HeroDataL, shopHero.HeroDataL))
+                if (!this.HeroDataL || !this.HeroesShareSynergy(this.HeroDataL, shopHero.HeroDataL))
                     this.PlaceHero(shopHero);
                 else
                     this.LevelHero(shopHero);
@@ -967,7 +967,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
                 // token refresh, and use whatever HeroDataL is then.
                 this.StartCoroutine(WickedExtensions.WaitEndFrame(() =>
                 {
-                    foreach (OnPurchaseEffect component in ((Component)this.HeroDataL).GetComponents<OnPurchaseEffect>())
+                    foreach (OnPurchaseEffect component in this.HeroDataL.GetComponents<OnPurchaseEffect>())
                         component.Purchase(this.HeroDataL, this);
                 }));
             }
@@ -975,7 +975,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     }
 
     private bool HeroesShareSynergy(HeroDataRework _heroA, HeroDataRework _heroB) {
-        if (!(bool)(UnityEngine.Object)_heroA || !(bool)(UnityEngine.Object)_heroB)
+        if (!_heroA || !_heroB)
             return false;
         foreach (SynergyData a in _heroA.HeroSynergies) {
             foreach (SynergyData b in _heroB.HeroSynergies) {
@@ -1079,48 +1079,48 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         SynergyData synergy = token.Data;
         // Tokens match by synergy object reference, not by name. HeroesShareSynergy compares names
         // instead.
-        if (!(bool)(UnityEngine.Object)this.HeroDataL || !(bool)(UnityEngine.Object)this.HeroDataL.HeroSynergies.Find((Predicate<SynergyData>)(a => (UnityEngine.Object)a == (UnityEngine.Object)synergy)))
+        if (!this.HeroDataL || !this.HeroDataL.HeroSynergies.Find(a => a == synergy))
             return false;
         return !this.HeroDataL.IsMaxLevel() || IsCreativeModeAux.IsCreativeMode;
     }
 
     public bool CanReceiveToken(SynergyData synergy)
     {
-        if (!(bool)(UnityEngine.Object)this.HeroDataL || !(bool)(UnityEngine.Object)this.HeroDataL.HeroSynergies.Find((Predicate<SynergyData>)(a => (UnityEngine.Object)a == (UnityEngine.Object)synergy)))
+        if (!this.HeroDataL || !this.HeroDataL.HeroSynergies.Find(a => a == synergy))
             return false;
         return !this.HeroDataL.IsMaxLevel() || IsCreativeModeAux.IsCreativeMode;
     }
 
     public void ReceiveItem(PartyItem partyItem)
     {
-        if (!(bool)(UnityEngine.Object)partyItem || !(bool)(UnityEngine.Object)partyItem.ItemDataL)
+        if (!partyItem || !partyItem.ItemDataL)
             return;
         // Smith items go into an empty item cell, or push an item to the bag. The item-change
         // event is raised by hand because the data changed without SetItemInIndex.
-        if ((bool)(UnityEngine.Object)partyItem && (bool)(UnityEngine.Object)partyItem.ItemDataL && partyItem.SmithSlot)
+        if (partyItem && partyItem.ItemDataL && partyItem.SmithSlot)
         {
             this.ReceiveSmithtItem(partyItem.ItemDataL);
             partyItem.SetSold(false);
             AudioMenuOpener.Play(SoundType.equip_etched);
             Action<ItemData, ItemData> onItemChange = this.HeroDataL.OnItemChange;
             if (onItemChange != null)
-                onItemChange((ItemData)null, (ItemData)null);
+                onItemChange(null, null);
             this.CheckIfCanReceiveItems();
         }
         else
         {
-            if ((bool)(UnityEngine.Object)partyItem && (bool)(UnityEngine.Object)partyItem.ItemDataL && partyItem.ItemDataL.IsConsumable)
+            if (partyItem && partyItem.ItemDataL && partyItem.ItemDataL.IsConsumable)
             {
                 // Consumables are applied to the hero's EntityController and never take a cell.
-                EntityController componentPlugged = WickedExtensions.GetComponentPlugged<EntityController>(((Component)this.HeroDataL).gameObject);
+                EntityController componentPlugged = WickedExtensions.GetComponentPlugged<EntityController>(this.HeroDataL.gameObject);
                 partyItem.ItemDataL.EquipItem(componentPlugged, false);
                 partyItem.SetSold(false);
                 Action<ItemData, ItemData> onItemChange = this.HeroDataL.OnItemChange;
                 if (onItemChange != null)
-                    onItemChange((ItemData)null, (ItemData)null);
+                    onItemChange(null, null);
                 WickedAudio.Instance.Play("consume");
-                if ((UnityEngine.Object)this.consumeFx != (UnityEngine.Object)null)
-                    UnityEngine.Object.Destroy((UnityEngine.Object)UnityEngine.Object.Instantiate<GameObject>(this.consumeFx, this.transform), 2f);
+                if (this.consumeFx != null)
+                    UnityEngine.Object.Destroy(UnityEngine.Object.Instantiate<GameObject>(this.consumeFx, this.transform), 2f);
             }
             else
             {
@@ -1155,24 +1155,24 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
             this.canReceive = false;
             PartyItem cellHandler1 = this.heroItems.GetEmptyItemCell();
             
-            if ((bool)(UnityEngine.Object)cellHandler1)
+            if (cellHandler1)
                 cellHandler1.BuyItem(shopItem);
             
-            if (!(bool)(UnityEngine.Object)cellHandler1)
+            if (!cellHandler1)
             {
                 // With no empty cell and a full bag, nothing is bought and canReceive goes back to
                 // true below.
                 if (BagData.Instance.IsBagFull())
                 {
-                    Debug.Log((object)"SEM ESPAÇOS SUFICIENTES");
+                    Debug.Log("SEM ESPAÇOS SUFICIENTES");
                 }
                 else
                 {
-                    this.StartCoroutine((IEnumerator)this.BuyItemCheckRoutine(shopItem));
+                    this.StartCoroutine(this.BuyItemCheckRoutine(shopItem));
                     return;
                 }
             }
-            EventSystem.current.SetSelectedGameObject(((Component)shopItem).gameObject);
+            EventSystem.current.SetSelectedGameObject(shopItem.gameObject);
             this.CheckIfCanReceiveItems();
             this.canReceive = true;
         }
@@ -1183,21 +1183,21 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         if (!this.canReceive)
             return;
         this.canReceive = false;
-        Debug.Log((object)"SMITH ITEM");
+        Debug.Log("SMITH ITEM");
         PartyItem cellHandler1 = this.heroItems.GetEmptyItemCell();
         
-        if ((bool)(UnityEngine.Object)cellHandler1)
+        if (cellHandler1)
             cellHandler1.SetItem(smithItem);
         
-        if (!(bool)(UnityEngine.Object)cellHandler1)
+        if (!cellHandler1)
         {
             if (BagData.Instance.IsBagFull())
             {
-                Debug.Log((object)"SEM ESPAÇOS SUFICIENTES");
+                Debug.Log("SEM ESPAÇOS SUFICIENTES");
             }
             else
             {
-                this.StartCoroutine((IEnumerator)this.ReceiveSmithCheckRoutine(smithItem));
+                this.StartCoroutine(this.ReceiveSmithCheckRoutine(smithItem));
                 return;
             }
         }
@@ -1212,12 +1212,12 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         // sent to the bag, and the retry waits a frame so the cells refresh.
         num = HeroDataL.Level <= 1 ? 0 : 2;
         HeroDataL.SendLastItemToBag(num);
-        HeroDataL.GetItems()[num] = (ItemData)null;
+        HeroDataL.GetItems()[num] = null;
         CheckIfCanReceiveItems();
         Action<ItemData, ItemData> onItemChange = HeroDataL.OnItemChange;
         if (onItemChange != null)
-            onItemChange((ItemData)null, (ItemData)null);
-        yield return (object)new WaitForEndOfFrame();
+            onItemChange(null, null);
+        yield return new WaitForEndOfFrame();
         this.canReceive = true;
         this.ReceiveSmithtItem(shopItem);
     }
@@ -1226,18 +1226,18 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     {
         // If the shop item became locked or the hero left during the wait, the routine ends.
         // canReceive then stays false.
-        if (shopItem.Locked || !(bool)(UnityEngine.Object)HeroDataL)
+        if (shopItem.Locked || !HeroDataL)
             yield break;
 
         int itemSlot = 0;
         itemSlot = HeroDataL.Level <= 1 ? 0 : 2;
         this.HeroDataL.SendLastItemToBag(itemSlot);
-        this.HeroDataL.GetItems()[itemSlot] = (ItemData)null;
+        this.HeroDataL.GetItems()[itemSlot] = null;
         this.CheckIfCanReceiveItems();
         Action<ItemData, ItemData> onItemChange = this.HeroDataL.OnItemChange;
         if (onItemChange != null)
-            onItemChange((ItemData)null, (ItemData)null);
-        yield return (object)new WaitForEndOfFrame();
+            onItemChange(null, null);
+        yield return new WaitForEndOfFrame();
         this.canReceive = true;
         this.ReceiveBoughtItem(shopItem);
     }
@@ -1245,7 +1245,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     public void CheckIfCanReceiveItems()
     {
         // The item-receive particle follows whether any item cell is empty.
-        this.particleBox.SetIfCanReceiveItems((bool)(UnityEngine.Object)this.heroItems.GetEmptyItemCell());
+        this.particleBox.SetIfCanReceiveItems((bool)this.heroItems.GetEmptyItemCell());
     }
 
     private string GetPositionName(int index) {
@@ -1350,7 +1350,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
 
     public InputAction GetHotkeyAction()
     {
-        return (InputAction)null;
+        return null;
     }
 
     public enum SlotPosition
