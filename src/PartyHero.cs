@@ -251,19 +251,19 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
 
     public bool HotkeyCanReceive(GameObject selectedObject)
     {
-        ShopTokenDisplay component1 = selectedObject.GetComponent<ShopTokenDisplay>();
-        if (component1)
-            return this.CanReceiveToken(component1);
+        ShopTokenDisplay token = selectedObject.GetComponent<ShopTokenDisplay>();
+        if (token)
+            return this.CanReceiveToken(token);
         
-        PartyItem component2 = selectedObject.GetComponent<PartyItem>();
-        if (component2)
+        PartyItem partyItem = selectedObject.GetComponent<PartyItem>();
+        if (partyItem)
         {
             if (this.HeroDataL)
             {
-                if (!component2.heroController)
+                if (!partyItem.heroController)
                     return true;
                 
-                return component2.heroController.HeroDataL != this.HeroDataL;
+                return partyItem.heroController.HeroDataL != this.HeroDataL;
             }
             return false;
         }
@@ -274,16 +274,16 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         if (this.Locked)
             return false;
         
-        PartyHero component3 = selectedObject.GetComponent<PartyHero>();
-        if (component3)
-            return component3 != this;
+        PartyHero partyHero = selectedObject.GetComponent<PartyHero>();
+        if (partyHero)
+            return partyHero != this;
         
-        ShopHero component4 = selectedObject.GetComponent<ShopHero>();
-        return !component4
+        ShopHero shopHero = selectedObject.GetComponent<ShopHero>();
+        return !shopHero
             ? false
             : !HeroDataL
                 ? true
-                : this.CanConsumeShopHero(component4);
+                : this.CanConsumeShopHero(shopHero);
     }
 
     public void SetHero(HeroDataRework heroData)
@@ -321,14 +321,14 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
                     PartyData.Instance.HeroesRework[3] = this.HeroDataL;
                     break;
             }
-            TooltipAttributeOperator component = HeroDataL.GetComponent<TooltipAttributeOperator>();
-            component.SetPosition(this);
+            TooltipAttributeOperator tooltipOperator = HeroDataL.GetComponent<TooltipAttributeOperator>();
+            tooltipOperator.SetPosition(this);
             // The hero data object is reparented under the party holder only once. EnterParty runs
             // only on that first move, not when the hero is re-set into a slot.
             if (heroData.transform.parent != PartyData.Instance.HeroHolder)
             {
                 heroData.transform.SetParent(PartyData.Instance.HeroHolder);
-                component.EnterParty(false);
+                tooltipOperator.EnterParty(false);
             }
             this.RefreshImage();
             this.heroTier.SetUp(heroData.GetTotalLevel(), heroData.GetTotalMaxLevel(), heroData.TokensForNextLevel, heroData.Tokens);
@@ -371,7 +371,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         this.HeroDataL.OnItemChange += new System.Action<ItemData, ItemData>(this.OnItemChange);
     }
 
-    private void OnItemChange(ItemData data1, ItemData data2)
+    private void OnItemChange(ItemData newItem, ItemData oldItem)
     {
         // This uses Unity's null check, because the hero can raise the event after this cell or
         // its item view has been destroyed.
@@ -403,15 +403,15 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         {
             while (enumerator.MoveNext())
             {
-                SynergyData _syn = enumerator.Current;
+                SynergyData synergy = enumerator.Current;
                 foreach (PartyHero partyHero in UnityEngine.Object.FindObjectsByType<PartyHero>(FindObjectsSortMode.None)) {
-                    if (!(partyHero.HeroDataL == null) && partyHero.HeroDataL.HeroSynergies.Exists(_syn2 => _syn2.Name == _syn.Name))
+                    if (!(partyHero.HeroDataL == null) && partyHero.HeroDataL.HeroSynergies.Exists(otherSynergy => otherSynergy.Name == synergy.Name))
                     {
                         // One particle is spawned on every party slot that shares each of this
                         // hero's synergies, this one included. A hero sharing two synergies gets
                         // two.
                         ParticleSystem.MainModule main = UnityEngine.Object.Instantiate<ParticleSystem>(this.synergyParticleEffect, partyHero.transform.position, Quaternion.identity, partyHero.transform).main;
-                        main.startColor = _syn.Color;
+                        main.startColor = synergy.Color;
                     }
                 }
             }
@@ -606,23 +606,23 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     {
         if (PartyHero.currentPicked == null)
             return false;
-        PartyHero currentPicked = PartyHero.currentPicked;
+        PartyHero pickedHero = PartyHero.currentPicked;
         PartyHero.currentPicked.Unpick();
         InputManager.Instance.ClearStates();
         // The coroutine runs on InputManager, not on this component, so it keeps going even if
         // this slot is disabled after the unpick.
-        InputManager.Instance.StartCoroutine(this.Reselect(currentPicked.GetMyState()));
+        InputManager.Instance.StartCoroutine(this.Reselect(pickedHero.GetMyState()));
         return true;
     }
 
-    private IEnumerator Reselect(InputStateBase selc)
+    private IEnumerator Reselect(InputStateBase pickedState)
     {
         // Three frames pass before the state is re-added, and one more before `selected` clears.
         // During that window a repeat FullPick on this hero still counts as a second click.
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
-        InputManager.AddState(selc);
+        InputManager.AddState(pickedState);
         yield return new WaitForEndOfFrame();
         this.selected = false;
     }
@@ -654,11 +654,11 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
 
     private bool TokenDragged(GameObject draggedPointer)
     {
-        ShopTokenDisplay component = draggedPointer.GetComponent<ShopTokenDisplay>();
-        if (!component || !this.HeroDataL)
+        ShopTokenDisplay token = draggedPointer.GetComponent<ShopTokenDisplay>();
+        if (!token || !this.HeroDataL)
             return false;
         this.animationFeedback.AnimateBounce(false);
-        this.ReceiveToken(component);
+        this.ReceiveToken(token);
         if (this.HeroDataL == SideToolTipManager.Instance.currentHero)
             SideToolTipManager.Instance.PartyHeroShowTooltip(this.HeroDataL);
         return true;
@@ -666,43 +666,43 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
 
     private bool ItemDragged(GameObject draggedPointer)
     {
-        PartyItem component = draggedPointer.GetComponent<PartyItem>();
-        if (!component || !this.HeroDataL)
+        PartyItem partyItem = draggedPointer.GetComponent<PartyItem>();
+        if (!partyItem || !this.HeroDataL)
             return false;
-        component.OnPointerUp(null);
-        this.ReceiveItem(component);
+        partyItem.OnPointerUp(null);
+        this.ReceiveItem(partyItem);
         return true;
     }
 
     private bool ShopItemDragged(GameObject draggedPointer)
     {
-        ShopItem component = draggedPointer.GetComponent<ShopItem>();
-        if (component && component.Locked)
+        ShopItem shopItem = draggedPointer.GetComponent<ShopItem>();
+        if (shopItem && shopItem.Locked)
             return false;
-        if (!component || !this.HeroDataL)
+        if (!shopItem || !this.HeroDataL)
             return false;
-        component.OnPointerUp(null);
-        this.ReceiveBoughtItem(component);
+        shopItem.OnPointerUp(null);
+        this.ReceiveBoughtItem(shopItem);
         return true;
     }
 
     private bool BuyHeroDragged(GameObject draggedPointer)
     {
-        ShopHero component = draggedPointer.GetComponent<ShopHero>();
-        if (!component)
+        ShopHero shopHero = draggedPointer.GetComponent<ShopHero>();
+        if (!shopHero)
             return false;
-        component.OnPointerUp(null);
-        this.BuyHero(component);
+        shopHero.OnPointerUp(null);
+        this.BuyHero(shopHero);
         return true;
     }
 
     private bool PartyHeroDragged(GameObject draggedPointer)
     {
-        PartyHero component = draggedPointer.GetComponent<PartyHero>();
-        if (!component)
+        PartyHero partyHero = draggedPointer.GetComponent<PartyHero>();
+        if (!partyHero)
             return false;
         this.heroItems.GetBagParent().gameObject.SetActive(false);
-        this.SwapHero(component);
+        this.SwapHero(partyHero);
         SideToolTipManager.Instance.CloseSideTooltip();
         return true;
     }
@@ -763,11 +763,11 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         else
         {
             this.dragInput = true;
-            ShopSellPoint instance = ShopSellPoint.Instance;
-            if (instance == null)
+            ShopSellPoint sellPoint = ShopSellPoint.Instance;
+            if (sellPoint == null)
                 return;
             // The value passed is the gold the sell point would return for this hero.
-            instance.StartDragHero(base.gameObject, this.HeroDataL, ShopSellPoint.HeroGoldOnSell(this.HeroDataL), true);
+            sellPoint.StartDragHero(base.gameObject, this.HeroDataL, ShopSellPoint.HeroGoldOnSell(this.HeroDataL), true);
         }
     }
 
@@ -798,9 +798,9 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
             this.CheckItemHoverToOpenTooltip(eventData);
             if (eventData.dragging)
             {
-                TutorialMaw objectOfType = UnityEngine.Object.FindAnyObjectByType<TutorialMaw>();
-                if (objectOfType)
-                    objectOfType.Hide();
+                TutorialMaw tutorialMaw = UnityEngine.Object.FindAnyObjectByType<TutorialMaw>();
+                if (tutorialMaw)
+                    tutorialMaw.Hide();
                 this.DraggerContext(eventData);
             }
             else
@@ -867,9 +867,9 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         }
         else
         {
-            bool ifIsOccupied = partyHero.particleBox.GetIfIsOccupied();
+            bool partyHeroOccupied = partyHero.particleBox.GetIfIsOccupied();
             partyHero.particleBox.SetIfIsOccupied(this.particleBox.GetIfIsOccupied());
-            this.particleBox.SetIfIsOccupied(ifIsOccupied);
+            this.particleBox.SetIfIsOccupied(partyHeroOccupied);
             int index = 0;
             switch (partyHero.myPositionSlot)
             {
@@ -892,9 +892,9 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
             PartyData.Instance.HeroesRework[index] = null;
             // The old hero is kept before SetHero overwrites HeroDataL, so the other slot can
             // receive it.
-            HeroDataRework heroDataL = this.HeroDataL;
+            HeroDataRework oldHero = this.HeroDataL;
             this.SetHero(partyHero.HeroDataL);
-            partyHero.SetHero(heroDataL);
+            partyHero.SetHero(oldHero);
             this.SpawnSynergyFeedback();
             AudioMenuOpener.Play(SoundType.DragItemToInventoryFromParty);
             this.CheckIfCanReceiveItems();
@@ -921,20 +921,20 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         {
             // Buying onto a hero that shares a synergy costs buy price minus sell price. For
             // example, cost 5 and sell value 2 takes 3 gold. An empty slot pays the full cost.
-            int num = ShopSellPoint.HeroGoldCost(shopHero.HeroDataL);
+            int heroCost = ShopSellPoint.HeroGoldCost(shopHero.HeroDataL);
             if (this.HeroDataL && this.HeroesShareSynergy(this.HeroDataL, shopHero.HeroDataL))
-                num = ShopSellPoint.HeroGoldCost(shopHero.HeroDataL) - ShopSellPoint.HeroGoldOnSell(shopHero.HeroDataL);
+                heroCost = ShopSellPoint.HeroGoldCost(shopHero.HeroDataL) - ShopSellPoint.HeroGoldOnSell(shopHero.HeroDataL);
             
             // Gold is checked before anything changes, so a refused buy leaves the slot and the
             // shop hero untouched.
-            if (num > ShopData.Instance.Gold)
+            if (heroCost > ShopData.Instance.Gold)
             {
                 AudioMenuOpener.Play(SoundType.WrongAction);
             }
             else
             {
                 this.particleBox.SetIfIsOccupied(true);
-                ShopData.Instance.ChangeGold(-num, true);
+                ShopData.Instance.ChangeGold(-heroCost, true);
                 
                 // An empty slot or a slot with no shared synergy places the hero. A shared synergy
                 // consumes it into tokens instead. CanConsumeShopHero above already turned away
@@ -958,8 +958,7 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
                 
                 this.CheckIfCanReceiveItems();
                 
-                ShopData instance = ShopData.Instance;
-                Action onTokensChange = instance?.OnTokensChange;
+                Action onTokensChange = ShopData.Instance?.OnTokensChange;
                 if (onTokensChange != null)
                     onTokensChange();
                 
@@ -967,8 +966,8 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
                 // token refresh, and use whatever HeroDataL is then.
                 this.StartCoroutine(WickedExtensions.WaitEndFrame(() =>
                 {
-                    foreach (OnPurchaseEffect component in this.HeroDataL.GetComponents<OnPurchaseEffect>())
-                        component.Purchase(this.HeroDataL, this);
+                    foreach (OnPurchaseEffect purchaseEffect in this.HeroDataL.GetComponents<OnPurchaseEffect>())
+                        purchaseEffect.Purchase(this.HeroDataL, this);
                 }));
             }
         }
@@ -990,9 +989,9 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
     {
         // Each returned pair is a synergy and a token amount. Pairs are only spent on synergies
         // this hero has, and the loop stops at the first pair that causes a level-up.
-        foreach ((SynergyData Item1, int Item2) in ShopSellPoint.Instance.ConsumeHero(shopHero.HeroDataL))
+        foreach ((SynergyData synergy, int amount) in ShopSellPoint.Instance.ConsumeHero(shopHero.HeroDataL))
         {
-            if (this.HeroDataL.HeroSynergies.Contains(Item1) && ConsumeToken(Item1, Item2))
+            if (this.HeroDataL.HeroSynergies.Contains(synergy) && ConsumeToken(synergy, amount))
                 break;
         }
     }
@@ -1009,24 +1008,24 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         if (!this.CanReceiveToken(synergy))
             return false;
 
-        // num1 is how many tokens are still missing for the next level. For example, Tokens 1 and
-        // TokensForNextLevel 3 with amount 5 spend at most 2 tokens.
-        int num1 = HeroDataL.TokensForNextLevel - HeroDataL.Tokens;
-        int num2 = this.HeroDataL.GetTotalLevel();
+        // tokensMissing is how many tokens are still missing for the next level. For example,
+        // Tokens 1 and TokensForNextLevel 3 with amount 5 spend at most 2 tokens.
+        int tokensMissing = HeroDataL.TokensForNextLevel - HeroDataL.Tokens;
+        int levelBefore = this.HeroDataL.GetTotalLevel();
         // LevelUpAux is attached only for the length of the loop, so level-ups caused by these
         // tokens refresh the tier and items and raise the achievement event.
         this.HeroDataL.OnLevelChange += new Action<int>(this.LevelUpAux);
         this.HeroDataL.OnLoopLevelChange += new Action<int>(this.LevelUpAux);
         // A token is removed only after AddXP returns true. The loop stops at the first refusal,
         // so no token is taken for XP that was not applied.
-        for (int index = 0; index < amount && index < num1 && this.HeroDataL.AddXP(); ++index)
+        for (int index = 0; index < amount && index < tokensMissing && this.HeroDataL.AddXP(); ++index)
             ShopData.Instance.RemoveTokens((synergy, 1));
         this.HeroDataL.OnLevelChange -= new Action<int>(this.LevelUpAux);
         this.HeroDataL.OnLoopLevelChange -= new Action<int>(this.LevelUpAux);
         bool leveledUp = false;
         // A level-up is detected by comparing total level before and after, which also counts loop
         // levels.
-        if (num2 != this.HeroDataL.GetTotalLevel())
+        if (levelBefore != this.HeroDataL.GetTotalLevel())
         {
             this.heroTier.GainTokens();
             leveledUp = true;
@@ -1112,8 +1111,8 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
             if (partyItem && partyItem.ItemDataL && partyItem.ItemDataL.IsConsumable)
             {
                 // Consumables are applied to the hero's EntityController and never take a cell.
-                EntityController componentPlugged = WickedExtensions.GetComponentPlugged<EntityController>(this.HeroDataL.gameObject);
-                partyItem.ItemDataL.EquipItem(componentPlugged, false);
+                EntityController heroEntity = WickedExtensions.GetComponentPlugged<EntityController>(this.HeroDataL.gameObject);
+                partyItem.ItemDataL.EquipItem(heroEntity, false);
                 partyItem.SetSold(false);
                 Action<ItemData, ItemData> onItemChange = this.HeroDataL.OnItemChange;
                 if (onItemChange != null)
@@ -1127,9 +1126,9 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
                 AudioMenuOpener.Play(SoundType.DragItemToInventoryFromParty);
                 // A normal item swaps with the hero's swap slot. The old item goes back to the
                 // drag source at its own index, and may be null.
-                ItemData itemData = this.HeroDataL.GetItems()[this.HeroDataL.GetSwapSlot()];
+                ItemData oldItem = this.HeroDataL.GetItems()[this.HeroDataL.GetSwapSlot()];
                 this.HeroDataL.SetItemInIndex(partyItem.GetSwapItemData(), this.HeroDataL.GetSwapSlot());
-                partyItem.GetSwapOwner().SetItemInIndex(itemData, partyItem.GetSwapIndex());
+                partyItem.GetSwapOwner().SetItemInIndex(oldItem, partyItem.GetSwapIndex());
                 this.CheckIfCanReceiveItems();
             }
         }
@@ -1153,12 +1152,12 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         else
         {
             this.canReceive = false;
-            PartyItem cellHandler1 = this.heroItems.GetEmptyItemCell();
+            PartyItem emptyCell = this.heroItems.GetEmptyItemCell();
             
-            if (cellHandler1)
-                cellHandler1.BuyItem(shopItem);
+            if (emptyCell)
+                emptyCell.BuyItem(shopItem);
             
-            if (!cellHandler1)
+            if (!emptyCell)
             {
                 // With no empty cell and a full bag, nothing is bought and canReceive goes back to
                 // true below.
@@ -1184,12 +1183,12 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
             return;
         this.canReceive = false;
         Debug.Log("SMITH ITEM");
-        PartyItem cellHandler1 = this.heroItems.GetEmptyItemCell();
+        PartyItem emptyCell = this.heroItems.GetEmptyItemCell();
         
-        if (cellHandler1)
-            cellHandler1.SetItem(smithItem);
+        if (emptyCell)
+            emptyCell.SetItem(smithItem);
         
-        if (!cellHandler1)
+        if (!emptyCell)
         {
             if (BagData.Instance.IsBagFull())
             {
@@ -1205,21 +1204,21 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         this.canReceive = true;
     }
 
-    private IEnumerator ReceiveSmithCheckRoutine(ItemData shopItem)
+    private IEnumerator ReceiveSmithCheckRoutine(ItemData smithItem)
     {
-        int num = 0;
+        int itemSlot = 0;
         // The slot freed is 0 for heroes at level 1 or lower and 2 above that. The item there is
         // sent to the bag, and the retry waits a frame so the cells refresh.
-        num = HeroDataL.Level <= 1 ? 0 : 2;
-        HeroDataL.SendLastItemToBag(num);
-        HeroDataL.GetItems()[num] = null;
+        itemSlot = HeroDataL.Level <= 1 ? 0 : 2;
+        HeroDataL.SendLastItemToBag(itemSlot);
+        HeroDataL.GetItems()[itemSlot] = null;
         CheckIfCanReceiveItems();
         Action<ItemData, ItemData> onItemChange = HeroDataL.OnItemChange;
         if (onItemChange != null)
             onItemChange(null, null);
         yield return new WaitForEndOfFrame();
         this.canReceive = true;
-        this.ReceiveSmithtItem(shopItem);
+        this.ReceiveSmithtItem(smithItem);
     }
 
     private IEnumerator BuyItemCheckRoutine(ShopItem shopItem)
@@ -1324,12 +1323,12 @@ public class PartyHero : MonoBehaviour, ISelectHandler, IEventSystemHandler, IDe
         ShopTokenDisplay incomingToken = eventData.pointerDrag.GetComponent<ShopTokenDisplay>();
 		if (incomingToken) {
 			if (!HeroDataL) return;
-			// `holds` is true when none of the hero's synergies is the token's synergy object.
-			bool holds = !HeroDataL.HeroSynergies.Any(s => s == incomingToken.Data);
+			// `lacksSynergy` is true when none of the hero's synergies is the token's synergy object.
+			bool lacksSynergy = !HeroDataL.HeroSynergies.Any(s => s == incomingToken.Data);
 			bool maxHero = HeroDataL.IsMaxLevel() && !IsCreativeModeAux.IsCreativeMode;
-			if (holds) ClassicDragTip("", string.Format("{0} ", (object)new ColoredText("X", Color.red)) + Tr("This hero is not a") + string.Format(" {0}! {1}", (object)new ColoredText(incomingToken.Data.GetTranslatedName(), incomingToken.Data.Color), (object)new ColoredText("X", Color.red)), "", "");
+			if (lacksSynergy) ClassicDragTip("", string.Format("{0} ", (object)new ColoredText("X", Color.red)) + Tr("This hero is not a") + string.Format(" {0}! {1}", (object)new ColoredText(incomingToken.Data.GetTranslatedName(), incomingToken.Data.Color), (object)new ColoredText("X", Color.red)), "", "");
 			else if (maxHero) ClassicDragTip("", Crossed("Already at max level!"), "", "");
-			AudioMenuOpener.Play(holds || maxHero ? SoundType.WrongAction : SoundType.toggle_etched);
+			AudioMenuOpener.Play(lacksSynergy || maxHero ? SoundType.WrongAction : SoundType.toggle_etched);
 			return;
 		}
 
