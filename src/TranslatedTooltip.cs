@@ -37,11 +37,9 @@ public class TranslatedTooltip : MonoBehaviour, IPointerEnterHandler, IEventSyst
 
 	public void OnPointerEnter(PointerEventData eventData)
 	{
-		bool flag = !ClassicTooltips.Enabled;
-		if (!flag)
+		if (ClassicTooltips.Enabled)
 		{
-			bool flag2 = eventData.dragging || this.textKey == "";
-			if (!flag2)
+			if (!(eventData.dragging || this.textKey == ""))
 			{
 				AudioMenuOpener.Play(Data.SoundType.Button_Click);
 				this.SetUp();
@@ -56,13 +54,11 @@ public class TranslatedTooltip : MonoBehaviour, IPointerEnterHandler, IEventSyst
 
 	public void ShowTooltip()
 	{
-		bool flag = this.textKey == "";
-		if (!flag)
+		if (this.textKey != "")
 		{
 			TooltipManager.SetControllerPosition(base.transform.position);
 			this.SetUp();
-			bool flag2 = this.OnTextChanged != null;
-			if (flag2)
+			if (this.OnTextChanged != null)
 			{
 				this.OnTextChanged(this.textKey);
 			}
@@ -71,8 +67,7 @@ public class TranslatedTooltip : MonoBehaviour, IPointerEnterHandler, IEventSyst
 
 	private void SetUp()
 	{
-		bool flag = this.textAdvancedKey != "";
-		if (flag)
+		if (this.textAdvancedKey != "")
 		{
 			TooltipManager.Instance.SetUpShift(this.textKey, this.textAdvancedKey, this.extraSize);
 		}
