@@ -81,52 +81,52 @@ public abstract class QuestData
 
 	public override string ToString()
 	{
-		string str = "questPrompt_" + ID;
-		string text = LeanLocalization.GetTranslationText(str);
-		if (text == null)
+		string promptKey = "questPrompt_" + ID;
+		string prompt = LeanLocalization.GetTranslationText(promptKey);
+		if (prompt == null)
 		{
-			return str;
+			return promptKey;
 		}
 		try
 		{
-			text = text.Replace("{total}", $"{TotalProgress}");
+			prompt = prompt.Replace("{total}", $"{TotalProgress}");
 			// Prompt token looks like {heroName0@0}: the three characters after "{heroName" are
 			// validator index, '@', parm index, so each index must be a single digit.
-			int num = text.LastIndexOf("{heroName");
-			if (num == -1)
+			int tokenIndex = prompt.LastIndexOf("{heroName");
+			if (tokenIndex == -1)
 			{
-				return text;
+				return prompt;
 			}
-			string text2 = text.Substring(num + "{heroName".Length, 3);
-			int num2 = int.Parse(text2.Split("@")[0]);
-			int num3 = int.Parse(text2.Split("@")[1]);
+			string validatorFinder = prompt.Substring(tokenIndex + "{heroName".Length, 3);
+			int validatorIndex = int.Parse(validatorFinder.Split("@")[0]);
+			int parmIndex = int.Parse(validatorFinder.Split("@")[1]);
 			// Reads the hero ID out of the validator's parameters; a bad index throws and falls to
 			// the catch below, returning the text with the token left in.
-			string heroID = ValidatorData[num2].Parms[num3];
+			string heroID = ValidatorData[validatorIndex].Parms[parmIndex];
 			HeroDataRework heroByID = HeroDataManager.Instance.GetHeroByID(heroID);
 			if (!heroByID)
 			{
-				Debug.LogError($"validatorFinder({text2}) | validatorIndex({num2}) | parmIndex({num3}) | parm({heroID})");
+				Debug.LogError($"validatorFinder({validatorFinder}) | validatorIndex({validatorIndex}) | parmIndex({parmIndex}) | parm({heroID})");
 				Debug.Log("ValidatorData:");
-				int num4 = 0;
+				int validatorNumber = 0;
 				foreach (QuestValidatorSave validatorDatum in ValidatorData)
 				{
 					foreach (string parm in validatorDatum.Parms)
 					{
-						Debug.Log($"Parm num {num4} / index {validatorDatum.Index}: value {parm}");
+						Debug.Log($"Parm num {validatorNumber} / index {validatorDatum.Index}: value {parm}");
 					}
-					num4++;
+					validatorNumber++;
 				}
-				return text;
+				return prompt;
 			}
-			string translationText = LeanLocalization.GetTranslationText("heroName_" + heroByID.Name);
+			string heroName = LeanLocalization.GetTranslationText("heroName_" + heroByID.Name);
 			// A missing hero name translation removes the token instead of leaving it visible.
-			return text.Replace("{heroName" + text2 + "}", translationText ?? "");
+			return prompt.Replace("{heroName" + validatorFinder + "}", heroName ?? "");
 		}
 		catch (Exception ex)
 		{
-			Debug.LogError((object)("Error while parsing quests (" + text + "): " + ex.Message));
+			Debug.LogError("Error while parsing quests (" + prompt + "): " + ex.Message);
 		}
-		return text;
+		return prompt;
 	}
 }
