@@ -16,42 +16,42 @@ public static class QuestFactory
 	{
 		// Banned IDs are excluded; if every ID is banned the full list is used so a daily is
 		// always produced.
-		IEnumerable<string> enumerable = dailyIDs.Except(bannedDailies);
-		if (enumerable.IsEmpty())
+		IEnumerable<string> candidateIDs = dailyIDs.Except(bannedDailies);
+		if (candidateIDs.IsEmpty())
 		{
-			enumerable = new List<string>(dailyIDs);
+			candidateIDs = new List<string>(dailyIDs);
 		}
-		string text = enumerable.Random();
+		string dailyID = candidateIDs.Random();
 		// Tier is 0, 1 or 2; Range's upper bound is exclusive.
-		int num = UnityEngine.Random.Range(0, 3);
-		string text2 = PickDailyHeroID();
+		int tierIndex = UnityEngine.Random.Range(0, 3);
+		string heroID = PickDailyHeroID();
 		// winWithHeroX needs a hero ID for its validator and prompt, so without one another type
 		// is drawn instead.
-		if (text == "winWithHeroX" && string.IsNullOrEmpty(text2))
+		if (dailyID == "winWithHeroX" && string.IsNullOrEmpty(heroID))
 		{
 			Debug.LogError("[Quest] Hero pool empty while building winWithHeroX - falling back to a hero-less daily.");
-			text = dailyIDs.Where((string x) => x != "winWithHeroX").Random();
+			dailyID = dailyIDs.Where((string x) => x != "winWithHeroX").Random();
 		}
 		QuestSave questSave;
-		switch (text)
+		switch (dailyID)
 		{
 		case "winWithHeroX":
-			questSave = CreateDailyAuxWinHero(num, text2);
+			questSave = CreateDailyAuxWinHero(tierIndex, heroID);
 			break;
 		case "eliminateNanas":
-			questSave = CreateDailyAuxEliminateNanas(num);
+			questSave = CreateDailyAuxEliminateNanas(tierIndex);
 			break;
 		case "upgradeLevel3":
-			questSave = CreateDailyAuxUpgradeLvl3(num);
+			questSave = CreateDailyAuxUpgradeLvl3(tierIndex);
 			break;
 		default:
-			questSave = CreateDailyAuxEliminateHeroes(num);
+			questSave = CreateDailyAuxEliminateHeroes(tierIndex);
 			break;
 		}
-		questSave.ID = text;
+		questSave.ID = dailyID;
 		questSave.EventType = QuestEventType.Repeatable;
 		// Tier 2 gives 300 reward with goals like 3 wins or 40 nana eliminations.
-		questSave.Reward = dailyRewardCurve.SafeIndex(num);
+		questSave.Reward = dailyRewardCurve.SafeIndex(tierIndex);
 		return Create(questSave);
 	}
 
@@ -63,10 +63,10 @@ public static class QuestFactory
 		}
 		// Falls back to default heroes when no available hero has an ID; returns null if neither
 		// list yields one.
-		string text = PickHeroID(HeroDataManager.GetAvailableHeroes());
-		if (!string.IsNullOrEmpty(text))
+		string heroID = PickHeroID(HeroDataManager.GetAvailableHeroes());
+		if (!string.IsNullOrEmpty(heroID))
 		{
-			return text;
+			return heroID;
 		}
 		return PickHeroID(HeroDataManager.GetDefaultHeroes());
 	}
@@ -91,13 +91,13 @@ public static class QuestFactory
 		{
 			return true;
 		}
-		foreach (QuestValidatorSave item in questSave.ValidatorData.Where((QuestValidatorSave x) => x != null))
+		foreach (QuestValidatorSave validatorSave in questSave.ValidatorData.Where((QuestValidatorSave x) => x != null))
 		{
-			if (item.Parms == null)
+			if (validatorSave.Parms == null)
 			{
 				continue;
 			}
-			foreach (string item2 in item.Parms.Where((string y) => string.IsNullOrEmpty(y)))
+			foreach (string emptyParm in validatorSave.Parms.Where((string y) => string.IsNullOrEmpty(y)))
 			{
 				return false;
 			}
@@ -162,52 +162,52 @@ public static class QuestFactory
 	public static QuestData Create(QuestSave questSave)
 	{
 		// Null validator entries from a save are dropped; rules apply in saved order.
-		IEnumerable<QuestValidatorSave> enumerable = questSave.ValidatorData.Where((QuestValidatorSave x) => x != null);
+		IEnumerable<QuestValidatorSave> validatorSaves = questSave.ValidatorData.Where((QuestValidatorSave x) => x != null);
 		QuestData questData;
 		switch (questSave.QuestType)
 		{
 		case QuestType.WinCon:
 			questData = new QuestDataWinCon(questSave);
 			{
-				foreach (QuestValidatorSave item in enumerable)
+				foreach (QuestValidatorSave validatorSave in validatorSaves)
 				{
-					(questData as QuestDataWinCon).Validators.Add(CreateValidatorWinCon(item));
+					(questData as QuestDataWinCon).Validators.Add(CreateValidatorWinCon(validatorSave));
 				}
 				break;
 			}
 		case QuestType.Elimination:
 			questData = new QuestDataElimination(questSave);
 			{
-				foreach (QuestValidatorSave item2 in enumerable)
+				foreach (QuestValidatorSave validatorSave in validatorSaves)
 				{
-					(questData as QuestDataElimination).Validators.Add(CreateValidatorElimination(item2));
+					(questData as QuestDataElimination).Validators.Add(CreateValidatorElimination(validatorSave));
 				}
 				break;
 			}
 		case QuestType.Upgrade:
 			questData = new QuestDataUpgrade(questSave);
 			{
-				foreach (QuestValidatorSave item3 in enumerable)
+				foreach (QuestValidatorSave validatorSave in validatorSaves)
 				{
-					(questData as QuestDataUpgrade).Validators.Add(CreateValidatorUpgrade(item3));
+					(questData as QuestDataUpgrade).Validators.Add(CreateValidatorUpgrade(validatorSave));
 				}
 				break;
 			}
 		case QuestType.ItemSell:
 			questData = new QuestDataSellItem(questSave);
 			{
-				foreach (QuestValidatorSave item4 in enumerable)
+				foreach (QuestValidatorSave validatorSave in validatorSaves)
 				{
-					(questData as QuestDataSellItem).Validators.Add(CreateValidatorSellItem(item4));
+					(questData as QuestDataSellItem).Validators.Add(CreateValidatorSellItem(validatorSave));
 				}
 				break;
 			}
 		case QuestType.Generic:
 			questData = new QuestDataGeneric(questSave);
 			{
-				foreach (QuestValidatorSave item5 in enumerable)
+				foreach (QuestValidatorSave validatorSave in validatorSaves)
 				{
-					(questData as QuestDataGeneric).Validators.Add(CreateValidatorGeneric(item5));
+					(questData as QuestDataGeneric).Validators.Add(CreateValidatorGeneric(validatorSave));
 				}
 				break;
 			}
@@ -247,18 +247,18 @@ public static class QuestFactory
 				}
 				else
 				{
-					foreach (HeroDataRework heroesRework in PartyData.Instance.HeroesRework)
+					foreach (HeroDataRework hero in PartyData.Instance.HeroesRework)
 					{
-						SkinController component = heroesRework.GetComponent<SkinController>();
-						if (heroesRework.ID == "king")
+						SkinController skinController = hero.GetComponent<SkinController>();
+						if (hero.ID == "king")
 						{
-							if (component.GetSkinData().Index == 3)
+							if (skinController.GetSkinData().Index == 3)
 							{
 								payload.CurrentState = true;
 								break;
 							}
 						}
-						else if (component.GetSkinData().Index == 1)
+						else if (skinController.GetSkinData().Index == 1)
 						{
 							payload.CurrentState = true;
 							break;
@@ -275,9 +275,9 @@ public static class QuestFactory
 				string heroID = validatorData.Parms[0];
 				if (DuelProgressManager.IsGameModeDuel)
 				{
-					foreach (DuelHeroCard playerHero2 in DuelPartyData.Instance.PlayerHeroes)
+					foreach (DuelHeroCard playerHero in DuelPartyData.Instance.PlayerHeroes)
 					{
-						if (playerHero2 != null && !(playerHero2.ID != heroID))
+						if (playerHero != null && !(playerHero.ID != heroID))
 						{
 							payload.CurrentState = true;
 							break;
@@ -286,9 +286,9 @@ public static class QuestFactory
 				}
 				else
 				{
-					foreach (HeroDataRework heroesRework2 in PartyData.Instance.HeroesRework)
+					foreach (HeroDataRework hero in PartyData.Instance.HeroesRework)
 					{
-						if (!(heroesRework2 == null) && !(heroesRework2.ID != heroID))
+						if (!(hero == null) && !(hero.ID != heroID))
 						{
 							payload.CurrentState = true;
 							break;
