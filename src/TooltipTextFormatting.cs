@@ -132,16 +132,16 @@ public static class TooltipTextFormatting
             // if it holds "*".
             if (matchValue.Contains(":"))
             {
-                Color temp = colorInfo;
+                Color labelColor = colorInfo;
                 if (matchValue.Contains("-"))
                 {
-                    temp = ChangeIntensity(temp, -0.3f);
+                    labelColor = ChangeIntensity(labelColor, -0.3f);
                 }
                 else if (matchValue.Contains("*"))
                 {
-                    temp = ChangeIntensity(temp, -0.6f);
+                    labelColor = ChangeIntensity(labelColor, -0.6f);
                 }
-                toAdd = new ColoredText(matchValue, temp);
+                toAdd = new ColoredText(matchValue, labelColor);
             }
             else if (matchValue.Contains("/"))
             {
@@ -218,11 +218,11 @@ public static class TooltipTextFormatting
     /// </summary>
     private static Color ChangeIntensity(Color color, float percentage)
     {
-        Color temp = color;
-        temp.r *= 1 + percentage;
-        temp.g *= 1 + percentage;
-        temp.b *= 1 + percentage;
-        return temp;
+        Color scaledColor = color;
+        scaledColor.r *= 1 + percentage;
+        scaledColor.g *= 1 + percentage;
+        scaledColor.b *= 1 + percentage;
+        return scaledColor;
     }
 
     public static (string, string) ParseAttributeValue((string, string) texts, AttributeController attributeController, int currentLevel = 0)
@@ -252,7 +252,7 @@ public static class TooltipTextFormatting
             string icons = "";
             Color finalColor = Color.white;
             bool hideValue = false;
-            bool first2 = true;
+            bool firstScale = true;
             List<string> scalesUsed = new List<string>();
 
             if (group.Contains("{"))
@@ -279,9 +279,9 @@ public static class TooltipTextFormatting
                     {
                         // "haste" is read from the "cdr" attribute, while icon, colour and the
                         // cooldown check below still use the written name.
-                        var value = attributeController.GetAttribute(scaleMatchValue == "haste" ? "cdr" : scaleMatchValue);
-                        flatAmount += value.Flat * percentage / 100;
-                        multAmount += value.Mult;
+                        var attributeValue = attributeController.GetAttribute(scaleMatchValue == "haste" ? "cdr" : scaleMatchValue);
+                        flatAmount += attributeValue.Flat * percentage / 100;
+                        multAmount += attributeValue.Mult;
 
                         // Before initialization the controller's attributes may not yet hold the
                         // starting values, so they are added here so the preview still shows them.
@@ -316,12 +316,12 @@ public static class TooltipTextFormatting
                         }
                         else
                         {
-                            if (first2)
+                            if (firstScale)
                             {
                                 icons += " ";
                             }
-                            Color temp = ColorManager.Instance.GetKeyColor(scaleMatchValue);
-                            icons += new ColoredText("(+", temp);
+                            Color scaleColor = ColorManager.Instance.GetKeyColor(scaleMatchValue);
+                            icons += new ColoredText("(+", scaleColor);
                             int level = currentLevel;
                             if (attributeController)
                             {
@@ -334,21 +334,21 @@ public static class TooltipTextFormatting
                             {
                                 // Percentages are floored for display, so 37.5 shows as 37.
                                 float targetPercentage = Mathf.Floor(percentages[i]);
-                                icons += new ColoredText("" + targetPercentage, (percentages.Count == 1 || i == level) ? temp : colorFaded);
+                                icons += new ColoredText("" + targetPercentage, (percentages.Count == 1 || i == level) ? scaleColor : colorFaded);
                                 if (i < percentages.Count - 1)
                                 {
-                                    icons += new ColoredText("/", temp);
+                                    icons += new ColoredText("/", scaleColor);
                                 }
                             }
 
-                            icons += new ColoredText("%", temp);
+                            icons += new ColoredText("%", scaleColor);
                             icons += icon;
-                            icons += new ColoredText(")", temp);
+                            icons += new ColoredText(")", scaleColor);
                         }
                     }
                     else
                     {
-                        if (first2)
+                        if (firstScale)
                         {
                             icons += " ";
                         }
@@ -357,11 +357,11 @@ public static class TooltipTextFormatting
                     // When the first scale of a group is "cdr", the number is treated as a
                     // cooldown and passed through CalculateCooldown instead of the flat/multiplier
                     // formula.
-                    if (first2 && scaleMatchValue == "cdr")
+                    if (firstScale && scaleMatchValue == "cdr")
                     {
                         hideValue = true;
                     }
-                    first2 = false;
+                    firstScale = false;
 
                     // A scale that contributes only a multiplier, with no flat part, becomes a
                     // multiplier boost weighted by its percentage; otherwise its multiplier boosts
@@ -380,9 +380,9 @@ public static class TooltipTextFormatting
 
             if (group.Contains("("))
             {
-                foreach (Match one in Regex.Matches(group, "\\(([^(]+)\\)", RegexOptions.IgnoreCase))
+                foreach (Match valueMatch in Regex.Matches(group, "\\(([^(]+)\\)", RegexOptions.IgnoreCase))
                 {
-                    string groupValue = one.Groups[1].Value;
+                    string groupValue = valueMatch.Groups[1].Value;
                     int selectedIndex = currentLevel;
                     bool containsPotentialDivision = false;
                     bool shouldBePercentage = false;
