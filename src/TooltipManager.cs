@@ -92,7 +92,7 @@ public class TooltipManager : MonoBehaviour
 	{
 		// Only the first instance survives; duplicates loaded with later scenes destroy
 		// themselves.
-		if ((bool)Instance)
+		if (Instance != null)
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
 			return;
@@ -147,12 +147,12 @@ public class TooltipManager : MonoBehaviour
 		cam = Camera.main;
 		canvas.worldCamera = cam;
 		RectTransform component = moveContainer.GetComponent<RectTransform>();
-		if ((bool)component)
+		if (component != null)
 		{
 			component.pivot = new Vector2(0f, 1f);
 		}
 		Vector3 position;
-		if ((bool)ScaledCornerController.Instance)
+		if (ScaledCornerController.Instance != null)
 		{
 			position = ScaledCornerController.Instance.transform.position;
 			position.z = 0f;
@@ -188,7 +188,7 @@ public class TooltipManager : MonoBehaviour
 		// pointer. End() clears the anchor.
 		if (anchorEdgeScreenX.HasValue)
 		{
-			if ((bool)component)
+			if (component != null)
 			{
 				// The vertical pivot equals the pointer's height fraction, so the box grows away
 				// from the nearer screen edge. For example, a pointer at y=270 on a 1080-pixel
@@ -200,7 +200,7 @@ public class TooltipManager : MonoBehaviour
 		}
 		else
 		{
-			if ((bool)component)
+			if (component != null)
 			{
 				// On the right half of the world (x > 0), the box hangs to the left of the
 				// pointer; on the left half it hangs to the right. It is offset half a world unit
@@ -230,7 +230,7 @@ public class TooltipManager : MonoBehaviour
 		Vector3 controllerSelectPosition = ControllerSelectPosition;
 		Vector3 vector = cam.WorldToScreenPoint(controllerSelectPosition);
 		RectTransform rectTransform = moveContainer.transform as RectTransform;
-		if ((bool)rectTransform)
+		if (rectTransform != null)
 		{
 			rectTransform.pivot = new Vector2((controllerSelectPosition.x > 0f) ? 1f : 0f, vector.y / (float)cam.scaledPixelHeight);
 		}
@@ -292,7 +292,7 @@ public class TooltipManager : MonoBehaviour
 		// A scene change calls this method, so nothing from the old scene survives in the list.
 		isActive = false;
 		anchorEdgeScreenX = null;
-		if ((bool)canvasGroup)
+		if (canvasGroup != null)
 		{
 			canvasGroup.alpha = 0f;
 		}
@@ -317,7 +317,7 @@ public class TooltipManager : MonoBehaviour
 		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
 		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
 		SetRectSize(component);
-		if ((bool)component)
+		if (component != null)
 		{
 			component.SetUpCell(title, synergy, description, small, SideToolTipManager.SideToolTipType.DONTSHOW);
 		}
@@ -345,7 +345,7 @@ public class TooltipManager : MonoBehaviour
 
 	public void SetUpBaseShift((string, string) title, (string, string) synergy, (string, string) description, (string, string) small, float extraSize = 0f)
 	{
-		Debug.Log((object)("Shift SETUP" + title));
+		Debug.Log("Shift SETUP" + title);
 		BasicSetup();
 		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
 		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
@@ -361,12 +361,12 @@ public class TooltipManager : MonoBehaviour
 
 	public void SetUpWithAttributes(AttributeController attributeController, string title, string synergy, string description, string small, float extraSize = 0f)
 	{
-		Debug.Log((object)("Atributes SETUP" + title));
+		Debug.Log("Atributes SETUP" + title);
 		BasicSetup();
 		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
 		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
 		SetRectSize(component);
-		print((object)("WICKEDDEBUG SetUpWithAttributes " + small));
+		print("WICKEDDEBUG SetUpWithAttributes " + small);
 		component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(title, attributeController), TooltipTextFormatting.ParseAttributeValue(synergy, attributeController), TooltipTextFormatting.ParseAttributeValue(description, attributeController), TooltipTextFormatting.ParseAttributeValue(small, attributeController), SideToolTipManager.SideToolTipType.ATRIBUTES);
 	}
 
@@ -441,7 +441,7 @@ public class TooltipManager : MonoBehaviour
 			int num = 0;
 			foreach (TooltipPreset preset in item.Presets)
 			{
-				print((object)$"{preset.gameObject.name}: {preset.Preset} - {preset.Hidden}");
+				print($"{preset.gameObject.name}: {preset.Preset} - {preset.Hidden}");
 				if (preset.Hidden)
 				{
 					num++;
@@ -452,14 +452,14 @@ public class TooltipManager : MonoBehaviour
 				// A skillLocked preset shows as an unlocked skill once the controller's level is
 				// exactly 2. The lock label on the locked path reads "lvl3", so level 2 appears to
 				// be the third level counted from zero.
-				if ((bool)attributeController3 && attributeController3.GetLevel() == 2 && tooltipType == TooltipType.skillLocked)
+				if (attributeController3 != null && attributeController3.GetLevel() == 2 && tooltipType == TooltipType.skillLocked)
 				{
 					tooltipType = TooltipType.skill;
 				}
 				TooltipCell component = UnityEngine.Object.Instantiate(GetPresetBasedOnType(tooltipType), tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
 				SetRectSize(component);
 				component.Preset = preset;
-				if ((bool)component)
+				if (component != null)
 				{
 					tooltipColumnController.AddCell(component);
 					switch (tooltipType)
@@ -496,7 +496,7 @@ public class TooltipManager : MonoBehaviour
 					case TooltipType.skill:
 					{
 						TooltipPresetSkill tooltipPresetSkill = item.Presets[num] as TooltipPresetSkill;
-						print((object)$"{tooltipPresetSkill.Title}: {tooltipPresetSkill.Hidden}");
+						print($"{tooltipPresetSkill.Title}: {tooltipPresetSkill.Hidden}");
 						if (DreekTooltipContext)
 						{
 							component.SetUpCellDreekSkill(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + tooltipPresetSkill.Title), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + tooltipPresetSkill.Title), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + tooltipPresetSkill.Title), attributeController3), "", SideToolTipManager.SideToolTipType.SKILL);
@@ -509,24 +509,24 @@ public class TooltipManager : MonoBehaviour
 					}
 					case TooltipType.skillLocked:
 					{
-						Debug.Log((object)"2");
+						Debug.Log("2");
 						TooltipPresetSkill tooltipPresetSkill3 = item.Presets[num] as TooltipPresetSkill;
 						component.SetUpCell("<sprite=10> " + LeanLocalization.GetTranslationText("lvl3") + " - " + LeanLocalization.GetTranslationText("skillTitle_" + tooltipPresetSkill3.Title), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + tooltipPresetSkill3.Title), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + tooltipPresetSkill3.Title), attributeController3), "", SideToolTipManager.SideToolTipType.SKILL);
 						break;
 					}
 					case TooltipType.pet:
 					{
-						Debug.Log((object)"3");
+						Debug.Log("3");
 						TooltipPresetPet tooltipPresetPet = item.Presets[num] as TooltipPresetPet;
 						// The pet is greyed when UnlocksAtLevel - 1 exceeds the current level. For
 						// example, UnlocksAtLevel 3 and level 1 gives 2 > 1, so it is locked; at
 						// level 2 it unlocks.
-						if ((bool)attributeController3 && tooltipPresetPet.UnlocksAtLevel - 1 > attributeController3.GetLevel())
+						if (attributeController3 != null && tooltipPresetPet.UnlocksAtLevel - 1 > attributeController3.GetLevel())
 						{
 							component.GetComponent<ChangeColorLocked>()?.SetLocked();
 						}
 						component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + tooltipPresetPet.PetName), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + tooltipPresetPet.PetName), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + tooltipPresetPet.PetName), attributeController3), "", SideToolTipManager.SideToolTipType.SKILL);
-						if ((bool)attributeController3)
+						if (attributeController3 != null)
 						{
 							(component as TooltipCellHero).SetupStatusValues(attributeController3);
 						}
@@ -600,7 +600,7 @@ public class TooltipManager : MonoBehaviour
 		// A hero that carries its own column order uses the preset path; the others get a single
 		// hero cell.
 		TooltipColumnOrder component = heroData?.gameObject.GetComponent<TooltipColumnOrder>();
-		if ((bool)component)
+		if (component != null)
 		{
 			SetHeroWithPreset(heroData, component, _att);
 			return;
@@ -609,7 +609,7 @@ public class TooltipManager : MonoBehaviour
 		var array = TooltipTextFormatting.SetHeroRework(heroData, isShop);
 		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
 		TooltipCell component2 = UnityEngine.Object.Instantiate(tooltipPresetHero, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
-		if ((bool)component2)
+		if (component2 != null)
 		{
 			(string, string) item = array[0];
 			(string, string) item2 = array[1];
@@ -650,7 +650,7 @@ public class TooltipManager : MonoBehaviour
 		int num = -1;
 		if (_columns == null || _columns.List == null)
 		{
-			Debug.Log((object)"EMPTY LIST");
+			Debug.Log("EMPTY LIST");
 			return;
 		}
 		foreach (TooltipColumnSetup item in _columns.List)
@@ -680,7 +680,7 @@ public class TooltipManager : MonoBehaviour
 						duelExtraAttributes = attributeController4.GetComponent<DuelExtraAttributes>();
 					}
 				}
-				if ((bool)duelExtraAttributes)
+				if (duelExtraAttributes != null)
 				{
 					duelExtraAttributes.ManualAdd(attributeController4);
 				}
@@ -694,7 +694,7 @@ public class TooltipManager : MonoBehaviour
 				TooltipCell component = UnityEngine.Object.Instantiate(GetPresetBasedOnType(tooltipType), tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
 				SetRectSize(component);
 				component.Preset = preset;
-				if ((bool)component)
+				if (component != null)
 				{
 					tooltipColumnController.AddCell(component);
 					switch (tooltipType)
@@ -713,7 +713,7 @@ public class TooltipManager : MonoBehaviour
 						array[0].Item1 = LeanLocalization.GetTranslationText("heroName_" + array[0].Item1, text);
 						ClassicTooltips.Side?.UpdateTitle(array[0].Item1);
 						component.SetUpHeroText(ClassicTooltips.Enabled ? array[0] : (string.Empty, string.Empty), array[1], (text2, text2), (LeanLocalization.GetTranslationText("holdShiftForMoreInfo"), array[3].Item1));
-						if ((bool)attributeController4)
+						if (attributeController4 != null)
 						{
 							(component as TooltipCellHero).SetupStatusValues(attributeController4);
 						}
@@ -743,7 +743,7 @@ public class TooltipManager : MonoBehaviour
 						}
 						string petName = tooltipPresetPet.PetName;
 						component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + petName, text), attributeController4), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + petName, text, ""), attributeController4), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + petName, text), attributeController4), "", SideToolTipManager.SideToolTipType.PETS);
-						if ((bool)attributeController4)
+						if (attributeController4 != null)
 						{
 							(component as TooltipCellHero).SetupStatusValues(attributeController4);
 						}
@@ -761,7 +761,7 @@ public class TooltipManager : MonoBehaviour
 				}
 				// This pairs with the ManualAdd above. It must run for every built cell, or duel
 				// bonuses would build up on the controller.
-				if ((bool)duelExtraAttributes)
+				if (duelExtraAttributes != null)
 				{
 					duelExtraAttributes.ManualRemove(attributeController4);
 				}
@@ -808,7 +808,7 @@ public class TooltipManager : MonoBehaviour
 		// no suffix.
 		string arg = (DuelProgressManager.IsGameModeDuel ? "_duel" : ((_item.Variant > 0) ? ("_" + _item.Variant) : string.Empty));
 		List<TooltipCell> list = new List<TooltipCell>();
-		if ((bool)_item.Skill && _item.Skill.TryGetComponent<TooltipColumnSetup>(out var component2))
+		if (_item.Skill != null && _item.Skill.TryGetComponent<TooltipColumnSetup>(out var component2))
 		{
 			foreach (TooltipPresetSkill preset in component2.Presets)
 			{
@@ -853,7 +853,7 @@ public class TooltipManager : MonoBehaviour
 	{
 		if (locked)
 		{
-			SetUp((string)new ColoredText("- " + LeanLocalization.GetTranslationText("LOCKED SLOT") + " -", ColorManager.Instance.GetKeyColor("gold")), "", "", LeanLocalization.GetTranslationText("SellHeroesToUnlockSlot"));
+			SetUp(new ColoredText("- " + LeanLocalization.GetTranslationText("LOCKED SLOT") + " -", ColorManager.Instance.GetKeyColor("gold")), "", "", LeanLocalization.GetTranslationText("SellHeroesToUnlockSlot"));
 		}
 		else if (!(item == null))
 		{
@@ -866,7 +866,7 @@ public class TooltipManager : MonoBehaviour
 	{
 		// The previous generated framework is destroyed first, so repeated calls do not pile up
 		// objects.
-		if ((bool)classicFramework)
+		if (classicFramework != null)
 		{
 			UnityEngine.Object.Destroy(classicFramework);
 		}
@@ -919,7 +919,7 @@ public class TooltipManager : MonoBehaviour
 		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
 		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetHero, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
 		ClassicTooltips.Side?.UpdateTitle(SideToolTipManager.ReplaceColors(array[0].Item2));
-		if ((bool)component)
+		if (component != null)
 		{
 			(string, string) item = array[0];
 			(string, string) item2 = array[1];
@@ -952,7 +952,7 @@ public class TooltipManager : MonoBehaviour
 		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
 		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
 		SetRectSize(component);
-		if ((bool)component)
+		if (component != null)
 		{
 			component.SetUpCell($"{tokens}x{new ColoredText(synergy.GetTranslatedName(), synergy.Color)}", "", "", LeanLocalization.GetTranslationText("dragTokenToHeroToLevel"), SideToolTipManager.SideToolTipType.DONTSHOW);
 		}
