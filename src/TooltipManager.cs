@@ -109,7 +109,7 @@ public class TooltipManager : MonoBehaviour
 		SceneManager.activeSceneChanged += ChangedActiveScene;
 	}
 
-	private void ChangedActiveScene(Scene a, Scene b)
+	private void ChangedActiveScene(Scene previousScene, Scene nextScene)
 	{
 		End();
 	}
@@ -146,10 +146,10 @@ public class TooltipManager : MonoBehaviour
 	{
 		cam = Camera.main;
 		canvas.worldCamera = cam;
-		RectTransform component = moveContainer.GetComponent<RectTransform>();
-		if (component != null)
+		RectTransform containerRect = moveContainer.GetComponent<RectTransform>();
+		if (containerRect != null)
 		{
-			component.pivot = new Vector2(0f, 1f);
+			containerRect.pivot = new Vector2(0f, 1f);
 		}
 		Vector3 position;
 		if (ScaledCornerController.Instance != null)
@@ -169,10 +169,10 @@ public class TooltipManager : MonoBehaviour
 	{
 		cam = Camera.main;
 		canvas.worldCamera = cam;
-		Vector2 readValue;
+		Vector2 pointerScreenPosition;
 		if (Touchscreen.current != null && Touchscreen.current.primaryTouch.press.isPressed)
 		{
-			readValue = Touchscreen.current.primaryTouch.position.ReadValue();
+			pointerScreenPosition = Touchscreen.current.primaryTouch.position.ReadValue();
 		}
 		else
 		{
@@ -180,34 +180,34 @@ public class TooltipManager : MonoBehaviour
 			{
 				return;
 			}
-			readValue = Mouse.current.position.ReadValue();
+			pointerScreenPosition = Mouse.current.position.ReadValue();
 		}
-		Vector3 vector = cam.ScreenToWorldPoint(new Vector3(readValue.x, readValue.y, cam.nearClipPlane));
-		RectTransform component = moveContainer.GetComponent<RectTransform>();
+		Vector3 pointerWorldPosition = cam.ScreenToWorldPoint(new Vector3(pointerScreenPosition.x, pointerScreenPosition.y, cam.nearClipPlane));
+		RectTransform containerRect = moveContainer.GetComponent<RectTransform>();
 		// When an edge anchor is set, X stays fixed at that screen column and only Y follows the
 		// pointer. End() clears the anchor.
 		if (anchorEdgeScreenX.HasValue)
 		{
-			if (component != null)
+			if (containerRect != null)
 			{
 				// The vertical pivot equals the pointer's height fraction, so the box grows away
 				// from the nearer screen edge. For example, a pointer at y=270 on a 1080-pixel
 				// screen gives pivot 0.25.
-				component.pivot = new Vector2(anchorLeftEdge ? 0f : 1f, readValue.y / (float)cam.pixelHeight);
+				containerRect.pivot = new Vector2(anchorLeftEdge ? 0f : 1f, pointerScreenPosition.y / (float)cam.pixelHeight);
 			}
-			float x = cam.ScreenToWorldPoint(new Vector3(anchorEdgeScreenX.Value, readValue.y, cam.nearClipPlane)).x;
-			moveContainer.transform.position = new Vector3(x, vector.y, 0f);
+			float anchorWorldX = cam.ScreenToWorldPoint(new Vector3(anchorEdgeScreenX.Value, pointerScreenPosition.y, cam.nearClipPlane)).x;
+			moveContainer.transform.position = new Vector3(anchorWorldX, pointerWorldPosition.y, 0f);
 		}
 		else
 		{
-			if (component != null)
+			if (containerRect != null)
 			{
 				// On the right half of the world (x > 0), the box hangs to the left of the
 				// pointer; on the left half it hangs to the right. It is offset half a world unit
 				// from the pointer.
-				component.pivot = new Vector2((vector.x > 0f) ? 1f : 0f, readValue.y / (float)cam.pixelHeight);
+				containerRect.pivot = new Vector2((pointerWorldPosition.x > 0f) ? 1f : 0f, pointerScreenPosition.y / (float)cam.pixelHeight);
 			}
-			moveContainer.transform.position = new Vector3(vector.x - ((vector.x > 0f) ? 0.5f : (-0.5f)), vector.y, 0f);
+			moveContainer.transform.position = new Vector3(pointerWorldPosition.x - ((pointerWorldPosition.x > 0f) ? 0.5f : (-0.5f)), pointerWorldPosition.y, 0f);
 		}
 	}
 
@@ -228,11 +228,11 @@ public class TooltipManager : MonoBehaviour
 		cam = Camera.main;
 		canvas.worldCamera = cam;
 		Vector3 controllerSelectPosition = ControllerSelectPosition;
-		Vector3 vector = cam.WorldToScreenPoint(controllerSelectPosition);
-		RectTransform rectTransform = moveContainer.transform as RectTransform;
-		if (rectTransform != null)
+		Vector3 screenPosition = cam.WorldToScreenPoint(controllerSelectPosition);
+		RectTransform containerRect = moveContainer.transform as RectTransform;
+		if (containerRect != null)
 		{
-			rectTransform.pivot = new Vector2((controllerSelectPosition.x > 0f) ? 1f : 0f, vector.y / (float)cam.scaledPixelHeight);
+			containerRect.pivot = new Vector2((controllerSelectPosition.x > 0f) ? 1f : 0f, screenPosition.y / (float)cam.scaledPixelHeight);
 		}
 		moveContainer.transform.position = new Vector3(controllerSelectPosition.x - ((controllerSelectPosition.x > 0f) ? 0.5f : (-0.5f)), controllerSelectPosition.y, 0f);
 	}
@@ -243,29 +243,29 @@ public class TooltipManager : MonoBehaviour
 		// pixels are added to each one. For example, 0.5 adds 159.
 		if (!(SliderFontSize.currentValue <= 0.3f))
 		{
-			RectTransform component = tooltip.GetComponent<RectTransform>();
-			component.sizeDelta = new Vector2(component.sizeDelta.x + (float)extraSizeOption, component.sizeDelta.y);
+			RectTransform cellRect = tooltip.GetComponent<RectTransform>();
+			cellRect.sizeDelta = new Vector2(cellRect.sizeDelta.x + (float)extraSizeOption, cellRect.sizeDelta.y);
 		}
 	}
 
 	public static void UIMustInScreen(RectTransform target, Canvas canvas)
 	{
-		RectTransform rectTransform = canvas.transform as RectTransform;
-		RectTransform component = target.parent.GetComponent<RectTransform>();
+		RectTransform canvasRect = canvas.transform as RectTransform;
+		RectTransform parentRect = target.parent.GetComponent<RectTransform>();
 		// A Screen Space Overlay canvas needs a null camera for RectTransformUtility conversions;
 		// other modes use the canvas camera.
 		Camera camera = ((canvas.renderMode != RenderMode.ScreenSpaceOverlay) ? canvas.worldCamera : null);
-		Vector2 vector = RectTransformUtility.WorldToScreenPoint(camera, target.position);
+		Vector2 screenPoint = RectTransformUtility.WorldToScreenPoint(camera, target.position);
 		// The clamp limits are inset by the pivot share of the target size, so the whole rect
 		// stays inside. For example, width 200 with pivot x 1 lets x range from 200 to the canvas
 		// width.
-		float num = target.pivot.x * target.rect.size.x;
-		float num2 = rectTransform.rect.size.x - (1f - target.pivot.x) * target.rect.size.x;
-		float num3 = target.pivot.y * target.rect.size.y;
-		float num4 = rectTransform.rect.size.y - (1f - target.pivot.y) * target.rect.size.y;
-		vector.x = Mathf.Clamp(vector.x, num, num2);
-		vector.y = Mathf.Clamp(vector.y, num3, num4);
-		RectTransformUtility.ScreenPointToLocalPointInRectangle(component, vector, camera, out var localPoint);
+		float minX = target.pivot.x * target.rect.size.x;
+		float maxX = canvasRect.rect.size.x - (1f - target.pivot.x) * target.rect.size.x;
+		float minY = target.pivot.y * target.rect.size.y;
+		float maxY = canvasRect.rect.size.y - (1f - target.pivot.y) * target.rect.size.y;
+		screenPoint.x = Mathf.Clamp(screenPoint.x, minX, maxX);
+		screenPoint.y = Mathf.Clamp(screenPoint.y, minY, maxY);
+		RectTransformUtility.ScreenPointToLocalPointInRectangle(parentRect, screenPoint, camera, out var localPoint);
 		target.localPosition = localPoint;
 	}
 
@@ -278,11 +278,11 @@ public class TooltipManager : MonoBehaviour
 		// The result includes listBase's own transform, which is skipped so that only the
 		// generated cells are destroyed. Destroy is deferred until the end of the frame.
 		Transform[] componentsInChildren = listBase.GetComponentsInChildren<Transform>();
-		foreach (Transform transform in componentsInChildren)
+		foreach (Transform child in componentsInChildren)
 		{
-			if (transform.gameObject != listBase)
+			if (child.gameObject != listBase)
 			{
-				UnityEngine.Object.Destroy(transform.gameObject);
+				UnityEngine.Object.Destroy(child.gameObject);
 			}
 		}
 	}
