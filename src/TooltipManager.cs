@@ -315,22 +315,22 @@ public class TooltipManager : MonoBehaviour
 	{
 		BasicSetup();
 		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
-		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
-		SetRectSize(component);
-		if (component != null)
+		TooltipCell cell = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+		SetRectSize(cell);
+		if (cell != null)
 		{
-			component.SetUpCell(title, synergy, description, small, SideToolTipManager.SideToolTipType.DONTSHOW);
+			cell.SetUpCell(title, synergy, description, small, SideToolTipManager.SideToolTipType.DONTSHOW);
 		}
 	}
 
 	public void SetUpShift(string key, string keyAdvanced, float extraSize = 0f)
 	{
-		var (title, synergy) = ShiftKeySetUp(key, keyAdvanced);
+		var (title, titleAdvanced) = ShiftKeySetUp(key, keyAdvanced);
 		// Localization keys follow a pattern: the base key holds the title, and the suffixes 1, 2
 		// and 3 hold the next three fields. The advanced key uses the same suffixes.
-		var (description, small) = ShiftKeySetUp(key + "1", keyAdvanced + "1");
-		var (description2, small2) = ShiftKeySetUp(key + "2", keyAdvanced + "2");
-		var (description3, small3) = ShiftKeySetUp(key + "3", keyAdvanced + "3");
+		var (synergy, synergyAdvanced) = ShiftKeySetUp(key + "1", keyAdvanced + "1");
+		var (description, descriptionAdvanced) = ShiftKeySetUp(key + "2", keyAdvanced + "2");
+		var (small, smallAdvanced) = ShiftKeySetUp(key + "3", keyAdvanced + "3");
 		// With side tooltips, the side panel is reset and opened twice in sequence, so the deity
 		// panel is the one left showing.
 		if (!ClassicTooltips.Enabled)
@@ -340,7 +340,7 @@ public class TooltipManager : MonoBehaviour
 			SideToolTipManager.Instance.ResetText();
 			SideToolTipManager.Instance.OpenSideToolTipDeity();
 		}
-		SetUpBaseShift((title, synergy), (description, small), (description2, small2), (description3, small3), extraSize);
+		SetUpBaseShift((title, titleAdvanced), (synergy, synergyAdvanced), (description, descriptionAdvanced), (small, smallAdvanced), extraSize);
 	}
 
 	public void SetUpBaseShift((string, string) title, (string, string) synergy, (string, string) description, (string, string) small, float extraSize = 0f)
@@ -348,11 +348,11 @@ public class TooltipManager : MonoBehaviour
 		Debug.Log("Shift SETUP" + title);
 		BasicSetup();
 		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
-		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
-		SetRectSize(component);
+		TooltipCell cell = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+		SetRectSize(cell);
 		if (ClassicTooltips.Enabled)
 		{
-			component.SetUpRefText(title, synergy, description, small);
+			cell.SetUpRefText(title, synergy, description, small);
 			return;
 		}
 		SideToolTipManager.Instance.CreateDeityDesc(title.Item2, synergy.Item2, description.Item2, small.Item2);
@@ -364,10 +364,10 @@ public class TooltipManager : MonoBehaviour
 		Debug.Log("Atributes SETUP" + title);
 		BasicSetup();
 		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
-		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
-		SetRectSize(component);
+		TooltipCell cell = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+		SetRectSize(cell);
 		print("WICKEDDEBUG SetUpWithAttributes " + small);
-		component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(title, attributeController), TooltipTextFormatting.ParseAttributeValue(synergy, attributeController), TooltipTextFormatting.ParseAttributeValue(description, attributeController), TooltipTextFormatting.ParseAttributeValue(small, attributeController), SideToolTipManager.SideToolTipType.ATRIBUTES);
+		cell.SetUpCell(TooltipTextFormatting.ParseAttributeValue(title, attributeController), TooltipTextFormatting.ParseAttributeValue(synergy, attributeController), TooltipTextFormatting.ParseAttributeValue(description, attributeController), TooltipTextFormatting.ParseAttributeValue(small, attributeController), SideToolTipManager.SideToolTipType.ATRIBUTES);
 	}
 
 	/// <summary>
@@ -376,46 +376,46 @@ public class TooltipManager : MonoBehaviour
 	/// </summary>
 	public static TooltipColumnOrder GenerateColumnSetUp(List<List<TooltipTypeKey>> tooltipsFoundation)
 	{
-		GameObject gameObject = new GameObject("TooltipFramework");
-		TooltipColumnOrder tooltipColumnOrder = gameObject.AddComponent<TooltipColumnOrder>();
-		foreach (List<TooltipTypeKey> item in tooltipsFoundation)
+		GameObject framework = new GameObject("TooltipFramework");
+		TooltipColumnOrder tooltipColumnOrder = framework.AddComponent<TooltipColumnOrder>();
+		foreach (List<TooltipTypeKey> columnKeys in tooltipsFoundation)
 		{
-			TooltipColumnSetup tooltipColumnSetup = gameObject.AddComponent<TooltipColumnSetup>();
-			foreach (TooltipTypeKey item2 in item)
+			TooltipColumnSetup tooltipColumnSetup = framework.AddComponent<TooltipColumnSetup>();
+			foreach (TooltipTypeKey typeKey in columnKeys)
 			{
 				TooltipPreset tooltipPreset = null;
-				switch (item2.Type)
+				switch (typeKey.Type)
 				{
 				case TooltipType.basic:
 				{
-					TooltipPresetBasic tooltipPresetBasic = gameObject.AddComponent<TooltipPresetBasic>();
-					tooltipPresetBasic.Preset = item2.Type;
-					tooltipPresetBasic.TooltipKey = item2.TooltipKey;
-					tooltipPreset = tooltipPresetBasic;
+					TooltipPresetBasic basicPreset = framework.AddComponent<TooltipPresetBasic>();
+					basicPreset.Preset = typeKey.Type;
+					basicPreset.TooltipKey = typeKey.TooltipKey;
+					tooltipPreset = basicPreset;
 					break;
 				}
 				case TooltipType.skill:
 				{
-					TooltipPresetSkill tooltipPresetSkill = gameObject.AddComponent<TooltipPresetSkill>();
-					tooltipPresetSkill.Preset = item2.Type;
-					tooltipPresetSkill.Title = item2.TooltipKey;
-					tooltipPreset = tooltipPresetSkill;
+					TooltipPresetSkill skillPreset = framework.AddComponent<TooltipPresetSkill>();
+					skillPreset.Preset = typeKey.Type;
+					skillPreset.Title = typeKey.TooltipKey;
+					tooltipPreset = skillPreset;
 					break;
 				}
 				case TooltipType.skillLocked:
 				{
-					TooltipPresetSkill tooltipPresetSkill2 = gameObject.AddComponent<TooltipPresetSkill>();
-					tooltipPresetSkill2.Preset = item2.Type;
-					tooltipPresetSkill2.Title = item2.TooltipKey;
-					tooltipPreset = tooltipPresetSkill2;
+					TooltipPresetSkill lockedSkillPreset = framework.AddComponent<TooltipPresetSkill>();
+					lockedSkillPreset.Preset = typeKey.Type;
+					lockedSkillPreset.Title = typeKey.TooltipKey;
+					tooltipPreset = lockedSkillPreset;
 					break;
 				}
 				case TooltipType.pet:
 				{
-					TooltipPresetPet tooltipPresetPet = gameObject.AddComponent<TooltipPresetPet>();
-					tooltipPresetPet.Preset = item2.Type;
-					tooltipPresetPet.PetName = item2.TooltipKey;
-					tooltipPreset = tooltipPresetPet;
+					TooltipPresetPet petPreset = framework.AddComponent<TooltipPresetPet>();
+					petPreset.Preset = typeKey.Type;
+					petPreset.PetName = typeKey.TooltipKey;
+					tooltipPreset = petPreset;
 					break;
 				}
 				}
@@ -432,61 +432,61 @@ public class TooltipManager : MonoBehaviour
 	public void SetUpWithPreset(TooltipColumnOrder _columns, AttributeController attributeController)
 	{
 		BasicSetup();
-		foreach (TooltipColumnSetup item in _columns.List)
+		foreach (TooltipColumnSetup column in _columns.List)
 		{
 			// Columns can carry their own AttributeController; a preset's GetAttOverride wins over
 			// both. The same precedence is used in SetHeroWithPreset.
-			AttributeController attributeController2 = item.GetComponent<AttributeController>() ?? attributeController;
+			AttributeController columnAttributes = column.GetComponent<AttributeController>() ?? attributeController;
 			TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
-			int num = 0;
-			foreach (TooltipPreset preset in item.Presets)
+			int presetIndex = 0;
+			foreach (TooltipPreset preset in column.Presets)
 			{
 				print($"{preset.gameObject.name}: {preset.Preset} - {preset.Hidden}");
 				if (preset.Hidden)
 				{
-					num++;
+					presetIndex++;
 					continue;
 				}
-				AttributeController attributeController3 = preset.GetAttOverride() ?? attributeController2;
+				AttributeController presetAttributes = preset.GetAttOverride() ?? columnAttributes;
 				TooltipType tooltipType = preset.Preset;
 				// A skillLocked preset shows as an unlocked skill once the controller's level is
 				// exactly 2. The lock label on the locked path reads "lvl3", so level 2 appears to
 				// be the third level counted from zero.
-				if (attributeController3 != null && attributeController3.GetLevel() == 2 && tooltipType == TooltipType.skillLocked)
+				if (presetAttributes != null && presetAttributes.GetLevel() == 2 && tooltipType == TooltipType.skillLocked)
 				{
 					tooltipType = TooltipType.skill;
 				}
-				TooltipCell component = UnityEngine.Object.Instantiate(GetPresetBasedOnType(tooltipType), tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
-				SetRectSize(component);
-				component.Preset = preset;
-				if (component != null)
+				TooltipCell cell = UnityEngine.Object.Instantiate(GetPresetBasedOnType(tooltipType), tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+				SetRectSize(cell);
+				cell.Preset = preset;
+				if (cell != null)
 				{
-					tooltipColumnController.AddCell(component);
+					tooltipColumnController.AddCell(cell);
 					switch (tooltipType)
 					{
 					case TooltipType.basic:
 					{
-						// The preset is re-read by index num, not taken from the loop variable.
-						// num must advance on every path, hidden presets included, so that it
+						// The preset is re-read by index presetIndex, not taken from the loop variable.
+						// presetIndex must advance on every path, hidden presets included, so that it
 						// stays equal to the loop position.
-						TooltipPresetBasic tooltipPresetBasic2 = item.Presets[num] as TooltipPresetBasic;
+						TooltipPresetBasic basicPreset = column.Presets[presetIndex] as TooltipPresetBasic;
 						// Dreek context does not return, so the cell is set up again right after
 						// by the synergy or default call below. The later SetUpCell call decides
 						// the final text.
 						if (DreekTooltipContext)
 						{
-							component.SetUpCellDreekDesc(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText($"{tooltipPresetBasic2.TooltipKey}"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "1"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "2"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "3"), attributeController3), SideToolTipManager.SideToolTipType.DREEKSKILL);
+							cell.SetUpCellDreekDesc(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText($"{basicPreset.TooltipKey}"), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(basicPreset.TooltipKey + "1"), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(basicPreset.TooltipKey + "2"), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(basicPreset.TooltipKey + "3"), presetAttributes), SideToolTipManager.SideToolTipType.DREEKSKILL);
 						}
 						// Synergy context renders only the first basic cell and returns at once.
 						// Later presets and columns are skipped, and the flag is cleared so that
 						// the next call uses the default path.
 						if (SinergyContext)
 						{
-							component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText($"{tooltipPresetBasic2.TooltipKey}"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "1"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "2"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "3"), attributeController3), SideToolTipManager.SideToolTipType.SYNERGIES);
+							cell.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText($"{basicPreset.TooltipKey}"), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(basicPreset.TooltipKey + "1"), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(basicPreset.TooltipKey + "2"), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(basicPreset.TooltipKey + "3"), presetAttributes), SideToolTipManager.SideToolTipType.SYNERGIES);
 							SinergyContext = false;
 							return;
 						}
-						component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText($"{tooltipPresetBasic2.TooltipKey}"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "1"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "2"), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(tooltipPresetBasic2.TooltipKey + "3"), attributeController3), ShrineContext ? SideToolTipManager.SideToolTipType.SHRINE : SideToolTipManager.SideToolTipType.DEFAULTTYPE);
+						cell.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText($"{basicPreset.TooltipKey}"), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(basicPreset.TooltipKey + "1"), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(basicPreset.TooltipKey + "2"), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText(basicPreset.TooltipKey + "3"), presetAttributes), ShrineContext ? SideToolTipManager.SideToolTipType.SHRINE : SideToolTipManager.SideToolTipType.DEFAULTTYPE);
 						// ShrineContext only lasts for one basic cell: it is cleared after the
 						// first basic cell is built, so later basic cells in the same tooltip use
 						// DEFAULTTYPE.
@@ -495,47 +495,47 @@ public class TooltipManager : MonoBehaviour
 					}
 					case TooltipType.skill:
 					{
-						TooltipPresetSkill tooltipPresetSkill = item.Presets[num] as TooltipPresetSkill;
-						print($"{tooltipPresetSkill.Title}: {tooltipPresetSkill.Hidden}");
+						TooltipPresetSkill skillPreset = column.Presets[presetIndex] as TooltipPresetSkill;
+						print($"{skillPreset.Title}: {skillPreset.Hidden}");
 						if (DreekTooltipContext)
 						{
-							component.SetUpCellDreekSkill(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + tooltipPresetSkill.Title), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + tooltipPresetSkill.Title), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + tooltipPresetSkill.Title), attributeController3), "", SideToolTipManager.SideToolTipType.SKILL);
+							cell.SetUpCellDreekSkill(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + skillPreset.Title), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + skillPreset.Title), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + skillPreset.Title), presetAttributes), "", SideToolTipManager.SideToolTipType.SKILL);
 						}
 						else
 						{
-							component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + tooltipPresetSkill.Title), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + tooltipPresetSkill.Title), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + tooltipPresetSkill.Title), attributeController3), "", SideToolTipManager.SideToolTipType.SKILL);
+							cell.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + skillPreset.Title), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + skillPreset.Title), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + skillPreset.Title), presetAttributes), "", SideToolTipManager.SideToolTipType.SKILL);
 						}
 						break;
 					}
 					case TooltipType.skillLocked:
 					{
 						Debug.Log("2");
-						TooltipPresetSkill tooltipPresetSkill3 = item.Presets[num] as TooltipPresetSkill;
-						component.SetUpCell("<sprite=10> " + LeanLocalization.GetTranslationText("lvl3") + " - " + LeanLocalization.GetTranslationText("skillTitle_" + tooltipPresetSkill3.Title), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + tooltipPresetSkill3.Title), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + tooltipPresetSkill3.Title), attributeController3), "", SideToolTipManager.SideToolTipType.SKILL);
+						TooltipPresetSkill lockedSkillPreset = column.Presets[presetIndex] as TooltipPresetSkill;
+						cell.SetUpCell("<sprite=10> " + LeanLocalization.GetTranslationText("lvl3") + " - " + LeanLocalization.GetTranslationText("skillTitle_" + lockedSkillPreset.Title), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + lockedSkillPreset.Title), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + lockedSkillPreset.Title), presetAttributes), "", SideToolTipManager.SideToolTipType.SKILL);
 						break;
 					}
 					case TooltipType.pet:
 					{
 						Debug.Log("3");
-						TooltipPresetPet tooltipPresetPet = item.Presets[num] as TooltipPresetPet;
+						TooltipPresetPet petPreset = column.Presets[presetIndex] as TooltipPresetPet;
 						// The pet is greyed when UnlocksAtLevel - 1 exceeds the current level. For
 						// example, UnlocksAtLevel 3 and level 1 gives 2 > 1, so it is locked; at
 						// level 2 it unlocks.
-						if (attributeController3 != null && tooltipPresetPet.UnlocksAtLevel - 1 > attributeController3.GetLevel())
+						if (presetAttributes != null && petPreset.UnlocksAtLevel - 1 > presetAttributes.GetLevel())
 						{
-							component.GetComponent<ChangeColorLocked>()?.SetLocked();
+							cell.GetComponent<ChangeColorLocked>()?.SetLocked();
 						}
-						component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + tooltipPresetPet.PetName), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + tooltipPresetPet.PetName), attributeController3), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + tooltipPresetPet.PetName), attributeController3), "", SideToolTipManager.SideToolTipType.SKILL);
-						if (attributeController3 != null)
+						cell.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + petPreset.PetName), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + petPreset.PetName), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + petPreset.PetName), presetAttributes), "", SideToolTipManager.SideToolTipType.SKILL);
+						if (presetAttributes != null)
 						{
-							(component as TooltipCellHero).SetupStatusValues(attributeController3);
+							(cell as TooltipCellHero).SetupStatusValues(presetAttributes);
 						}
-						(component as TooltipCellHero).SetupStatusInTooltip();
+						(cell as TooltipCellHero).SetupStatusInTooltip();
 						break;
 					}
 					}
 				}
-				num++;
+				presetIndex++;
 			}
 		}
 	}
