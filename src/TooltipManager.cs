@@ -547,20 +547,20 @@ public class TooltipManager : MonoBehaviour
 		key = key.Replace(" ", "").ToLower();
 		// Translations store line breaks as a literal backslash-n, and these are turned into real
 		// newlines here.
-		string translationText = LeanLocalization.GetTranslationText($"{key}").Replace("\\n", "\n");
-		string translationText2 = LeanLocalization.GetTranslationText(key + "1").Replace("\\n", "\n");
-		string translationText3 = LeanLocalization.GetTranslationText(key + "2").Replace("\\n", "\n");
-		string translationText4 = LeanLocalization.GetTranslationText(key + "3").Replace("\\n", "\n");
-		SetUp(translationText, translationText2, translationText3, translationText4);
+		string title = LeanLocalization.GetTranslationText($"{key}").Replace("\\n", "\n");
+		string synergy = LeanLocalization.GetTranslationText(key + "1").Replace("\\n", "\n");
+		string description = LeanLocalization.GetTranslationText(key + "2").Replace("\\n", "\n");
+		string small = LeanLocalization.GetTranslationText(key + "3").Replace("\\n", "\n");
+		SetUp(title, synergy, description, small);
 	}
 
 	public void SetUpUsingKeyRaw(string key, float extraSize = 0f)
 	{
-		string translationText = LeanLocalization.GetTranslationText($"{key}").Replace("\\n", "\n");
-		string translationText2 = LeanLocalization.GetTranslationText(key + "1").Replace("\\n", "\n");
-		string translationText3 = LeanLocalization.GetTranslationText(key + "2").Replace("\\n", "\n");
-		string translationText4 = LeanLocalization.GetTranslationText(key + "3").Replace("\\n", "\n");
-		SetUp(translationText, translationText2, translationText3, translationText4, extraSize);
+		string title = LeanLocalization.GetTranslationText($"{key}").Replace("\\n", "\n");
+		string synergy = LeanLocalization.GetTranslationText(key + "1").Replace("\\n", "\n");
+		string description = LeanLocalization.GetTranslationText(key + "2").Replace("\\n", "\n");
+		string small = LeanLocalization.GetTranslationText(key + "3").Replace("\\n", "\n");
+		SetUp(title, synergy, description, small, extraSize);
 	}
 
 	private (string, string) ShiftKeySetUp(string key, string keyAdvanced)
@@ -578,14 +578,14 @@ public class TooltipManager : MonoBehaviour
 	public void SetUpRerollCost(string key, int cost)
 	{
 		key = key.Replace(" ", "").ToLower();
-		string translationText = LeanLocalization.GetTranslationText($"{key}").Replace("\\n", "\n");
+		string title = LeanLocalization.GetTranslationText($"{key}").Replace("\\n", "\n");
 		// Every "1" character in the translated line is replaced by the cost, not just a
 		// placeholder. A cost of 5 turns "Reroll: 1" into "Reroll: 5", but any other "1" in the
 		// text changes too.
-		string translationText2 = LeanLocalization.GetTranslationText(key + "1").Replace("\\n", "\n").Replace("1", cost.ToString());
-		string translationText3 = LeanLocalization.GetTranslationText(key + "2").Replace("\\n", "\n");
-		string translationText4 = LeanLocalization.GetTranslationText(key + "3").Replace("\\n", "\n");
-		SetUp(translationText, translationText2, translationText3, translationText4);
+		string synergy = LeanLocalization.GetTranslationText(key + "1").Replace("\\n", "\n").Replace("1", cost.ToString());
+		string description = LeanLocalization.GetTranslationText(key + "2").Replace("\\n", "\n");
+		string small = LeanLocalization.GetTranslationText(key + "3").Replace("\\n", "\n");
+		SetUp(title, synergy, description, small);
 	}
 
 	public void SetHeroRework(HeroDataRework heroData, AttributeController _att = null, bool isShop = false)
@@ -599,23 +599,19 @@ public class TooltipManager : MonoBehaviour
 		ClassicTooltips.Side?.ResetText();
 		// A hero that carries its own column order uses the preset path; the others get a single
 		// hero cell.
-		TooltipColumnOrder component = heroData?.gameObject.GetComponent<TooltipColumnOrder>();
-		if (component != null)
+		TooltipColumnOrder columnOrder = heroData?.gameObject.GetComponent<TooltipColumnOrder>();
+		if (columnOrder != null)
 		{
-			SetHeroWithPreset(heroData, component, _att);
+			SetHeroWithPreset(heroData, columnOrder, _att);
 			return;
 		}
 		BasicSetup();
-		var array = TooltipTextFormatting.SetHeroRework(heroData, isShop);
+		var heroTexts = TooltipTextFormatting.SetHeroRework(heroData, isShop);
 		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
-		TooltipCell component2 = UnityEngine.Object.Instantiate(tooltipPresetHero, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
-		if (component2 != null)
+		TooltipCell cell = UnityEngine.Object.Instantiate(tooltipPresetHero, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+		if (cell != null)
 		{
-			(string, string) item = array[0];
-			(string, string) item2 = array[1];
-			(string, string) item3 = array[2];
-			(string, string) item4 = array[3];
-			component2.SetUpRefText(item, item2, item3, item4);
+			cell.SetUpRefText(heroTexts[0], heroTexts[1], heroTexts[2], heroTexts[3]);
 		}
 	}
 
@@ -639,35 +635,34 @@ public class TooltipManager : MonoBehaviour
 		refreshAttributes = _att;
 		ClassicTooltips.Side?.ResetText();
 		BasicSetup();
-		AttributeController attributeController = _att ?? heroData?.GetComponent<AttributeController>();
-		AttributeController attributeController2 = attributeController;
+		AttributeController heroAttributes = _att ?? heroData?.GetComponent<AttributeController>();
 		// With no heroData, a four-entry array of null pairs is used. The hero case would then
 		// build keys from null.
-		var array = (heroData ? TooltipTextFormatting.SetHeroRework(heroData) : new(string, string)[4]);
-		string text = ((!DuelProgressManager.IsGameModeDuel) ? "" : "_duel");
-		// num counts columns and starts at -1, so the first column is 0 after the increment at the
+		var heroTexts = (heroData ? TooltipTextFormatting.SetHeroRework(heroData) : new(string, string)[4]);
+		string duelSuffix = ((!DuelProgressManager.IsGameModeDuel) ? "" : "_duel");
+		// columnIndex counts columns and starts at -1, so the first column is 0 after the increment at the
 		// top of the loop.
-		int num = -1;
+		int columnIndex = -1;
 		if (_columns == null || _columns.List == null)
 		{
 			Debug.Log("EMPTY LIST");
 			return;
 		}
-		foreach (TooltipColumnSetup item in _columns.List)
+		foreach (TooltipColumnSetup column in _columns.List)
 		{
-			num++;
-			AttributeController attributeController3 = item.GetComponent<AttributeController>() ?? attributeController2;
+			columnIndex++;
+			AttributeController columnAttributes = column.GetComponent<AttributeController>() ?? heroAttributes;
 			TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
-			bool flag = false;
-			int num2 = 0;
-			foreach (TooltipPreset preset in item.Presets)
+			bool usePetStatus = false;
+			int presetIndex = 0;
+			foreach (TooltipPreset preset in column.Presets)
 			{
 				if (preset.Hidden)
 				{
-					num2++;
+					presetIndex++;
 					continue;
 				}
-				AttributeController attributeController4 = preset.GetAttOverride() ?? attributeController3;
+				AttributeController presetAttributes = preset.GetAttOverride() ?? columnAttributes;
 				DuelExtraAttributes duelExtraAttributes = null;
 				if (DuelProgressManager.IsGameModeDuel)
 				{
@@ -675,85 +670,85 @@ public class TooltipManager : MonoBehaviour
 					// yet initialized. They are removed again after the cell is built (see
 					// ManualRemove below), so the change lasts only while this cell's values are
 					// read.
-					if (!attributeController4.Initialized)
+					if (!presetAttributes.Initialized)
 					{
-						duelExtraAttributes = attributeController4.GetComponent<DuelExtraAttributes>();
+						duelExtraAttributes = presetAttributes.GetComponent<DuelExtraAttributes>();
 					}
 				}
 				if (duelExtraAttributes != null)
 				{
-					duelExtraAttributes.ManualAdd(attributeController4);
+					duelExtraAttributes.ManualAdd(presetAttributes);
 				}
 				TooltipType tooltipType = preset.Preset;
 				// Here the controller is not null-checked, unlike in SetUpWithPreset. A missing
 				// controller on any path throws at this point.
-				if (attributeController4.GetLevel() == 2 && tooltipType == TooltipType.skillLocked)
+				if (presetAttributes.GetLevel() == 2 && tooltipType == TooltipType.skillLocked)
 				{
 					tooltipType = TooltipType.skill;
 				}
-				TooltipCell component = UnityEngine.Object.Instantiate(GetPresetBasedOnType(tooltipType), tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
-				SetRectSize(component);
-				component.Preset = preset;
-				if (component != null)
+				TooltipCell cell = UnityEngine.Object.Instantiate(GetPresetBasedOnType(tooltipType), tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+				SetRectSize(cell);
+				cell.Preset = preset;
+				if (cell != null)
 				{
-					tooltipColumnController.AddCell(component);
+					tooltipColumnController.AddCell(cell);
 					switch (tooltipType)
 					{
 					case TooltipType.hero:
 					{
-						_ = item.Presets[num2];
-						// The hero description is read before array[0] is overwritten below,
-						// because array[0].Item1 still holds the raw key here. The flavor lookup
+						_ = column.Presets[presetIndex];
+						// The hero description is read before heroTexts[0] is overwritten below,
+						// because heroTexts[0].Item1 still holds the raw key here. The flavor lookup
 						// depends on the same order.
-						string text2 = ColorManager.Instance.ReplaceColorTags(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("heroDescNew_" + array[0].Item1, text), attributeController4));
-						array[3].Item1 = LeanLocalization.GetTranslationText("heroFlavor_" + array[0].Item1, text);
-						array[0].Item2 = LeanLocalization.GetTranslationText("heroName_" + array[0].Item2, text);
-						// Item1 is translated last; after this, array[0] holds display names and
+						string heroDescription = ColorManager.Instance.ReplaceColorTags(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("heroDescNew_" + heroTexts[0].Item1, duelSuffix), presetAttributes));
+						heroTexts[3].Item1 = LeanLocalization.GetTranslationText("heroFlavor_" + heroTexts[0].Item1, duelSuffix);
+						heroTexts[0].Item2 = LeanLocalization.GetTranslationText("heroName_" + heroTexts[0].Item2, duelSuffix);
+						// Item1 is translated last; after this, heroTexts[0] holds display names and
 						// no longer keys.
-						array[0].Item1 = LeanLocalization.GetTranslationText("heroName_" + array[0].Item1, text);
-						ClassicTooltips.Side?.UpdateTitle(array[0].Item1);
-						component.SetUpHeroText(ClassicTooltips.Enabled ? array[0] : (string.Empty, string.Empty), array[1], (text2, text2), (LeanLocalization.GetTranslationText("holdShiftForMoreInfo"), array[3].Item1));
-						if (attributeController4 != null)
+						heroTexts[0].Item1 = LeanLocalization.GetTranslationText("heroName_" + heroTexts[0].Item1, duelSuffix);
+						ClassicTooltips.Side?.UpdateTitle(heroTexts[0].Item1);
+						cell.SetUpHeroText(ClassicTooltips.Enabled ? heroTexts[0] : (string.Empty, string.Empty), heroTexts[1], (heroDescription, heroDescription), (LeanLocalization.GetTranslationText("holdShiftForMoreInfo"), heroTexts[3].Item1));
+						if (presetAttributes != null)
 						{
-							(component as TooltipCellHero).SetupStatusValues(attributeController4);
+							(cell as TooltipCellHero).SetupStatusValues(presetAttributes);
 						}
-						(component as TooltipCellHero).SetupStatusInTooltip();
+						(cell as TooltipCellHero).SetupStatusInTooltip();
 						break;
 					}
 					case TooltipType.skill:
 					case TooltipType.skillLocked:
 					{
-						TooltipPresetSkill tooltipPresetSkill = item.Presets[num2] as TooltipPresetSkill;
-						string text4 = ((tooltipType != TooltipType.skillLocked) ? "" : ("<sprite=10> " + LeanLocalization.GetTranslationText("lvl3") + " - "));
-						string translationText = LeanLocalization.GetTranslationText("skillTitle_" + tooltipPresetSkill.Title, text);
+						TooltipPresetSkill skillPreset = column.Presets[presetIndex] as TooltipPresetSkill;
+						string lockPrefix = ((tooltipType != TooltipType.skillLocked) ? "" : ("<sprite=10> " + LeanLocalization.GetTranslationText("lvl3") + " - "));
+						string skillTitle = LeanLocalization.GetTranslationText("skillTitle_" + skillPreset.Title, duelSuffix);
 						// The side type depends on the column index: skills in the first column
 						// count as SKILL, and those in later columns as ITEM.
-						component.SetUpCell(text4 + TooltipTextFormatting.ParseAttributeValue(translationText, attributeController4), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + tooltipPresetSkill.Title, text, ""), attributeController4), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + tooltipPresetSkill.Title, text), attributeController4), "", (num == 0) ? SideToolTipManager.SideToolTipType.SKILL : SideToolTipManager.SideToolTipType.ITEMSKILL);
+						cell.SetUpCell(lockPrefix + TooltipTextFormatting.ParseAttributeValue(skillTitle, presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + skillPreset.Title, duelSuffix, ""), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + skillPreset.Title, duelSuffix), presetAttributes), "", (columnIndex == 0) ? SideToolTipManager.SideToolTipType.SKILL : SideToolTipManager.SideToolTipType.ITEMSKILL);
 						break;
 					}
 					case TooltipType.pet:
 					{
-						TooltipPresetPet tooltipPresetPet = item.Presets[num2] as TooltipPresetPet;
-						// flag is set just above its only read, so pet cells always take the
+						TooltipPresetPet petPreset = column.Presets[presetIndex] as TooltipPresetPet;
+						// usePetStatus is set just above its only read, so pet cells always take the
 						// SetupStatusInTooltipPets branch.
-						flag = true;
-						if (tooltipPresetPet.UnlocksAtLevel - 1 > attributeController4.GetLevel())
+						usePetStatus = true;
+						if (petPreset.UnlocksAtLevel - 1 > presetAttributes.GetLevel())
 						{
-							component.GetComponent<ChangeColorLocked>()?.SetLocked();
+							cell.GetComponent<ChangeColorLocked>()?.SetLocked();
 						}
-						string petName = tooltipPresetPet.PetName;
-						component.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + petName, text), attributeController4), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + petName, text, ""), attributeController4), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + petName, text), attributeController4), "", SideToolTipManager.SideToolTipType.PETS);
-						if (attributeController4 != null)
+						string petName = petPreset.PetName;
+						cell.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + petName, duelSuffix), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + petName, duelSuffix, ""), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + petName, duelSuffix), presetAttributes), "", SideToolTipManager.SideToolTipType.PETS);
+						if (presetAttributes != null)
 						{
-							(component as TooltipCellHero).SetupStatusValues(attributeController4);
+							(cell as TooltipCellHero).SetupStatusValues(presetAttributes);
 						}
-						if (!flag)
+						if (!usePetStatus)
 						{
-							(component as TooltipCellHero).SetupStatusInTooltip();
+							(cell as TooltipCellHero).SetupStatusInTooltip();
 						}
 						else
 						{
-							(component as TooltipCellHero).SetupStatusInTooltipPets();
+							(cell as TooltipCellHero).SetupStatusInTooltipPets();
 						}
 						break;
 					}
@@ -763,41 +758,41 @@ public class TooltipManager : MonoBehaviour
 				// bonuses would build up on the controller.
 				if (duelExtraAttributes != null)
 				{
-					duelExtraAttributes.ManualRemove(attributeController4);
+					duelExtraAttributes.ManualRemove(presetAttributes);
 				}
-				num2++;
+				presetIndex++;
 			}
 		}
 	}
 
-	public void SetUpTooltipItem(ItemData _item, string _t1, string _t2, string _t3, string _t4, AttributeController attManager = null)
+	public void SetUpTooltipItem(ItemData _item, string title, string tagLine, string description, string flavor, AttributeController attManager = null)
 	{
 		if (_item == null || (!ClassicTooltips.Enabled && !SideToolTipManager.Instance))
 		{
 			return;
 		}
 		ClassicTooltips.Side?.ResetText();
-		ClassicTooltips.Side?.UpdateTitle(SideToolTipManager.ReplaceColors(_t1));
+		ClassicTooltips.Side?.UpdateTitle(SideToolTipManager.ReplaceColors(title));
 		BasicSetup();
 		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
-		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetItem, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+		TooltipCell itemCell = UnityEngine.Object.Instantiate(tooltipPresetItem, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
 		// The duel override swaps the item only after the cell is instantiated. Everything from
 		// here on reads the overriding item.
 		if (DuelProgressManager.IsGameModeDuel && _item.HasDuelOverride)
 		{
 			_item = _item.DuelOverride;
 		}
-		SetRectSize(component);
+		SetRectSize(itemCell);
 		if (ClassicTooltips.Enabled)
 		{
-			component.SetUpCell(_t1, _t2, _t3, _t4, SideToolTipManager.SideToolTipType.DEFAULTTYPE);
+			itemCell.SetUpCell(title, tagLine, description, flavor, SideToolTipManager.SideToolTipType.DEFAULTTYPE);
 		}
 		else
 		{
-			component.SetUpCell("", _t2, "", "", SideToolTipManager.SideToolTipType.DEFAULTTYPE);
+			itemCell.SetUpCell("", tagLine, "", "", SideToolTipManager.SideToolTipType.DEFAULTTYPE);
 		}
-		(component as TooltipCellHero).SetupStatusValues(_item);
-		(component as TooltipCellHero).SetupStatusInTooltip();
+		(itemCell as TooltipCellHero).SetupStatusValues(_item);
+		(itemCell as TooltipCellHero).SetupStatusInTooltip();
 		// This check comes after _item was already dereferenced above, so it only guards the skill
 		// and tag cells that follow.
 		if (!_item)
@@ -806,47 +801,47 @@ public class TooltipManager : MonoBehaviour
 		}
 		// In duel mode the suffix is "_duel"; otherwise variant 2 gives "_2", and variant 0 gives
 		// no suffix.
-		string arg = (DuelProgressManager.IsGameModeDuel ? "_duel" : ((_item.Variant > 0) ? ("_" + _item.Variant) : string.Empty));
-		List<TooltipCell> list = new List<TooltipCell>();
-		if (_item.Skill != null && _item.Skill.TryGetComponent<TooltipColumnSetup>(out var component2))
+		string variantSuffix = (DuelProgressManager.IsGameModeDuel ? "_duel" : ((_item.Variant > 0) ? ("_" + _item.Variant) : string.Empty));
+		List<TooltipCell> extraCells = new List<TooltipCell>();
+		if (_item.Skill != null && _item.Skill.TryGetComponent<TooltipColumnSetup>(out var skillColumn))
 		{
-			foreach (TooltipPresetSkill preset in component2.Presets)
+			foreach (TooltipPresetSkill preset in skillColumn.Presets)
 			{
-				TooltipCell component3 = UnityEngine.Object.Instantiate(tooltipPresetSkill, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
-				component3.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + preset.Title), attManager), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + preset.Title, arg, ""), attManager), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + preset.Title, arg), attManager), "", SideToolTipManager.SideToolTipType.ITEMSKILL);
-				list.Add(component3);
+				TooltipCell skillCell = UnityEngine.Object.Instantiate(tooltipPresetSkill, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+				skillCell.SetUpCell(TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + preset.Title), attManager), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + preset.Title, variantSuffix, ""), attManager), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + preset.Title, variantSuffix), attManager), "", SideToolTipManager.SideToolTipType.ITEMSKILL);
+				extraCells.Add(skillCell);
 			}
 		}
 		if (_item.IsBasic)
 		{
-			_t2 = LeanLocalization.GetTranslationText("BasicItemTag");
+			tagLine = LeanLocalization.GetTranslationText("BasicItemTag");
 			// Distinct ensures each attribute key gets a single explanation cell, even when
 			// several effects share it.
-			foreach (string item in _item.itemEffects.Select((ItemAux x) => x.Attribute.Key).Distinct())
+			foreach (string attributeKey in _item.itemEffects.Select((ItemAux x) => x.Attribute.Key).Distinct())
 			{
-				string key = "AttributeBasicTooltip_" + item;
-				TooltipCell component4 = UnityEngine.Object.Instantiate(tooltipPresetSkill, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
-				var (text, text2) = ShiftKeySetUp("skillDesc_" + key, "skillDesc_" + key + "_Ext");
-				text += LeanLocalization.GetTranslationText("holdShiftForMoreInfoSkill");
-				component4.SetUpRefTextBasicItem(TooltipTextFormatting.ParseAttributeValue(ShiftKeySetUp("skillTitle_" + key, "skillTitle_" + key + "_Ext"), attManager), TooltipTextFormatting.ParseAttributeValue(ShiftKeySetUp("skillCd_" + key, "skillCd_" + key + "_Ext"), attManager), TooltipTextFormatting.ParseAttributeValue((text, text2), attManager), ("", ""));
-				list.Add(component4);
+				string key = "AttributeBasicTooltip_" + attributeKey;
+				TooltipCell attributeCell = UnityEngine.Object.Instantiate(tooltipPresetSkill, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+				var (attributeDescription, attributeDescriptionExt) = ShiftKeySetUp("skillDesc_" + key, "skillDesc_" + key + "_Ext");
+				attributeDescription += LeanLocalization.GetTranslationText("holdShiftForMoreInfoSkill");
+				attributeCell.SetUpRefTextBasicItem(TooltipTextFormatting.ParseAttributeValue(ShiftKeySetUp("skillTitle_" + key, "skillTitle_" + key + "_Ext"), attManager), TooltipTextFormatting.ParseAttributeValue(ShiftKeySetUp("skillCd_" + key, "skillCd_" + key + "_Ext"), attManager), TooltipTextFormatting.ParseAttributeValue((attributeDescription, attributeDescriptionExt), attManager), ("", ""));
+				extraCells.Add(attributeCell);
 			}
 		}
 		else if (_item.IsConsumable)
 		{
-			_t2 = LeanLocalization.GetTranslationText("ConsumableItemTag");
-			TooltipCell component5 = UnityEngine.Object.Instantiate(tooltipPresetSkill, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
-			component5.SetUpCell(LeanLocalization.GetTranslationText("ConsumableItemTutorialName"), "", LeanLocalization.GetTranslationText("ConsumableItemTutorial"), "", SideToolTipManager.SideToolTipType.DEFAULTTYPE);
-			list.Add(component5);
+			tagLine = LeanLocalization.GetTranslationText("ConsumableItemTag");
+			TooltipCell consumableCell = UnityEngine.Object.Instantiate(tooltipPresetSkill, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+			consumableCell.SetUpCell(LeanLocalization.GetTranslationText("ConsumableItemTutorialName"), "", LeanLocalization.GetTranslationText("ConsumableItemTutorial"), "", SideToolTipManager.SideToolTipType.DEFAULTTYPE);
+			extraCells.Add(consumableCell);
 		}
 		// Extra width is applied at the end to the skill and tag cells; the main item cell was
 		// sized earlier.
-		foreach (TooltipCell item2 in list)
+		foreach (TooltipCell cell in extraCells)
 		{
-			SetRectSize(item2);
+			SetRectSize(cell);
 		}
 		ClassicTooltips.Side?.CreateSeparationBar();
-		ClassicTooltips.Side?.CreateFlavorText(_t4);
+		ClassicTooltips.Side?.CreateFlavorText(flavor);
 	}
 
 	public void ShowClassicItem(ItemData item, AttributeController attManager = null, bool locked = false)
@@ -857,8 +852,8 @@ public class TooltipManager : MonoBehaviour
 		}
 		else if (!(item == null))
 		{
-			string text = ((item.Refine > 0) ? (" +" + item.Refine) : "");
-			SetUpTooltipItem(item, "<color=" + ColorManager.Instance.GetKeyHex(item.Rarity) + ">" + LeanLocalization.GetTranslationText("itemTitle_" + item.Name) + text + "</color>", "", item.DescriptionText, LeanLocalization.GetTranslationText("itemDesc_" + item.Name), attManager);
+			string refineSuffix = ((item.Refine > 0) ? (" +" + item.Refine) : "");
+			SetUpTooltipItem(item, "<color=" + ColorManager.Instance.GetKeyHex(item.Rarity) + ">" + LeanLocalization.GetTranslationText("itemTitle_" + item.Name) + refineSuffix + "</color>", "", item.DescriptionText, LeanLocalization.GetTranslationText("itemDesc_" + item.Name), attManager);
 		}
 	}
 
@@ -870,19 +865,19 @@ public class TooltipManager : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(classicFramework);
 		}
-		List<List<TooltipTypeKey>> list = new List<List<TooltipTypeKey>>();
-		list.Add(column);
-		TooltipColumnOrder tooltipColumnOrder = GenerateColumnSetUp(list);
+		List<List<TooltipTypeKey>> columns = new List<List<TooltipTypeKey>>();
+		columns.Add(column);
+		TooltipColumnOrder tooltipColumnOrder = GenerateColumnSetUp(columns);
 		classicFramework = tooltipColumnOrder.gameObject;
 		SetUpWithPreset(tooltipColumnOrder, attributeController);
 	}
 
 	public void ShowClassicDreekBless(string textKey, bool isBless, AttributeController attributeController)
 	{
-		List<TooltipTypeKey> list = new List<TooltipTypeKey>();
-		list.Add(new TooltipTypeKey(TooltipType.basic, textKey));
-		list.Add(new TooltipTypeKey(TooltipType.skill, isBless ? (textKey + "Skill") : (textKey + "SkillNegative")));
-		ShowClassicPreset(list, attributeController);
+		List<TooltipTypeKey> column = new List<TooltipTypeKey>();
+		column.Add(new TooltipTypeKey(TooltipType.basic, textKey));
+		column.Add(new TooltipTypeKey(TooltipType.skill, isBless ? (textKey + "Skill") : (textKey + "SkillNegative")));
+		ShowClassicPreset(column, attributeController);
 	}
 
 	public void ShowClassicMythicGod(string textKey, List<string> skillsKeys, AttributeController attributeController)
@@ -915,20 +910,16 @@ public class TooltipManager : MonoBehaviour
 	public string SetUpSynergy(SynergyData synergy, int amount)
 	{
 		BasicSetup();
-		var array = TooltipTextFormatting.SetUpSynergy(synergy, amount);
+		var synergyTexts = TooltipTextFormatting.SetUpSynergy(synergy, amount);
 		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
-		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetHero, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
-		ClassicTooltips.Side?.UpdateTitle(SideToolTipManager.ReplaceColors(array[0].Item2));
-		if (component != null)
+		TooltipCell cell = UnityEngine.Object.Instantiate(tooltipPresetHero, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+		ClassicTooltips.Side?.UpdateTitle(SideToolTipManager.ReplaceColors(synergyTexts[0].Item2));
+		if (cell != null)
 		{
-			(string, string) item = array[0];
-			(string, string) item2 = array[1];
-			(string, string) item3 = array[2];
-			(string, string) item4 = array[3];
-			component.SetUpRefTextSinergy(item, item2, item3, item4);
+			cell.SetUpRefTextSinergy(synergyTexts[0], synergyTexts[1], synergyTexts[2], synergyTexts[3]);
 		}
 		// This returns the synergy title text that was also used for the side panel title.
-		return array[0].Item2;
+		return synergyTexts[0].Item2;
 	}
 
 	public void SetUpToken(TokenDisplay token)
@@ -950,11 +941,11 @@ public class TooltipManager : MonoBehaviour
 			return;
 		}
 		TooltipColumnController tooltipColumnController = UnityEngine.Object.Instantiate(listContainerPrefab, listBase.transform.position, Quaternion.identity, listBase.transform);
-		TooltipCell component = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
-		SetRectSize(component);
-		if (component != null)
+		TooltipCell cell = UnityEngine.Object.Instantiate(tooltipPresetBase, tooltipColumnController.transform.position, Quaternion.identity, tooltipColumnController.transform).GetComponent<TooltipCell>();
+		SetRectSize(cell);
+		if (cell != null)
 		{
-			component.SetUpCell($"{tokens}x{new ColoredText(synergy.GetTranslatedName(), synergy.Color)}", "", "", LeanLocalization.GetTranslationText("dragTokenToHeroToLevel"), SideToolTipManager.SideToolTipType.DONTSHOW);
+			cell.SetUpCell($"{tokens}x{new ColoredText(synergy.GetTranslatedName(), synergy.Color)}", "", "", LeanLocalization.GetTranslationText("dragTokenToHeroToLevel"), SideToolTipManager.SideToolTipType.DONTSHOW);
 		}
 	}
 
