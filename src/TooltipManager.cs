@@ -277,8 +277,7 @@ public class TooltipManager : MonoBehaviour
 		}
 		// The result includes listBase's own transform, which is skipped so that only the
 		// generated cells are destroyed. Destroy is deferred until the end of the frame.
-		Transform[] componentsInChildren = listBase.GetComponentsInChildren<Transform>();
-		foreach (Transform child in componentsInChildren)
+		foreach (Transform child in listBase.GetComponentsInChildren<Transform>())
 		{
 			if (child.gameObject != listBase)
 			{
@@ -720,10 +719,9 @@ public class TooltipManager : MonoBehaviour
 					{
 						TooltipPresetSkill skillPreset = column.Presets[presetIndex] as TooltipPresetSkill;
 						string lockPrefix = ((tooltipType != TooltipType.skillLocked) ? "" : ("<sprite=10> " + LeanLocalization.GetTranslationText("lvl3") + " - "));
-						string skillTitle = LeanLocalization.GetTranslationText("skillTitle_" + skillPreset.Title, duelSuffix);
 						// The side type depends on the column index: skills in the first column
 						// count as SKILL, and those in later columns as ITEM.
-						cell.SetUpCell(lockPrefix + TooltipTextFormatting.ParseAttributeValue(skillTitle, presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + skillPreset.Title, duelSuffix, ""), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + skillPreset.Title, duelSuffix), presetAttributes), "", (columnIndex == 0) ? SideToolTipManager.SideToolTipType.SKILL : SideToolTipManager.SideToolTipType.ITEMSKILL);
+						cell.SetUpCell(lockPrefix + TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillTitle_" + skillPreset.Title, duelSuffix), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillCd_" + skillPreset.Title, duelSuffix, ""), presetAttributes), TooltipTextFormatting.ParseAttributeValue(LeanLocalization.GetTranslationText("skillDesc_" + skillPreset.Title, duelSuffix), presetAttributes), "", (columnIndex == 0) ? SideToolTipManager.SideToolTipType.SKILL : SideToolTipManager.SideToolTipType.ITEMSKILL);
 						break;
 					}
 					case TooltipType.pet:
