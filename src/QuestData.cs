@@ -119,9 +119,8 @@ public abstract class QuestData
 				}
 				return prompt;
 			}
-			string heroName = LeanLocalization.GetTranslationText("heroName_" + heroByID.Name);
 			// A missing hero name translation removes the token instead of leaving it visible.
-			return prompt.Replace("{heroName" + validatorFinder + "}", heroName ?? "");
+			return prompt.Replace("{heroName" + validatorFinder + "}", LeanLocalization.GetTranslationText("heroName_" + heroByID.Name) ?? "");
 		}
 		catch (Exception ex)
 		{
