@@ -4,6 +4,7 @@ using UnityEngine;
 public class ItemShopContainer : MonoBehaviour
 {
     [SerializeField] ItemShopPrefab itemPrefab;
+    [SerializeField] UI.ShopWindow shop;
     List<ItemShopPrefab> itemsInShop = new List<ItemShopPrefab>();
 
     private void Start() {
@@ -20,6 +21,7 @@ public class ItemShopContainer : MonoBehaviour
         for(int i = 0; i < 3; i++) {
             var itemData = ItemManager.Instance.GetRandomItem();
             var itemObject = Instantiate(itemPrefab, transform);
+            itemObject.Initialize(itemData, shop);
             // The prefab must have a SpriteRenderer on its root.
             itemObject.GetComponent<SpriteRenderer>().sprite = itemData.Sprite;
             itemsInShop.Add(itemObject);
