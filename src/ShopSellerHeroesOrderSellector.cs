@@ -226,7 +226,8 @@ public class ShopSellerHeroesOrderSellector : MonoBehaviour {
         }
 
         // The outside targets get the reverse links so navigation can come back into the grid.
-        // Going up leads into the top-edge heroes both down and left.
+        // An up target leads into the top-edge heroes both down and left, a down target into the
+        // bottom-edge heroes both up and left.
         foreach (var connect in navigationTagsOut.UpNavigation) {
             TagButtonDynamicNavigationManager.Instance.RegisterNewTagConnection(new TagButtonEntry(connect, null) { DownNavigation = new List<string>(connectTagsUpwards), LeftNavigation = new List<string>(connectTagsUpwards) });
         }
@@ -236,7 +237,7 @@ public class ShopSellerHeroesOrderSellector : MonoBehaviour {
         }
 
         foreach (var connect in navigationTagsOut.DownNavigation) {
-            TagButtonDynamicNavigationManager.Instance.RegisterNewTagConnection(new TagButtonEntry(connect, null) { LeftNavigation = new List<string>(connectTagsDownwards) });
+            TagButtonDynamicNavigationManager.Instance.RegisterNewTagConnection(new TagButtonEntry(connect, null) { UpNavigation = new List<string>(connectTagsDownwards), LeftNavigation = new List<string>(connectTagsDownwards) });
         }
 
         // The last hero in the list gets the first selection. The coroutine runs on InputManager,
