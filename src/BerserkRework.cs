@@ -17,6 +17,7 @@ public class BerserkRework : MonoBehaviour
 
     private float damageTaken;
     private bool isCooldown;
+    private bool isBerserk;
     private bool immortalEffectsFlag = true;
     private EntityController entityController;
     private AttributeController attributeController;
@@ -43,6 +44,13 @@ public class BerserkRework : MonoBehaviour
         health.OnBeforeDamageDealt += (-10, TakeDamage);
         health.OnBeforeDamagePercentDealt += (-10, TakeDamage);
         cooldownLego.OnCooldownReset += OnCooldownReset;
+
+        // A disable stops the berserk's coroutines, so a berserk still going starts them again.
+        if (isBerserk)
+        {
+            StartCoroutine(BarDuringBerserk());
+            StartCoroutine(BerserkEnd());
+        }
     }
 
     private void OnDisable()
@@ -76,6 +84,7 @@ public class BerserkRework : MonoBehaviour
             // triggers berserk and starts the next fill from 0.
             damageTaken = 0;
             isCooldown = true;
+            isBerserk = true;
             immortalEffectsFlag = true;
             StartCoroutine(BerserkEnd());
 
@@ -122,6 +131,7 @@ public class BerserkRework : MonoBehaviour
 
         health.OnBeforeDamageDealt -= (-10, Immortal);
         health.OnBeforeDamagePercentDealt -= (-10, Immortal);
+        isBerserk = false;
 
         foreach (EffectBase effect in effectsUnserk)
         {

@@ -99,6 +99,30 @@ namespace Tests.Combat
             Assert.Empty(Exceptions);
         }
 
+        // Taking 10 sends the unit berserk: no hit kills it for 2 seconds, a disable between them included.
+        [Fact]
+        public void ABerserkKeepsItsUnitAliveForItsDurationAcrossADisable()
+        {
+            Arena();
+            Health berserker = Unit("Berserker", 20, "hero");
+            CastingBar(berserker);
+            var timer = Part<CooldownLegoSkill>(berserker).Set("autoCast", false).Set("cooldown", 5f).Set("effects", new List<EffectBase>());
+            Part<BerserkRework>(berserker).Set("cooldownLego", timer).Set("damageToBerserk", 10).Set("duration", 2f);
+            berserker = Spawn(berserker, Vector2.zero, 1);
+            Engine.Step();
+
+            berserker.TakeDamage(new DamagePayload(12));
+            berserker.gameObject.SetActive(false);
+            Engine.RunSeconds(1);
+            berserker.gameObject.SetActive(true);
+            berserker.TakeDamage(new DamagePayload(100));
+            Assert.False(berserker.IsDead);
+            Engine.RunSeconds(2.5f);
+            berserker.TakeDamage(new DamagePayload(100));
+            Assert.True(berserker.IsDead);
+            Assert.Empty(Exceptions);
+        }
+
         [Fact]
         public void TheArtificerSpendsArmorOnTurretsWhileItHasEnough()
         {
