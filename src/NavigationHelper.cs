@@ -20,7 +20,7 @@ public class NavigationHelper : MonoBehaviour
     /// <summary>
     /// Each column is wired vertically inside itself. Left and right go to the neighbouring
     /// column's item in the same row, or its last item if that column is shorter. An empty
-    /// neighbouring column would index -1 and throw.
+    /// neighbouring column gives no link.
     /// </summary>
     void ApplyNavigation()
     {
@@ -45,8 +45,8 @@ public class NavigationHelper : MonoBehaviour
                 nav.selectOnDown  = ColumnDownTarget(row + 1, col);
 
                 // --- horizontal ---
-                nav.selectOnLeft  = col > 0              ? columns[col - 1].selectables[Mathf.Min(row, columns[col - 1].selectables.Count - 1)] : null;
-                nav.selectOnRight = col < columns.Count - 1 ? columns[col + 1].selectables[Mathf.Min(row, columns[col + 1].selectables.Count - 1)] : null;
+                nav.selectOnLeft  = col > 0 && columns[col - 1].selectables.Count > 0 ? columns[col - 1].selectables[Mathf.Min(row, columns[col - 1].selectables.Count - 1)] : null;
+                nav.selectOnRight = col < columns.Count - 1 && columns[col + 1].selectables.Count > 0 ? columns[col + 1].selectables[Mathf.Min(row, columns[col + 1].selectables.Count - 1)] : null;
 
                 selectable.navigation = nav;
                 count++;
