@@ -24,9 +24,10 @@ public class SidetooltipPartyItem : PartyItem
             if (!onlyBasicItems || (onlyBasicItems && otherPartyItem.ItemDataL.IsBasic && !otherPartyItem.ItemDataL.IsConsumable))
             {
                 var status = SwapItem(otherPartyItem);
-                // The hero's item index is written only when the swap succeeded.
+                // The hero's item index is written only when the swap succeeded, with the item that
+                // now stands in this slot.
                 if (status)
-                    SideToolTipManager.Instance.currentHero.SetItemInIndex(otherPartyItem.ItemDataL, IndexValue);
+                    SideToolTipManager.Instance.currentHero.SetItemInIndex(ItemDataL, IndexValue);
                 return status;
             }
             else
