@@ -5,6 +5,7 @@ namespace UnityEngine.EventSystems
     {
         protected virtual void OnEnable() { }
         protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
 
         public virtual bool IsActive() => isActiveAndEnabled;
     }
