@@ -301,6 +301,8 @@ public class DuelRankManager : MonoBehaviour, IWickedSaveable
 
                 CurrentBracket = 1;
                 CurrentRank = rankOrder.SafeIndex(--index);
+                // Out of Gold, a refused ranked attempt no longer holds the wins back.
+                triedRanked = false;
             }
         } while (seasonDifference > 0);
 
@@ -366,8 +368,8 @@ public class DuelRankManager : MonoBehaviour, IWickedSaveable
     }
 
     /// <summary>
-    /// Server refused: back to top Gold at 99 points, with further unranked promotion blocked until
-    /// the next qualifying season change.
+    /// Server refused: back to top Gold at 99 points, with further unranked promotion blocked, across
+    /// restarts, until the next qualifying season change or a drop out of Gold.
     /// </summary>
     public static void RejectRanked()
     {
@@ -419,6 +421,7 @@ public class DuelRankManager : MonoBehaviour, IWickedSaveable
             { "CurrentStreak", CurrentStreak },
             { "MatchesThisSeason", MatchesThisSeason },
             { "WinsThisSeason", WinsThisSeason },
+            { "TriedRanked", triedRanked },
 
             // ServerLevel
             { "serverData", serverData },
@@ -478,6 +481,10 @@ public class DuelRankManager : MonoBehaviour, IWickedSaveable
         if (json.TryGetValue("WinsThisSeason", out token))
         {
             WinsThisSeason = (int)token;
+        }
+        if (json.TryGetValue("TriedRanked", out token))
+        {
+            triedRanked = (bool)token;
         }
 
         // ServerLevel

@@ -38,7 +38,7 @@ namespace Tests.Duel
         }
 
         // Too few recent victories: the server refuses, the player goes back to the top of Gold, and further wins
-        // bring nothing until a season change.
+        // bring nothing until a season change, a restart included.
         [Fact]
         public void ARefusedRankedEntryLeavesThePlayerStuckAtTheTopOfGold()
         {
@@ -49,6 +49,11 @@ namespace Tests.Duel
             }
             Until(() => DuelRankManager.CurrentRank == DuelRanks.Gold);
             Assert.StartsWith("403", WarningText);
+            Assert.False(WinRun());
+            Assert.Equal((DuelRanks.Gold, 1, 99), (DuelRankManager.CurrentRank, DuelRankManager.CurrentBracket, DuelRankManager.CurrentPoints));
+
+            Restart();
+            EnterDuels();
             Assert.False(WinRun());
             Assert.Equal((DuelRanks.Gold, 1, 99), (DuelRankManager.CurrentRank, DuelRankManager.CurrentBracket, DuelRankManager.CurrentPoints));
             AssertRanClean();
